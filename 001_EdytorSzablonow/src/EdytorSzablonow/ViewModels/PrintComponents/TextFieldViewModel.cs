@@ -1,0 +1,12 @@
+using System.Reactive.Disposables;
+using EdytorSzablonow.ViewModels.PrintComponents.Base;
+
+namespace EdytorSzablonow.ViewModels.PrintComponents;
+
+public class TextFieldViewModel : PrintComponentViewModelBase<TextFieldViewModel>
+{
+    /// <summary>
+    /// A text field has no extra commands; activation runs only the shared base setup.
+    /// </summary>
+    protected override void HandleActivationCommon(CompositeDisposable obj) => CompositeActivate(obj);
+}

@@ -1,0 +1,22 @@
+using System.Diagnostics.CodeAnalysis;
+using BRIVOTEC.Desktop.Common.Base;
+
+namespace BRIVOTEC.Desktop.Common;
+
+[ExcludeFromCodeCoverage]
+public class ZapisPlikuRequest : RequestBase
+{
+    /// <summary>
+    /// Parameterless constructor kept for serializers.
+    /// </summary>
+    public ZapisPlikuRequest()
+    {
+    }
+
+    public ZapisPlikuRequest(string token, string file) : base(token)
+    {
+        File = file;
+    }
+
+    public string File { get; set; }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Obderex.Desk.Generated;
+
+[ExcludeFromCodeCoverage]
+// ReSharper disable once UnusedType.Global
+public static class AvaloniaStartupModulesContainer
+{
+    public static List<Type> ReturnModules()
+    {
+        var result = new List<Type>();
+
+        // The list is always empty, so callers get no startup modules to load and must cope with
+        // zero entries.
+        return result;
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Linq;
+using System.Windows.Forms;
+using OsSystemApi.Common;
+
+namespace OsSystemApi.Win;
+
+[ExcludeFromCodeCoverage]
+public class SystemWin : ISystem
+{
+    public SystemType Type { get; } = SystemType.Windows;
+
+    public double WorkAreaWidth => Screen.PrimaryScreen.WorkingArea.Width;
+    public double WorkAreaHeight => Screen.PrimaryScreen.WorkingArea.Height;
+
+    public List<string> GetPrinters()
+    {
+        var tmpResult = new List<string>();
+        foreach (var item in System.Drawing.Printing.PrinterSettings.InstalledPrinters)
+            tmpResult.Add(item?.ToString() ?? string.Empty);
+
+        // Distinct drops repeated printer names, keeping the first occurrence's order.
+        return tmpResult.Distinct().ToList();
+    }
+    
+    public string GetDefaultPrinter()
+    {
+        // Takes the first installed printer, not the system default; returns null when none are
+        // installed.
+        return System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().FirstOrDefault();
+    }
+    
+    [ExcludeFromCodeCoverage]
+    public void SendError(string message, params object[] args)
+    {
+        // A null args array is replaced by an empty one before formatting.
+        MessageBox.Show(string.Format(message, args ?? []), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+    }
+}

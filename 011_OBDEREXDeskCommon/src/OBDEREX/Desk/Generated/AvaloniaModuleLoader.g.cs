@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Obderex.Desk.Generated
+{
+    [ExcludeFromCodeCoverage]
+    public static class AvaloniaStartupModulesContainer
+    {
+        public static List<Type> ReturnModules() => new List<Type>{};
+    }
+}

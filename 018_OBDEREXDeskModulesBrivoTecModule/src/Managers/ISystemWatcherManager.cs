@@ -1,0 +1,10 @@
+using OBDEREX.Desk.Watcher;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.Managers;
+
+/// <summary>
+/// Menadżer zdarzeń dostarczanych przez obserwatora pliku lub katalogu.
+/// </summary>
+public interface ISystemWatcherManager : IWatcher
+{
+}

@@ -1,0 +1,12 @@
+using System.CodeDom.Compiler;
+
+namespace ReactiveUI.SourceGenerators;
+
+/// <summary>
+/// Marker attribute to automatically generate / wire stuff for a view.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+#pragma warning disable CS9113 // Parameter is unread.
+[GeneratedCode("ReactiveUI.SourceGenerators.IViewForGenerator", "1.1.0.0")]
+#pragma warning restore CS9113 // Parameter is unread.
+internal sealed class IViewForAttribute(string viewModelType) : Attribute;

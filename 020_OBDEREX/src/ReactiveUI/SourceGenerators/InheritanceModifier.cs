@@ -1,0 +1,15 @@
+namespace ReactiveUI.SourceGenerators;
+
+/// <summary>
+/// The inheritance modifier of a generated property.
+/// </summary>
+internal enum InheritanceModifier
+{
+    /// <summary>
+    /// None is zero, so a default value means no inheritance modifier.
+    /// </summary>
+    None = 0,
+    Virtual = 1,
+    Override = 2,
+    New = 3,
+}

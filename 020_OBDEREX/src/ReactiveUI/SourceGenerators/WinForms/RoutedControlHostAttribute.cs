@@ -1,0 +1,12 @@
+using System.CodeDom.Compiler;
+
+namespace ReactiveUI.SourceGenerators.WinForms;
+
+/// <summary>
+/// Marker attribute to generate a routed control host.
+/// </summary>
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+#pragma warning disable CS9113 // Parameter is unread.
+[GeneratedCode("ReactiveUI.SourceGenerators.RoutedControlHostGenerator", "1.1.0.0")]
+#pragma warning restore CS9113 // Parameter is unread.
+internal sealed class RoutedControlHostAttribute(string baseType) : Attribute;

@@ -1,0 +1,26 @@
+using Autofac;
+using OBDEREX.Desk.Abstraction;
+using OBDEREX.Desk.Common.TemplateManagement.Abstractions;
+using OBDEREX.Desk.Common.TemplateManagement.Implementations;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.IO;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateObjects;
+using System.IO;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO;
+
+public class AvaloniaStartupModule : AvaloniaStartupModuleBase<AvaloniaStartupModule>
+{
+    public override void ConfigureAutofac(ContainerBuilder builder)
+    {
+        // All services are single instances, so any state they keep is shared by every template
+        // filled in the process.
+        builder.RegisterType<MetaTagDataBase>().As<IMetaTagDataBase>().SingleInstance();
+        builder.RegisterType<TemplateMetaTagReplacementTool>().As<IMetaTagReplacementTool<IPrintTemplate>>().SingleInstance();
+        builder.RegisterType<FromFileMetaTagReplacementTool>().As<IMetaTagReplacementTool<string>>().SingleInstance();
+        builder.RegisterType<PrintTemplateDataReaderProvider>().As<ITemplateReaderProvider>().SingleInstance();
+        builder.RegisterType<PrintTemplateDataWriterProvider>().As<ITemplateWriterProvider>().SingleInstance();
+        // Synchronizes templates by FileInfo; the reader and writer providers above must agree on
+        // the same template format.
+        builder.RegisterType<DefaultTemplateSynchronizer>().As<ITemplateSynchronizer<FileInfo>>().SingleInstance();
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO;
+
+internal class IndexedCenterAlignMetatagSplitEntry : IndexedMetaTagSplitEntry
+{
+    internal IndexedCenterAlignMetatagSplitEntry(string tagValue) : base(tagValue, "C")
+    {
+    }
+
+    public override string ObtainReplacement(string data)
+    {
+        var result = base.ObtainReplacement(data);
+        // Without a width the raw data comes back, not the extracted slice.
+        if (MaxLineLength is null)
+        {
+            return data;
+        }
+
+        // Half the width gap, rounded down; used as the trim offset or the left padding.
+        var charToExpand = Math.Abs((MaxLineLength - result.Length).Value / 2);
+        return result.Length > MaxLineLength ? Trim(result, charToExpand) : Expand(result, charToExpand);
+    }
+
+    private string Trim(string line, int sideChars)
+    {
+        var odd = line.Length % 2;
+        // Starts one earlier than the whitespace-split variant: "abcdefg" at width 4 starts at 1
+        // and gives "bcde".
+        return line.Substring(sideChars + odd - 1, MaxLineLength.Value);
+    }
+
+    private string Expand(string line, int sideChars)
+    {
+        var length = line.Length + sideChars;
+        return line.PadLeft(length).PadRight(MaxLineLength.Value);
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO;
+
+internal class IndexedRightAlignMetatagSplitEntry : IndexedMetaTagSplitEntry
+{
+    internal IndexedRightAlignMetatagSplitEntry(string tagValue) : base(tagValue, "R")
+    {
+    }
+
+    public override string ObtainReplacement(string data)
+    {
+        var result = base.ObtainReplacement(data);
+        // Computed before the null check; for a long line it is how many characters are dropped
+        // from the left.
+        var modulo = Math.Abs((result.Length - MaxLineLength).Value);
+        if (MaxLineLength is null)
+        {
+            return result;
+        }
+
+        return result.Length > MaxLineLength ? Trim(result, modulo) : Expand(result);
+    }
+
+    private string Trim(string data, int charToTrim)
+    {
+        // Keeps the rightmost MaxLineLength characters, as right alignment needs.
+        return data.Substring(charToTrim, MaxLineLength.Value);
+    }
+
+    private string Expand(string data)
+    {
+        return data.PadLeft(MaxLineLength.Value);
+    }
+}

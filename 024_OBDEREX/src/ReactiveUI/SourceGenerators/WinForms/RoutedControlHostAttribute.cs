@@ -1,0 +1,25 @@
+using System;
+
+namespace ReactiveUI.SourceGenerators.WinForms;
+
+#nullable enable
+
+#pragma warning disable
+
+/// <summary>
+/// An [<see cref="T:System.Attribute" />] used to signal that the code generator should produce a
+/// routed control host for the annotated class.
+/// </summary>
+[global::System.Diagnostics.CodeAnalysis.SuppressMessage("Style", "IDE1006")]
+[global::System.AttributeUsage(global::System.AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+[global::System.CodeDom.Compiler.GeneratedCode("ReactiveUI.SourceGenerators.RoutedControlHostGenerator", "1.1.0.0")]
+sealed class RoutedControlHostAttribute : global::System.Attribute
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="T:ReactiveUI.SourceGenerators.WinForms.RoutedControlHostAttribute" /> class.
+    /// </summary>
+    /// <param name="baseType">The base type that should be used for the generated control.</param>
+    public RoutedControlHostAttribute(string baseType)
+    {
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using Avalonia;
+using Avalonia.ReactiveUI;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;
+using ReactiveUI;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Views.Properties;
+
+/// <summary>
+/// Zakres licznikowy.
+/// </summary>
+public partial class InputRangeProperty : ReactiveUserControl<InputRangePropertyViewModel>
+{
+    #region Constructors (1)
+
+    /// <summary>
+    /// Konstruktor bezparametryczny.
+    /// </summary>
+    public InputRangeProperty()
+    {
+        // The markup switches the language and editor classes from IsInLanguageMode by reflection
+        // binding.
+        InitializeComponent();
+
+        this.WhenActivated(HandleActivation);
+    }
+
+    #endregion Constructors
+
+    #region Methods (2)
+
+    // Private Methods (1) 
+
+    /// <summary>
+    /// Bindowanie przy otwarciu okna.
+    /// </summary>
+    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+    {
+        
+    }
+
+    // Private Methods (1) 
+
+    /// <summary>
+    /// Warunki konwersji.
+    /// </summary>
+    private Decimal? ConversionHint(int arg)
+    {
+        // A failed parse leaves r at zero, so this returns zero rather than null.
+        Decimal.TryParse(arg.ToString(), out Decimal r);
+        return r;
+    }
+
+    
+    #endregion Methods
+}

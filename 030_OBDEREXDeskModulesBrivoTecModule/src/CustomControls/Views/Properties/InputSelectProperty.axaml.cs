@@ -1,0 +1,26 @@
+using System.CodeDom.Compiler;
+using System.Reactive.Disposables;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.ReactiveUI;
+using QUADARIO.Module.Common.ModelViews;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;
+using ReactiveUI;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Views.Properties;
+
+public partial class InputSelectProperty : ReactiveUserControl<InputSelectPropertyViewModel>
+{
+    public InputSelectProperty()
+    {
+        InitializeComponent();
+        // Activation runs each time the view is attached; anything added to the passed
+        // CompositeDisposable is disposed when it detaches.
+        this.WhenActivated(HandleActivation);
+    }
+
+    private void HandleActivation(CompositeDisposable obj)
+    {
+    }
+}

@@ -1,0 +1,104 @@
+using Avalonia;
+using Avalonia.Data.Converters;
+using Avalonia.Media;
+using Avalonia.Media.Imaging;
+using Avalonia.Platform;
+using OBDEREX.Desk.Abstraction.Interfaces;
+using OBDEREX.Desk.Assets;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace QUADARIO.Module.Common;
+
+/// <summary>
+/// Resolves an asset name or an avares URI to a Bitmap for binding, searching only the assembly
+/// that holds AssetsPaths.
+/// </summary>
+public class BitmapAssetValueConverter : IBitmapAssetValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        List<string> assembliesToSearch = new() { typeof(AssetsPaths).Assembly.GetName().Name! };
+        if (value is string rawUri && targetType.IsAssignableFrom(typeof(Bitmap)))
+        {
+            // A full avares URI is opened as given, with no case or extension fallbacks, and
+            // throws if the asset does not exist.
+            if (rawUri.StartsWith("avares://"))
+            {
+                Uri uri = new(rawUri);
+                if (AssetLoader.Exists(uri))
+                {
+                    return OpenAsset(uri);
+                }
+
+                throw new NotSupportedException(rawUri);
+            }
+
+            // The lookup order is the name as given, then upper case, then lower case, and then
+            // the XMark.png fallback, so an unknown name still yields an image when that asset
+            // exists.
+            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri, out var convert))
+                return convert;
+
+            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri.ToUpper(), out var convert2))
+                return convert2;
+
+            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri.ToLower(), out var convert3))
+                return convert3;
+
+            if (SearchForAssetInAssemblies(assembliesToSearch, "XMark.png", out var convert4))
+                return convert4;
+        }
+
+        // Reached for non-string values, for targets that cannot take a Bitmap, or when even the
+        // fallback asset is missing.
+        throw new NotSupportedException(value?.ToString() ?? "null");
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+    {
+        throw new NotSupportedException();
+    }
+
+    private static bool SearchForAssetInAssemblies(List<string> assembliesToSearch, string rawUri, out object convert)
+    {
+        foreach (var assemblyName in assembliesToSearch)
+        {
+            // Each name is tried bare and then with .jpg, .png and .svg appended, and the first
+            // existing asset wins.
+            Uri assetUri = new($"avares://{assemblyName}/Assets/{rawUri}");
+            if (AssetLoader.Exists(assetUri))
+            {
+                convert = OpenAsset(assetUri);
+                return true;
+            }
+            assetUri = new Uri($"avares://{assemblyName}/Assets/{rawUri}.jpg");
+            if (AssetLoader.Exists(assetUri))
+            {
+                convert = OpenAsset(assetUri);
+                return true;
+            }
+            assetUri = new Uri($"avares://{assemblyName}/Assets/{rawUri}.png");
+            if (AssetLoader.Exists(assetUri))
+            {
+                convert = OpenAsset(assetUri);
+                return true;
+            }
+            assetUri = new Uri($"avares://{assemblyName}/Assets/{rawUri}.svg");
+            if (AssetLoader.Exists(assetUri))
+            {
+                convert = OpenAsset(assetUri);
+                return true;
+            }
+        }
+        convert = null!;
+        return false;
+    }
+
+    private static object OpenAsset(Uri uri)
+    {
+        // The .svg candidate is also decoded as a Bitmap here.
+        return new Bitmap(AssetLoader.Open(uri));
+    }
+}

@@ -1,0 +1,7 @@
+using SBBzip2;
+using SBGZip;
+using SBPPMd;
+using SBUtils;
+
+namespace SBArcBase {
+}

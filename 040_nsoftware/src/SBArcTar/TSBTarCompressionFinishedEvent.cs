@@ -1,0 +1,8 @@
+namespace SBArcTar
+{
+    /// <summary>
+    /// Called after the entry is compressed.
+    /// </summary>
+    public delegate void TSBTarCompressionFinishedEvent(object Sender, TElTarArchiveDirectoryEntry Entry);
+
+}

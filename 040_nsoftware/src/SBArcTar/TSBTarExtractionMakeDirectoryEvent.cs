@@ -1,0 +1,8 @@
+namespace SBArcTar
+{
+    /// <summary>
+    /// Called when a directory entry is created.
+    /// </summary>
+    public delegate void TSBTarExtractionMakeDirectoryEvent(object Sender, TElTarArchiveDirectoryEntry Entry);
+
+}

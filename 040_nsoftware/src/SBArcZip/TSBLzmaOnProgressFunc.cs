@@ -1,0 +1,7 @@
+namespace SBArcZip
+{
+	/// <summary>
+	/// Unsigned counters; Cancel stops the operation.
+	/// </summary>
+	public delegate void TSBLzmaOnProgressFunc(ulong Processed, ulong Total, ref bool Cancel);
+}

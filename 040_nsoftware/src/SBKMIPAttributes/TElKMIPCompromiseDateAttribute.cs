@@ -1,0 +1,21 @@
+namespace SBKMIPAttributes
+{
+	using SBStrUtils = SBStrUtils;
+	using SBUtils = SBUtils;
+	using SBUtils_TBytes = System.Byte[];
+	using SBKMIPEncodingCommon;
+	using SBKMIPConstants;
+	using SBKMIP;
+
+	public class TElKMIPCompromiseDateAttribute : TElKMIPDateTimeAttribute
+	{
+		
+		public TElKMIPCompromiseDateAttribute() : base()
+		{
+			// The name keeps its double space as written; matching by name depends on this exact
+			// text.
+			FName = "Compromise  Date";
+			FReadOnly = true;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace SBUsers
+{
+	/// <summary>
+	/// Factory used when a new user object is needed.
+	/// </summary>
+	public delegate SBUsers.TElCustomUser TSBOnCreateNewUserEvent();
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Maps one object to another.
+/// </summary>
+public delegate object ObjectTransform(object Source);
