@@ -1,7 +1,7 @@
 #pragma warning disable CS0105
 
 using Avalonia.Controls;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using EdytorSzablonow.ViewModels;
 using ReactiveUI;
 using System.Reactive.Disposables;

@@ -1,5 +1,5 @@
 using System.Reactive.Disposables;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels;
 using ReactiveUI;
 

@@ -1,5 +1,5 @@
 using Avalonia.Controls;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using DynamicData.Binding;
 using ReactiveUI;
 using Splat;

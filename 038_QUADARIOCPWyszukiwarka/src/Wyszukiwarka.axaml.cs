@@ -1,4 +1,4 @@
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using QUADARIO.CP.Wyszukiwarka;
 using ReactiveUI;
 using Splat;

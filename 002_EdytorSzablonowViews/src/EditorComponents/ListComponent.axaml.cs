@@ -1,5 +1,5 @@
 using System.Reactive.Disposables;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using EdytorSzablonow.ViewModels.Components;
 using ReactiveUI;
 

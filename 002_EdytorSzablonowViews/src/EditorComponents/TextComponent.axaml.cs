@@ -9,7 +9,7 @@ namespace EdytorSzablonow.Views.EditorComponents
 
 	using Avalonia.Controls;
 	using Avalonia.Markup.Xaml;
-	using Avalonia.ReactiveUI;
+	using ReactiveUI.Avalonia;
 
 	using EdytorSzablonow.ViewModels.Components;
 

@@ -6,7 +6,7 @@ using EdytorSzablonow.ViewModels.PrintComponents;
 using EdytorSzablonow.Views.PrintComponents.Base;
 using ReactiveUI;
 using System.Reactive.Disposables;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 
 namespace EdytorSzablonow.Views.PrintComponents;
 

@@ -48,11 +48,11 @@ namespace OBDEREX.Desk.Core.Containers
             mutableResolver.InitializeSplat();
             mutableResolver.InitializeReactiveUI();
             // Observable continuations marked for the main thread run on the Avalonia UI thread.
-            RxApp.MainThreadScheduler = Avalonia.ReactiveUI.AvaloniaScheduler.Instance;
+            RxApp.MainThreadScheduler = ReactiveUI.Avalonia.AvaloniaScheduler.Instance;
 
-            mutableResolver.RegisterConstant(new Avalonia.ReactiveUI.AvaloniaActivationForViewFetcher(),
+            mutableResolver.RegisterConstant(new ReactiveUI.Avalonia.AvaloniaActivationForViewFetcher(),
                 typeof(IActivationForViewFetcher));
-            mutableResolver.RegisterConstant(new Avalonia.ReactiveUI.AutoDataTemplateBindingHook(),
+            mutableResolver.RegisterConstant(new ReactiveUI.Avalonia.AutoDataTemplateBindingHook(),
                 typeof(IPropertyBindingHook));
             builder.RegisterInstance(resolver);
             resolver.InitializeReactiveUI();

@@ -49,6 +49,11 @@ namespace OBDEREX.Desk.Models.Enums
         /// </summary>
         EdycjaPliku = 8,
         Drukowanie,
-        Podpisywanie
+        Podpisywanie,
+        Info = Information,
+        Success,
+        Edit,
+        DiagnosticError,
+        DiagnosticWarning
     }
 }

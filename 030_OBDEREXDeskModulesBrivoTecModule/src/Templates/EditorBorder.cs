@@ -1,7 +1,7 @@
 using Avalonia;
 using System.Reactive.Linq;
 using ReactiveUI;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Reactive.Disposables;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels;
 using QUADARIO.Module.Common.Base;
 using ReactiveUI;

@@ -1,5 +1,5 @@
 using Avalonia.Controls;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using OBDEREX.Desk.Common.Providers;
 using ReactiveUI;
 using Splat;

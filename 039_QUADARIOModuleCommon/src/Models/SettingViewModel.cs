@@ -125,7 +125,7 @@ namespace QUADARIO.Module.Common.Models
             this.WhenValueChanged(x => x.Wartosc).Throttle(TimeSpan.FromMilliseconds(400)).Subscribe(x => {
                 // The captured constructor key is used, so changing Klucz later does not change
                 // which setting is saved.
-                if (SettingsContainer.Instance.GetSetting(klucz, out var setting))
+                if (SettingsContainer.Instance.GetSetting(klucz, out Setting setting))
                 {
                     var x_ = x?.ToString() ?? string.Empty;
                     if (x_ == null) x_ = string.Empty;

@@ -8,7 +8,7 @@ using Avalonia.Data;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Avalonia.Platform;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using DynamicData.Binding;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Models.ControlModels;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Models.Debugging;

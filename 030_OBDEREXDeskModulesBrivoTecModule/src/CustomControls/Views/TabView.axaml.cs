@@ -2,7 +2,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomCon
 
 using System.Reactive.Disposables;
 using Avalonia.Controls;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels;
 using ReactiveUI;
 

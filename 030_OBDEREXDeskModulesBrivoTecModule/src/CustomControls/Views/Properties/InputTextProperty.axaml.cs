@@ -2,7 +2,7 @@ using System.CodeDom.Compiler;
 using System.Reactive.Disposables;
 using Avalonia;
 using Avalonia.Controls.ApplicationLifetimes;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using QUADARIO.Module.Common.ModelViews;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;
 using ReactiveUI;

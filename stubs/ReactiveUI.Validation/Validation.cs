@@ -1,0 +1,165 @@
+// Stand-in for ReactiveUI.Validation (not served by the registry): property rules on a view model,
+// collected in a validation context; only the members the program calls.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reactive.Disposables;
+using System.Reactive.Linq;
+using System.Reactive.Subjects;
+using ReactiveUI.Validation.Abstractions;
+using ReactiveUI.Validation.Components;
+using ReactiveUI.Validation.Contexts;
+using ReactiveUI.Validation.Helpers;
+
+namespace ReactiveUI.Validation.Abstractions
+{
+    /// <summary>A view model that holds a validation context.</summary>
+    public interface IValidatableViewModel
+    {
+        ValidationContext ValidationContext { get; }
+    }
+}
+
+namespace ReactiveUI.Validation.Components
+{
+    /// <summary>One rule: whether it holds now, and its message when it does not.</summary>
+    public interface IValidationComponent
+    {
+        bool IsValid { get; }
+
+        string Message { get; }
+
+        string PropertyName { get; }
+
+        IObservable<bool> ValidationStatusChange { get; }
+    }
+
+    public sealed class RuleComponent : IValidationComponent, IDisposable
+    {
+        private readonly BehaviorSubject<bool> _status;
+        private readonly IDisposable _subscription;
+        private readonly Func<bool, string> _message;
+
+        public RuleComponent(string propertyName, IObservable<bool> isValid, Func<bool, string> message)
+        {
+            PropertyName = propertyName;
+            _message = message;
+            _status = new BehaviorSubject<bool>(true);
+            _subscription = isValid.Subscribe(_status.OnNext);
+        }
+
+        public bool IsValid => _status.Value;
+
+        public string Message => IsValid ? string.Empty : _message(false);
+
+        public string PropertyName { get; }
+
+        public IObservable<bool> ValidationStatusChange => _status.DistinctUntilChanged();
+
+        public void Dispose() => _subscription.Dispose();
+    }
+}
+
+namespace ReactiveUI.Validation.Contexts
+{
+    /// <summary>The rules of one view model; valid while every rule holds.</summary>
+    public class ValidationContext : ReactiveObject, IDisposable
+    {
+        private readonly List<IValidationComponent> _components = new();
+        private readonly CompositeDisposable _disposables = new();
+        private readonly BehaviorSubject<bool> _valid = new(true);
+
+        public IObservable<bool> Valid => _valid.DistinctUntilChanged();
+
+        public bool IsValid => _components.All(x => x.IsValid);
+
+        public IReadOnlyList<IValidationComponent> Validations => _components;
+
+        public IEnumerable<string> Text => _components.Where(x => !x.IsValid).Select(x => x.Message);
+
+        public void Add(IValidationComponent component)
+        {
+            _components.Add(component);
+            if (component is IDisposable d) _disposables.Add(d);
+            _disposables.Add(component.ValidationStatusChange.Subscribe(_ => Update()));
+        }
+
+        private void Update()
+        {
+            _valid.OnNext(IsValid);
+            this.RaisePropertyChanged(nameof(IsValid));
+            this.RaisePropertyChanged(nameof(Text));
+        }
+
+        public void Dispose() => _disposables.Dispose();
+    }
+}
+
+namespace ReactiveUI.Validation.Helpers
+{
+    /// <summary>Handle of an added rule.</summary>
+    public class ValidationHelper : ReactiveObject, IDisposable
+    {
+        private readonly IValidationComponent _component;
+
+        public ValidationHelper(IValidationComponent component) => _component = component;
+
+        public bool IsValid => _component.IsValid;
+
+        public string Message => _component.Message;
+
+        public IObservable<bool> ValidationChanged => _component.ValidationStatusChange;
+
+        public void Dispose() => (_component as IDisposable)?.Dispose();
+    }
+
+    /// <summary>A view model base class that holds its own validation context.</summary>
+    public abstract class ReactiveValidationObject : ReactiveObject, IValidatableViewModel
+    {
+        public ValidationContext ValidationContext { get; } = new();
+    }
+}
+
+namespace ReactiveUI.Validation.Extensions
+{
+    public static class ValidatableViewModelExtensions
+    {
+        /// <summary>Adds a rule that <paramref name="isPropertyValid"/> holds for the property's value.</summary>
+        public static ValidationHelper ValidationRule<TViewModel, TProperty>(this TViewModel viewModel,
+            Expression<Func<TViewModel, TProperty>> property, Func<TProperty, bool> isPropertyValid, string message)
+            where TViewModel : IReactiveObject, IValidatableViewModel =>
+            viewModel.ValidationRule(property, isPropertyValid, _ => message);
+
+        public static ValidationHelper ValidationRule<TViewModel, TProperty>(this TViewModel viewModel,
+            Expression<Func<TViewModel, TProperty>> property, Func<TProperty, bool> isPropertyValid, Func<TProperty, string> message)
+            where TViewModel : IReactiveObject, IValidatableViewModel
+        {
+            var name = (property.Body as MemberExpression)?.Member.Name ?? string.Empty;
+            TProperty last = default;
+            var status = viewModel.WhenAnyValue(property).Select(v => { last = v; return isPropertyValid(v); });
+            return Add(viewModel, new RuleComponent(name, status, _ => message(last)));
+        }
+
+        /// <summary>Adds a rule that follows an observable of the property's validity.</summary>
+        public static ValidationHelper ValidationRule<TViewModel, TProperty>(this TViewModel viewModel,
+            Expression<Func<TViewModel, TProperty>> property, IObservable<bool> isValid, string message)
+            where TViewModel : IReactiveObject, IValidatableViewModel =>
+            Add(viewModel, new RuleComponent((property.Body as MemberExpression)?.Member.Name ?? string.Empty, isValid, _ => message));
+
+        /// <summary>Adds a rule on the whole view model.</summary>
+        public static ValidationHelper ValidationRule<TViewModel>(this TViewModel viewModel, IObservable<bool> isValid, string message)
+            where TViewModel : IReactiveObject, IValidatableViewModel =>
+            Add(viewModel, new RuleComponent(string.Empty, isValid, _ => message));
+
+        public static IObservable<bool> IsValid<TViewModel>(this TViewModel viewModel) where TViewModel : IValidatableViewModel =>
+            viewModel.ValidationContext.Valid;
+
+        private static ValidationHelper Add(IValidatableViewModel viewModel, IValidationComponent component)
+        {
+            viewModel.ValidationContext.Add(component);
+            return new ValidationHelper(component);
+        }
+    }
+}
