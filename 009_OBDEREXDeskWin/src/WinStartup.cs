@@ -10,7 +10,7 @@ using OBDEREX.Desk.Common;
 using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.Core;
 using OBDEREX.Desk.Core.Containers;
-using OBDEREX.Desk.Modules.BrivoTecModule;
+//waits using OBDEREX.Desk.Modules.BrivoTecModule;
 using OBDEREX.Desk.Win.WinImpl;
 using OBDEREX.Desk.Xwpf;
 using OsSystemApi.Win;

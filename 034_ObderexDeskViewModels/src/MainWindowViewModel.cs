@@ -19,7 +19,6 @@ using ReactiveUI;
 using ReactiveUI.SourceGenerators;
 using Splat;
 using Serilog;
-using ILogger = Serilog.ILogger;
 
 namespace OBDEREX.Desk.ViewModels;
 
@@ -120,7 +119,7 @@ public partial class MainWindowViewModel : ReactiveObject, IActivatableViewModel
                     return;
                 }
 
-                ZmienWidokCommand.Execute(x.Id);
+                ZmienWidokCommand.Execute(x.Id).Subscribe();
             })
             .DisposeWith(disposables);
 
@@ -206,7 +205,7 @@ public partial class MainWindowViewModel : ReactiveObject, IActivatableViewModel
             // absent, the node title is kept.
             if (item.Id == DeskMenuItemType.DeskHub)
             {
-                if(!SettingsContainer.GetSetting(SettingsKeys.OpisPinTab, out var opisPin)){
+                if(!SettingsContainer.GetSetting(SettingsKeys.OpisPinTab, out string opisPin)){
                     opisPin = item.Name;
                 }
 
@@ -260,7 +259,7 @@ public partial class MainWindowViewModel : ReactiveObject, IActivatableViewModel
                 menuItem.Locked = true;
             }
 
-            ZmienWidokCommand.Execute(c);
+            ZmienWidokCommand.Execute(c).Subscribe();
         }
         else
         {

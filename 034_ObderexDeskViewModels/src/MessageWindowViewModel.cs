@@ -5,11 +5,12 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Avalonia.Controls.Notifications;
+using Notification = Avalonia.Controls.Notifications.Notification;
 using Common.Providers;
 using Models.Enums;
 using Models.Reactive;
 using QUADARIO.Module.Common.Models;
-using QUADARIO.Module.Common.Models.Reactive;
+using OBDEREX.Desk.Models.Reactive;
 
 /// <summary>
 /// Older popup that shows each message as an Avalonia notification and hides the window once every

@@ -9,7 +9,7 @@ using Common.Providers;
 using Models.Enums;
 using Models.Reactive;
 using QUADARIO.Module.Common.Models;
-using QUADARIO.Module.Common.Models.Reactive;
+using OBDEREX.Desk.Models.Reactive;
 
 public partial class PowiadomieniaWindowViewModel : ReactiveObject, IActivatableViewModel {
     /// <summary>

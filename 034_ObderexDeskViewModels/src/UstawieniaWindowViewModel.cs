@@ -231,7 +231,7 @@ public partial class UstawieniaWindowViewModel : ActivatableAndRoutableViewModel
 
     private SettingViewModel? DetectSystemStringSetting(Tuple<SettingDescriptionAttribute, string> oneSetting, SettingViewModel? setting)
     {
-        if (oneSetting.Item1.Typ == "System.String" && SettingsContainer.GetSetting(oneSetting.Item2, out var result))
+        if (oneSetting.Item1.Typ == "System.String" && SettingsContainer.GetSetting(oneSetting.Item2, out string result))
         {
             var isLocked = SettingsContainer.IsLocked(oneSetting.Item2);
             // Multiselect strings become a choice list; plain strings are shown as free text.

@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reactive;
 using DynamicData;
 using QUADARIO.Module.Common.Base;
-using QUADARIO.Module.Common.Enums;
 using QUADARIO.Module.Common.Models;
 using OBDEREX.Desk.Common.Settings;
 using OBDEREX.Desk.Common.Providers;

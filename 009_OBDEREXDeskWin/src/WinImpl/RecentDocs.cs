@@ -131,7 +131,7 @@ public class RecentDocsLogDecorator: IRecentDocs
     {
         try
         {
-            await Task.CompletedTask;
+            await _recentDocs.AddFile(path);
         }
         catch (Exception e)
         {
@@ -143,7 +143,7 @@ public class RecentDocsLogDecorator: IRecentDocs
     {
         try
         {
-            await Task.CompletedTask;
+            await _recentDocs.ClearAll();
         }
         catch (Exception e)
         {
@@ -155,7 +155,7 @@ public class RecentDocsLogDecorator: IRecentDocs
     {
         try
         {
-            await Task.CompletedTask;
+            await _recentDocs.RemoveFile(path);
         }
         catch (Exception e)
         {

@@ -55,7 +55,6 @@ namespace OBDEREX.Desk.Core.Containers
             mutableResolver.RegisterConstant(new ReactiveUI.Avalonia.AutoDataTemplateBindingHook(),
                 typeof(IPropertyBindingHook));
             builder.RegisterInstance(resolver);
-            resolver.InitializeReactiveUI();
             var viewLocator = new ConventionalViewLocator();
             mutableResolver.RegisterLazySingleton(() => viewLocator, typeof(IViewLocator));
             AvaloniaStartupModule.Configure(builder);

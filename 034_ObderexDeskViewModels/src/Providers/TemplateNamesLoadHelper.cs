@@ -45,7 +45,7 @@ public static class TemplateNamesLoadHelper
     {
         // If the stored folder is unset or no longer exists, it is reset to the default template
         // path and that value is written back to the container.
-        if (!SettingsContainer.Instance.GetSetting(SettingsKeys.Szablon_PATH_LOCAL, out var szablonPath) || !Directory.Exists(szablonPath))
+        if (!SettingsContainer.Instance.GetSetting(SettingsKeys.Szablon_PATH_LOCAL, out string szablonPath) || !Directory.Exists(szablonPath))
         {
             szablonPath = RestoreSetting(SettingsKeys.Szablon_PATH_LOCAL, PathsProvider.Instance.PathToSzablony());
         }

@@ -3,6 +3,7 @@ namespace QUADARIO.Module.Common.Interfaces
     public enum WindowsNotificationType
     {
         Information,
+        Info = Information,
         Success,
         Warning,
         Error

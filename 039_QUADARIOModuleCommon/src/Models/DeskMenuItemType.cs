@@ -20,5 +20,13 @@ public enum DeskMenuItemType
     XML_PREVIEW,
     EDYTOR_SZABLONOW_New,
     EDYTOR_SZABLONOW,
-    EDYTOR_SZABLONOW_NEWONE
+    EDYTOR_SZABLONOW_NEWONE,
+    Pin = WYBOR_PIN,
+    Messages = POWIADOMIENIA,
+    Settings = USTAWIENIA_VIEW,
+    Logi = LOG_VIEW,
+    DeskEditor = EDYTOR_JEZYKOW,
+    KreatorEtykiet = EDYTOR_SZABLONOW,
+    DeskHub,
+    SYSTEM
 }

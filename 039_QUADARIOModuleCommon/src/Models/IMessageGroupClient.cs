@@ -10,7 +10,11 @@ namespace QUADARIO.Module.Common.Models;
 /// </summary>
 public interface IMessageGroupClient : IMessageClient
 {
+    void SendError(string message) => SendError(message, EzdSystemType.None);
+
     void SendError(string title, string message) => SendError(title, message, EzdSystemType.None);
+
+    Task SendErrorAsync(string message) => SendErrorAsync(message, EzdSystemType.None);
 
     Task SendErrorAsync(string title, string message) => SendErrorAsync(title, message, EzdSystemType.None);
 

@@ -1,0 +1,36 @@
+using Avalonia.Controls;
+using Avalonia.Controls.Notifications;
+using Avalonia.Markup.Xaml;
+using OBDEREX.Desk.ViewModels;
+using QUADARIO.Module.Common.Interfaces;
+using ReactiveUI;
+using ReactiveUI.Avalonia;
+
+namespace OBDEREX.Desk.Views.Windows;
+
+/// <summary>
+/// The main window: the menu of MainWindowViewModel and the router's current screen. Closing it
+/// hides it (the tray keeps the program); the application's shutdown closes it.
+/// </summary>
+public partial class MainWindow : ReactiveWindow<MainWindowViewModel>, IMainWindow
+{
+    public MainWindow()
+    {
+        AvaloniaXamlLoader.Load(this);
+        NotificationManager = this.FindControl<WindowNotificationManager>("Notifications");
+        this.WhenActivated(_ => { });
+    }
+
+    public WindowNotificationManager NotificationManager { get; }
+
+    protected override void OnClosing(WindowClosingEventArgs e)
+    {
+        if (e.CloseReason != WindowCloseReason.ApplicationShutdown)
+        {
+            e.Cancel = true;
+            Hide();
+        }
+
+        base.OnClosing(e);
+    }
+}
