@@ -17,9 +17,9 @@ internal static class ModulesContainer
         [
 //waits            typeof(global::OBDEREX.Desk.Modules.EzdGarvatra.Core.AvaloniaStartupModule),
 //waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.AvaloniaStartupModule),
-//waits            typeof(global::OBDEREX.Desk.Modules.MessageModule.AvaloniaStartupModule),
-//waits            typeof(global::OBDEREX.Desk.Modules.Persistence.AvaloniaStartupModule),
-//waits            typeof(global::OBDEREX.Desk.Modules.LogModule.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.MessageModule.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.Persistence.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.LogModule.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Xwpf.AvaloniaStartupModule),
 //waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.AvaloniaStartupModule),
 //waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Podpis.AvaloniaStartupModule),

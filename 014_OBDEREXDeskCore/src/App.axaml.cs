@@ -5,6 +5,7 @@ using Avalonia.Markup.Xaml;
 using OBDEREX.Desk.Abstraction.Interfaces;
 using OBDEREX.Desk.Core.Containers;
 using OBDEREX.Desk.ViewModels;
+using OBDEREX.Desk.Views.Windows;
 using QUADARIO.Module.Common.Base;
 using Splat;
 
@@ -30,6 +31,13 @@ public partial class App : AppBase<App>
         var applicationViewModel = Locator.Current.GetService<ApplicationViewModel>();
         DataContext = applicationViewModel;
         await applicationViewModel!.ShowUi.Execute();
+        var popup = Locator.Current.GetService<PowiadomieniaWindow>();
+        if (popup != null)
+        {
+            popup.ViewModel = Locator.Current.GetService<PowiadomieniaWindowViewModel>();
+            popup.Show();
+        }
+
         var arguments = Locator.Current.GetService<IArgumentsService>();
         await (arguments?.Args(ArgumentsContainer.StartupArguments) ?? Task.CompletedTask);
     }

@@ -9,7 +9,6 @@ using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateO
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateObjects.Bases;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.Helpers;
-using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.Items;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views;
 using System;
 using System.Collections.Generic;
@@ -18,11 +17,12 @@ using System.Reactive.Disposables;
 using System.Threading.Tasks;
 using QUADARIO.Module.Common.Base;
 using OBDEREX.Desk.Abstraction.Interfaces;
-using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO.Templates;
 using ReactiveUI;
 using Splat;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.MetaTags;
 using OBDEREX.Desk.ViewModels.Controls;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels;
 
 
 /// <summary>
@@ -43,8 +43,6 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
     private IAsyncTemplateReaderProvider TemplateReader => _templateReader ?? (_templateReader = Locator.Current.GetService<IAsyncTemplateReaderProvider>());
 
 
-    public string UrlPathSegment { get; }
-    public IScreen HostScreen { get; }
     public ObservableCollectionExtended<TabContainer> Tabs { get; set; } = new ObservableCollectionExtended<TabContainer>();
     private string _nazwaSzablonu;
     public string NazwaSzablonu
@@ -100,6 +98,7 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
         // Clearing first keeps repeated activations from stacking duplicate tabs.
         Tabs?.Clear();
         KreowanieSzablonu = new KreowanieSzablonuViewModel() { Com = Com };
+        KreowanieSzablonu.WybieraczPlikuViewModel.WczytajPlik = ReactiveCommand.Create(WczytajPlik);
         ProjektowanieSzablonu = new ProjektowanieSzablonuViewModel() { Com = Com };
 
 

@@ -8,7 +8,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis
     {
         public override void ConfigureAutofac(ContainerBuilder builder)
         {
-            // Registration happens only on Windows, so on any other OS the container gets no
+            // Signing is registered only on Windows, so on any other OS the container gets no
             // signing services from this module.
             if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
@@ -16,6 +16,12 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis
                 // password provider and certificate manager that the SB16 registrations rely on.
                 builder.Configure();
                 builder.ConfigureSb16();
+            }
+            else
+            {
+                // Sending a certificate from the user's store to the server needs no signing
+                // library, so it is offered on every OS.
+                builder.RegisterType<SystemStorageCertificatesManager>().As<OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.ComInterfaces.ICertificatesManager>();
             }
         }
     }

@@ -1,3 +1,4 @@
+using AutoMapper;
 using Autofac;
 using OBDEREX.Desk.Abstraction;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.Providers;
@@ -24,11 +25,14 @@ public class AvaloniaStartupModule : AvaloniaStartupModuleBase<AvaloniaStartupMo
         // This registers only the closed form for TemplateCreatorViewModel; other type arguments
         // are not registered.
         builder.RegisterType<TemplateIOProvider<TemplateCreatorViewModel>>().AsImplementedInterfaces();
+        builder.RegisterType<TemplateCreatorConverterProvider>().AsImplementedInterfaces();
         builder.RegisterType<GeneralTemplateValidator>().AsImplementedInterfaces();
         // One LanguagesProvider instance is shared for the container's lifetime, so every consumer
         // sees the same language list. The other registrations give a new instance on each
         // resolve.
         builder.RegisterType<LanguagesProvider>().AsImplementedInterfaces().SingleInstance();
         builder.RegisterType<LanguageInitializer>().AsImplementedInterfaces();
+        builder.Register(_ => new MapperConfiguration(cfg => cfg.AddProfile<LanguagesMappingProfile>()).CreateMapper())
+            .As<IMapper>().SingleInstance();
     }
 }

@@ -584,7 +584,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor
 
         private static void ZplQrCode(InputAggregateViewModel qRcodeZpl)
         {
-            SetupField(qRcodeZpl, "Kod QR", "Kod QR", ZplPrefix, ZplSuffix, "Kod QR ^BQa,b,c,d,e");
+            SetupField(qRcodeZpl, "Kod QR ^BQa,b,c,d,e", "Kod QR", ZplPrefix, ZplSuffix);
             qRcodeZpl
                 .Wspolrzedne()
                 .AddText("^BQ")

@@ -14,5 +14,6 @@ public class AvaloniaStartupModule : AvaloniaStartupModuleBase<AvaloniaStartupMo
         // by interface; SingleInstance gives one shared object for the container's lifetime.
         builder.RegisterType<ZipLogHelper>().AsImplementedInterfaces().SingleInstance();
         builder.RegisterType<ZipLogStarter>().AsImplementedInterfaces().SingleInstance();
+        builder.RegisterType<Excel>().AsImplementedInterfaces().SingleInstance();
     }
 }

@@ -7,7 +7,6 @@ using QUADARIO.CP.PrinterPreview.Abstraction;
 using QUADARIO.CP.PrinterPreview.Models;
 using QUADARIO.CP.PrinterPreview.Parsers;
 using QUADARIO.Module.Common.Models;
-using QUADARIO.Module.Common.ViewModels;
 using ReactiveUI;
 using Splat;
 using OBDEREX.Desk.Models.Enums;
@@ -22,7 +21,6 @@ using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Media;
 using SkiaSharp;
-using QUADARIO.Module.Common.Factories;
 using BinaryKits.Zpl.Label;
 using OBDEREX.Desk.Common.Settings;
 
@@ -115,7 +113,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 	    set => this.RaiseAndSetIfChanged(ref _progression, value);
     }
 
-    public bool IsLoading { get => _isLoading; set =>_isLoading = value ; }
+    public bool IsLoading { get => _isLoading; set => this.RaiseAndSetIfChanged(ref _isLoading, value); }
     private double ThreadProgression
     {
 	    get => _threadProgression;
@@ -219,8 +217,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 
 
 
-        // IsLoading follows Progression: true only strictly between 0 and 100. It raises no change
-        // notification, so bindings do not refresh from it.
+        // IsLoading follows Progression: true only strictly between 0 and 100.
         this.WhenAnyValue(x =>x.Progression)
             .Select(x => x is > 0 and < 100)
             .ObserveOn(RxApp.MainThreadScheduler)

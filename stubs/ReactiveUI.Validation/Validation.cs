@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
@@ -86,6 +87,13 @@ namespace ReactiveUI.Validation.Contexts
             _disposables.Add(component.ValidationStatusChange.Subscribe(_ => Update()));
         }
 
+        /// <summary>Drops a rule (its helper was disposed); the context is re-evaluated without it.</summary>
+        public void Remove(IValidationComponent component)
+        {
+            if (_components.Remove(component))
+                Update();
+        }
+
         private void Update()
         {
             _valid.OnNext(IsValid);
@@ -103,8 +111,13 @@ namespace ReactiveUI.Validation.Helpers
     public class ValidationHelper : ReactiveObject, IDisposable
     {
         private readonly IValidationComponent _component;
+        private readonly ValidationContext _context;
 
-        public ValidationHelper(IValidationComponent component) => _component = component;
+        public ValidationHelper(IValidationComponent component, ValidationContext context = null)
+        {
+            _component = component;
+            _context = context;
+        }
 
         public bool IsValid => _component.IsValid;
 
@@ -112,7 +125,11 @@ namespace ReactiveUI.Validation.Helpers
 
         public IObservable<bool> ValidationChanged => _component.ValidationStatusChange;
 
-        public void Dispose() => (_component as IDisposable)?.Dispose();
+        public void Dispose()
+        {
+            (_component as IDisposable)?.Dispose();
+            _context?.Remove(_component);
+        }
     }
 
     /// <summary>A view model base class that holds its own validation context.</summary>
@@ -159,7 +176,44 @@ namespace ReactiveUI.Validation.Extensions
         private static ValidationHelper Add(IValidatableViewModel viewModel, IValidationComponent component)
         {
             viewModel.ValidationContext.Add(component);
-            return new ValidationHelper(component);
+            return new ValidationHelper(component, viewModel.ValidationContext);
+        }
+    }
+
+    public static class ViewForExtensions
+    {
+        /// <summary>Shows the messages of the rules on one view-model property in a view property (empty while they hold).</summary>
+        public static IDisposable BindValidation<TView, TViewModel, TViewModelProperty, TViewProperty>(this TView view,
+            TViewModel viewModel, Expression<Func<TViewModel, TViewModelProperty>> viewModelProperty,
+            Expression<Func<TView, TViewProperty>> viewProperty)
+            where TView : class, IViewFor<TViewModel>
+            where TViewModel : class, IReactiveObject, IValidatableViewModel
+        {
+            var name = (viewModelProperty.Body as MemberExpression)?.Member.Name ?? string.Empty;
+            return Bind(view, viewModel, viewProperty, c => c.PropertyName == name);
+        }
+
+        /// <summary>Shows the messages of every rule of the view model in a view property.</summary>
+        public static IDisposable BindValidation<TView, TViewModel, TViewProperty>(this TView view,
+            TViewModel viewModel, Expression<Func<TView, TViewProperty>> viewProperty)
+            where TView : class, IViewFor<TViewModel>
+            where TViewModel : class, IReactiveObject, IValidatableViewModel =>
+            Bind(view, viewModel, viewProperty, _ => true);
+
+        private static IDisposable Bind<TView, TViewModel, TViewProperty>(TView view, TViewModel viewModel,
+            Expression<Func<TView, TViewProperty>> viewProperty, Func<IValidationComponent, bool> which)
+            where TView : class, IViewFor<TViewModel>
+            where TViewModel : class, IReactiveObject, IValidatableViewModel
+        {
+            if (viewModel is null)
+                return Disposable.Empty;
+            var context = viewModel.ValidationContext;
+            return context.Changed.Select(_ => Unit.Default).StartWith(Unit.Default)
+                .Select(_ => string.Join(" ", context.Validations.ToList().Where(c => which(c) && !c.IsValid).Select(c => c.Message)))
+                .DistinctUntilChanged()
+                .Select(text => (TViewProperty)(object)text)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .BindTo(view, viewProperty);
         }
     }
 }

@@ -51,9 +51,9 @@ namespace OBDEREX.Desk.Models.Enums
         Drukowanie,
         Podpisywanie,
         Info = Information,
-        Success,
-        Edit,
-        DiagnosticError,
-        DiagnosticWarning
+        Success = 11,
+        Edit = 12,
+        DiagnosticError = 13,
+        DiagnosticWarning = 14
     }
 }

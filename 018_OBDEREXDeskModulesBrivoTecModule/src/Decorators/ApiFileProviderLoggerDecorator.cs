@@ -79,7 +79,7 @@ public class ApiFileProviderLoggerDecorator : IApiFileProvider
     /// <summary>
     /// Same limit as the stream upload: an asynchronous failure is not logged here.
     /// </summary>
-    public Task<(ZadaniePobieraniaPlikuResponse response, Stream plik)> PobierzPlikAsync(
+    public Task<(ZadaniePobieraniaPlikuResponse, Stream)> PobierzPlikAsync(
         ZadaniePobieraniaPlikuRequest request, string url, string proxy)
     {
         // The whole request object is logged, including the token it was built from.

@@ -133,7 +133,7 @@ public class IceApiIntegrationLoggerDecorator : IIceApiIntegration
         }
     }
     
-    public Task<(ZadaniePobieraniaPlikuResponse? response, Stream plik)> PobraniePlikuZRepozytorumStrumieniemAsync(ZadaniePobieraniaPlikuRequest odczytPlikuRequest, string url,
+    public Task<(ZadaniePobieraniaPlikuResponse?, Stream)> PobraniePlikuZRepozytorumStrumieniemAsync(ZadaniePobieraniaPlikuRequest odczytPlikuRequest, string url,
         string? proxy = null)
     {
         try

@@ -17,6 +17,14 @@ internal class SystemWatcherManager : ISystemWatcherManager, IDisposable
 
     private readonly IFileSystemWatcherWorker _fileSystemWatcherWorker;
 
+    public SystemWatcherManager(ILogger logger, ITemporaryAndSystemFileDetector temporaryAndSystemFileDetector,
+        IFileSystemWatcherWorker fileSystemWatcherWorker)
+    {
+        _logger = logger ?? throw new ArgumentNullException(nameof(logger));
+        _temporaryAndSystemFileDetector = temporaryAndSystemFileDetector ?? throw new ArgumentNullException(nameof(temporaryAndSystemFileDetector));
+        _fileSystemWatcherWorker = fileSystemWatcherWorker ?? throw new ArgumentNullException(nameof(fileSystemWatcherWorker));
+    }
+
     private bool _isWatching;
     
     /// <summary>

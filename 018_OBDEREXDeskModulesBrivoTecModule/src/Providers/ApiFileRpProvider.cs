@@ -1,7 +1,5 @@
 using BRIVOTEC.Desktop.Common;
 using BRIVOTEC.Desktop.Common.Base;
-using OBDEREX.Desk.Common.Helpers;
-using OBDEREX.Desk.Common.Interfaces;
 using OBDEREX.Desk.Common.Settings;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.ComInterfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Extensions;
@@ -103,7 +101,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
             return await IceApiIntegration.ZapisPlikuStrumieniemAsync(request, file, argumentyUrl, argumentyProxy);
         }
 
-        public Task<(ZadaniePobieraniaPlikuResponse response, Stream stream)> PobierzPlikAsync(ZadaniePobieraniaPlikuRequest request, string url, string proxy)
+        public Task<(ZadaniePobieraniaPlikuResponse, Stream)> PobierzPlikAsync(ZadaniePobieraniaPlikuRequest request, string url, string proxy)
         {
             return IceApiIntegration.PobraniePlikuZRepozytorumStrumieniemAsync(request, url, proxy);
         }

@@ -40,7 +40,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
             {
                 // Asking for a new printer currently returns an empty string, so with no stored
                 // printer the result is empty and callers stop.
-                if (!SettingsContainer.Instance.GetSetting(SettingsKeys.DomyslnaDrukara, out var defaultPrinter) || string.IsNullOrEmpty(defaultPrinter))
+                if (!SettingsContainer.Instance.GetSetting(SettingsKeys.DomyslnaDrukara, out string defaultPrinter) || string.IsNullOrEmpty(defaultPrinter))
                 {
                     defaultPrinter = await RequestSelectNewPrinter();
                 }
@@ -233,9 +233,8 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
 
         private string GetSetting(string key, string alternativeValue = null)
         {
-            // With ||, a lookup that reports success returns its value even if that value is
-            // empty.
-            if (SettingsContainer.Instance.GetSetting(key, out var szabonSciezka) || !string.IsNullOrEmpty(szabonSciezka))
+            // A stored value is returned only when the lookup succeeds and the value is not empty.
+            if (SettingsContainer.Instance.GetSetting(key, out string szabonSciezka) && !string.IsNullOrEmpty(szabonSciezka))
             {
                 return szabonSciezka;
             }

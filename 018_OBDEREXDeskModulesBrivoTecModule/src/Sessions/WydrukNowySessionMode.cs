@@ -1,13 +1,8 @@
-using OBDEREX.Desk.Models.Common.Enums;
-using OBDEREX.Desk.Models.Common.Exceptions;
-using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Common.Enums;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.ComInterfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Interfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Providers;
-using OBDEREX.Desk.Modules.BrivoTecModule.Common.Services;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Session;
-using OBDEREX.Desk.Modules.BrivoTecModule.Common.Settings;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.IO;
 using QUADARIO.Module.Common.Models;
 using Serilog;

@@ -1,5 +1,4 @@
 #nullable disable
-using OBDEREX.Desk.Common.Helpers;
 using OBDEREX.Desk.Models.Enums;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Providers;
@@ -12,16 +11,13 @@ using System.Threading.Tasks;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.IO;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.ComInterfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Extensions;
-using OBDEREX.Desk.Common.Utils;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Interfaces;
-using OBDEREX.Desk.Watcher.Adapters;
 using System.Collections.Concurrent;
 using System;
 using System.Threading.Channels;
 using System.Dynamic;
 using BRIVOTEC.Desktop.Common.Models;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO;
-using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO.Tools;
 using OBDEREX.Desk.Common.Settings;
 using BRIVOTEC.Desktop.Common;
 

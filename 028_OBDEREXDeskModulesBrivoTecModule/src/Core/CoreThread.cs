@@ -3,7 +3,6 @@ using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.IO.Helpers;
 using OBDEREX.Desk.Models.Enums;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.ComInterfaces;
-using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Core;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Extensions;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Interfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models;
@@ -148,6 +147,19 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                     case TypOperacji.WycofanieFunkcjiEdycjiNaSerwerze:
                     case TypOperacji.Edytowanie_Metadanych_Szkicu_Dokumentu:
                     case TypOperacji.CertyfikatEzd:
+                    // Label printing sessions, keyed like the other sessions.
+                    case TypOperacji.WydrukEtykietRpwLegacy:
+                    case TypOperacji.WydrukRPW_Updated:
+                    case TypOperacji.WydrukEtykietKkLegacy:
+                    case TypOperacji.WydrukSkladDokumentu:
+                    case TypOperacji.WydrukSkladKartonu:
+                    case TypOperacji.WydrukRKWEtykieta:
+                    case TypOperacji.WydrukRKWKoperta:
+                    case TypOperacji.WydrukRKWZwrotka:
+                    case TypOperacji.WydrukRKWWkladka:
+                    case TypOperacji.WydrukR:
+                    case TypOperacji.WydrukRKWZwrotkaBlank:
+                    case TypOperacji.WydrukWEW:
                         await LifetimeScope.BeginLifetimeScope()?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji)
                             ?.Run(startArgs, CancellationToken.None);
                         break;
@@ -161,6 +173,11 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                 }
             }
             else
+            {
+                // The sessions get a cancellable token with the same 10-hour limit as on Windows:
+                // the edit session's watcher refuses a token that can never be cancelled.
+                using var cancellationTokenSource = new CancellationTokenSource();
+                cancellationTokenSource.CancelAfter(TimeSpan.FromHours(10));
                 switch (startArgs.RodzajOperacji)
                 {
                     case TypOperacji.Pobieranie:
@@ -169,13 +186,27 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                     case TypOperacji.Porownywanie:
                     case TypOperacji.Certyfikaty:
                     case TypOperacji.Opcje:
+                    // Signing and label printing go to their keyed sessions here as well.
+                    case TypOperacji.Podpisywanie:
+                    case TypOperacji.WydrukEtykietRpwLegacy:
+                    case TypOperacji.WydrukRPW_Updated:
+                    case TypOperacji.WydrukEtykietKkLegacy:
+                    case TypOperacji.WydrukSkladDokumentu:
+                    case TypOperacji.WydrukSkladKartonu:
+                    case TypOperacji.WydrukRKWEtykieta:
+                    case TypOperacji.WydrukRKWKoperta:
+                    case TypOperacji.WydrukRKWZwrotka:
+                    case TypOperacji.WydrukRKWWkladka:
+                    case TypOperacji.WydrukR:
+                    case TypOperacji.WydrukRKWZwrotkaBlank:
+                    case TypOperacji.WydrukWEW:
                         var edytujScope = LifetimeScope.BeginLifetimeScope();
                         _logger?.Information(OpisyLogow.CORE_THREAD_URUCHAMIANIE_WATKU_INFO_T,
                                        startArgs.FileMonitorIdInstancji,
                                        MaskedToken, startArgs.Url, startArgs.RodzajOperacji);
                         var ses = edytujScope?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji) ??
                                               throw new InvalidOperationException();
-                        await ses.Run(startArgs, CancellationToken.None); // Run the service
+                        await ses.Run(startArgs, cancellationTokenSource.Token); // Run the service
                         break;
                     default:
                         _logger.Error(OpisyLogow.CORE_THREAD_OPERACJA_BLAD, startArgs.FileMonitorIdInstancji,
@@ -185,6 +216,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                                 startArgs.RodzajOperacji), "");
                         break;
                 }
+            }
         }
 
         private async Task ZapiszCertyfikaty(ArgumentyStartuResponse startArgs)

@@ -22,7 +22,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core;
 
 [ExcludeFromCodeCoverage]
 [Obsolete("Zastąpione przez IceApiIntegrationHttpClient")]
-public class IceApiIntegration : IIceApiIntegration
+public abstract class IceApiIntegration : IIceApiIntegration
 {
     /// <summary>
     /// The timeout is read once per process in the static constructor. A later change to the
@@ -46,6 +46,7 @@ public class IceApiIntegration : IIceApiIntegration
         descriptionDictionary = new Dictionary<string, string>
         {
             { Endpointy.ICE_PLIK_POBIERZ, DaneAplikacji.ICE_PLIK_POBIERZ },
+            { Endpointy.ICE_PLIK_POBIERZ + "/true", DaneAplikacji.ICE_PLIK_POBIERZ },
             { Endpointy.ICE_KODY_WYDRUK, DaneAplikacji.ICE_KODY_WYDRUK },
             { Endpointy.ICE_PLIK_EDYTUJ, DaneAplikacji.ICE_PLIK_EDYTUJ },
             { Endpointy.ICE_PODPIS_DANE_HURTOWE, DaneAplikacji.ICE_PODPIS_DANE_HURTOWE },
@@ -137,7 +138,7 @@ public class IceApiIntegration : IIceApiIntegration
         {
             // The forced proxy from settings overrides the proxy argument only when forcing is on
             // and a non-empty URL is configured.
-            if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.FORCE_PROXY, out var forceProxy) && forceProxy && SettingsContainer.Instance.GetSetting(SettingsKeys.FORCE_PROXY_URL, out var forceProxyUrl) && !string.IsNullOrEmpty(forceProxyUrl))
+            if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.FORCE_PROXY, out var forceProxy) && forceProxy && SettingsContainer.Instance.GetSetting(SettingsKeys.FORCE_PROXY_URL, out string forceProxyUrl) && !string.IsNullOrEmpty(forceProxyUrl))
             {
                 proxy = forceProxyUrl;
                 _logger.Information("Setting proxy {Proxy}", proxy);
@@ -154,7 +155,7 @@ public class IceApiIntegration : IIceApiIntegration
 
             _logger.Information(OpisyLogow.ICE_INTEGRATION_WYSYLANIE_REQUEST_WYSYLKA, DaneAplikacji.ICE_PLIK_EDYTUJ, url);
 
-            response = await RestSharpHelper.GetResponse(request, _logger, proxy: proxy);
+            response = await RestSharpHelper.GetResponse(request, _logger, proxyUrl: proxy);
 
             _logger.Information(OpisyLogow.ICE_INTEGRATION_WYSYLANIE_REQUEST_RESPONSE_INFO, response.StatusCode, DaneAplikacji.ICE_PLIK_EDYTUJ);
 
@@ -202,7 +203,7 @@ public class IceApiIntegration : IIceApiIntegration
 
         try
         {
-            if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.FORCE_PROXY, out var forceProxy) && forceProxy && SettingsContainer.Instance.GetSetting(SettingsKeys.FORCE_PROXY_URL, out var forceProxyUrl) && !string.IsNullOrEmpty(forceProxyUrl))
+            if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.FORCE_PROXY, out var forceProxy) && forceProxy && SettingsContainer.Instance.GetSetting(SettingsKeys.FORCE_PROXY_URL, out string forceProxyUrl) && !string.IsNullOrEmpty(forceProxyUrl))
             {
                 proxy = forceProxyUrl;
                 _logger.Information("Setting proxy {Proxy}", proxy);
@@ -222,7 +223,7 @@ public class IceApiIntegration : IIceApiIntegration
 
             await EnritchRequestWithRxCx<ZapisPlikuRequest, HttpStatusCode>(zapisPlikuRequest, request);
 
-            response = await RestSharpHelper.GetResponse(request, _logger, proxy: proxy);
+            response = await RestSharpHelper.GetResponse(request, _logger, proxyUrl: proxy);
 
             _logger.Information(OpisyLogow.ICE_INTEGRATION_WYSYLANIE_REQUEST_RESPONSE_INFO, response.StatusCode, DaneAplikacji.ICE_PLIK_EDYTUJ);
 
@@ -250,6 +251,10 @@ public class IceApiIntegration : IIceApiIntegration
         }
     }
 
+    public abstract Task<HttpStatusCode> ZapisPlikuStrumieniemAsync(ZapisPlikuRequest zapisPlikuRequest, Stream plik, string url, string? proxy = null);
+
+    public abstract Task<(ZadaniePobieraniaPlikuResponse, Stream)> PobraniePlikuZRepozytorumStrumieniemAsync(ZadaniePobieraniaPlikuRequest odczytPlikuRequest, string url, string? proxy = null);
+
     private async Task<TResponse> GetResponse<TRequest, TResponse>(TRequest operationRequest, string url, string endpoint, string? proxy = null)
         where TRequest : RequestBase
     {
@@ -270,7 +275,7 @@ public class IceApiIntegration : IIceApiIntegration
 
             // When forcing is on and the URL setting is read, it replaces the caller's proxy even
             // if that URL is empty. The upload methods also require a non-empty URL.
-            if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.FORCE_PROXY, out var forceProxy) && forceProxy && SettingsContainer.Instance.GetSetting(SettingsKeys.FORCE_PROXY_URL, out var forceProxyUrl))
+            if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.FORCE_PROXY, out var forceProxy) && forceProxy && SettingsContainer.Instance.GetSetting(SettingsKeys.FORCE_PROXY_URL, out string forceProxyUrl))
             {
                 proxy = forceProxyUrl;
             }
@@ -288,7 +293,7 @@ public class IceApiIntegration : IIceApiIntegration
 
             _logger.Information(OpisyLogow.ICE_INTEGRATION_WYSYLANIE_REQUEST_WYSYLKA, requestDescription, url);
 
-            IRestResponse response = await RestSharpHelper.GetResponse(request, _logger, proxy: proxy);
+            IRestResponse response = await RestSharpHelper.GetResponse(request, _logger, proxyUrl: proxy);
 
             _logger.Information(OpisyLogow.ICE_INTEGRATION_WYSYLANIE_REQUEST_RESPONSE_INFO, response.StatusCode, requestDescription);
 
@@ -394,6 +399,7 @@ public class IceApiIntegration : IIceApiIntegration
         var x = Encoding.UTF8.GetBytes(operationRequest.Token);
 
         await stream.WriteAsync(x);
+        stream.Position = 0;
         var rtVal = await sha1.ComputeHashAsync(stream);
 
         StringBuilder sb = new();

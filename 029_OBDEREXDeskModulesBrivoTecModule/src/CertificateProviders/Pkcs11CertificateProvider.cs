@@ -100,9 +100,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.CertificateProviders
 			_logger.Verbose(Logs.GettingPkcs11SlotCount);
 			var slotCount = _certificateStorage.SlotsCount;
 			_logger.Verbose(Logs.Pkcs11SlotCount, slotCount);
-			// Range takes a start and a count, so Slot=2 with 3 slots probes 2, 3 and 4, and slots
-			// below the configured one are never tried.
-			var slots = Enumerable.Range(settings.Slot, slotCount);
+			// The configured slot is probed first, then the others in order, wrapping around, so
+			// Slot=2 with 3 slots probes 2, 0 and 1.
+			var slots = Enumerable.Range(0, slotCount).Select(i => (settings.Slot + i) % slotCount);
 			var logInAttempted = false;
 			foreach (int slot in slots)
 			{

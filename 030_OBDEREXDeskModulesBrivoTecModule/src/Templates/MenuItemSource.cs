@@ -22,9 +22,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Templates
         /// </summary>
         public ReactiveCommand<Unit, Unit> Command { get; set; } = ReactiveCommand.Create(() => { });
         /// <summary>
-        /// BlankOff is the default icon until Ico is set.
+        /// CheckboxBlankOff is the default icon until Ico is set.
         /// </summary>
-        public MaterialIconKind Ico { get; set; } = MaterialIconKind.BlankOff;
+        public MaterialIconKind Ico { get; set; } = MaterialIconKind.CheckboxBlankOff;
         public ViewModelActivator Activator { get; } = new ViewModelActivator();
 
         public MenuItemSource()

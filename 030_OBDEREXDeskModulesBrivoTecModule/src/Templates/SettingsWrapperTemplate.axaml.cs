@@ -1,6 +1,7 @@
 using System;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Templates;
 using Avalonia.Data;
@@ -17,7 +18,7 @@ using Material.Icons.Avalonia;
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Templates;
 #pragma warning disable AVP2021
 
-internal partial class SettingsWrapperTemplate : ContentControl
+public partial class SettingsWrapperTemplate : ContentControl
 {
     internal static Control BuildTemplate(SettingsWrapperTemplate control, INameScope scope)
     {
@@ -93,6 +94,20 @@ internal partial class SettingsWrapperTemplate : ContentControl
         grid.Children.Add(contentPresenter);
 
         return border;
+    }
+
+    /// <summary>
+    /// One menu entry of a MenuItemSource: its header, command and icon.
+    /// </summary>
+    private static Control BuildMenuItem(MenuItemSource item)
+    {
+        var menuItem = new MenuItem();
+        menuItem.Bind(HeaderedSelectingItemsControl.HeaderProperty, new Binding(nameof(MenuItemSource.Header)));
+        menuItem.Bind(MenuItem.CommandProperty, new Binding(nameof(MenuItemSource.Command)));
+        var icon = new MaterialIcon();
+        icon.Bind(MaterialIcon.KindProperty, new Binding(nameof(MenuItemSource.Ico)));
+        menuItem.Icon = icon;
+        return menuItem;
     }
 
     private static MaterialIcon CreateArrow(MaterialIconKind kind, int column, int row)

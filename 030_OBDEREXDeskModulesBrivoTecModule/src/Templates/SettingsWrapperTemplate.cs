@@ -6,7 +6,7 @@ using System.Collections.ObjectModel;
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Templates
 {
-    public class SettingsWrapperTemplate : ContentControl
+    public partial class SettingsWrapperTemplate : ContentControl
     {
         public static readonly StyledProperty<CornerRadius> CornerRadiusProperty = AvaloniaProperty.Register<SettingsWrapperTemplate, CornerRadius>(
             nameof(CornerRadius), CornerRadius.Parse("5"));

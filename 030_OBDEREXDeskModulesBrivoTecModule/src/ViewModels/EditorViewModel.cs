@@ -4,7 +4,7 @@ using System.Reactive;
 using Splat;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
-using OBDEREX.Desk.Modules.BrivoTecModule.Common.Models;
+using System.Reactive.Threading.Tasks;
 using DynamicData.Binding;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Providers;
 using QUADARIO.Module.Common.Base;
@@ -12,7 +12,6 @@ using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControl
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;
 using System.Linq;
 using OBDEREX.Desk.Common.Settings;
-using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Providers.CustomProviders;
 using System.Collections.Generic;
 using System;
 
@@ -52,6 +51,7 @@ public class EditorViewModel : ActivatableAndRoutableViewModelBase<EditorViewMod
     public ILanguageInitializer LanguageInit { get => _languageInit ?? (_languageInit = Locator.Current.GetService<ILanguageInitializer>()); set => _languageInit = value; }
     public ReactiveCommand<Unit, Unit> AddTabCommand { get; set; }
     public ReactiveCommand<Unit, Unit> SaveAll { get; set; }
+    public ReactiveCommand<TabViewModel, Unit> RemoveTabCommand { get; set; }
     #endregion
     
     /// <summary>
@@ -142,6 +142,8 @@ public class EditorViewModel : ActivatableAndRoutableViewModelBase<EditorViewMod
         var tabNameIsFilled = this.WhenAnyValue(x => x.TabName, tabName => !string.IsNullOrEmpty(tabName) && tabName.Length > 2);
         AddTabCommand = ReactiveCommand.Create(AddTab, tabNameIsFilled).DisposeWith(obj);
         SaveAll = ReactiveCommand.Create(SaveAllTabs).DisposeWith(obj);
+        // The close button of a tab header passes its tab.
+        RemoveTabCommand = ReactiveCommand.Create<TabViewModel>(tab => LanguagesTab.Remove(tab)).DisposeWith(obj);
         Logger.Verbose("LanguagesProvider := {Lpg}", LanguagesProvider != null ? "LanguagesProvider != null" : "LanguagesProvider == null");
     }
 

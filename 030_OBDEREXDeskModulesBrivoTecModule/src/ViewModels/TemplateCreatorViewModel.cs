@@ -17,8 +17,10 @@ using ReactiveUI;
 using Splat;
 using OBDEREX.Desk.Common.Settings.Attributes;
 using QUADARIO.Module.Common.Exceptions;
+using QUADARIO.Module.Common.Helpers;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.Abstractions.TemplateObjects;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.Abstractions.Validators;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.Abstractions.Providers;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Helpers;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Abstractions;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.PrinterLanguageEditorViewModels;
@@ -315,10 +317,12 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModel
 
         private async Task ReadTemplate()
         {
+            await this.Resolve<ITemplateIOProvider<TemplateCreatorViewModel>>().ReadTemplateAsync(this);
         }
 
         private async Task SaveTemplate()
         {
+            await this.Resolve<ITemplateIOProvider<TemplateCreatorViewModel>>().WriteTemplateAsync(this);
         }
 
         /// <summary>

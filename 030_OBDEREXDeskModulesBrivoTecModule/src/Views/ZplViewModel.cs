@@ -15,6 +15,7 @@ using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.Common.Settings;
 using ReactiveUI;
 using Serilog;
+using Splat;
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views;
 

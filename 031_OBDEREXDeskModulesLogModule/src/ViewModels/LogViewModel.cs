@@ -7,7 +7,6 @@ using ICSharpCode.SharpZipLib.Zip;
 
 using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.Common.Settings;
-using OBDEREX.Desk.Common.Statics;
 using OBDEREX.Desk.Models.Enums;
 using OBDEREX.Desk.Models.Reactive;
 using OBDEREX.Desk.Modules.LogModule.Views;
@@ -16,7 +15,6 @@ using OBDEREX.Desk.Modules.Persistence.Common;
 using QUADARIO.Module.Common;
 using QUADARIO.Module.Common.Base;
 using QUADARIO.Module.Common.Extensions;
-using QUADARIO.Module.Common.FileFinders;
 using QUADARIO.Module.Common.Helpers;
 using QUADARIO.Module.Common.Interfaces;
 using QUADARIO.Module.Common.Models;
@@ -79,17 +77,16 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
     protected override void HandleDeactivation()
     {
       base.HandleDeactivation();
-      // Clearing the state here means every activation starts with an empty list, no phrase and a
-      // fresh paginator.
+      // Clearing the state here means every activation starts with an empty list and no phrase;
+      // the paginator stays (it is fetched once, before activation) and is reset on activation.
       Source.Clear();
       _logs = null;
       SearchFraze = null;
-      Paginator = null;
     }
     protected override void HandleBeforeActivatedCommon()
     {
       EksportujCommand = ReactiveCommand.CreateFromTask(GenerateAndOpenExcel);
-      ZipCommand = ReactiveCommand.CreateFromTask<CancellationToken>(CreatLogZipFromLogDirectory);
+      ZipCommand = ReactiveCommand.CreateFromTask(CreatLogZipFromLogDirectory);
       // The paginator is fetched from the service locator each time before activation; activation
       // fails if none is registered.
       Paginator = Locator.Current.GetService<PaginatorModel>() ?? throw new Exception("No PaginatorViewMod");
@@ -186,9 +183,8 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
             messages = result ?? new List<LogMessage>();
           }
 
-          // The total is counted per system type only and takes no account of the phrase, so the
-          // page count covers all logs of that type.
-          if (Paginator != null) Paginator!.TotalItems = await repository.CountAsync(systemType);
+          // The total is counted with the same system type and phrase as the page.
+          if (Paginator != null) Paginator!.TotalItems = await repository.CountAsync(systemType, fraza);
         }
       }
       catch (Exception e)
@@ -207,6 +203,7 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
     private async Task CreatLogZipFromLogDirectory(CancellationToken token)
     {
       var x = new PackLogs();
+      x.DataContext = this;
       x.Topmost = true;
       x.Show();
     }
@@ -226,7 +223,7 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
           var path = PathsProvider.PathCombine(PathsProvider.Instance.AppConfigurationPath(), $"{DateTime.Now.ToShortDateString().Replace(".", "_")}{hash5}.xlsx");
 
           // The export contains only the logs shown on the current page, not every stored log.
-          excelWorker.Generuj(Logs.ToList().Select(x => new LogExporterModel(x)).ToList() ?? [], DocumentCreateType.WriteAndReadBeforeClose,
+          await excelWorker.Generuj(Logs.ToList().Select(x => new LogExporterModel(x)).ToList() ?? [], DocumentCreateType.XSSFExcel2007,
           path);
           StartProcess(path);
         });
@@ -321,6 +318,13 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
 
     private async Task GetLogs()
     {
+      var systemType = SearchAll ? EzdSystemType.All
+        : SearchEzdGarvatra ? EzdSystemType.EzdGarvatra
+        : SearchBrivoTec ? EzdSystemType.BrivoTecFm
+        : EzdSystemType.All;
+      var logs = await FilterSearch(systemType, SearchFraze ?? string.Empty);
+      Source.Clear();
+      Source.AddRange(logs);
     }
   }
 }

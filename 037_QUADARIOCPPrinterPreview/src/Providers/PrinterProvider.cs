@@ -30,7 +30,7 @@ namespace QUADARIO.CP.PrinterPreview.Providers
             int x = 0;
             // The client is rebuilt only when both settings exist. Otherwise it is cleared; a bad
             // IP or zero timeout leaves the previous client in place.
-            if (SettingsContainer.Instance.GetSetting(SettingsKeys.ZPL_PrinterIp, out var ip) &&
+            if (SettingsContainer.Instance.GetSetting(SettingsKeys.ZPL_PrinterIp, out string ip) &&
                 SettingsContainer.Instance.GetSettingInt(SettingsKeys.ZPL_PrinterTimeout, out x))
             {
                 var trimmedIp = ip.Trim();

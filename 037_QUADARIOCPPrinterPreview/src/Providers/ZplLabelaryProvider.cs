@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using QUADARIO.Module.Common.Models;
+using OBDEREX.Desk.Common.Settings;
 
 namespace QUADARIO.CP.PrinterPreview.Providers
 {
@@ -13,6 +14,22 @@ namespace QUADARIO.CP.PrinterPreview.Providers
     {
         private readonly IMessageGroupClient _messageGroupClient;
         private HttpClient Client { get; set; }
+
+        public ZplLabelaryProvider(IMessageGroupClient messageGroupClient)
+        {
+            _messageGroupClient = messageGroupClient ?? throw new ArgumentNullException(nameof(messageGroupClient));
+        }
+
+        /// <summary>
+        /// The service's address is taken from the labelary_FORCE_Url setting (its scheme, host and
+        /// port; the path is built per request).
+        /// </summary>
+        private HttpClient CreateClient()
+        {
+            SettingsContainer.Instance.GetSetting(SettingsKeys.labelary_FORCE_Url, out string url);
+            var address = new Uri(url);
+            return new HttpClient { BaseAddress = new Uri(address.GetLeftPart(UriPartial.Authority)) };
+        }
 
         public string Id => "Labelary";
         public int DisplayOrder { get; set; }
@@ -76,6 +93,7 @@ namespace QUADARIO.CP.PrinterPreview.Providers
             // For 8 dpmm and a 4x6 inch label this gives "/v1/printers/8dpmm/labels/4x6/0/". Index
             // 0 asks for the first label only.
             var endc = $"/v1/printers/{density.Dpmm}dpmm/labels/{widthAndHeight}/0/";
+            Client ??= CreateClient();
             var response =
                 await Client
                     .PostAsync(

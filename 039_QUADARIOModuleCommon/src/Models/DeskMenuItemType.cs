@@ -27,6 +27,6 @@ public enum DeskMenuItemType
     Logi = LOG_VIEW,
     DeskEditor = EDYTOR_JEZYKOW,
     KreatorEtykiet = EDYTOR_SZABLONOW,
-    DeskHub,
-    SYSTEM
+    DeskHub = 100,
+    SYSTEM = 101
 }

@@ -28,6 +28,8 @@ public interface IMessageGroupClient : IMessageClient
 
     Task SendInformationAsync(string title, string message) => SendInformationAsync(title, message, EzdSystemType.None);
 
+    void SendWarning(string message) => SendWarning(message, EzdSystemType.None);
+
     void SendWarning(string title, string message) => SendWarning(title, message, EzdSystemType.None);
 
     Task SendWarningAsync(string title, string message) => SendWarningAsync(title, message, EzdSystemType.None);

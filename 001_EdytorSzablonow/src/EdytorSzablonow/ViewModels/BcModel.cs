@@ -1,4 +1,5 @@
 using EdytorSzablonow.ViewModels.Components;
+using EdytorSzablonow.ViewModels.Interfaces;
 using EdytorSzablonow.ViewModels.PrintComponents;
 using OBDEREX.Desk.Models.Proste.WiazaniaJezykowe;
 using System.Collections.Generic;

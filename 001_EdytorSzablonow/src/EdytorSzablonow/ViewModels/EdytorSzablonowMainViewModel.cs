@@ -11,9 +11,8 @@ using System.Transactions;
 using Avalonia.Controls;
 using DynamicData;
 using DynamicData.Binding;
-using EdytorSzablonow.Common;
-using EdytorSzablonow.Common.Messages;
 using EdytorSzablonow.ViewModels.Components;
+using EdytorSzablonow.ViewModels.Interfaces;
 using EdytorSzablonow.ViewModels.Extensions;
 using EdytorSzablonow.ViewModels.Models;
 using EdytorSzablonow.ViewModels.PrintComponents;
@@ -546,9 +545,8 @@ namespace EdytorSzablonow.ViewModels
                 .Subscribe(x =>
                 {
                     var index = Elementy.IndexOf(x);
-                    // Moving the first element up gives a target index of -1, and moving the last
-                    // one down gives Count. ObservableCollection.Move throws
-                    // ArgumentOutOfRangeException in both cases.
+                    // The first element stays where it is.
+                    if (index <= 0) return;
                     Elementy.Move(Elementy.IndexOf(x), index - 1);
                     MessageClient?.SendInformation(
                         $"Przesunięto element {x?.Nazwa ?? string.Empty} {SelectedLanguage?.Nazwa ?? string.Empty} {SelectedSzablonZDysku?.NazwaSzablonu ?? string.Empty}",
@@ -569,6 +567,8 @@ namespace EdytorSzablonow.ViewModels
             MessageBus.Current.Listen<BarCodeViewModel>("DownBarCodeViewModel")
                 .Subscribe(x =>
                 {
+                    // The last element stays where it is.
+                    if (Elementy.IndexOf(x) < 0 || Elementy.IndexOf(x) >= Elementy.Count - 1) return;
                     Elementy.Move(Elementy.IndexOf(x), Elementy.IndexOf(x) + 1);
                     MessageClient?.SendInformation(
                         $"Przesunięto element {x?.Nazwa ?? string.Empty} {SelectedLanguage?.Nazwa ?? string.Empty} {SelectedSzablonZDysku?.NazwaSzablonu ?? string.Empty}",
@@ -624,10 +624,9 @@ namespace EdytorSzablonow.ViewModels
                 if (Directory.Exists(szablon_path))
                 {
                     var typ = WybranyTypSzablonu!.Key;
-                    // This uses an upper-cased language name, while the folder scan and
-                    // ReagujNaZmianeNazwyITypuSzablonu use it as is. That matters on
-                    // case-sensitive file systems.
-                    var fileName = $"{SelectedLanguage?.Nazwa.ToUpper()}@{typ}@{UpdatedSzablon.NazwaSzablonu}";
+                    // The language name is used as is, like the folder scan and
+                    // ReagujNaZmianeNazwyITypuSzablonu do.
+                    var fileName = $"{SelectedLanguage?.Nazwa}@{typ}@{UpdatedSzablon.NazwaSzablonu}";
                     var szablon = PathsProvider.PathCombine(szablon_path, fileName + Json);
                     var raw = PathsProvider.PathCombine(szablon_path, fileName + Txt);
                     // Existing paths are kept for templates already saved to disk. New or unsaved
@@ -774,9 +773,8 @@ namespace EdytorSzablonow.ViewModels
             UsunNiezapisaneSzablonyZListy();
             Elementy.Clear();
             Code = string.Empty;
-            // This counts every template in the list, not only the ones whose name starts with
-            // "Nowy Szablon", because Select maps each entry to a bool and Count counts them all.
-            var ilosc = SzablonyNaDysku?.Select(x => x.NazwaSzablonu?.Trim()?.StartsWith("Nowy Szablon")).Count() ?? 0;
+            // Counts the templates whose name starts with "Nowy Szablon".
+            var ilosc = SzablonyNaDysku?.Count(x => x.NazwaSzablonu?.Trim()?.StartsWith("Nowy Szablon") == true) ?? 0;
             var name = $"Nowy Szablon {SelectedLanguage!.Nazwa} {ilosc + 1}";
             var nowySzablonZDysku = new SzablonZDysku
             {
@@ -883,13 +881,12 @@ namespace EdytorSzablonow.ViewModels
 
         private void TypSzablonuOrazValidation(CompositeDisposable obj)
         {
-            // The rule returns true when TypySzablonow is empty or null, which is the opposite of
-            // what its message describes.
-            ValidationRule(viewModel => viewModel.TypySzablonow,
-                    typ => typ is null || typ.Count <= 0,
+            // Follows the list's Count, so the rule is checked again once the types are loaded.
+            this.ValidationRule(viewModel => viewModel.TypySzablonow,
+                    this.WhenAnyValue(viewModel => viewModel.TypySzablonow.Count).Select(count => count > 0),
                     "Brak typów szablonów. ")
                 .DisposeWith(obj);
-            ValidationRule(viewModel => viewModel.WybranyTypSzablonu,
+            this.ValidationRule(viewModel => viewModel.WybranyTypSzablonu,
                     typ => typ is not null,
                     "Nie wybrano typu szablonu. ")
                 .DisposeWith(obj);
@@ -916,24 +913,24 @@ namespace EdytorSzablonow.ViewModels
 
         private void NazwaSzablonuValidation(CompositeDisposable obj)
         {
-            ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
+            this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     szablon => !string.IsNullOrWhiteSpace(szablon),
                     "Szablon musi posiadać nazwę i musi zostać wybrany. ")
                 .DisposeWith(obj);
-            ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
+            this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     szablon => string.IsNullOrEmpty(szablon) || szablon.Trim().Split(" ").Length >= 2,
                     "Nazwa musi posiadać minimum dwa słowa")
                 .DisposeWith(obj);
-            ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
+            this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     szablon =>
                         string.IsNullOrEmpty(szablon) || szablon!.StartsWith(" ") is false && szablon.EndsWith(" ") is false,
                     "Nazwa szablonu nie może zaczynać się ani kończyć spacją. ")
                 .DisposeWith(obj); //nie moze zaczac sie i nie moze sie konczyc spacja,
-            ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
+            this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     TemplateNameValidationHelper.AreAllCharactersValid,
                     TemplateNameValidationHelper.AreAllCharactersValidMessage)
                 .DisposeWith(obj);
-            ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
+            this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     szablon =>
                         (string.IsNullOrEmpty(szablon) || szablon.Length <= MaksymalnaLiczbaZnakow),
                     "Nazwa nie może być dłuższa niż 100 znaków. ")
@@ -942,11 +939,11 @@ namespace EdytorSzablonow.ViewModels
 
         private void ObslugaSciezkiDoSzablonow(CompositeDisposable obj)
         {
-            ValidationRule(viewModel => viewModel.Sciezka,
+            this.ValidationRule(viewModel => viewModel.Sciezka,
                     s => !string.IsNullOrEmpty(s),
                     "Ścieżka do lokalnych szablonów powinna zostać ustawiona")
                 .DisposeWith(obj);
-            ValidationRule(viewModel => viewModel.Sciezka,
+            this.ValidationRule(viewModel => viewModel.Sciezka,
                     s => !string.IsNullOrEmpty(s) && Directory.Exists(s),
                     "Ścieżka do lokalnych szablonów powinna zostać ustawiona i powinna istnieć.")
                 .DisposeWith(obj);

@@ -7,7 +7,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Extensions;
 [ExcludeFromCodeCoverage]
 public static class WatchedFileDataExtensions
 {
-    private static readonly ILogger _logger = LoggerProvider.Instance.ForContext(nameof(WatchedFileDataExtensions));
+    private static readonly ILogger _logger = LoggerProvider.Instance.ForContext("SourceContext", nameof(WatchedFileDataExtensions));
 
     /// <summary>
     /// Reads a watched file through a temporary copy so the original stays open to its writer.

@@ -86,7 +86,8 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
 
         /// <summary>
         /// Sets the base URL on the shared client as a side effect. The request itself does not
-        /// carry the API location.
+        /// carry the API location. A resource with a port placeholder (the Endpointy values,
+        /// "http://localhost:{0}/...") gets the port of the API location.
         /// </summary>
         public static IRestRequest CreateRequest(string apiLocation, string resource, Method method = Method.GET, int timeout = 12000, params Parameter[] parameters)
         {
@@ -94,7 +95,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
                 .CreateClient(apiLocation);
 
             return new RestRequest()
-                .SetResource(resource)
+                .SetResource(string.Format(resource, new Uri(apiLocation).Port))
                 .SetMethod(method)
                 .SetTimeout(timeout)
                 .AddParameters(parameters);

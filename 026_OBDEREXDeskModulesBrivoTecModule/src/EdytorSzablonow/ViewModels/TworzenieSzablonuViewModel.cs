@@ -1,11 +1,8 @@
 using Avalonia.Controls;
 using Avalonia.Platform.Storage;
-using ExceptionMapping;
-using OBDEREX.Desk.Abstraction.Enums;
 using QUADARIO.Module.Common.Base;
 using OBDEREX.Desk.Abstraction.Interfaces;
 using OBDEREX.Desk.Common.Settings;
-using OBDEREX.Desk.Common.Settings.Models;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.IO;
 using QUADARIO.Module.Common.Models;
 using Newtonsoft.Json;
@@ -19,7 +16,6 @@ using System.Reactive;
 using OBDEREX.Desk.Models.Enums;
 using DynamicData;
 using DynamicData.Binding;
-using OBDEREX.Desk.Common.Logging.Abstractions.Extensions;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions;
 using ReactiveUI.Validation.Extensions;
 using System.Reactive.Disposables;
@@ -30,9 +26,6 @@ using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.Extensions;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
-using OBDEREX.Desk.Common.Logging.Abstractions.Models;
-using OBDEREX.Desk.Models.Models.EDoreczenia.SzablonyEzd.Metatag;
-using OBDEREX.Desk.Models.Models.EDoreczenia.SzablonyEzd.Metatag.Etykieta;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.Metatags;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.Helpers;
 
@@ -145,7 +138,7 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
             // fetch.
             DostepneTypSzablonow.AddRange(x);
             TypySzablonyObecne = true;
-        },error: TypySzablonowOnError).DisposeWith(obj);
+        },onError: TypySzablonowOnError).DisposeWith(obj);
     }
 
     /// <summary>
@@ -163,7 +156,7 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
             .Subscribe(szablon =>
         {
             Com.WybranyTypSzablonu = szablon;
-        },error: DomyslnyTypSzablonuOnError).DisposeWith(obj);
+        },onError: DomyslnyTypSzablonuOnError).DisposeWith(obj);
     }
 
     /// <summary>

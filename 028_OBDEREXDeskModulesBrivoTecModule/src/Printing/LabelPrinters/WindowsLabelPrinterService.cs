@@ -72,8 +72,9 @@ public partial class WindowsLabelPrinterService : ILabelPrinterService
 
       // Everything up to and including the first "?>" is removed, so the XML declaration is not
       // passed to the deserializer. For example, "<?xml version=\"1.0\"?><Label/>" becomes
-      // "<Label/>".
-      var spec = XMLSerializerHelper<TLabelSpecification>.TryDeserializeModelFromText(xmlData[(xmlData.IndexOf("?>", StringComparison.Ordinal) + 2)..]);
+      // "<Label/>"; XML without a declaration is passed whole.
+      var declarationEnd = xmlData.IndexOf("?>", StringComparison.Ordinal);
+      var spec = XMLSerializerHelper<TLabelSpecification>.TryDeserializeModelFromText(declarationEnd < 0 ? xmlData : xmlData[(declarationEnd + 2)..]);
 
       Logger?.Verbose(OpisyLogow.PRINTER_SERVICE_PRINT_TRANSLACJA_KONIEC, xmlData);
 

@@ -1,6 +1,7 @@
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Platform.Storage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,9 +11,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomCon
 
 public static class FileDialogHelper
 {
-    private static List<FileDialogFilter> filter = new List<FileDialogFilter>
+    private static List<FilePickerFileType> filter = new List<FilePickerFileType>
     {
-        new FileDialogFilter {Extensions = new() {"xml"}, Name = "Dane szablonu etykiety XML"}
+        new FilePickerFileType("Dane szablonu etykiety XML") {Patterns = new[] {"*.xml"}}
     };
 
     private static string Read = "Odczytywanie szablonu etykiety";
@@ -21,32 +22,30 @@ public static class FileDialogHelper
     public static async Task<string> CreateOpenTemplateWindow()
     {
         // The filter only offers XML. Both dialogs open on the user's Desktop folder.
-        var result = CallDialogInternal<OpenFileDialog>(Read);
-        result.AllowMultiple = false;
+        var storage = GetWindow().StorageProvider;
+        var result = await storage.OpenFilePickerAsync(new FilePickerOpenOptions
+        {
+            Title = Read, FileTypeFilter = filter, AllowMultiple = false,
+            SuggestedStartLocation = await storage.TryGetWellKnownFolderAsync(WellKnownFolder.Desktop)
+        });
 
         // Resolves to null when the dialog is cancelled, because there is no first item.
-        return (await result.ShowAsync(GetWindow())).FirstOrDefault();
+        return result.FirstOrDefault()?.TryGetLocalPath();
     }
 
     public static async Task<string> CreateSaveTemplateWindow()
     {
-        var result = CallDialogInternal<SaveFileDialog>(Write);
-        // Added to a typed file name that has no extension.
-        result.DefaultExtension = "xml";
+        var storage = GetWindow().StorageProvider;
+        // DefaultExtension is added to a typed file name that has no extension.
+        var result = await storage.SaveFilePickerAsync(new FilePickerSaveOptions
+        {
+            Title = Write, FileTypeChoices = filter, DefaultExtension = "xml",
+            SuggestedStartLocation = await storage.TryGetWellKnownFolderAsync(WellKnownFolder.Desktop)
+        });
 
-        return await result.ShowAsync(GetWindow());
+        return result?.TryGetLocalPath();
     }
 
-
-    private static TFileDialog CallDialogInternal<TFileDialog>(string title) where TFileDialog : FileDialog, new()
-    {
-        var fileDialog = new TFileDialog();
-        fileDialog.Title = title;
-        // Both dialog types share the same filter list instance.
-        fileDialog.Filters = filter;
-        fileDialog.Directory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-        return fileDialog;
-    }
 
     private static Window GetWindow()
     {

@@ -55,13 +55,13 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
     [IgnoreDataMember]
     public ReactiveCommand<TabViewModel, Unit> AddPanel { get; set; }
 
+    /// <summary>
+    /// The elements and AddPanel are kept: the tab's view unloads whenever another tab is chosen,
+    /// and AddPanel is created only once, in HandleBeforeActivatedCommon.
+    /// </summary>
     protected override void HandleDeactivation()
     {
         base.HandleDeactivation();
-        this.SourceOfControls?.Clear();
-        // AddPanel is created in HandleBeforeActivatedCommon, so it must be rebuilt on the next
-        // activation.
-        this.AddPanel.Dispose();
     }
 
     protected override void HandleBeforeActivatedCommon()

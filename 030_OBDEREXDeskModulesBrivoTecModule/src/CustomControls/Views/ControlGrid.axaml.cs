@@ -10,10 +10,7 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Platform;
 using ReactiveUI.Avalonia;
 using DynamicData.Binding;
-using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Models.ControlModels;
-using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Models.Debugging;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels;
-using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Events.EventBussines;
 using ReactiveUI;
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Views;

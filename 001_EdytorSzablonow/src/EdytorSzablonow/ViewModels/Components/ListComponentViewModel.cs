@@ -25,7 +25,6 @@ using ReactiveUI.Validation.Extensions;
 using ReactiveUI.Validation.Helpers;
 using System.ComponentModel;
 using DynamicData.Binding;
-using OBDEREX.Desk.Common.Parameters;
 using OBDEREX.Desk.Models.Enums;
 using OBDEREX.Desk.Models.Proste.WiazaniaJezykowe;
 using ReactiveUI;
@@ -37,7 +36,6 @@ using ReactiveUI.Validation.Helpers;
 using Serilog;
 using Splat;
 using EdytorSzablonow.ViewModels.Models;
-using EdytorSzablonow.Common.Helpers;
 
 namespace EdytorSzablonow.ViewModels.Components;
 

@@ -11,7 +11,6 @@ using EdytorSzablonow.ViewModels.Interfaces;
 using OBDEREX.Desk.Common.Providers;
 using Avalonia.Controls;
 using DynamicData.Binding;
-using OBDEREX.Desk.Common.Parameters;
 using OBDEREX.Desk.Models.Enums;
 using OBDEREX.Desk.Models.Proste.WiazaniaJezykowe;
 using ReactiveUI;
@@ -23,7 +22,6 @@ using ReactiveUI.Validation.Helpers;
 using Serilog;
 using Splat;
 using EdytorSzablonow.ViewModels.Models;
-using EdytorSzablonow.Common.Helpers;
 
 namespace EdytorSzablonow.ViewModels.Components;
 

@@ -1,5 +1,4 @@
 using DynamicData.Binding;
-using OBDEREX.Desk.Common.Invite.GridInterfaces;
 using OBDEREX.Desk.Models.Proste.WiazaniaJezykowe;
 using ReactiveUI;
 using ReactiveUI.SourceGenerators;

@@ -31,17 +31,6 @@ public class TemplateBuilder
 }
 
 /// <summary>
-/// Kontekst w którym buduje sie szablon.
-/// </summary>
-public enum TemplateBuilderContext
-{
-    /// <summary>
-    /// Odpowiedx na zapytania.
-    /// </summary>
-    Global,
-}
-
-/// <summary>
 /// Szablon.
 /// </summary>
 public class Template

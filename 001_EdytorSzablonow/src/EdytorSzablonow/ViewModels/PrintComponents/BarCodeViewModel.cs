@@ -2,6 +2,7 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Runtime.Serialization;
 using EdytorSzablonow.ViewModels.Components;
+using EdytorSzablonow.ViewModels.Interfaces;
 using EdytorSzablonow.ViewModels.PrintComponents.Base;
 using OBDEREX.Desk.Models.Proste.WiazaniaJezykowe;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;

@@ -30,7 +30,7 @@ public class SzablonLogic
         }
 
         SciezkaDoKataloguZSzablonami = path;
-        if (Directory.Exists(SciezkaDoKataloguZSzablonami))
+        if (!Directory.Exists(SciezkaDoKataloguZSzablonami))
         {
             throw new Exception("Brak katalogu z szablonami");
         }

@@ -13,6 +13,13 @@ public class ZapisPlikuRequest : RequestBase
     {
     }
 
+    /// <summary>
+    /// Request of a streamed upload: the content travels separately, not in File.
+    /// </summary>
+    public ZapisPlikuRequest(string token) : base(token)
+    {
+    }
+
     public ZapisPlikuRequest(string token, string file) : base(token)
     {
         File = file;

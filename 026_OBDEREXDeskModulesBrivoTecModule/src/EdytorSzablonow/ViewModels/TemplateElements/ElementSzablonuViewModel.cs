@@ -10,7 +10,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.Templat
 /// element kind.
 /// </summary>
 public abstract class ElementSzablonuViewModel<TTemplateObjectViewModel> : ActivatableViewModelBase<TTemplateObjectViewModel>,
-    IPrintTemplateObject
+    IPrintTemplateObject, OBDEREX.Desk.Abstraction.Interfaces.IListElement
     where TTemplateObjectViewModel : class, IPrintTemplateObject
 {
     protected int startPositionX;

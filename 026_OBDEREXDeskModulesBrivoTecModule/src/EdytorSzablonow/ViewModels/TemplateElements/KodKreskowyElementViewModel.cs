@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Reactive;
 using DynamicData.Binding;
-using OBDEREX.Desk.Common.Logging.Abstractions.Extensions;
-using OBDEREX.Desk.Common.Logging.Abstractions.Traces;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateObjects;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Consts;
 using QUADARIO.Module.Common.Base;

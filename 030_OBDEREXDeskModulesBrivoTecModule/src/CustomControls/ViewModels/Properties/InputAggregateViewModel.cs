@@ -14,6 +14,7 @@ using DynamicData.Binding;
 using DynamicData;
 using Material.Icons;
 using OBDEREX.Desk.Models.Enums;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Consts;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Interfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Statics;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views;
@@ -98,7 +99,16 @@ public class InputAggregateViewModel : ActivatableViewModelBase<InputAggregateVi
     [DataMember] 
     public ObservableCollectionExtended<IInput> SourceOfTypes { get; set; }= null!;
     
-    public ObservableCollectionExtended<SelectedFieldType> FiledTypes { get; set; } = null!;
+    public ObservableCollectionExtended<SelectedFieldType> FiledTypes { get; set; } =
+    [
+        new() { Nazwa = FieldTypes.BarCode, Icon = MaterialIconKind.BarcodeScan },
+        new() { Nazwa = FieldTypes.QrCode, Icon = MaterialIconKind.BarcodeScan },
+        new() { Nazwa = FieldTypes.Line, Icon = MaterialIconKind.ApplicationBraces },
+        new() { Nazwa = FieldTypes.Rectangle, Icon = MaterialIconKind.ApplicationBraces },
+        new() { Nazwa = FieldTypes.TextField, Icon = MaterialIconKind.FormatFont },
+        new() { Nazwa = FieldTypes.ZplFont, Icon = MaterialIconKind.FormatFont },
+        new() { Nazwa = FieldTypes.Coordinates, Icon = MaterialIconKind.ApplicationBraces },
+    ];
     
     [DataMember]
     public SelectedFieldType SelectedFieldType
@@ -133,15 +143,12 @@ public class InputAggregateViewModel : ActivatableViewModelBase<InputAggregateVi
     }
 
     /// <summary>
-    /// The collections are cleared rather than dropped, and activation reuses them through the ??=
-    /// above.
+    /// The parts and field types are kept: the element's view unloads whenever another tab is
+    /// chosen, and the next activation works on the same element.
     /// </summary>
     protected override void HandleDeactivation()
     {
         base.HandleDeactivation();
-        SourceOfTypes?.Clear();
-        FiledTypes?.Clear();
-        SelectedFieldType = null!;
     }
 
     protected override void HandleBeforeActivatedCommon()

@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Text.Json.Serialization;
 using DynamicData.Binding;
-using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Data;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Interfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Statics;
 using QUADARIO.Module.Common.Base;

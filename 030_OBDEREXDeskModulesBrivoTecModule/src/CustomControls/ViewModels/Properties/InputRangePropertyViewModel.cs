@@ -27,9 +27,9 @@ public class InputRangePropertyViewModel: ActivatableViewModelBase<InputRangePro
 
     private string _description;
 
-    private bool _IsInLanguageMode;
+    private bool _IsInLanguageMode = true;
     
-    public DynamicData.Binding.ObservableCollectionExtended<int> SourceOfValues { get; set; }
+    public DynamicData.Binding.ObservableCollectionExtended<int> SourceOfValues { get; set; } = new();
    
     public int Start
     {
@@ -165,8 +165,7 @@ public class InputRangePropertyViewModel: ActivatableViewModelBase<InputRangePro
     {
         var clone =  this.MemberwiseClone() as InputRangePropertyViewModel;
 
-        // The clone gets its own copy of the values; a null SourceOfValues would make this
-        // constructor throw.
+        // The clone gets its own copy of the values.
         clone.SourceOfValues = new DynamicData.Binding.ObservableCollectionExtended<int>(SourceOfValues);
 
         return clone;

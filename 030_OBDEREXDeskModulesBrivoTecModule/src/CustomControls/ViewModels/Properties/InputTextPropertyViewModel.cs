@@ -1,4 +1,3 @@
-using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Data;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Interfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Statics;
 using QUADARIO.Module.Common.Base;
@@ -8,7 +7,6 @@ using System.Reactive;
 using System.Runtime.Serialization;
 using System.Text.Json.Serialization;
 using DynamicData.Binding;
-using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Models.Doctypes.Views;
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties
 {

@@ -36,7 +36,11 @@ public partial class InputRangeProperty : ReactiveUserControl<InputRangeProperty
     /// </summary>
     private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
     {
-        
+        // The view model builds its value list and ClearStartAndStop on its own activation, after
+        // the template's bindings read them; announcing them again lets the list show the value
+        // and the clear button get its command.
+        ViewModel?.RaisePropertyChanged(nameof(InputRangePropertyViewModel.Value));
+        ViewModel?.RaisePropertyChanged(nameof(InputRangePropertyViewModel.ClearStartAndStop));
     }
 
     // Private Methods (1) 

@@ -4,7 +4,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using ReactiveUI.Avalonia;
-using QUADARIO.Module.Common.ModelViews;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;
 using ReactiveUI;
 
@@ -22,5 +21,9 @@ public partial class InputSelectProperty : ReactiveUserControl<InputSelectProper
 
     private void HandleActivation(CompositeDisposable obj)
     {
+        // The view model creates these commands on its own activation, after the template's
+        // bindings read them; announcing them again gives the buttons their commands.
+        ViewModel?.RaisePropertyChanged(nameof(InputSelectPropertyViewModel.AddValue));
+        ViewModel?.RaisePropertyChanged(nameof(InputSelectPropertyViewModel.DeleteSelectedValue));
     }
 }

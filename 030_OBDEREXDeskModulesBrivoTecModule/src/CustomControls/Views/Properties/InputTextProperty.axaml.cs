@@ -3,7 +3,6 @@ using System.Reactive.Disposables;
 using Avalonia;
 using Avalonia.Controls.ApplicationLifetimes;
 using ReactiveUI.Avalonia;
-using QUADARIO.Module.Common.ModelViews;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;
 using ReactiveUI;
 

@@ -29,7 +29,7 @@ namespace QUADARIO.CP.CodeEditor
                 ViewModel = new CodeEditorViewModel();
             RegistryMainOptions = new GramarRegistryProvider(new RegistryOptions(ThemeName.Dark));
 
-            TextMateInstallation = TextEditor.InstallTextMate(RegistryMainOptions,addLanguageParser:true);
+            TextMateInstallation = TextEditor.InstallTextMate(RegistryMainOptions);
 
             // C# is the starting grammar, found through the ".cs" extension.
             TextMateInstallation.SetGrammar(
@@ -162,7 +162,7 @@ namespace QUADARIO.CP.CodeEditor
             });
 
             this.Bind(ViewModel, x => x.Code, x => x.TextEditor.Text).DisposeWith(obj);
-            this.OneWayBind(ViewModel, x => x.Active, x => x.TextEditor.IsReadOnly).DisposeWith(obj);
+            this.OneWayBind(ViewModel, x => x.Active, x => x.TextEditor.IsReadOnly, active => !active).DisposeWith(obj);
             this.OneWayBind(ViewModel, x => x.ListOfThems, x => x.ListOfThemes.ItemsSource).DisposeWith(obj);
             this.Bind(ViewModel, x => x.SelectedTheme, x => x.ListOfThemes.SelectedItem).DisposeWith(obj);
             this.Bind(ViewModel, x => x.LanguageType, x => x.LanguageType.Text).DisposeWith(obj);

@@ -20,7 +20,7 @@ namespace BRIVOTEC.Desktop.Common.Extensions
         /// only when the result is enumerated.
         /// </summary>
         public static IEnumerable<string> PobierzNumeryRPWZSpecyfikacjiEtykiet<TSpecification>(
-            IEnumerable<string> xmlSpecifications) where TSpecification : class, ILabelSpecification
+            this IEnumerable<string> xmlSpecifications) where TSpecification : class, ILabelSpecification
         {
             IEnumerable<TSpecification> specifications = xmlSpecifications.Select(x => XMLSerializerHelper<TSpecification>.DeserializeModelFromText(x));
             // The type test works on the generic argument: a Select result typed as

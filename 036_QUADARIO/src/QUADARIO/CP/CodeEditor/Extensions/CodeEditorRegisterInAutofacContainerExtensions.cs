@@ -5,9 +5,11 @@ namespace QUADARIO.CP.CodeEditor.Extensions;
 public static class CodeEditorRegisterInAutofacContainerExtensions
 {
     /// <summary>
-    /// Registers nothing; calling it leaves the builder unchanged.
+    /// Registers the code editor's view model; its IZplEplParser comes from the preview part
+    /// (037 ZplEplParser), registered by the module that hosts both.
     /// </summary>
     public static void RegisterCodeEditorInAutofacContainer(this ContainerBuilder builder)
     {
+        builder.RegisterType<CodeEditorViewModel>().AsSelf();
     }
 }

@@ -38,7 +38,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core
             if (ostatniStan == Enums.SyncState.WYBOR_PIN)
             {
                 MessageBus.Current.SendMessage("ShowUi", "appcommand");
-                MessageBus.Current.SendMessage(DeskMenuItemType.SYSTEM, "state");
+                MessageBus.Current.SendMessage(DeskMenuItemType.WYBOR_PIN, "state");
                 await MessageGroupClient.SendInformationAsync($"EZD GARVATRA MODULE", $"Proszę podać pin", OBDEREX.Desk.Models.Enums.EzdSystemType.GARVATRA);
                 // The loop ends when a PIN is dequeued or after 101 empty tries about one second
                 // apart, so roughly 101 seconds.
@@ -56,7 +56,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core
                     takes++;
                     // The system state is resent on every try so the menu stays in PIN mode while
                     // waiting.
-                    MessageBus.Current.SendMessage(DeskMenuItemType.SYSTEM, "state");
+                    MessageBus.Current.SendMessage(DeskMenuItemType.WYBOR_PIN, "state");
                     await Task.Delay(1000);
                 }
                 while (takes <= 100);

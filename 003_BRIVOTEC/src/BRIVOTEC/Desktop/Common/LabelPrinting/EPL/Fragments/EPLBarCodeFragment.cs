@@ -140,12 +140,14 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.EPL.Fragments
             };
 
         /// <summary>
-        /// Parameterless constructor used by XmlSerializer; the other properties keep their CLR
-        /// defaults until the XML sets them.
+        /// Parameterless constructor used by XmlSerializer; the height starts at its DefaultValue
+        /// (30), which the serializer leaves out of the XML, and the other properties keep their
+        /// CLR defaults until the XML sets them.
         /// </summary>
         public EPLBarCodeFragment()
         {
             Rotation = Rotation.Rotate0;
+            BarCodeHeight = 30;
         }
 
         /// <summary>
@@ -215,7 +217,7 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.EPL.Fragments
         /// </summary>
         public override string PrintModel()
         {
-            return string.Join(separator: ",", value: new object[]
+            return string.Join(separator: ",", values: new object[]
             {
                 $"{CodeName}{this.X}",
                 $"{this.Y}",

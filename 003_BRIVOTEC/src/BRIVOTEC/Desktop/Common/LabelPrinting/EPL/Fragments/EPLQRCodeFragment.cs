@@ -32,11 +32,13 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.EPL.Fragments
             };
 
         /// <summary>
-        /// Parameterless constructor for XmlSerializer; ScaleFactor stays 0 here unless the XML
+        /// Parameterless constructor for XmlSerializer; ScaleFactor starts at 1 unless the XML
         /// sets it.
         /// </summary>
         public EPLQRCodeFragment()
         {
+            // The DefaultValue of the scale, which the serializer leaves out of the XML.
+            ScaleFactor = 1;
         }
 
         /// <summary>
@@ -95,7 +97,7 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.EPL.Fragments
                 Y.ToString(),
                 "Q",
                 CodeModel.HasValue ? $"m{(int) CodeModel.Value}" : null,
-                ScaleFactor == 1 ? $"s{ScaleFactor}" : null,
+                ScaleFactor >= 1 ? $"s{ScaleFactor}" : null,
                 CorrectionLevel.HasValue ? CorrectionLevels[CorrectionLevel.Value] : null,
                 InputMode.HasValue ? DataInputModes[InputMode.Value] : null,
                 $"\"{Data}\""

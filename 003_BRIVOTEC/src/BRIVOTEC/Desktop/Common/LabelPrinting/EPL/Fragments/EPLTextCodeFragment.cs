@@ -68,7 +68,7 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.EPL.Fragments
         /// </summary>
         public override string PrintModel()
         {
-            return string.Join(separator: ",", value: new object[]
+            return string.Join(separator: ",", values: new object[]
             {
                 CodeName + this.X,
                 this.Y,

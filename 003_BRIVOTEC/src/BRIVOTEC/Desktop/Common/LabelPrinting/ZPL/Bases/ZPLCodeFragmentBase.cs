@@ -51,7 +51,7 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.ZPL.Bases
             // orientation lookup never misses.
             Rotation = GetProperEnumValue(rotation, Rotation.Rotate0);
             // Null data becomes an empty field, so PrintModel never dereferences a null FieldData.
-            FieldData = data ?? new ZPLFieldData(string.Empty, null);
+            FieldData = data ?? new ZPLFieldData(string.Empty, (ZPLComment)null);
             // A null origin becomes ^FO0,0 at the top-left corner.
             FieldOrigin = origin ?? new ZPLFieldOrigin();
         }

@@ -19,6 +19,10 @@ public sealed class ZPLBlockTextFragment : ZPLRawTextFragment
 {
     public ZPLBlockTextFragment() : base(null, null)
     {
+        // The DefaultValues below, which the serializer leaves out of the XML.
+        FrameWidth = 609;
+        SpaceBetweenLines = 5;
+        LinesInSection = 5;
     }
 
     /// <summary>

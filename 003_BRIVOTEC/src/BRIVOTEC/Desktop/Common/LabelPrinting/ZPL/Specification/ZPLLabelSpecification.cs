@@ -17,7 +17,7 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.ZPL.Specification;
 [XmlInclude(typeof(ZPLRawTextFragment))]
 [XmlInclude(typeof(ZPLBlockTextFragment))]
 [XmlInclude(typeof(ZPLMultilineFieldData))]
-public class ZPLLabelSpecification : ZPLFragment, ILabelSpecification<ZPLCodeFragmentBase>
+public class ZPLLabelSpecification : ZPLFragment, ILabelSpecification, ILabelSpecification<ZPLCodeFragmentBase>
 {
     private const string LabelStart = "^XA";
     private const string LabelEnding = "^XZ";

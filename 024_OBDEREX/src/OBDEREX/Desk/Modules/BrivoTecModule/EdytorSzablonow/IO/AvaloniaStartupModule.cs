@@ -4,6 +4,8 @@ using OBDEREX.Desk.Common.TemplateManagement.Abstractions;
 using OBDEREX.Desk.Common.TemplateManagement.Implementations;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.IO;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateObjects;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.Serialization;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO.Serializers;
 using System.IO;
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO;
@@ -16,9 +18,10 @@ public class AvaloniaStartupModule : AvaloniaStartupModuleBase<AvaloniaStartupMo
         // filled in the process.
         builder.RegisterType<MetaTagDataBase>().As<IMetaTagDataBase>().SingleInstance();
         builder.RegisterType<TemplateMetaTagReplacementTool>().As<IMetaTagReplacementTool<IPrintTemplate>>().SingleInstance();
-        builder.RegisterType<FromFileMetaTagReplacementTool>().As<IMetaTagReplacementTool<string>>().SingleInstance();
-        builder.RegisterType<PrintTemplateDataReaderProvider>().As<ITemplateReaderProvider>().SingleInstance();
-        builder.RegisterType<PrintTemplateDataWriterProvider>().As<ITemplateWriterProvider>().SingleInstance();
+        builder.Register(_ => new FromFileMetaTagReplacementTool(true)).As<IMetaTagReplacementTool<string>>().SingleInstance();
+        builder.RegisterType<XmlPrintTemplateSerializer>().As<IPrintTemplateSerializer>().SingleInstance();
+        builder.RegisterType<PrintTemplateDataReaderProvider>().As<IAsyncTemplateReaderProvider>().SingleInstance();
+        builder.RegisterType<PrintTemplateDataWriterProvider>().As<IAsyncTemplateWriterProvider>().SingleInstance();
         // Synchronizes templates by FileInfo; the reader and writer providers above must agree on
         // the same template format.
         builder.RegisterType<DefaultTemplateSynchronizer>().As<ITemplateSynchronizer<FileInfo>>().SingleInstance();

@@ -11,13 +11,12 @@ internal class IndexedRightAlignMetatagSplitEntry : IndexedMetaTagSplitEntry
     public override string ObtainReplacement(string data)
     {
         var result = base.ObtainReplacement(data);
-        // Computed before the null check; for a long line it is how many characters are dropped
-        // from the left.
-        var modulo = Math.Abs((result.Length - MaxLineLength).Value);
         if (MaxLineLength is null)
         {
             return result;
         }
+        // For a long line it is how many characters are dropped from the left.
+        var modulo = Math.Abs((result.Length - MaxLineLength).Value);
 
         return result.Length > MaxLineLength ? Trim(result, modulo) : Expand(result);
     }

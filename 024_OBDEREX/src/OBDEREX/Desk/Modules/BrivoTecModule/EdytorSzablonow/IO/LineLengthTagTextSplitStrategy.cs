@@ -1,5 +1,4 @@
 using DynamicData;
-using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Models.Structure;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -104,13 +104,13 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
 
 
         /// <summary>
-        /// The list is built once, when the class is first used, from static properties of type
-        /// TemplateTypeModel. GetTemplateTypes and the name lookups below do not read it; they use
+        /// The list is built on each use (the fields below are set only after this member's place in
+        /// the static initialisation order) from the public static fields of type TemplateTypeModel. GetTemplateTypes and the name lookups below do not read it; they use
         /// their own hand-written list.
         /// </summary>
-        private static List<ITemplateTypeObject> templateTypes = new List<ITemplateTypeObject>(typeof(MetaTagDataBase)
-            .GetProperties(System.Reflection.BindingFlags.Static)
-            .Where(x => x.PropertyType == typeof(TemplateTypeModel))
+        private static List<ITemplateTypeObject> templateTypes => new List<ITemplateTypeObject>(typeof(MetaTagDataBase)
+            .GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)
+            .Where(x => x.FieldType == typeof(TemplateTypeModel))
             .Select(x => (TemplateTypeModel)x.GetValue(null))
             .ToList());
         #region Models

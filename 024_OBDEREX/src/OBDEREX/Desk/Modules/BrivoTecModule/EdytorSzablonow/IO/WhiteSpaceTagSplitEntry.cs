@@ -49,12 +49,11 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
                 throw new ArgumentException("Przełącznik ma niewłaściwe znaki w grupie");
             }
 
-            // Letters must be in descending order, e.g. "TSE" is accepted and "EST" is rejected.
-            // The loop stops before the last pair, so the order of the final two letters is not
-            // checked.
-            for (int i = 0; i < Strategies.Length - 2; i++)
+            // Letters must be in ascending order, as the strategies' pattern lists them, e.g.
+            // "EST" is accepted and "TSE" is rejected.
+            for (int i = 0; i < Strategies.Length - 1; i++)
             {
-                if (Strategies[i] < Strategies[i + 1])
+                if (Strategies[i] > Strategies[i + 1])
                 {
                     throw new ArgumentException("Przełącznik w grupie ma niewłaściwą kolejność");
                 }
@@ -155,8 +154,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
                 case Divide_Space:
                     return " ";
                 case Divide_Tabulators:
-                    // This is the two-character text backslash followed by t, not a tab character.
-                    return "\\t";
+                    return "\t";
                 case Divide_Underline:
                     return "_";
                 default:

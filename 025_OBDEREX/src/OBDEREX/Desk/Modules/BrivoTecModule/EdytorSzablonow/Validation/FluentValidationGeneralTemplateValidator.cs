@@ -139,7 +139,7 @@ public sealed class FluentValidationGeneralTemplateValidator : IPrintTemplateVal
         private void ValidateRequiredReplacements(string templateType, IEnumerable<IContentTemplateObject> contentObjects,
             ValidationContext<IPrintTemplate> context)
         {
-            foreach (var replacement in MetaTagDataBase.GetRequiredTemplateReplacements(templateType))
+            foreach (var replacement in MetaTagDataBase.GetRequiredTemplateReplacements(templateType) ?? new List<string>())
             {
                 // Contains is a case-sensitive ordinal match on the raw content text.
                 if (contentObjects.Any(t => t.Content.Contains(replacement)) == false)

@@ -4,9 +4,7 @@
 
 using Autofac;
 
-using Conditions;
 
-using OBDEREX.Desk.Modules.EzdGarvatra.Client;
 using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Enums;
 using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Utils;
 

@@ -50,7 +50,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 if (!proxy.IsValid)
                 {
                     Logger.Debug("proxy invalid");
-                    OnError("Brak możliwości pobrania informacji o wydruku");
+                    OnError("Brak możliwości pobrania informacji o wydruku", true);
                     await Task.CompletedTask;
                     return;
                 }
@@ -74,7 +74,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 catch (Exception ex)
                 {
                     Logger.Error(ex, "Signature");
-                    OnError("Pojawił się problem z pobraniem informacji o podpisie");
+                    OnError("Pojawił się problem z pobraniem informacji o podpisie", false);
                 }
 
                 // Stops before res is dereferenced below. This also covers a fetch that returned
@@ -85,7 +85,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 // way as "".
                 if (string.IsNullOrEmpty(res.CertyfikatUzytkownika) || string.IsNullOrEmpty(res.CertyfikatUzytkownika.Trim()))
                 {
-                    OnError("Brak wskazanego certyfikatu użytkownika");
+                    OnError("Brak wskazanego certyfikatu użytkownika", true);
                     return;
                 }
 
@@ -202,7 +202,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                     if (req.FileByteStream == null)
                     {
-                        OnError("Wystąpił problem z odczytaniem danych do podpisu");
+                        OnError("Wystąpił problem z odczytaniem danych do podpisu", true);
                         return;
                     }
 
@@ -216,14 +216,14 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 catch (Exception ex)
                 {
                     Logger.Error(ex, "Signature");
-                    OnError("Pojawił się problem z wysłaniem danych podpisu do EZD");
+                    OnError("Pojawił się problem z wysłaniem danych podpisu do EZD", false);
                 }
 
                 // uploadRes stays null both when the call threw (already reported above) and when
                 // the service returned nothing.
                 if (uploadRes == null)
                 {
-                    OnError("Wystąpił problem z otrzymaniem potwierdzenia wysłania podpisu");
+                    OnError("Wystąpił problem z otrzymaniem potwierdzenia wysłania podpisu", true);
                     return;
                 }
 
@@ -231,7 +231,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 // line.
                 if (uploadRes.Status != 0)
                 {
-                    OnError($"Wystąpił problem z wysłaniem podpisu do EZD:{Environment.NewLine}{uploadRes.Message}");
+                    OnError($"Wystąpił problem z wysłaniem podpisu do EZD:{Environment.NewLine}{uploadRes.Message}", true);
                     return;
                 }
 
@@ -248,22 +248,22 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             {
                 // Conditions.PostconditionException and the project's own PostconditionException
                 // are different types, so each needs its own handler.
-                OnError(bcex.Message, ex: bcex);
+                OnError(bcex.Message, true, bcex);
             }
             catch (PostconditionException bex)
             {
-                OnError(bex.Message, ex: bex);
+                OnError(bex.Message, true, bex);
             }
             catch (PreconditionException pex)
             {
-                OnError(pex.Message, ex: pex);
+                OnError(pex.Message, true, pex);
             }
             catch (Exception px) when (px.Message.Contains("2148073480") && px.Message.Contains("Win32"))
             {
                 // Matched on message text, so both 2148073480 and "Win32" must appear. The
                 // appended hint points to the PKCS and CzytnikKartDLL registry values.
                 OnError(
-                    px.Message + "\nW celu skorzystania ze standardu PKCS ustawić wartość 'true' w rejestrze SOFTWARE\\Classes\\EZD pod nazwą: PKCS oraz ustawić ścieżkę sterownika w rejestrze SOFTWARE\\Classes\\EZD pod nazwą: CzytnikKartDLL", ex: px);
+                    px.Message + "\nW celu skorzystania ze standardu PKCS ustawić wartość 'true' w rejestrze SOFTWARE\\Classes\\EZD pod nazwą: PKCS oraz ustawić ścieżkę sterownika w rejestrze SOFTWARE\\Classes\\EZD pod nazwą: CzytnikKartDLL", true, px);
 
             }
             catch (Exception px) when (px.Message.Contains("error code is 50") || px.Message.Contains("CKR_TOKEN_NOT_PRESENT"))
@@ -271,14 +271,14 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 // CKR_TOKEN_NOT_PRESENT is the PKCS#11 result for a slot without a token. The hint
                 // asks for a different reader driver.
                 OnError(
-                    px.Message + "\nWybierz prawidłowy sterownik czytnika kart w rejestrze SOFTWARE\\Classes\\EZD pod nazwą: CzytnikKartDLL", ex: px);
+                    px.Message + "\nWybierz prawidłowy sterownik czytnika kart w rejestrze SOFTWARE\\Classes\\EZD pod nazwą: CzytnikKartDLL", true, px);
 
             }
             catch (Exception ex)
             {
                 // Anything not matched above is reported and then rethrown, so the returned Task
                 // faults. The finally block still disposes the signature.
-                OnError(ex.Message, ex: ex);
+                OnError(ex.Message, true, ex);
                 throw;
             }
             finally
@@ -299,7 +299,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             try
             {
                 Logger.Verbose("IP podpis end");
-    
+                Container.Resolve<SessionManager>().SendMessage(Constants.WmCopydataPodpisend);
             }
             catch (Exception ex)
             {

@@ -81,9 +81,9 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                     var path = System.Reflection.Assembly.GetEntryAssembly().Location;
                     Logger.Verbose("invoke {0} {1}", path, param);
-                    // Runs the entry assembly's Main with param as its only argument. The call
-                    // returns when that run ends, so documents are processed one after another.
-                    _podpisDomain.ExecuteAssembly(path, new[] { param });
+                    // Hands the rewritten link to the argument consumer, which starts that document's
+                    // signing session (a second AppDomain does not exist on .NET).
+                    Container.Resolve<EzdGarvatraArgumentConsumer>().Args(new[] { Constants.EzdProtocol + param });
                 }
             }
             catch (System.Threading.ThreadAbortException ex)
@@ -182,7 +182,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             if (!proxy.IsValid)
             {
                 Logger.Debug("proxy invalid");
-                OnError("Brak możliwości pobrania informacji o wydruku");
+                OnError("Brak możliwości pobrania informacji o wydruku", true);
                 return 0;
             }
 
@@ -194,7 +194,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                 Logger.Verbose("pobieranie informacji do podpisu hurt");
                 SetSyncState(SyncState.PODPIS_POBIERANIE_DANYCH);
-                result = 2;
+                result = proxy.AddInIloscPodpisow(new AddInPodpisDaneRequest()).GetAwaiter().GetResult().Ilosc;
 
             }
             catch (System.Threading.ThreadAbortException ex)
@@ -204,7 +204,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             catch (Exception ex)
             {
                 Logger.Error(ex, "Signature");
-                OnError("Pojawił się problem z pobraniem informacji o podpisie");
+                OnError("Pojawił się problem z pobraniem informacji o podpisie", true);
             }
 
             return result;

@@ -50,7 +50,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 if (!proxy.IsValid)
                 {
                     Logger.Debug("proxy invalid");
-                    OnError("Brak możliwości pobrania informacji o wydruku");
+                    OnError("Brak możliwości pobrania informacji o wydruku", true);
                     return;
                 }
 
@@ -73,7 +73,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 catch (Exception ex)
                 {
                     Logger.Error(ex, "Signature");
-                    OnError("Pojawił się problem z pobraniem informacji o podpisie");
+                    OnError("Pojawił się problem z pobraniem informacji o podpisie", false);
                 }
 
                 Check.Ensure(res != null, "Brak informacji o podpisie");
@@ -82,7 +82,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 // way as "".
                 if (string.IsNullOrEmpty(res.CertyfikatUzytkownika) || string.IsNullOrEmpty(res.CertyfikatUzytkownika.Trim()))
                 {
-                    OnError("Brak wskazanego certyfikatu użytkownika");
+                    OnError("Brak wskazanego certyfikatu użytkownika", true);
                     return;
                 }
 
@@ -136,7 +136,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                     // Here the Tryb value itself decides, with 3 and 2 taking different classes.
                     if (res.Tryb == 3)
                     {
-                        signature = new SignatureXadesEnvelopedCoSig(podpisDataIn, addTimestamp);
+                        signature = new SignatureXadesEnvelopingCoSig(podpisDataIn, addTimestamp);
                         Logger.Verbose("XAdES enveloping cosig");
                     }
                     else
@@ -191,7 +191,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                     if (req.FileByteStream == null)
                     {
-                        OnError("Wystąpił problem z odczytaniem danych do podpisu");
+                        OnError("Wystąpił problem z odczytaniem danych do podpisu", true);
                         return;
                     }
 
@@ -205,14 +205,14 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 catch (Exception ex)
                 {
                     Logger.Error(ex, "Signature");
-                    OnError("Pojawił się problem z wysłaniem danych podpisu do EZD");
+                    OnError("Pojawił się problem z wysłaniem danych podpisu do EZD", false);
                 }
 
                 // uploadRes stays null both when the call threw (already reported) and when the
                 // service returned nothing.
                 if (uploadRes == null)
                 {
-                    OnError("Wystąpił problem z otrzymaniem potwierdzenia wysłania podpisu");
+                    OnError("Wystąpił problem z otrzymaniem potwierdzenia wysłania podpisu", true);
                     return;
                 }
 
@@ -220,7 +220,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 // new line.
                 if (uploadRes.Status != 0)
                 {
-                    OnError($"Wystąpił problem z wysłaniem podpisu do EZD:{Environment.NewLine}{uploadRes.Message}");
+                    OnError($"Wystąpił problem z wysłaniem podpisu do EZD:{Environment.NewLine}{uploadRes.Message}", true);
                     return;
                 }
 
@@ -234,17 +234,17 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             }
             catch (Conditions.PostconditionException bcex)
             {
-                OnError(bcex.Message, ex: bcex);
+                OnError(bcex.Message, true, bcex);
             }
             catch (PostconditionException bex)
             {
-                OnError(bex.Message, ex: bex);
+                OnError(bex.Message, true, bex);
             }
             catch (PreconditionException pex)
             {
                 // No general handler follows. Other exceptions leave Start without OnError and
                 // fault the returned Task, after the finally block disposes the signature.
-                OnError(pex.Message, ex: pex);
+                OnError(pex.Message, true, pex);
             }
             finally
             {

@@ -14,7 +14,6 @@ using SBXMLTransform;
 using ezd.AddIn.Core;
 using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Data;
 using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Enums;
-using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.PDF;
 using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Signature;
 using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Utils;
 using Serilog;
@@ -192,7 +191,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                         if (res.Tryb == 3)
                         {
-                            signature = new SignatureXadesEnvelopedCoSig(signatureSourceData, timestampIncluded);
+                            signature = new SignatureXadesEnvelopingCoSig(signatureSourceData, timestampIncluded);
                             Logger.Verbose("XAdES enveloping cosig");
                         }
                         else
@@ -270,12 +269,12 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                     // Status 0 means the server accepted the signature; any other value shows the
                     // server's message.
-                    if (uploadRes.Status != 0)
+                    else if (uploadRes.Status != 0)
                     {
                         OnError($"Wystąpił problem z wysłaniem podpisu do EZD:{Environment.NewLine}{uploadRes.Message}", false);
                     }
 
-                    if (uploadRes.Status == 0)
+                    else
                     {
                         OnMessage($"{Environment.NewLine}{uploadRes.Message}");
                     }
@@ -317,8 +316,8 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             {
                 certProvider.Dispose();
                 NotifyOnEndPodpis();
-                CloseSession();
                 SetSyncState(SyncState.SUKCES);
+                CloseSession();
             }
         }
 

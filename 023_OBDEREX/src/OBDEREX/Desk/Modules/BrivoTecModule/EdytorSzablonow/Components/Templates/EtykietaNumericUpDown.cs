@@ -16,7 +16,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Components.Templat
         /// Nullable with a default of zero, so an empty field can be told apart from an entered
         /// zero.
         /// </summary>
-        public static readonly StyledProperty<decimal?> WartoscProperty = AvaloniaProperty.Register<EtykietaTextBox, decimal?>(nameof(Wartosc), defaultValue: 0);
+        public static readonly StyledProperty<decimal?> WartoscProperty = AvaloniaProperty.Register<EtykietaNumericUpDown, decimal?>(nameof(Wartosc), defaultValue: 0);
         public static readonly StyledProperty<decimal> IncrementProperty = AvaloniaProperty.Register<EtykietaNumericUpDown, decimal>(nameof(Increment), defaultValue: 1);
         /// <summary>
         /// The range defaults to the int limits, about minus and plus 2.1 billion, which a decimal

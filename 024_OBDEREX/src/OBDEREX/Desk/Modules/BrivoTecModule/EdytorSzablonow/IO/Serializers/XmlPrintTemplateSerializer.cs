@@ -23,6 +23,15 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO.Serializers
         public string SerializerType => "XML";
 
         /// <inheritdoc/>
+        public IPrintTemplate Deserialize(string templateData)
+        {
+            using (StringReader sr = new StringReader(templateData))
+            {
+                return serializer.Deserialize(sr) as PrintTemplate;
+            }
+        }
+
+        /// <inheritdoc/>
         public void SerializeToFile(IPrintTemplate data, string path)
         {
             // Truncate discards the old file contents so a shorter template leaves no trailing

@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models;
+
+/// <summary>
+/// winspool DOC_INFO_1A: the document passed to StartDocPrinterA (RawPrinterHelper).
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
+public class DOCINFOA
+{
+    [MarshalAs(UnmanagedType.LPStr)] public string pDocName;
+    [MarshalAs(UnmanagedType.LPStr)] public string pOutputFile;
+    [MarshalAs(UnmanagedType.LPStr)] public string pDataType;
+}

@@ -1,0 +1,10 @@
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateObjects.Bases;
+
+namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateObjects;
+
+/// <summary>
+/// A rectangle element of a print template (written from its callers in 022, 025 and 026).
+/// </summary>
+public interface IRectangleTemplateObject : IGraphicalTemplateObject
+{
+}

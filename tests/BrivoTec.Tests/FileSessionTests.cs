@@ -1,0 +1,90 @@
+using Autofac;
+using OBDEREX.Desk.Abstraction.Interfaces;
+
+namespace BrivoTec.Tests;
+
+/// <summary>
+/// Links of the file jobs, run the way the program runs them: the argument consumer, the
+/// dispatcher (its non-Windows branch here) and the session, against the ICE API stand-in.
+/// </summary>
+public class FileSessionTests : IClassFixture<IceApiServer>
+{
+    private readonly IceApiServer _server;
+    private readonly RecordingMessages _messages = new();
+    private readonly IArgumentConsumer _consumer;
+
+    public FileSessionTests(IceApiServer server)
+    {
+        _server = server;
+        _consumer = TestEnvironment.BuildContainer(_messages).Resolve<IArgumentConsumer>();
+    }
+
+    private static string[] Opened() => File.Exists(TestEnvironment.OpenerLog) ? File.ReadAllLines(TestEnvironment.OpenerLog) : [];
+
+    [Fact]
+    public async Task Edit_link_opens_the_file_and_uploads_each_save()
+    {
+        var onServer = _server.Put("docs/umowa.txt", "wersja 1");
+        var link = _server.Link(_server.Token("docs/umowa.txt"), "EdycjaPliku");
+
+        _consumer.Args([link]);
+
+        string local = null;
+        Assert.True(await TestEnvironment.WaitFor(() => (local = Opened().LastOrDefault(x => x.EndsWith("umowa.txt"))) != null));
+        Assert.Equal("wersja 1", File.ReadAllText(local));
+        await Task.Delay(2500); // the watch starts once the downloaded file has been stable for a second
+
+        File.WriteAllText(local, "wersja 2");
+        Assert.True(await TestEnvironment.WaitFor(() => File.ReadAllText(onServer) == "wersja 2"));
+
+        File.WriteAllText(local, "wersja 3");
+        Assert.True(await TestEnvironment.WaitFor(() => File.ReadAllText(onServer) == "wersja 3"));
+    }
+
+    [Fact]
+    public async Task Read_link_opens_the_downloaded_file()
+    {
+        _server.Put("docs/pismo.txt", "treść pisma");
+
+        _consumer.Args([_server.Link(_server.Token("docs/pismo.txt"), "OdczytPliku")]);
+
+        string local = null;
+        Assert.True(await TestEnvironment.WaitFor(() => (local = Opened().LastOrDefault(x => x.EndsWith("pismo.txt"))) != null));
+        Assert.Equal("treść pisma", File.ReadAllText(local));
+        Assert.True(await TestEnvironment.WaitFor(() => _messages.Has("info", "Plik został pobrany i otwarty")));
+    }
+
+    [Fact]
+    public async Task Compare_link_fetches_both_files_and_starts_the_comparer()
+    {
+        _server.Put("docs/a.txt", "pierwsza");
+        _server.Put("docs/b.txt", "druga");
+        var tokens = _server.Token("docs/a.txt") + "-" + _server.Token("docs/b.txt");
+
+        _consumer.Args([_server.Link(tokens, "Porownywanie")]);
+
+        Assert.True(await TestEnvironment.WaitFor(() => Opened().Any(x => x.EndsWith("b.txt"))));
+        var opened = Opened();
+        var i = Array.LastIndexOf(opened, "libreoffice");
+        Assert.True(i >= 0);
+        Assert.EndsWith("a.txt", opened[i + 1]);
+        Assert.Equal("pierwsza", File.ReadAllText(opened[i + 1]));
+        Assert.Equal("druga", File.ReadAllText(opened[i + 2]));
+    }
+
+    [Fact]
+    public async Task Token_the_server_did_not_issue_reaches_the_user_as_an_error()
+    {
+        _consumer.Args([_server.Link("0123456789abcdef0123456789abcdef", "OdczytPliku")]);
+
+        Assert.True(await TestEnvironment.WaitFor(() => _messages.Has("error", "Nieznany token")));
+    }
+
+    [Fact]
+    public void Unknown_operation_reaches_the_user_as_an_error()
+    {
+        _consumer.Args([_server.Link(_server.Token("docs/x.txt"), "Drukowanie")]);
+
+        Assert.True(_messages.Has("error", "Drukowanie"));
+    }
+}
