@@ -15,17 +15,17 @@ internal static class ModulesContainer
     {
         return
         [
-//waits            typeof(global::OBDEREX.Desk.Modules.EzdGarvatra.Core.AvaloniaStartupModule),
-//waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.EzdGarvatra.Core.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.MessageModule.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.Persistence.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.LogModule.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Xwpf.AvaloniaStartupModule),
 //waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.AvaloniaStartupModule),
-//waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Podpis.AvaloniaStartupModule),
-//waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.AvaloniaStartupModule),
-//waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.AvaloniaStartupModule),
-//waits            typeof(global::EdytorSzablonow.Module.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Podpis.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.AvaloniaStartupModule),
+            typeof(global::EdytorSzablonow.Module.AvaloniaStartupModule),
             typeof(AvaloniaStartupModuleWin)
         ];
     }

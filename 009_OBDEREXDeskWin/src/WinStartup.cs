@@ -10,7 +10,7 @@ using OBDEREX.Desk.Common;
 using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.Core;
 using OBDEREX.Desk.Core.Containers;
-//waits using OBDEREX.Desk.Modules.BrivoTecModule;
+using OBDEREX.Desk.Modules.BrivoTecModule;
 using OBDEREX.Desk.Win.WinImpl;
 using OBDEREX.Desk.Xwpf;
 using OsSystemApi.Win;
@@ -54,7 +54,7 @@ public class WinStartup : CommonStartup<WinStartup>
         var pipeClient = new PipeClient();
         pipeClient.SendDto(new HttpArgumentsDto()
         {
-            Arguments = string.Join(string.Empty, ArgumentsContainer.StartupArguments).Trim()
+            Arguments = string.Join(" ", ArgumentsContainer.StartupArguments).Trim()
         }, PathsProvider.Instance.Username());
         Logger?.Information("Exiting app {Ar}", ArgumentsContainer.StartupArguments);
     }

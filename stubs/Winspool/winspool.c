@@ -1,8 +1,10 @@
 /* Plain stand-in for the Windows print spooler (winspool.drv) for Linux runs: the RAW-printing
  * calls the program makes through its unchanged DllImport("winspool.Drv") reach this library.
- * A printer is a folder <WINSPOOL_DIR>/<printer name> (WINSPOOL_DIR defaults to /tmp/winspool;
- * '\\', '/' and ':' in a name become '_'). OpenPrinter fails for a printer without a folder, as the
- * spooler does for an unknown printer. Each document (StartDocPrinter .. EndDocPrinter) is written
+ * A printer is a folder <printers>/<printer name> ('\\', '/' and ':' in a name become '_'), where
+ * <printers> is WINSPOOL_DIR, else OBDEREX_PRINTERS_DIR, else ~/.local/share/OBDEREX.Desk/Printers
+ * ($XDG_DATA_HOME/OBDEREX.Desk/Printers when set): the folder the installed-printer list of the
+ * WinForms stand-in (stubs/WindowsForms) is read from. OpenPrinter fails for a printer without a
+ * folder, as the spooler does for an unknown printer. Each document (StartDocPrinter .. EndDocPrinter) is written
  * byte for byte to <printer folder>/<time>_<job>_<document name>.prn. */
 #include <errno.h>
 #include <stdint.h>
@@ -28,8 +30,18 @@ static int job_counter = 0;
 
 static const char *root_dir(void)
 {
+    static char fallback[4096];
     const char *dir = getenv("WINSPOOL_DIR");
-    return dir && *dir ? dir : "/tmp/winspool";
+    const char *data;
+    if (dir && *dir) return dir;
+    dir = getenv("OBDEREX_PRINTERS_DIR");
+    if (dir && *dir) return dir;
+    data = getenv("XDG_DATA_HOME");
+    if (data && *data)
+        snprintf(fallback, sizeof fallback, "%s/OBDEREX.Desk/Printers", data);
+    else
+        snprintf(fallback, sizeof fallback, "%s/.local/share/OBDEREX.Desk/Printers", getenv("HOME") ? getenv("HOME") : "");
+    return fallback;
 }
 
 static void safe_name(const char *in, char *out, size_t size)

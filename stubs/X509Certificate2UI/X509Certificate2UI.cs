@@ -59,7 +59,8 @@ namespace System.Security.Cryptography.X509Certificates
             var window = new Window
             {
                 Title = title,
-                Width = 640,
+                Width = 760,
+                WindowStartupLocation = WindowStartupLocation.CenterScreen,
                 SizeToContent = SizeToContent.Height,
                 Content = new StackPanel
                 {

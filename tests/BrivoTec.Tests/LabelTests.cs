@@ -8,6 +8,7 @@ using BRIVOTEC.Desktop.Common.LabelPrinting.ZPL.Specification;
 using FileMonitor.Common.Enums;
 using OBDEREX.Desk.Abstraction.Interfaces;
 using OBDEREX.Desk.Common.Settings;
+using OBDEREX.Desk.Common.TemplateManagement.Abstractions;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Interfaces;
 
 namespace BrivoTec.Tests;
@@ -111,5 +112,20 @@ public class LabelTests : IClassFixture<IceApiServer>
         Assert.True(await TestEnvironment.WaitFor(() => Jobs().Length == before + 2));
         Assert.Equal("^XA\n^CF0,20\n^FO20,20^FDRPW/101/2026^FS\n^FO20,60^BCN,80^FD00590101^FS\n^FO20,160^FDJan Kowalski^FS\n^XZ", File.ReadAllText(Jobs()[before]));
         Assert.True(await TestEnvironment.WaitFor(() => _messages.Has("info", "Wydrukowano etykiety w ilosci 2")));
+    }
+
+    [Fact]
+    public void Template_packages_are_listed_with_the_default_ones_written()
+    {
+        var folder = Directory.CreateDirectory(Path.Combine(TestEnvironment.Home, "pakiety-" + Guid.NewGuid().ToString("N")[..6])).FullName;
+        File.WriteAllText(Path.Combine(folder, "ZPL@RPW@Moj.txt"), "^XA^FD@NumerRPW@^FS^XZ");
+
+        var packages = _container.Resolve<ITemplateManager>().GetTemplates(folder);
+
+        Assert.Equal(11, packages.Count);
+        var rpw = packages.Where(x => x.TemplateType == "RPW").OrderBy(x => x.TemplateName).ToList();
+        Assert.Equal(["Default", "Moj"], rpw.Select(x => x.TemplateName));
+        Assert.Equal(["EPL", "ZPL"], rpw[0].Templates.Select(x => x.LanguageType).Order());
+        Assert.Contains("@NumerRPW@", File.ReadAllText(Path.Combine(folder, "ZPL@RPW@Default.txt")));
     }
 }

@@ -60,15 +60,16 @@ public static class TestEnvironment
         return dir?.FullName ?? throw new InvalidOperationException("Security.sln not found");
     }
 
-    /// <summary>The module's container, with what the program start adds around it.</summary>
+    /// <summary>The modules' container (018 and 029 as ModulesContainer lists them), with what the
+    /// program start adds around it.</summary>
     public static IContainer BuildContainer(RecordingMessages messages)
     {
         var builder = new ContainerBuilder();
         new OBDEREX.Desk.Modules.BrivoTecModule.AvaloniaStartupModule().ConfigureAutofac(builder);
+        new OBDEREX.Desk.Modules.BrivoTecModule.Podpis.AvaloniaStartupModule().ConfigureAutofac(builder);
         builder.RegisterInstance<ILogger>(new LoggerConfiguration().MinimumLevel.Verbose().WriteTo.Sink(new FileLines(Path.Combine(Home, "log.txt"))).CreateLogger());
         builder.RegisterInstance(messages).As<IMessageGroupClient>().As<IEventMessagesClient>();
         builder.RegisterType<RecentDocsList>().As<IRecentDocs>().SingleInstance();
-        builder.RegisterType<SystemStorageCertificatesManager>().As<ICertificatesManager>();
         return builder.Build();
     }
 
@@ -101,7 +102,9 @@ public sealed class IceApiServer : IDisposable
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         Url = $"http://localhost:{port}";
-        var dll = Path.Combine(TestEnvironment.RepoRoot, "stubs", "IceApi", "bin", "Debug", "net10.0", "IceApi.dll");
+        // built beside the tests (project reference), in the same configuration
+        var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent!.Name;
+        var dll = Path.Combine(TestEnvironment.RepoRoot, "stubs", "IceApi", "bin", configuration, "net10.0", "IceApi.dll");
         _process = Process.Start(new ProcessStartInfo("dotnet")
         {
             ArgumentList = { dll, "--urls", Url, "--data", DataRoot },

@@ -25,7 +25,8 @@ public sealed class EzdService : IDisposable
         listener.Stop();
         Url = $"http://127.0.0.1:{port}/AddInProxy.svc";
 
-        var dll = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../stubs/EzdAddInService/bin/Debug/net10.0/EzdAddInService.dll"));
+        var dll = Path.GetFullPath(typeof(EzdService).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+            .Cast<System.Reflection.AssemblyMetadataAttribute>().Single(a => a.Key == "EzdAddInService").Value);
         _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls http://127.0.0.1:{port} --store \"{Store}\"")
         {
             RedirectStandardOutput = true,
@@ -65,6 +66,7 @@ public sealed class EzdService : IDisposable
     {
         try { _process.Kill(true); } catch { }
         _process.Dispose();
+        try { Directory.Delete(Store, true); } catch { }
     }
 }
 
@@ -88,6 +90,27 @@ public class RecordingMessages : MessageClientBase, IMessageGroupClient
     {
         lock (Messages) return Messages.Any(match);
     }
+}
+
+/// <summary>
+/// The spooler stand-in's printer folder for these tests (WINSPOOL_DIR, set in the process
+/// environment the native library reads).
+/// </summary>
+public static class Printers
+{
+    [System.Runtime.InteropServices.DllImport("libc", EntryPoint = "setenv")]
+    private static extern int SetEnv(string name, string value, int overwrite);
+
+    public static readonly string Root = Init();
+
+    private static string Init()
+    {
+        var root = Directory.CreateTempSubdirectory("ezd-printers-").FullName;
+        SetEnv("WINSPOOL_DIR", root, 1);
+        return root;
+    }
+
+    public static string Create(string name) => Directory.CreateDirectory(Path.Combine(Root, name)).FullName;
 }
 
 /// <summary>The module's registrations in a container, as the program builds it.</summary>

@@ -24,12 +24,7 @@ public class PrintAndSignLinkTests : IClassFixture<EzdServiceFixture>, IDisposab
 
     private void Run(string link) => _container.Resolve<IArgumentConsumer>().Args(new[] { link });
 
-    private static string Printer(string name)
-    {
-        var dir = Path.Combine("/tmp/winspool", name);
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-        return Directory.CreateDirectory(dir).FullName;
-    }
+    private static string Printer(string name) => Printers.Create(name);
 
     [Fact]
     public void Print_link_with_label_xml_prints_it()
@@ -82,6 +77,8 @@ public class PrintAndSignLinkTests : IClassFixture<EzdServiceFixture>, IDisposab
 
             Assert.True(Module.WaitFor(() => _messages.Has(m => m.Message != null && m.Message.Contains(Licence))));
             Assert.False(Directory.Exists(Path.Combine(_service.Store, "SIGN-TOKEN", "signed")));
+            // the signing session and the invoker that started it are both closed
+            Assert.True(Module.WaitFor(() => _container.Resolve<OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.SessionManager>().Sessions.Count == 0));
         }
         finally
         {

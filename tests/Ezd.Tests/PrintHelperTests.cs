@@ -4,14 +4,7 @@ namespace Ezd.Tests;
 
 public class PrintHelperTests
 {
-    // the spooler stand-in keeps printers as folders under /tmp/winspool (WINSPOOL_DIR unset)
-    private static string Printer(string name)
-    {
-        var dir = Path.Combine("/tmp/winspool", name);
-        if (Directory.Exists(dir)) Directory.Delete(dir, true);
-        Directory.CreateDirectory(dir);
-        return dir;
-    }
+    private static string Printer(string name) => Printers.Create(name);
 
     [Fact]
     public void Label_xml_is_sent_raw_with_hex_codes_expanded()
@@ -24,6 +17,17 @@ public class PrintHelperTests
         Assert.Equal("ezd-test-zebra", data.Printer);
         var job = Assert.Single(Directory.GetFiles(dir, "*.prn"));
         Assert.Equal("\u001bN\nB10,10,0,1,2,4,50,B,\"123\"\nP1\n", File.ReadAllText(job));
+    }
+
+    [Fact]
+    public void Label_text_with_polish_letters_is_sent_whole()
+    {
+        var dir = Printer("ezd-test-pl");
+
+        PrintHelper.Print("<PrintData><Printer>ezd-test-pl</Printer><DataEPL>A10,10,0,2,1,1,N,\"Łódź ąę\"\nP1\n</DataEPL></PrintData>");
+
+        var job = Assert.Single(Directory.GetFiles(dir, "*.prn"));
+        Assert.Equal("A10,10,0,2,1,1,N,\"Łódź ąę\"\nP1\n", File.ReadAllText(job));
     }
 
     [Fact]

@@ -24,6 +24,11 @@ public class TestApp : Application
     {
         Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
         Styles.Add(new Material.Icons.Avalonia.MaterialIconStyles(null));
+        // The code editor's look, as the program's App includes it.
+        Styles.Add(new Avalonia.Markup.Xaml.Styling.StyleInclude(new Uri("avares://TemplateEditor.Tests"))
+        {
+            Source = new Uri("avares://AvaloniaEdit/Themes/Fluent/AvaloniaEdit.xaml")
+        });
     }
 
     public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<TestApp>()
@@ -49,12 +54,8 @@ public class EditorViewTests
         Dispatcher.UIThread.RunJobs();
     }
 
-    [Fact]
-    public void Editor_screen_shows_code_and_preview_of_a_new_template()
+    private static void Register()
     {
-        using var services = new EditorViewModelTests();
-        Session.Dispatch(() =>
-        {
             RxApp.MainThreadScheduler = ReactiveUI.Avalonia.AvaloniaScheduler.Instance;
             Locator.CurrentMutable.RegisterConstant<IActivationForViewFetcher>(new ReactiveUI.Avalonia.AvaloniaActivationForViewFetcher());
             Locator.CurrentMutable.RegisterConstant<IPropertyBindingHook>(new ReactiveUI.Avalonia.AutoDataTemplateBindingHook());
@@ -64,6 +65,15 @@ public class EditorViewTests
             Locator.CurrentMutable.RegisterConstant<IZplEplParser>(parser);
             Locator.CurrentMutable.RegisterConstant<IDensityProvider>(new DensityProvider());
             Locator.CurrentMutable.RegisterConstant<IZplProvider>(new BinarKitsProvider());
+    }
+
+    [Fact]
+    public void Editor_screen_shows_code_and_preview_of_a_new_template()
+    {
+        using var services = new EditorViewModelTests();
+        Session.Dispatch(() =>
+        {
+            Register();
 
             var vm = new EdytorSzablonowMainViewModel();
             var view = new EdytorSzablonowMainView { ViewModel = vm };
@@ -88,6 +98,45 @@ public class EditorViewTests
             // Every rule holds, so the design area stays enabled.
             Assert.True(vm.IsValid);
             Assert.True(view.FindControl<Grid>("ProjektowanieSzablonu").IsEnabled);
+
+            // The element's settings button opens the side pane with its parameters' editors.
+            var element = vm.Elementy.Single();
+            element.Ustawienia.Execute(element).Subscribe();
+            Pump(() => vm.IsOpenPane && view.GetVisualDescendants().OfType<EdytorSzablonow.Views.EditorComponents.ListComponent>().Any());
+            Assert.Equal(element.SourceOfTypes.Count, view.FindControl<ListBox>("WybraneElemenyKomponentu").ItemCount);
+            window.CaptureRenderedFrame()?.Save(Path.Combine(Path.GetTempPath(), "template-editor-pane.png"));
+            window.Close();
+        }, default).GetAwaiter().GetResult();
+    }
+
+    [Fact]
+    public void Tree_browser_lists_the_example_templates_and_shows_the_chosen_one()
+    {
+        using var services = new EditorViewModelTests();
+        Session.Dispatch(() =>
+        {
+            Register();
+            var vm = new NewEdytorSzablonowViewModel();
+            var view = new NewEdytorSzablonowView { ViewModel = vm };
+            var window = new Window { Content = view, Width = 1400, Height = 900 };
+            window.Show();
+            Pump(() => vm.Tree?.Nodes.Count == 2);
+
+            // An empty templates folder gets the examples; they sit under their language and type.
+            var zpl = vm.Tree.Nodes.Single(x => x.DisplayName == "ZPL [ZPL]");
+            var rpw = zpl.Children.Single(x => x.Key == "RPW").Children.Single();
+            Assert.Equal("ZPL@RPW@Przykladowa etykieta", rpw.DisplayName);
+            Assert.Single(vm.Tree.Nodes.Single(x => x.DisplayName == "EPL [EPL]").Children.Single(x => x.Key == "RPW").Children);
+
+            vm.TreeOpenCloseButton.Execute().Subscribe();
+            Pump(() => vm.CodePreview.ImageFromBinding != null);
+            var sample = vm.CodePreview.ImageFromBinding;
+            vm.Tree.SelectedNode = rpw;
+            Pump(() => vm.CodeEditor.Code.Contains("@NumerRPW@") && vm.CodePreview.ImageFromBinding != sample);
+            window.CaptureRenderedFrame()?.Save(Path.Combine(Path.GetTempPath(), "template-tree.png"));
+
+            Assert.Equal(File.ReadAllText(rpw.Key), vm.CodeEditor.Code);
+            Assert.NotSame(sample, vm.CodePreview.ImageFromBinding);
             window.Close();
         }, default).GetAwaiter().GetResult();
     }

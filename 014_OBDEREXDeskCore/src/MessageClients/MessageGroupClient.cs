@@ -34,8 +34,7 @@ public class MessageGroupClient : MessageClientBase, IMessageGroupClient
             message.Id ??= Guid.NewGuid().ToString();
         }
 
-        // The returned task completes once the clients have been started, not when their sends
-        // finish.
+        // The returned task completes when every client's send has finished.
         return Task.Run(() =>
         {
             try
@@ -51,7 +50,7 @@ public class MessageGroupClient : MessageClientBase, IMessageGroupClient
                     _logger.Debug("SendMessageAsync To Que {FullName}", messageBase.GetType().FullName);
                 }
 
-                return Task.FromResult(Task.WhenAll(tasks));
+                return Task.WhenAll(tasks);
             }
             catch (Exception ex)
             {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using OBDEREX.Desk.Models.Enums;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.Abstractions.Providers;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.Abstractions.TemplateObjects;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.Abstractions.Validators;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Providers;
 using QUADARIO.Module.Common.Models;
 
@@ -55,32 +56,36 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Providers
     }
 
     /// <summary>
-    /// Async writer of the designer (registered by the 030 module): writes through 019's
-    /// ITemplateWriterProvider and tells the user the outcome; a failed write is reported and
-    /// rethrown. Written from its registration and TemplateIOProvider.
+    /// Async writer of the designer (registered by the 030 module): checks the template with the
+    /// IPrintTemplateValidator (name, type, size, elements), writes it through 019's
+    /// ITemplateWriterProvider and tells the user the outcome; a refused or failed write is
+    /// reported and rethrown. Written from its registration and TemplateIOProvider.
     /// </summary>
     public class PrintTemplateDataWriterProviderMessageAdapter : IAsyncTemplateWriterProvider
     {
         private const string Module = "Edytor szablonów - Zapis szablonu";
         private readonly ITemplateWriterProvider _writer;
         private readonly IMessageGroupClient _messageClient;
+        private readonly IPrintTemplateValidator _validator;
 
-        public PrintTemplateDataWriterProviderMessageAdapter(ITemplateWriterProvider writer, IMessageGroupClient messageClient = null)
+        public PrintTemplateDataWriterProviderMessageAdapter(ITemplateWriterProvider writer, IMessageGroupClient messageClient = null, IPrintTemplateValidator validator = null)
         {
             _writer = writer ?? throw new ArgumentNullException(nameof(writer));
             _messageClient = messageClient;
+            _validator = validator;
         }
 
         public Task WriteFileAsync(string directory, string fileName, IPrintTemplate data) =>
-            Report(() => _writer.WriteFile(directory, fileName, data), fileName);
+            Report(() => _writer.WriteFile(directory, fileName, data), data, fileName);
 
         public Task WriteFileAsync(string path, IPrintTemplate data) =>
-            Report(() => _writer.WriteFile(path, data), path);
+            Report(() => _writer.WriteFile(path, data), data, path);
 
-        private async Task Report(Func<Task> write, string name)
+        private async Task Report(Func<Task> write, IPrintTemplate data, string name)
         {
             try
             {
+                _validator?.ValidateAndThrow(data);
                 await write();
                 _messageClient?.SendInformation(Module, $"Zapisano szablon {name}", EzdSystemType.Desk);
             }

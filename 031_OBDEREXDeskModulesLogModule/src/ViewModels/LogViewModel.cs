@@ -218,9 +218,9 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
           // Five characters of a new GUID make the file name unique when several exports happen on
           // the same day.
           var hash5 = Guid.NewGuid().ToString().AsSpan(0, 5).ToString();
-          // Dots in the short date are replaced with underscores, so a date shown as 01.02.2024
-          // gives a name like 01_02_2024ab12c.xlsx.
-          var path = PathsProvider.PathCombine(PathsProvider.Instance.AppConfigurationPath(), $"{DateTime.Now.ToShortDateString().Replace(".", "_")}{hash5}.xlsx");
+          // Dots and slashes in the short date are replaced with underscores, so a date shown as
+          // 01.02.2024 (or 02/01/2024) gives a name like 01_02_2024ab12c.xlsx.
+          var path = PathsProvider.PathCombine(PathsProvider.Instance.AppConfigurationPath(), $"{DateTime.Now.ToShortDateString().Replace(".", "_").Replace("/", "_")}{hash5}.xlsx");
 
           // The export contains only the logs shown on the current page, not every stored log.
           await excelWorker.Generuj(Logs.ToList().Select(x => new LogExporterModel(x)).ToList() ?? [], DocumentCreateType.XSSFExcel2007,

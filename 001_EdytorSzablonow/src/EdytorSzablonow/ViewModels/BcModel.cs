@@ -115,6 +115,9 @@ namespace EdytorSzablonow.ViewModels
             this.agr = model.agr;
         }
 
+        // ToJson is System.Text.Json, which does not read DataMember, so the view models are
+        // left out explicitly.
+        [System.Text.Json.Serialization.JsonIgnore]
         public List<OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties.InputAggregateViewModel>? agr { get; set; }
         /// <summary>
         /// Has no DataMember, so after deserialization it can be null and the language copy-back

@@ -131,9 +131,9 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
                         RawPrinterHelper.StartDocPrinter(hPrinter, 1, di);
                         RawPrinterHelper.StartPagePrinter(hPrinter);
                         pBytes = System.Runtime.InteropServices.Marshal.StringToCoTaskMemAnsi(result.DataEPL);
-                        // The length is the character count, which matches the ANSI byte count
-                        // only for single-byte characters.
-                        RawPrinterHelper.WritePrinter(hPrinter, pBytes, result.DataEPL.Length, out dwWritten);
+                        // The length is the byte count of the marshalled text: the ANSI code page
+                        // has one byte per character, the UTF-8 used off Windows may have more.
+                        RawPrinterHelper.WritePrinter(hPrinter, pBytes, OperatingSystem.IsWindows() ? result.DataEPL.Length : System.Text.Encoding.UTF8.GetByteCount(result.DataEPL), out dwWritten);
                         System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pBytes);
                         RawPrinterHelper.EndPagePrinter(hPrinter);
                         RawPrinterHelper.EndDocPrinter(hPrinter);

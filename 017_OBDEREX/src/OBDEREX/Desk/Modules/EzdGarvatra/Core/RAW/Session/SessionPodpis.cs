@@ -24,7 +24,10 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
     {
         public SessionPodpis(ILifetimeScope container, ILogger logger) : base(container, logger)
         {
+            SessionManager = container.Resolve<SessionManager>();
         }
+
+        private SessionManager SessionManager { get; }
 
         /// <summary>
         /// Runs once, before the first instance is created, so the ZalreNo licence and the
@@ -236,7 +239,6 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 }
 
                 // Reached only when the upload returned Status 0.
-                NotifyOnEndPodpis();
                 CloseSession();
             }
             catch (ThreadAbortException ex)
@@ -283,6 +285,9 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             }
             finally
             {
+                // The invoker that started this session waits for the end, whatever the outcome.
+                NotifyOnEndPodpis();
+
                 // signature is null when the session ended before a format was chosen. Otherwise
                 // it is disposed on every exit path, including the early returns.
                 if (signature != null)
@@ -294,12 +299,12 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
         private void NotifyOnEndPodpis()
         {
-            // Exceptions here are logged and swallowed so CloseSession still runs after a
-            // successful upload.
+            // Exceptions here are logged and swallowed so the finally block still disposes the
+            // signature.
             try
             {
                 Logger.Verbose("IP podpis end");
-                Container.Resolve<SessionManager>().SendMessage(Constants.WmCopydataPodpisend);
+                SessionManager.SendMessage(Constants.WmCopydataPodpisend);
             }
             catch (Exception ex)
             {
