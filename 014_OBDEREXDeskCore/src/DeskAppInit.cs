@@ -8,6 +8,7 @@ using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.Common.Settings;
 using OBDEREX.Desk.Core.AvaloniaExtensions;
 using OBDEREX.Desk.Core.Containers;
+using OBDEREX.Desk.Persistence.SqlLite.Sinks;
 using Serilog;
 
 namespace OBDEREX.Desk.Core;
@@ -22,6 +23,8 @@ public class DeskAppInit
     {
         LoggerProvider.Instance = Log.Logger = new LoggerConfiguration()
             .MinimumLevel.Debug()
+            .Enrich.FromLogContext()
+            .WriteTo.LogRepository(restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Information)
             .WriteTo.File(PathsProvider.Instance.AppConfigurationPathFileLogging(), rollingInterval: RollingInterval.Day)
             .WriteTo.Console()
             .CreateLogger();
@@ -29,6 +32,7 @@ public class DeskAppInit
         var startup = new T();
         try
         {
+            QUADARIO.Module.Common.ObderexDeskVersion.Version = System.Reflection.Assembly.GetEntryAssembly()?.GetName().Version?.ToString();
             ArgumentsContainer.StartupArguments = args ?? [];
             StartupModuleContainer.Modules = startup.RegisterModules();
             AvaloniaStartupModule.System = startup.System;

@@ -95,5 +95,16 @@ public static class MenuList
             IcoStandard = @"Assets/Lupa.svg",
             IsSearchable = false
         },
+        new()
+        {
+            // Not in the menu: the "state" message of a PIN request opens it and locks the menu.
+            Index = 6,
+            ViewModelType = @"OBDEREX.Desk.Modules.EzdGarvatra.Core.ViewModels.PinViewModel, OBDEREX.Desk.Modules.EzdGarvatra",
+            ViewTitle = "Wprowadź PIN",
+            Title = "PIN",
+            Id = DeskMenuItemType.Pin,
+            IsVisibleMenu = false,
+            IsSearchable = false
+        },
     ];
 }

@@ -89,7 +89,6 @@ public class EditorViewTests : IDisposable
             var tabs = view.FindControl<TabControl>("LanguagesTab");
             Assert.Equal(2, tabs.ItemCount);
             Pump(() => false);
-            window.CaptureRenderedFrame()?.Save(Path.Combine(Path.GetTempPath(), "lang-editor-zpl.png"));
 
             view.FindControl<TextBox>("TabName").Text = "Deutsch";
             Pump(() => vm.AddTabCommand.CanExecute.FirstAsync().Wait());
@@ -98,12 +97,10 @@ public class EditorViewTests : IDisposable
             Pump(() => false);
             tabs.SelectedIndex = 2;
             Pump(() => false);
-            window.CaptureRenderedFrame()?.Save(Path.Combine(Path.GetTempPath(), "lang-editor-new.png"));
             // Switching tabs keeps each tab's elements.
             tabs.SelectedIndex = 0;
             Pump(() => false);
             Assert.Equal(18, vm.LanguagesTab[0].SourceOfControls.Count);
-            window.CaptureRenderedFrame()?.Save(Path.Combine(Path.GetTempPath(), "lang-editor-back.png"));
             window.Close();
         }, default).GetAwaiter().GetResult();
 

@@ -73,9 +73,10 @@ public sealed class LogViewModelTests : IDisposable
         using var active = vm.Activator.Activate();
         WaitFor(() => vm.Source.Count == 20);
 
+        // "wpis 1" matches wpis 1 and wpis 11..19 except 15 (a GARVATRA entry).
         MessageBus.Current.SendMessage("wpis 1", "filter.view");
-        WaitFor(() => vm.Source.Count == 6);
-        Assert.Equal(6, _paginator.TotalItems);
+        WaitFor(() => vm.Source.Count == 9);
+        Assert.Equal(9, _paginator.TotalItems);
 
         MessageBus.Current.SendMessage("", "filter.view");
         vm.SearchAll = false;

@@ -153,6 +153,11 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
 
         SendEmail(recipient, subject, body, pathsOfAtachments.ToArray());
       }).DisposeWith(disposables);
+      Wyslij.ThrownExceptions.Subscribe(x =>
+      {
+        Logger.Error(x, "Wyslij");
+        MessageClient?.SendError("Błąd podczas wysyłania logów", x.Message);
+      }).DisposeWith(disposables);
 
       Disposable.Create(() =>
       {

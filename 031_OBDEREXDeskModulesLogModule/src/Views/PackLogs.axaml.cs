@@ -25,7 +25,18 @@ public class PackLogs : Window
         AvaloniaXamlLoader.Load(this);
         _status = this.FindControl<TextBlock>("Status")!;
         _otworzFolder = this.FindControl<Button>("OtworzFolder")!;
-        _otworzFolder.Click += (_, _) => Locator.Current.GetService<IZipLogStarter>()?.ShowInFolder(ZipFilePath!);
+        _otworzFolder.Click += (_, _) =>
+        {
+            try
+            {
+                Locator.Current.GetService<IZipLogStarter>()?.ShowInFolder(ZipFilePath!);
+            }
+            catch (Exception e)
+            {
+                LoggerProvider.Instance.ForContext<PackLogs>().Error(e, "ShowInFolder");
+                _status.Text = $"Nie można otworzyć folderu {Path.GetDirectoryName(ZipFilePath)}: {e.Message}";
+            }
+        };
         this.FindControl<Button>("Zamknij")!.Click += (_, _) => Close();
         Opened += (_, _) => Packing = Pack();
         Closed += (_, _) => _cancellation.Cancel();

@@ -15,7 +15,7 @@ public class StoredMessagesClient(ILogger logger) : MessageClientBase
 {
     public override async Task SendMessageAsync(params ClientMessage[] clientMessage)
     {
-        var repository = Locator.Current.GetService<IClientMessageModelRepository>();
+        using var repository = Locator.Current.GetService<IClientMessageModelRepository>();
         if (repository == null)
         {
             return;

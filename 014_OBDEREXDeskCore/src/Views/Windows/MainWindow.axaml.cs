@@ -5,6 +5,7 @@ using OBDEREX.Desk.ViewModels;
 using QUADARIO.Module.Common.Interfaces;
 using ReactiveUI;
 using ReactiveUI.Avalonia;
+using Splat;
 
 namespace OBDEREX.Desk.Views.Windows;
 
@@ -19,6 +20,10 @@ public partial class MainWindow : ReactiveWindow<MainWindowViewModel>, IMainWind
         AvaloniaXamlLoader.Load(this);
         NotificationManager = this.FindControl<WindowNotificationManager>("Notifications");
         this.WhenActivated(_ => { });
+        if (!QUADARIO.Module.Common.ObderexDeskVersion.IsProduction())
+        {
+            this.FindControl<ViewModelViewHost>("AppState")!.ViewModel = Locator.Current.GetService<AppStateViewerViewModel>();
+        }
     }
 
     public WindowNotificationManager NotificationManager { get; }

@@ -206,7 +206,7 @@ namespace OBDEREX.Desk.ViewModels
 
         private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
         {
-            Modules = new DynamicData.Binding.ObservableCollectionExtended<StateOfModule>();
+            Modules.Clear();
             var showNowMemory = false;
             // Only the third dot-separated part of the version decides the chart. If the version
             // is null, "1" is parsed, which is odd, so the chart shows. If the version has fewer
