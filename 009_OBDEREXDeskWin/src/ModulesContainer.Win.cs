@@ -21,7 +21,7 @@ internal static class ModulesContainer
             typeof(global::OBDEREX.Desk.Modules.Persistence.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.LogModule.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Xwpf.AvaloniaStartupModule),
-//waits            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Podpis.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.AvaloniaStartupModule),
