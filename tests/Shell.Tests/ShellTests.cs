@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using OBDEREX.Desk.Abstraction.Interfaces;
+using OBDEREX.Desk.Common.Providers;
+using OBDEREX.Desk.Common.Settings;
+using OBDEREX.Desk.Communication;
+using OBDEREX.Desk.Core;
+using OBDEREX.Desk.Core.Containers;
+using OBDEREX.Desk.Core.MessageClients;
+using OBDEREX.Desk.Models.Enums;
+using OBDEREX.Desk.Models.Reactive;
+using OBDEREX.Desk.Modules.MessageModule.Clients;
+using OBDEREX.Desk.ViewModels;
+using OBDEREX.Desk.Views;
+using OBDEREX.Desk.Win;
+using QUADARIO.Module.Common.Interfaces;
+using QUADARIO.Module.Common.Models;
+using ReactiveUI;
+using Serilog;
+using Splat;
+
+namespace Shell.Tests;
+
+public class TestApp : Application
+{
+    public override void Initialize() => Styles.Add(new Avalonia.Themes.Fluent.FluentTheme());
+
+    public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<TestApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+}
+
+/// <summary>
+/// The shell: the start, the single instance hand-over, settings and user messages.
+/// </summary>
+public class ShellTests
+{
+    private static readonly HeadlessUnitTestSession Session;
+
+    static ShellTests()
+    {
+        // The program's folders (database, settings, logs) go to a fresh data folder.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("shell-tests").FullName);
+        Session = HeadlessUnitTestSession.StartNew(typeof(TestApp));
+    }
+
+    private static void Pump(Func<bool> until)
+    {
+        for (var i = 0; i < 250 && !until(); i++)
+        {
+            Dispatcher.UIThread.RunJobs();
+            Thread.Sleep(20);
+        }
+    }
+
+    [Fact]
+    public void Start_builds_the_container_from_the_modules_and_shows_the_main_window_with_its_menu()
+    {
+        Session.Dispatch(() =>
+        {
+            var startup = new WinStartup();
+            StartupModuleContainer.Modules = startup.RegisterModules();
+            OBDEREX.Desk.Core.AvaloniaStartupModule.System = startup.System;
+            AutofacAvaloniaContainerModule.ConfigureAutofacAsync();
+            AutofacAvaloniaContainerModule.ConfigureAutofac();
+
+            var window = (Window)Locator.Current.GetService<IMainWindow>()!;
+            ((IViewFor)window).ViewModel = Locator.Current.GetService<MainWindowViewModel>();
+            window.Show();
+            var vm = (MainWindowViewModel)((IViewFor)window).ViewModel!;
+            Pump(() => vm.Router.GetCurrentViewModel() != null);
+
+            Assert.Contains(vm.MenuItems, x => x.Name == "Logi");
+            Assert.Contains(vm.MenuItems, x => x.Name == "Ustawienia");
+            Assert.Equal("MessagesViewModel", vm.Router.GetCurrentViewModel()!.GetType().Name);
+
+            // Choosing a menu entry navigates to its screen and shows its view.
+            vm.SelectedTabItem = vm.MenuItems.First(x => x.Name == "Ustawienia");
+            Pump(() => window.GetVisualDescendants().OfType<UstawieniaWindowView>().Any());
+            Assert.IsType<UstawieniaWindowViewModel>(vm.Router.GetCurrentViewModel());
+            Assert.NotEmpty(window.GetVisualDescendants().OfType<UstawieniaWindowView>());
+        }, CancellationToken.None).GetAwaiter().GetResult();
+    }
+
+    private sealed class RecordingConsumer : IArgumentConsumer
+    {
+        public List<string> Received { get; } = new();
+
+        public void Args(string[] arguments) => Received.AddRange(arguments);
+    }
+
+    [Fact]
+    public async Task A_second_launch_hands_its_arguments_over_the_pipe_to_every_consumer()
+    {
+        var first = new RecordingConsumer();
+        var second = new RecordingConsumer();
+        var resolver = new ModernDependencyResolver();
+        resolver.RegisterConstant<IArgumentsService>(new ArgumentsService([first, second], Log.Logger));
+        var server = new PipeServer(Log.Logger);
+        using (resolver.WithResolver())
+        {
+            server.Start(PathsProvider.Instance.Username());
+            ArgumentsContainer.StartupArguments = ["ezd:\\\\TOKEN\\http://localhost/x", "a12"];
+            new WinStartup().BeforeStartMultiInstance();
+            for (var i = 0; i < 100 && second.Received.Count == 0; i++)
+            {
+                await Task.Delay(50);
+            }
+        }
+
+        server.Stop();
+        Assert.Equal(["ezd:\\\\TOKEN\\http://localhost/x a12"], first.Received);
+        Assert.Equal(first.Received, second.Received);
+    }
+
+    [Fact]
+    public void A_saved_setting_comes_back_on_reload_and_a_number_setting_refuses_text()
+    {
+        var settings = SettingsContainer.Instance;
+        var path = PathsProvider.Instance.SettingsJsonPath();
+        var system = new WinStartup().System;
+        settings.LoadSettingsFromJsonFileIfFileExists(path, false, system);
+        settings.AddOrUpdateSetting(SettingsKeys.OpisPinTab, "Moj PIN");
+        settings.SaveSettingsToJsonFile(path);
+        settings.AddOrUpdateSetting(SettingsKeys.OpisPinTab, "not saved");
+
+        Assert.True(settings.LoadSettingsFromJsonFileIfFileExists(path, false, system));
+        Assert.True(settings.GetSetting(SettingsKeys.OpisPinTab, out string value));
+        Assert.Equal("Moj PIN", value);
+
+        Assert.True(settings.GetSetting(SettingsKeys.HttpRequestTimeoutBrivoTec, out Setting setting));
+        Assert.False(setting.SetValue("abc"));
+    }
+
+    private sealed class RecordingClient : MessageClientBase
+    {
+        public List<ClientMessage> Received { get; } = new();
+
+        public override async Task SendMessageAsync(params ClientMessage[] clientMessage)
+        {
+            await Task.Delay(100);
+            Received.AddRange(clientMessage);
+        }
+
+        public override void SendMessage(params ClientMessage[] clientMessage) => Received.AddRange(clientMessage);
+    }
+
+    [Fact]
+    public async Task A_message_reaches_every_client_before_the_send_completes()
+    {
+        var clients = new[] { new RecordingClient(), new RecordingClient() };
+        IMessageGroupClient group = new MessageGroupClient(Log.Logger, clients);
+
+        await group.SendErrorAsync("Tytuł", "Treść");
+
+        Assert.All(clients, c => Assert.Equal("Treść", Assert.Single(c.Received).Message));
+        Assert.Equal(clients[0].Received[0].Id, clients[1].Received[0].Id);
+    }
+
+    [Fact]
+    public void The_popup_shows_a_message_and_its_progress_and_hides_a_finished_bar()
+    {
+        var client = new EventMessagesClient();
+        var resolver = new ModernDependencyResolver();
+        resolver.InitializeSplat();
+        resolver.InitializeReactiveUI();
+        resolver.RegisterConstant<IEventMessagesClient>(client);
+        Session.Dispatch(() =>
+        {
+            RxApp.MainThreadScheduler = ReactiveUI.Avalonia.AvaloniaScheduler.Instance;
+            using (resolver.WithResolver())
+            {
+                var popup = new PowiadomieniaWindowViewModel();
+                using (popup.Activator.Activate())
+                {
+                    client.SendInformation("Drukowanie", "Etykieta wysłana", EzdSystemType.BrivoTec);
+                    Pump(() => popup.Title == "Drukowanie");
+                    Assert.Equal(1, popup.Opacity);
+
+                    client.UpdateProgress(40);
+                    Pump(() => popup.ProgressVisible);
+                    Assert.Equal(40, popup.ProgressValue);
+
+                    client.Complete();
+                    Pump(() => !popup.ProgressVisible);
+                    Assert.False(popup.ProgressVisible);
+                }
+            }
+        }, CancellationToken.None).GetAwaiter().GetResult();
+    }
+}
