@@ -28,3 +28,11 @@ long FindExecutable(const char *file, const char *directory, char *result)
     }
     return 31;
 }
+
+/* SHAddToRecentDocs: the desktop here keeps no recent-documents list of the shell's kind; the
+   call is accepted and does nothing (the path is UTF-16 from .NET and is not read). */
+void SHAddToRecentDocs(unsigned int flags, const void *path)
+{
+    (void)flags;
+    (void)path;
+}
