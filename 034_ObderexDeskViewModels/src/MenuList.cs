@@ -97,8 +97,35 @@ public static class MenuList
         },
         new()
         {
-            // Not in the menu: the "state" message of a PIN request opens it and locks the menu.
             Index = 6,
+            ViewModelType = @"OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.EdytorSzablonuMainViewModel, OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views",
+            ViewTitle = "Kreator szablonów",
+            Title = "Kreator szablonów",
+            Id = DeskMenuItemType.EDYTOR_SZABLONOW_New,
+            IsSearchable = false
+        },
+        new()
+        {
+            Index = 7,
+            ViewModelType = @"OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModels.TemplateCreatorViewModel, OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor",
+            ViewTitle = "Projektant szablonów XML",
+            Title = "Projektant XML",
+            Id = DeskMenuItemType.XML_PREVIEW,
+            IsSearchable = false
+        },
+        new()
+        {
+            Index = 8,
+            ViewModelType = @"EdytorSzablonow.Views.NewEdytorSzablonowViewModel, EdytorSzablonow.Views",
+            ViewTitle = "Szablony",
+            Title = "Szablony",
+            Id = DeskMenuItemType.EDYTOR_SZABLONOW_NEWONE,
+            IsSearchable = false
+        },
+        new()
+        {
+            // Not in the menu: the "state" message of a PIN request opens it and locks the menu.
+            Index = 9,
             ViewModelType = @"OBDEREX.Desk.Modules.EzdGarvatra.Core.ViewModels.PinViewModel, OBDEREX.Desk.Modules.EzdGarvatra",
             ViewTitle = "Wprowadź PIN",
             Title = "PIN",
