@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reactive;
 using Avalonia;
 using Avalonia.Markup.Xaml;
@@ -8,8 +9,8 @@ using ReactiveUI.Avalonia;
 namespace OBDEREX.Desk.Views.Windows;
 
 /// <summary>
-/// The notification popup: shown once at start and kept open, transparent while it has nothing to
-/// say; a message makes it visible in the bottom-right corner of the screen.
+/// The notification popup: opened once at start; a message shows it in the bottom-right corner of
+/// the screen, and it hides itself again when its view model closes it.
 /// </summary>
 public partial class PowiadomieniaWindow : ReactiveWindow<PowiadomieniaWindowViewModel>
 {
@@ -18,15 +19,20 @@ public partial class PowiadomieniaWindow : ReactiveWindow<PowiadomieniaWindowVie
         AvaloniaXamlLoader.Load(this);
         this.WhenActivated(d =>
         {
-            d(ViewModel!.HideWindow.RegisterHandler(ctx => ctx.SetOutput(Unit.Default)));
+            d(ViewModel!.HideWindow.RegisterHandler(ctx =>
+            {
+                Hide();
+                ctx.SetOutput(Unit.Default);
+            }));
             d(ViewModel!.UnhideWindow.RegisterHandler(ctx =>
             {
-                var area = Screens.Primary?.WorkingArea;
+                var area = (Screens.Primary ?? Screens.All.FirstOrDefault())?.WorkingArea;
                 if (area is { } a)
                 {
                     Position = new PixelPoint(a.Right - (int)Width - 10, a.Bottom - (int)Height - 10);
                 }
 
+                Show();
                 ctx.SetOutput(Unit.Default);
             }));
         });
