@@ -25,6 +25,7 @@ internal static class ModulesContainer
             typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.Podpis.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.AvaloniaStartupModule),
             typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.AvaloniaStartupModule),
+            typeof(global::OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO.AvaloniaStartupModule),
             typeof(global::EdytorSzablonow.Module.AvaloniaStartupModule),
             typeof(AvaloniaStartupModuleWin)
         ];

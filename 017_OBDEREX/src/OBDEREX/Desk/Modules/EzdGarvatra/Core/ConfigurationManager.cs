@@ -19,6 +19,8 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core
         {
             AppSettings = new Dictionary<string, string>();
             AppSettings.Add("proxy.url", String.Empty);
+            // The time-stamp servers come from the program's configuration file (App.config).
+            TimeStampAuthoritySettings = System.Configuration.ConfigurationManager.GetSection("timeStampAuthoritySettings") as TimeStampAuthoritySettingsSection;
         }
     }
 }
