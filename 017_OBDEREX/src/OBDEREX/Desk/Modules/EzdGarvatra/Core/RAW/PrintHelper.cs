@@ -1,4 +1,5 @@
 using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Utils;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers;
 using Serilog;
 
 namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
