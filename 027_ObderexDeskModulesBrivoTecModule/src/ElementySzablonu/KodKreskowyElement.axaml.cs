@@ -10,6 +10,7 @@ using Avalonia.Markup.Xaml;
 using ReactiveUI.Avalonia;
 using Avalonia.Threading;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Helpers;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Helpers;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.TemplateElements;
 using ReactiveUI;
 using Splat;

@@ -10,6 +10,7 @@ using Avalonia.Controls;
 using Avalonia.Media;
 using Avalonia.Layout;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Helpers;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Helpers;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Components.Templates;
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.ElementySzablonu

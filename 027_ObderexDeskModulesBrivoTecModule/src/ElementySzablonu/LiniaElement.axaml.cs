@@ -1,6 +1,7 @@
 using Avalonia.Controls;
 using ReactiveUI.Avalonia;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Helpers;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Helpers;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.TemplateElements;
 using ReactiveUI;
 using Splat;

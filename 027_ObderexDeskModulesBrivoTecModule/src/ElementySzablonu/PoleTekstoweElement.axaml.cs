@@ -10,6 +10,7 @@ using Avalonia.Media;
 using DynamicData;
 using DynamicData.Binding;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Helpers;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Helpers;
 using Splat;
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.ElementySzablonu;

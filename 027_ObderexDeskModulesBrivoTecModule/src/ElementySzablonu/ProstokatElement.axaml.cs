@@ -8,6 +8,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Autofac.Core;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Helpers;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Helpers;
 
 namespace Obderex.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.ElementySzablonu;
 
