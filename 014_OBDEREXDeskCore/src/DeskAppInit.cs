@@ -36,7 +36,6 @@ public class DeskAppInit
             ArgumentsContainer.StartupArguments = args ?? [];
             StartupModuleContainer.Modules = startup.RegisterModules();
             AvaloniaStartupModule.System = startup.System;
-            SettingsContainer.Instance.LoadSettingsFromJsonFileIfFileExists(PathsProvider.Instance.SettingsJsonPath(), false, startup.System);
 
             // One copy a user: a later launch hands its arguments to the running one and exits.
             using var instance = new Mutex(true, $"OBDEREX_Desk_{PathsProvider.Instance.Username()}", out var firstInstance);
@@ -46,6 +45,7 @@ public class DeskAppInit
                 return 0;
             }
 
+            SettingsContainer.Instance.LoadSettingsFromJsonFileIfFileExists(PathsProvider.Instance.SettingsJsonPath(), false, startup.System);
             AutofacAvaloniaContainerModule.ConfigureAutofacAsync();
             AutofacAvaloniaContainerModule.ConfigureAutofac();
             startup.BeforeStartSingleInstance();
