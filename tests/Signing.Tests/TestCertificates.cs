@@ -19,12 +19,8 @@ internal static class TestCertificates
     public static X509Certificate2 CreateValid(string commonName) =>
         Create(commonName, DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
 
-    /// <summary>Creates the current user's personal store if it does not exist yet.</summary>
-    public static void EnsurePersonalStore()
-    {
-        using var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
-        store.Open(OpenFlags.ReadWrite);
-    }
+    /// <summary>Leaves the current user's personal store behind: on Linux only adding a certificate creates it.</summary>
+    public static void EnsurePersonalStore() => AddToPersonalStore(CreateValid("Store")).Dispose();
 
     /// <summary>Adds the certificate to the current user's personal store until disposed.</summary>
     public static IDisposable AddToPersonalStore(X509Certificate2 certificate)
