@@ -15,6 +15,7 @@ namespace Ezd.Tests;
 public sealed class EzdService : IDisposable
 {
     private readonly Process _process;
+    private readonly List<string> _output = new();
 
     public EzdService()
     {
@@ -32,7 +33,7 @@ public sealed class EzdService : IDisposable
             RedirectStandardOutput = true,
             RedirectStandardError = true,
         });
-        _process.OutputDataReceived += (_, _) => { };
+        _process.OutputDataReceived += (_, e) => { lock (_output) _output.Add(e.Data); };
         _process.BeginOutputReadLine();
         _process.BeginErrorReadLine();
 
@@ -53,6 +54,12 @@ public sealed class EzdService : IDisposable
 
     public string Store { get; }
     public string Url { get; }
+
+    /// <summary>Whether a line of the service's console log ends with the text.</summary>
+    public bool Logged(string text)
+    {
+        lock (_output) return _output.Any(l => l != null && l.EndsWith(text));
+    }
 
     public string AddDocument(string token, string name, byte[] content)
     {

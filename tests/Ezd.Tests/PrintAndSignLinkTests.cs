@@ -101,6 +101,8 @@ public class PrintAndSignLinkTests : IClassFixture<EzdServiceFixture>, IDisposab
             Run($@"ezd:\\BULK-TOKEN\{_service.Url}\a15");
 
             Assert.True(Module.WaitFor(() => CountLicence() == 2, 30));
+            // each session asked the service for its own document
+            Assert.True(Module.WaitFor(() => _service.Logged("AddInPodpisDane BULK-TOKEN 0") && _service.Logged("AddInPodpisDane BULK-TOKEN 1")));
         }
         finally
         {

@@ -46,6 +46,8 @@ public class SessionConfig
     public string ProxyUrl { get; private set; } = string.Empty;
     public string Xml { get; private set; } = string.Empty;
     public AddInModes RuntimeMode { get; private set; } = AddInModes.DEFAULT;
+    /// <summary>The document of a bulk signing link, "\a16\autoclose\&lt;n&gt;" (SessionPodpisHInvoker).</summary>
+    public int NrDokumentu { get; private set; }
 
     public int SaveChunkSize => GetInt(Constants.UrlProtocolParams.SaveChunkSize, AppConfig.SaveChunkSize);
     public int SaveCheckInterval => GetInt(Constants.UrlProtocolParams.SaveCheckInterval, 500);
@@ -110,6 +112,10 @@ public class SessionConfig
                      && int.TryParse(part.Substring(Constants.UrlProtocolParams.RuntimeMode.Length), out var mode))
             {
                 RuntimeMode = Enum.IsDefined(typeof(AddInModes), mode) ? (AddInModes)mode : AddInModes.UNKNOWN;
+            }
+            else if (parts[i - 1] == "autoclose" && int.TryParse(part, out var nr))
+            {
+                NrDokumentu = nr;
             }
             else if (IsNamed(part))
             {

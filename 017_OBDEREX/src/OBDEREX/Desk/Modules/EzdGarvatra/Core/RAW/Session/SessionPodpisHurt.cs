@@ -63,8 +63,8 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 {
                     Logger.Verbose("pobieranie informacji do podpisu hurt");
                     SetSyncState(SyncState.PODPIS_POBIERANIE_DANYCH);
-                    var req = new AddInPodpisDaneRequest();
-                    res = await proxy.AddInPodpisDane(req);
+                    var req = new AddInPodpisHDaneRequest { nrDokumentu = Config.NrDokumentu };
+                    res = await proxy.AddInPodpisHDane(req);
                 }
                 catch (ThreadAbortException ex)
                 {
@@ -136,7 +136,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                     // Here the Tryb value itself decides, with 3 and 2 taking different classes.
                     if (res.Tryb == 3)
                     {
-                        signature = new SignatureXadesEnvelopingCoSig(podpisDataIn, addTimestamp);
+                        signature = new SignatureXadesEnvelopedCoSig(podpisDataIn, addTimestamp);
                         Logger.Verbose("XAdES enveloping cosig");
                     }
                     else
@@ -184,8 +184,9 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 {
                     SetSyncState(SyncState.PODPIS_WYSLANIE);
 
-                    var req = new AddInUploadFileRequest()
+                    var req = new AddInUploadFileHRequest()
                     {
+                        nrDokumentu = Config.NrDokumentu,
                         FileByteStream = signature.SignatureStream
                     };
 
@@ -196,7 +197,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                     }
 
                     Logger.Verbose("wysylanie podpisu");
-                    uploadRes = await proxy.AddInPodpisUpload(req);
+                    uploadRes = await proxy.AddInPodpisHUpload(req);
                 }
                 catch (ThreadAbortException ex)
                 {
