@@ -249,7 +249,8 @@ public partial class MainWindowViewModel : ReactiveObject, IActivatableViewModel
     private void ZmianaStanuMenu(DeskMenuItemType c)
     {
         // DeskHub and Pin lock every menu item and jump straight to that screen. Any other value
-        // unlocks the menu and does not navigate.
+        // unlocks the menu and does not navigate. A repeat while that screen is shown (UiMessaging
+        // resends it while it waits for the PIN) only keeps the menu locked.
         List<DeskMenuItemType> items = [DeskMenuItemType.DeskHub, DeskMenuItemType.Pin];
 
         if (items.Contains(c))
@@ -259,7 +260,10 @@ public partial class MainWindowViewModel : ReactiveObject, IActivatableViewModel
                 menuItem.Locked = true;
             }
 
-            ZmienWidokCommand.Execute(c).Subscribe();
+            if (CurrentViewId != c)
+            {
+                ZmienWidokCommand.Execute(c).Subscribe();
+            }
         }
         else
         {

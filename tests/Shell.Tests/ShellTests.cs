@@ -18,6 +18,9 @@ using OBDEREX.Desk.Core.Containers;
 using OBDEREX.Desk.Core.MessageClients;
 using OBDEREX.Desk.Models.Enums;
 using OBDEREX.Desk.Models.Reactive;
+using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW;
+using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Enums;
+using OBDEREX.Desk.Modules.EzdGarvatra.Core.ViewModels;
 using OBDEREX.Desk.Modules.MessageModule.Clients;
 using OBDEREX.Desk.ViewModels;
 using OBDEREX.Desk.Views;
@@ -60,16 +63,22 @@ public class ShellTests
         }
     }
 
+    private static void BuildContainer()
+    {
+        var startup = new WinStartup();
+        StartupModuleContainer.Modules = startup.RegisterModules();
+        OBDEREX.Desk.Core.AvaloniaStartupModule.System = startup.System;
+        SettingsContainer.Instance.LoadSettingsFromJsonFileIfFileExists(PathsProvider.Instance.SettingsJsonPath(), false, startup.System);
+        AutofacAvaloniaContainerModule.ConfigureAutofacAsync();
+        AutofacAvaloniaContainerModule.ConfigureAutofac();
+    }
+
     [Fact]
     public void Start_builds_the_container_from_the_modules_and_shows_the_main_window_with_its_menu()
     {
         Session.Dispatch(() =>
         {
-            var startup = new WinStartup();
-            StartupModuleContainer.Modules = startup.RegisterModules();
-            OBDEREX.Desk.Core.AvaloniaStartupModule.System = startup.System;
-            AutofacAvaloniaContainerModule.ConfigureAutofacAsync();
-            AutofacAvaloniaContainerModule.ConfigureAutofac();
+            BuildContainer();
 
             var window = (Window)Locator.Current.GetService<IMainWindow>()!;
             ((IViewFor)window).ViewModel = Locator.Current.GetService<MainWindowViewModel>();
@@ -86,6 +95,39 @@ public class ShellTests
             Pump(() => window.GetVisualDescendants().OfType<UstawieniaWindowView>().Any());
             Assert.IsType<UstawieniaWindowViewModel>(vm.Router.GetCurrentViewModel());
             Assert.NotEmpty(window.GetVisualDescendants().OfType<UstawieniaWindowView>());
+        }, CancellationToken.None).GetAwaiter().GetResult();
+    }
+
+    [Fact]
+    public void A_pin_request_opens_one_pin_screen_that_keeps_what_is_typed_until_it_is_confirmed()
+    {
+        Session.Dispatch(() =>
+        {
+            BuildContainer();
+            var vm = new MainWindowViewModel();
+            using (vm.Activator.Activate())
+            {
+                Pump(() => vm.Router.GetCurrentViewModel() != null);
+
+                // A signing session's wait for the PIN (SessionBase.SetSyncState).
+                var wait = Task.Run(() => Locator.Current.GetService<IUiMessaging>()!.SetState(SyncState.WYBOR_PIN));
+                Pump(() => vm.Router.GetCurrentViewModel() is PinViewModel);
+                var screen = Assert.IsType<PinViewModel>(vm.Router.GetCurrentViewModel());
+                screen.Pin = "12";
+
+                // The wait resends its state every second: the menu stays locked, the screen and
+                // what was typed on it stay.
+                var until = DateTime.UtcNow.AddSeconds(2.5);
+                Pump(() => DateTime.UtcNow > until);
+                Assert.Same(screen, vm.Router.GetCurrentViewModel());
+                Assert.Single(vm.Router.NavigationStack.OfType<PinViewModel>());
+                Assert.All(vm.MenuItems, x => Assert.True(x.Locked));
+
+                screen.Pin += "34";
+                screen.Zatwierdz.Execute().Subscribe();
+                Pump(() => wait.IsCompleted);
+                Assert.True(wait.IsCompletedSuccessfully);
+            }
         }, CancellationToken.None).GetAwaiter().GetResult();
     }
 
