@@ -139,6 +139,8 @@ public class AddInProxyService : IAddInProxy
         var bytes = File.ReadAllBytes(doc);
         var profile = Path.Combine(_store.Root, "profile.txt");
         var tryb = _store.Setting(token, ".podpis");
+        var kept = Path.Combine(_store.TokenDir(token), "signed", Path.GetFileName(doc));
+        var signature = File.Exists(kept) ? File.ReadAllBytes(kept) : null;
         return new AddInPodpisDaneResponse
         {
             Status = 0,
@@ -149,9 +151,9 @@ public class AddInProxyService : IAddInProxy
             FileName = Convert.ToBase64String(Encoding.UTF8.GetBytes(Path.GetFileName(doc))),
             FileHash = Convert.ToBase64String(SHA1.HashData(bytes)),
             FileHash256 = Convert.ToBase64String(SHA256.HashData(bytes)),
-            FileLength = 0,
+            FileLength = signature?.Length ?? 0,
             IncludeTimestampFromTSA = false,
-            FileByteStream = new MemoryStream(bytes),
+            FileByteStream = new MemoryStream(signature ?? bytes),
         };
     }
 

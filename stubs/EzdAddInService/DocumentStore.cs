@@ -3,7 +3,8 @@
 //                                   "the" document; all of them, by name, for bulk signing)
 //   <store>/<token>/.tryb           optional: 1 = read-only document (AddInSprawdzDane DokumentTryb)
 //   <store>/<token>/.podpis         optional: signing mode (Tryb 1-8); else by extension
-//   <store>/<token>/signed/<file>   signed documents uploaded back
+//   <store>/<token>/signed/<file>   signed documents uploaded back; a signature kept there is
+//                                   handed out (FileLength its length) for the next signing
 //   <store>/<token>/history/...     earlier versions replaced by uploads
 //   <store>/prints/<id>.xml or <store>/prints/<id>/*.xml   label print data for a print id
 //   <store>/profile.txt             the user's default certificate serial (AddInProfilUstawienia)
