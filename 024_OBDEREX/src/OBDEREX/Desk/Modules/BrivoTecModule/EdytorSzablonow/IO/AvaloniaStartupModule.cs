@@ -18,7 +18,8 @@ public class AvaloniaStartupModule : AvaloniaStartupModuleBase<AvaloniaStartupMo
         // filled in the process.
         builder.RegisterType<MetaTagDataBase>().As<IMetaTagDataBase>().SingleInstance();
         builder.RegisterType<TemplateMetaTagReplacementTool>().As<IMetaTagReplacementTool<IPrintTemplate>>().SingleInstance();
-        builder.Register(_ => new FromFileMetaTagReplacementTool(true)).As<IMetaTagReplacementTool<string>>().SingleInstance();
+        // Kept behind a tool registered before it (018's raw-code tool, which its applier hands template text).
+        builder.Register(_ => new FromFileMetaTagReplacementTool(true)).As<IMetaTagReplacementTool<string>>().SingleInstance().PreserveExistingDefaults();
         builder.RegisterType<XmlPrintTemplateSerializer>().As<IPrintTemplateSerializer>().SingleInstance();
         builder.RegisterType<PrintTemplateDataReaderProvider>().As<IAsyncTemplateReaderProvider>().SingleInstance();
         builder.RegisterType<PrintTemplateDataWriterProvider>().As<IAsyncTemplateWriterProvider>().SingleInstance();
