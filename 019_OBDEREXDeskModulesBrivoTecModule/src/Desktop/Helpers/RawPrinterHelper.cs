@@ -99,8 +99,9 @@ public static partial class RawPrinterHelper
                 pBytes = AllocUnmanagedBytes(bytesBezDiakrytykow);
                 break;
             default:
-                // How many characters are in the string?
-                dwCount = szString.Length;
+                // How many bytes the ANSI text takes: one a character in Windows' ANSI code page,
+                // more for some in the UTF-8 used off Windows.
+                dwCount = OperatingSystem.IsWindows() ? szString.Length : Encoding.UTF8.GetByteCount(szString);
                 // Assume that the printer is expecting ANSI text, and then convert
                 // the string to ANSI text.
                 pBytes = Marshal.StringToCoTaskMemAnsi(szString);
@@ -121,8 +122,8 @@ public static partial class RawPrinterHelper
     {
         IntPtr pBytes;
         Int32 dwCount;
-        // How many characters are in the string?
-        dwCount = szString.Length;
+        // How many bytes the ANSI text takes (see the overload above).
+        dwCount = OperatingSystem.IsWindows() ? szString.Length : Encoding.UTF8.GetByteCount(szString);
         // Assume that the printer is expecting ANSI text, and then convert
         // the string to ANSI text.
         pBytes = Marshal.StringToCoTaskMemAnsi(szString);
