@@ -72,6 +72,8 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule
             builder.RegisterType<RemoteTemplateSynchronizer>().As<ITemplateSynchronizer<ITemplatePackage>>().SingleInstance();
             builder.RegisterType<DefaultTemplateSynchronizer>().As<ITemplateSynchronizer<FileInfo>>().SingleInstance();
             builder.RegisterType<TemplateManager>().As<ITemplateManager>().SingleInstance();
+            // At start the template list is read once, which writes the default templates to Szablony.
+            builder.RegisterBuildCallback(scope => scope.Resolve<ITemplateManager>().GetTemplates(PathsProvider.Instance.PathToSzablony()));
 
 
             // Decorators wrap every resolved implementation of the service with logging; this
