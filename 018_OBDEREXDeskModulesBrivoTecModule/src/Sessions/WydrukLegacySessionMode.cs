@@ -239,7 +239,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Sessions
                     nazwaDrukarki);
 
                 await MessageGroupClient.SendErrorAsync(Name,
-                    OpisyLogow.CORE_THREAD_DRUKOWANIE_ETYKIET_DRUK_WYSYLKA_BLAD_T,
+                    OpisyLogow.CORE_THREAD_DRUKOWANIE_ETYKIET_DRUK_WYSYLKA_BLAD_T.Replace("{Drukarka}", nazwaDrukarki),
                     EzdSystemType.Null);
             }
 
