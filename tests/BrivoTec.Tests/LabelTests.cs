@@ -17,7 +17,7 @@ public class LabelTests : IClassFixture<IceApiServer>
 {
     private const string Record = """
         [ { "NumerRPW": "RPW/101/2026", "kodKreskowy": "00590101", "NazwaNadawcy": "Jan Kowalski", "NazwaInstytucji": "Urząd Gminy", "DataWplywu": "2026-12-12" },
-          { "NumerRPW": "RPW/102/2026", "kodKreskowy": "00590102", "NazwaNadawcy": "Anna Nowak", "NazwaInstytucji": "Urząd Gminy", "DataWplywu": "2026-12-13" } ]
+          { "NumerRPW": "RPW/102/2026", "kodKreskowy": "00590102", "NazwaNadawcy": "Zenon Brzęczyszczykiewicz", "NazwaInstytucji": "Urząd Gminy", "DataWplywu": "2026-12-13" } ]
         """;
 
     private readonly IceApiServer _server;
@@ -94,23 +94,22 @@ public class LabelTests : IClassFixture<IceApiServer>
         Assert.Contains("^FD00590101", jobs[0]);
         Assert.Contains("^FDRPW/102/2026", jobs[1]);
         Assert.StartsWith("^XA", jobs[1]);
+        Assert.EndsWith("^FDZenon Brzęczyszczykiewicz\n^FS\n\n^XZ", jobs[1].ReplaceLineEndings("\n"));
         Assert.True(await TestEnvironment.WaitFor(() => _messages.Has("info", TestEnvironment.Printer)));
     }
 
     [Fact]
-    public async Task Template_label_link_fills_the_metatags_from_the_servers_rows()
+    public async Task Template_label_link_fills_the_metatags_of_the_default_template_from_the_servers_rows()
     {
-        var templates = Path.Combine(TestEnvironment.Home, "Szablony");
-        Directory.CreateDirectory(templates);
-        File.WriteAllText(Path.Combine(templates, "ZPL@RPW@Test.txt"), "^XA\n@ZPLFont@\n^FO20,20^FD@NumerRPW@^FS\n^FO20,60^BCN,80^FD@kodKreskowy@^FS\n^FO20,160^FD@NazwaNadawcy@^FS\n^XZ");
-        SettingsContainer.Instance.AddOrUpdateSetting(SettingsKeys.Domyslny_Szablon_Rpw, "ZPL@RPW@Test.txt");
-        _server.Put("wydruki/rpw.json", Record);
+        SettingsContainer.Instance.AddOrUpdateSetting(SettingsKeys.Domyslny_Szablon_Rpw, "ZPL@RPW@Default.txt");
+        _server.Put("wydruki/rpw.json", Record.Replace("kodKreskowy", "KodKreskowy")); // as the default template names it
         var before = Jobs().Length;
 
         _container.Resolve<IArgumentConsumer>().Args([_server.Link(_server.Token("wydruki/rpw.json"), "WydrukRPW_Updated")]);
 
         Assert.True(await TestEnvironment.WaitFor(() => Jobs().Length == before + 2));
-        Assert.Equal("^XA\n^CF0,20\n^FO20,20^FDRPW/101/2026^FS\n^FO20,60^BCN,80^FD00590101^FS\n^FO20,160^FDJan Kowalski^FS\n^XZ", File.ReadAllText(Jobs()[before]));
+        Assert.Equal("^XA\n^CF0,20\n^FO20,20^FDRPW/101/2026^FS\n^FO20,50^BY2^BCN,60,Y,N,N^FD00590101^FS\n^FO20,150^FDUrząd Gminy^FS\n^FO20,180^FDJan Kowalski^FS\n^FO20,210^FD^FS\n^FO20,240^FD2026-12-12^FS\n^XZ",
+            File.ReadAllText(Jobs()[before]).ReplaceLineEndings("\n"));
         Assert.True(await TestEnvironment.WaitFor(() => _messages.Has("info", "Wydrukowano etykiety w ilosci 2")));
     }
 

@@ -46,7 +46,6 @@ public static class TestEnvironment
         settings.AddOrUpdateSettingBool(SettingsKeys.StreamUploadBrivoTec, true);
         settings.AddOrUpdateSetting(SettingsKeys.DomyslnaDrukara, Printer);
         settings.AddOrUpdateSetting(SettingsKeys.DomyslnaDrukarkaTyp, "ZPL");
-        settings.AddOrUpdateSetting(SettingsKeys.Szablon_PATH_LOCAL, Path.Combine(Home, "Szablony"));
     }
 
     [System.Runtime.InteropServices.DllImport("libc")]
@@ -60,13 +59,13 @@ public static class TestEnvironment
         return dir?.FullName ?? throw new InvalidOperationException("Security.sln not found");
     }
 
-    /// <summary>The modules' container (018 and 029 as ModulesContainer lists them), with what the
-    /// program start adds around it.</summary>
+    /// <summary>The program's container: the modules ModulesContainer lists, registered in its order as
+    /// the start registers them, with what the program start adds around it.</summary>
     public static IContainer BuildContainer(RecordingMessages messages)
     {
         var builder = new ContainerBuilder();
-        new OBDEREX.Desk.Modules.BrivoTecModule.AvaloniaStartupModule().ConfigureAutofac(builder);
-        new OBDEREX.Desk.Modules.BrivoTecModule.Podpis.AvaloniaStartupModule().ConfigureAutofac(builder);
+        OBDEREX.Desk.Core.Containers.StartupModuleContainer.Modules = new OBDEREX.Desk.Win.WinStartup().RegisterModules();
+        OBDEREX.Desk.Core.AvaloniaStartupModule.Configure(builder);
         builder.RegisterInstance<ILogger>(new LoggerConfiguration().MinimumLevel.Verbose().WriteTo.Sink(new FileLines(Path.Combine(Home, "log.txt"))).CreateLogger());
         builder.RegisterInstance(messages).As<IMessageGroupClient>().As<IEventMessagesClient>();
         builder.RegisterType<RecentDocsList>().As<IRecentDocs>().SingleInstance();

@@ -48,6 +48,7 @@ public class ShellTests
     {
         // The program's folders (database, settings, logs) go to a fresh data folder.
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("shell-tests").FullName);
+        PathsProvider.Instance.CreateDirectories(); // as Main does before the start
         Session = HeadlessUnitTestSession.StartNew(typeof(TestApp));
     }
 
