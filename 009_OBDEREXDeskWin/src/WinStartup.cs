@@ -24,6 +24,9 @@ public class WinStartup : CommonStartup<WinStartup>
 {
     public WinStartup()
     {
+        // The program's own files (Data/*.json, ExampleTemplates/) are read relative to the working
+        // folder, which is the caller's when started from a link or a desktop entry.
+        Environment.CurrentDirectory = AppContext.BaseDirectory;
         System = new SystemWin();
     }
 

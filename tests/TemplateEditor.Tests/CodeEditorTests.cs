@@ -8,6 +8,9 @@ using AvaloniaEdit.CodeCompletion;
 using QUADARIO.CP.CodeEditor;
 using QUADARIO.CP.PrinterPreview.Parsers;
 
+// One working folder for the process: a test that moves it must not run beside the others.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace TemplateEditor.Tests;
 
 /// <summary>036's CodeEditorViewModel: completion offers the detected language's commands.</summary>
@@ -47,5 +50,15 @@ public class CodeEditorTests
     {
         Assert.Contains("q", Offered("N\nq\nP1", "q"));
         Assert.Empty(Offered("plain text", "^"));
+    }
+
+    [Fact]
+    public async Task Started_from_another_folder_completion_and_preview_find_their_command_lists()
+    {
+        Directory.SetCurrentDirectory(Path.GetTempPath());
+        _ = new OBDEREX.Desk.Win.WinStartup();
+
+        Assert.Contains("^FO", Offered("^XA\n^\n^XZ", "^"));
+        Assert.True(await new ZplEplParser().Parse("^XA\n^FO40,40\n^FDTekst\n^FS\n^XZ"));
     }
 }
