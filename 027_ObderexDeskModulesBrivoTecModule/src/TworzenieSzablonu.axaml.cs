@@ -2,6 +2,7 @@ using Avalonia.Controls;
 using ReactiveUI.Avalonia;
 using DynamicData.Binding;
 using ReactiveUI;
+using ReactiveUI.Validation.Extensions;
 using Splat;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels;
 
@@ -35,6 +36,7 @@ public partial class TworzenieSzablonu:ReactiveUserControl<TworzenieSzablonuView
 			v => v.TypSzablonu.ItemsSource);
 
 		this.Bind(ViewModel, vm => vm.Com.NazwaSzablonu, v => v.NazwaSzablonu.Text);
+		this.BindValidation(ViewModel, vm => vm.Com.NazwaSzablonu, v => v.NazwaSzablonuError.Text);
 
 		this.Bind(ViewModel, vm => vm.Com.WybranyTypSzablonu, v => v.TypSzablonu.Wartosc);
 

@@ -10,6 +10,15 @@ using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views;
 using Splat;
 using Avalonia.VisualTree;
+using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.Threading;
+using System.Reactive.Linq;
+using OBDEREX.Desk.Core.MessageClients;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO.Serializers;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.ElementySzablonu;
+using QUADARIO.Module.Common.Models;
+using ReactiveUI;
 using Xunit;
 
 namespace TemplateDesigner.Tests;
@@ -31,13 +40,33 @@ public class KreatorScreenTests
 {
     private static readonly HeadlessUnitTestSession Session = HeadlessUnitTestSession.StartNew(typeof(TestApp));
 
+    /// <summary>What the program's start and the 024/027 modules register, on the UI scheduler.</summary>
+    private static void Register()
+    {
+        RxApp.MainThreadScheduler = ReactiveUI.Avalonia.AvaloniaScheduler.Instance;
+        Locator.CurrentMutable.RegisterConstant<IMetaTagDataBase>(new MetaTagDataBase());
+        Locator.CurrentMutable.RegisterConstant<IActivationForViewFetcher>(new ReactiveUI.Avalonia.AvaloniaActivationForViewFetcher());
+        Locator.CurrentMutable.RegisterConstant<IPropertyBindingHook>(new ReactiveUI.Avalonia.AutoDataTemplateBindingHook());
+        Locator.CurrentMutable.RegisterConstant<IAsyncTemplateReaderProvider>(new PrintTemplateDataReaderProvider(new XmlPrintTemplateSerializer()));
+        Locator.CurrentMutable.RegisterConstant<IMessageGroupClient>(new MessageGroupClient(Serilog.Log.Logger, []));
+        Locator.CurrentMutable.RegisterViewsForViewModels(typeof(TworzenieSzablonu).Assembly);
+    }
+
+    private static void Pump(Func<bool> until)
+    {
+        for (var i = 0; i < 100 && !until(); i++)
+        {
+            Dispatcher.UIThread.RunJobs();
+            Thread.Sleep(20);
+        }
+    }
+
     [Fact]
     public async Task MainView_ShowsBothTabs_AndTheDesignTabsControlsAreTemplated()
     {
         await Session.Dispatch(() =>
         {
-            Locator.CurrentMutable.RegisterConstant<IMetaTagDataBase>(new MetaTagDataBase());
-            Locator.CurrentMutable.RegisterConstant<ReactiveUI.IActivationForViewFetcher>(new ReactiveUI.Avalonia.AvaloniaActivationForViewFetcher());
+            Register();
             var view = new EdytorSzablonowMainView { ViewModel = new EdytorSzablonuMainViewModel() };
             var window = new Window { Content = view, Width = 1000, Height = 800 };
             window.Show();
@@ -50,6 +79,68 @@ public class KreatorScreenTests
             window.Content = new StackPanel { Children = { ramka, projekt } };
             window.UpdateLayout();
             Assert.NotNull(ramka.GetVisualDescendants().OfType<Label>().FirstOrDefault());
+            return true;
+        }, CancellationToken.None);
+    }
+
+    [Fact]
+    public async Task Tworzenie_TakesTheNameTypedIntoItsBox_AndShowsTheRuleWhileItIsEmpty()
+    {
+        await Session.Dispatch(() =>
+        {
+            Register();
+            var vm = new TworzenieSzablonuViewModel { Com = new ComContainer() };
+            var view = new TworzenieSzablonu { ViewModel = vm };
+            var window = new Window { Content = view, Width = 800, Height = 600 };
+            window.Show();
+            Pump(() => vm.Com.WybranyTypSzablonu != null);
+
+            Assert.True(vm.TypySzablonyObecne);
+            Assert.Equal(vm.Com.WybranyTypSzablonu.Szerokosc, vm.Com.SzerokoscEtykiety);  // first type preselected, size taken from it
+            Assert.False(vm.IsValid);
+            var error = view.FindControl<TextBlock>("NazwaSzablonuError");
+            Assert.StartsWith("Nazwa Szablonu musi", error.Text);
+
+            // A click into the name box, then typing, as a user does.
+            var box = view.FindControl<TextBox>("NazwaSzablonu");
+            var point = box.TranslatePoint(new Point(box.Bounds.Width / 2, box.Bounds.Height / 2), window)!.Value;
+            window.MouseDown(point, MouseButton.Left);
+            window.MouseUp(point, MouseButton.Left);
+            window.KeyTextInput("Moja etykieta");
+            Dispatcher.UIThread.RunJobs();
+
+            Assert.Equal("Moja etykieta", vm.Com.NazwaSzablonu);
+            Assert.True(vm.IsValid);
+            Assert.Empty(error.Text);
+            vm.Com.WysokoscEtykiety = 0;                                     // a wrong size is refused
+            Assert.False(vm.IsValid);
+            return true;
+        }, CancellationToken.None);
+    }
+
+    [Fact]
+    public async Task LoadedXml_ShowsEachElementsOwnValueAndPosition()
+    {
+        var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "szablon.xml");
+        await new PrintTemplateDataWriterProvider(new XmlPrintTemplateSerializer()).WriteFileAsync(path, XmlRoundTripTests.Sample());
+
+        await Session.Dispatch(async () =>
+        {
+            Register();
+            var view = new EdytorSzablonowMainView { ViewModel = new EdytorSzablonuMainViewModel() };
+            var window = new Window { Content = view, Width = 1000, Height = 800 };
+            window.Show();
+            Dispatcher.UIThread.RunJobs();
+
+            var kreowanie = ((KreowanieSzablonu)view.ViewModel.Tabs[0].Content).ViewModel;
+            kreowanie.WybieraczPlikuViewModel.SciezkaDoPliku = path;
+            await await kreowanie.WybieraczPlikuViewModel.WczytajPlik.Execute();
+            view.FindControl<TabControl>("Tabs").SelectedIndex = 1;           // the design tab shows the elements
+            Pump(() => window.GetVisualDescendants().OfType<PoleTekstoweElement>().Any());
+
+            var tekst = window.GetVisualDescendants().OfType<PoleTekstoweElement>().Single();
+            Assert.Equal("@NumerRPW@ @NazwaInstytucji@ @DataWplywu@", tekst.FindControl<TextBox>("Content").Text);
+            Assert.Equal(("Numer", 10, 20, "90"), (tekst.ViewModel.FragmentName, tekst.ViewModel.StartPositionX, tekst.ViewModel.StartPositionY, tekst.ViewModel.Rotation));
             return true;
         }, CancellationToken.None);
     }

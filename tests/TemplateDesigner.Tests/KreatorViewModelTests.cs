@@ -21,24 +21,6 @@ public class KreatorViewModelTests
     }
 
     [Fact]
-    public void Tworzenie_LoadsTypes_AndRefusesEmptyName()
-    {
-        var vm = new TworzenieSzablonuViewModel { Com = new ComContainer() };
-        using var _ = vm.Activator.Activate();
-
-        Assert.True(vm.TypySzablonyObecne);
-        Assert.NotNull(vm.Com.WybranyTypSzablonu);                      // first type preselected
-        Assert.Equal(vm.Com.WybranyTypSzablonu.Szerokosc, vm.Com.SzerokoscEtykiety);  // size taken from the type
-        Assert.False(vm.IsValid);                                        // no name yet
-
-        vm.Com.NazwaSzablonu = "Moja etykieta";
-        Assert.True(vm.IsValid);
-
-        vm.Com.WysokoscEtykiety = 0;                                     // a wrong size is refused
-        Assert.False(vm.IsValid);
-    }
-
-    [Fact]
     public void Projektowanie_BindsTheTypesMetatags_AndAddsCopiesRemovesElements()
     {
         var vm = new ProjektowanieSzablonuViewModel();

@@ -71,6 +71,10 @@ public partial class PoleTekstoweElement : ReactiveUserControl<PoleTekstoweEleme
         this.Bind(ViewModel,
             vm => vm.Description,
             v => v.Description.Text);
+
+        this.Bind(ViewModel,
+            vm => vm.Content,
+            v => v.Content.Text);
         
         this.OneWayBind(ViewModel,
             vm => vm.Description,

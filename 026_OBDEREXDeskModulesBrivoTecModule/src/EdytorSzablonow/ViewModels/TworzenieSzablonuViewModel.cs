@@ -79,9 +79,9 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
 
         
         // The name must be 1 to 255 characters long; a null Com or a null name also fails this
-        // rule.
-        this.ValidationRule<TworzenieSzablonuViewModel, ComContainer>(viewModel => viewModel.Com,
-            s => s != null && s.NazwaSzablonu != null && s.NazwaSzablonu.Length > 0 && s.NazwaSzablonu.Length < 256,
+        // rule, which is checked again on each change of the name.
+        this.ValidationRule<TworzenieSzablonuViewModel, string>(viewModel => viewModel.Com.NazwaSzablonu,
+            s => s != null && s.Length > 0 && s.Length < 256,
             "Nazwa Szablonu musi mieć więcej niż 0 znaków i mniej niż 256 znaków")
             .DisposeWith(obj);
         

@@ -72,12 +72,15 @@ public sealed class KodKreskowyElementViewModel(
         set => this.RaiseAndSetIfChanged(ref scale, value);
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    /// <summary>
+    /// Runs once, when the element is made; a loaded element's values are set after these defaults.
+    /// </summary>
+    protected override void HandleBeforeActivatedCommon()
     {
-        base.HandleActivationCommon(obj);
+        base.HandleBeforeActivatedCommon();
         RotacjeObecne = false;
-        // A new Guid on every activation, so a reactivated element gets a different Id and
-        // CompareTo no longer matches its earlier copies.
+        // A new Guid for each element, so a copy gets a different Id and CompareTo does not match
+        // it with the original.
         Id = Guid.NewGuid().ToString();
         
         StartPositionX = 0;
@@ -89,6 +92,11 @@ public sealed class KodKreskowyElementViewModel(
         // The list is replaced before the subscriptions below, so WhenAnyValue emits it straight
         // away and the first rotation is selected during activation.
         DostepneRotacje = ValueObject.KonwertujKolekcje(Rotations.RotationOptions);
+    }
+
+    protected override void HandleActivationCommon(CompositeDisposable obj)
+    {
+        base.HandleActivationCommon(obj);
         this.WhenAnyValue(x=> x.DostepneRotacje)
             .Subscribe(x =>
             {
@@ -98,12 +106,12 @@ public sealed class KodKreskowyElementViewModel(
                     return;
                 }
                 Logger.Debug("aktywacja danych");
-                // Selects the first rotation only when none is set yet, so an earlier selection is
-                // kept.
+                // Selects the loaded or else the first rotation only when none is set yet, so an
+                // earlier selection is kept.
                 if (WybranaRotacja == null && x.Any())
                 {
                     Logger.Debug("Zaznaczam");
-                    WybranaRotacja = x.FirstOrDefault();
+                    WybranaRotacja = x.FirstOrDefault(r => r.Value == Rotation) ?? x.FirstOrDefault();
                     Logger.Debug(WybranaRotacja?.Value ?? "Nie ma");
                     Logger.Debug("Zaznaczone {WybranaRotacja}", WybranaRotacja);
                 }

@@ -64,12 +64,12 @@ public class KodQrElementViewModel
 
 
     /// <summary>
-    /// This runs on every activation and resets the identity, names and position each time. Id gets
-    /// a fresh GUID, so an element that is activated again does not keep its earlier Id.
+    /// This runs once, when the element is made, and sets the identity, names and position to their
+    /// defaults; a loaded element's values are set after this. Id gets a fresh GUID.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleBeforeActivatedCommon()
     {
-        base.HandleActivationCommon(obj);
+        base.HandleBeforeActivatedCommon();
         Id = Guid.NewGuid().ToString(); ;
         FragmentName = "Kod QR";
         FragmentType = "Kod QR";
@@ -77,12 +77,17 @@ public class KodQrElementViewModel
         StartPositionX = 0;
         StartPositionY = 0;
 
-        // A new option list is built from QRModel.Models on each activation, and its items are new
+        // A new option list is built from QRModel.Models for each element, and its items are new
         // instances every time.
         DostepneModele = ValueObject.KonwertujKolekcje(QRModel.Models);
+    }
 
-        // When the list is non-empty and nothing is selected yet, the first model is picked. A
-        // selection made earlier is kept, and an empty list leaves WybranyModel null.
+    protected override void HandleActivationCommon(CompositeDisposable obj)
+    {
+        base.HandleActivationCommon(obj);
+
+        // When the list is non-empty and nothing is selected yet, the loaded or else the first model
+        // is picked. A selection made earlier is kept, and an empty list leaves WybranyModel null.
         this.WhenAnyValue(x => x.DostepneModele)
             .Where(x => x != null && x.Any())
             .Log(this, "DostepneModele")
@@ -92,7 +97,7 @@ public class KodQrElementViewModel
                 if (WybranyModel == null)
                 {
                     Logger.Debug("Zaznaczam");
-                    WybranyModel = x.FirstOrDefault();
+                    WybranyModel = x.FirstOrDefault(m => m.Value == Model) ?? x.FirstOrDefault();
                     Logger.Debug(WybranyModel?.Value ?? "Nie ma");
                     Logger.Debug("Zaznaczone {WybranyModel}", WybranyModel);
                 }

@@ -49,12 +49,12 @@ public class LiniaElementViewModel
     }
 
     /// <summary>
-    /// Each activation restores the defaults: a new GUID Id, a zero-length line at the origin,
-    /// thickness 1 and not horizontal. Any values set before activation are overwritten.
+    /// Runs once, when the element is made: a new GUID Id, a zero-length line at the origin,
+    /// thickness 1 and not horizontal. A loaded element's values are set after this.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleBeforeActivatedCommon()
     {
-        base.HandleActivationCommon(obj);
+        base.HandleBeforeActivatedCommon();
         Id = Guid.NewGuid().ToString(); ;
         FragmentName = "Linia";
         FragmentType = "Linia";
@@ -65,6 +65,11 @@ public class LiniaElementViewModel
         EndingPositionY = 0;
         LineThickness = 1;
         IsHorizontal = false;
+    }
+
+    protected override void HandleActivationCommon(CompositeDisposable obj)
+    {
+        base.HandleActivationCommon(obj);
         this.WhenAnyValue(x => x.StartPositionX)
             .Subscribe(x =>
             {

@@ -79,12 +79,12 @@ public class PoleTekstoweElementViewModel
     }
 
     /// <summary>
-    /// Each activation resets the identity, the position and the style flags, and gives the element
-    /// a new GUID Id. All subscriptions made here are tied to obj, so they end on deactivation.
+    /// Runs once, when the element is made: its identity, position and style flags start at their
+    /// defaults and it gets a new GUID Id; a loaded element's values are set after this.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleBeforeActivatedCommon()
     {
-        base.HandleActivationCommon(obj);
+        base.HandleBeforeActivatedCommon();
         Id = Guid.NewGuid().ToString(); ;
         FragmentName = "Pole tekstowe";
         FragmentType = "Pole tekstowe";
@@ -95,12 +95,21 @@ public class PoleTekstoweElementViewModel
         IsReverse = false;
         IsBold = false;
 
-        // The option list has to be assigned before WhenAnyValue subscribes. The initial emission
+        // The option lists have to be assigned before WhenAnyValue subscribes. The initial emission
         // then sees a populated list and can set the default.
         DostepneRotacje = ValueObject.KonwertujKolekcje(Rotations.RotationOptions);
+        DostepneCzcionki = ValueObject.KonwertujKolekcje(FontSizes.FontSizeOptions);
+    }
+
+    /// <summary>
+    /// All subscriptions made here are tied to obj, so they end on deactivation.
+    /// </summary>
+    protected override void HandleActivationCommon(CompositeDisposable obj)
+    {
+        base.HandleActivationCommon(obj);
 
         // A null list is skipped. An empty list leaves the selection null. A selection that
-        // already exists is never replaced.
+        // already exists is never replaced; a loaded element's rotation is chosen.
         this.WhenAnyValue(x => x.DostepneRotacje)
                .Subscribe(x =>
                {
@@ -113,7 +122,7 @@ public class PoleTekstoweElementViewModel
                    if (WybranaRotacja == null && x.Any())
                    {
                        Logger.Debug("Zaznaczam");
-                       WybranaRotacja = x.FirstOrDefault();
+                       WybranaRotacja = x.FirstOrDefault(r => r.Value == Rotation) ?? x.FirstOrDefault();
                        Logger.Debug(WybranaRotacja?.Value ?? "Nie ma");
                        Logger.Debug("Zaznaczone {WybranaRotacja}", WybranaRotacja);
                    }
@@ -135,8 +144,6 @@ public class PoleTekstoweElementViewModel
 
         // FontSize options follow the same pattern as rotations: the list is assigned first, then
         // defaults to its first entry.
-        DostepneCzcionki = ValueObject.KonwertujKolekcje(FontSizes.FontSizeOptions);
-
         this.WhenAnyValue(x => x.DostepneCzcionki)
                .Subscribe(x =>
                {
@@ -149,7 +156,7 @@ public class PoleTekstoweElementViewModel
                    if (WybranaCzcionka == null && x.Any())
                    {
                        Logger.Debug("Zaznaczam");
-                       WybranaCzcionka = x.FirstOrDefault();
+                       WybranaCzcionka = x.FirstOrDefault(f => f.Value == FontSize) ?? x.FirstOrDefault();
                        Logger.Debug(WybranaCzcionka?.Value ?? "Nie ma");
                        Logger.Debug("Zaznaczone {WybranaCzcionka}", WybranaCzcionka);
                    }

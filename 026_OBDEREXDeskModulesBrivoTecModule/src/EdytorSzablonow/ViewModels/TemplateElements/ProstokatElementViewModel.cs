@@ -35,12 +35,12 @@ public class ProstokatElementViewModel
     }
 
     /// <summary>
-    /// Activation resets this element to a zero-size rectangle at the origin with thickness 1 and a
-    /// new GUID Id. Values assigned earlier are lost.
+    /// Runs once, when the element is made: a zero-size rectangle at the origin with thickness 1 and
+    /// a new GUID Id. A loaded element's values are set after this.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleBeforeActivatedCommon()
     {
-        base.HandleActivationCommon(obj);
+        base.HandleBeforeActivatedCommon();
         Id = Guid.NewGuid().ToString(); ;
         FragmentName = "Prostokąt";
         FragmentType = "Prostokąt";
@@ -50,7 +50,11 @@ public class ProstokatElementViewModel
         EndingPositionX = 0;
         EndingPositionY = 0;
         LineThickness = 1;
+    }
 
+    protected override void HandleActivationCommon(CompositeDisposable obj)
+    {
+        base.HandleActivationCommon(obj);
         this.WhenAnyValue(x => x.StartPositionX, x => x.StartPositionY, x => x.EndingPositionX, x => x.EndingPositionY)
                .Subscribe(x =>
                {
