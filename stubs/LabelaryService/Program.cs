@@ -2,8 +2,8 @@
 // POST /v1/printers/{density}dpmm/labels/{width}x{height}/{index}/ with ZPL as the body answers with
 // the PNG of that label (index from 0), drawn by the BinaryKits.Zpl stand-in at the asked size in
 // inches and density; 404 when the code holds no such label, 400 on a malformed route.
-// Start: dotnet run --project stubs/LabelaryService -- --urls http://localhost:5090
-// and set labelary_FORCE_Url to http://localhost:5090/v1/printers/8dpmm/labels/4x6/0/
+// Start: dotnet run --project stubs/LabelaryService -- --urls http://localhost:5092
+// and set labelary_FORCE_Url to http://localhost:5092/v1/printers/8dpmm/labels/4x6/0/
 using System.Globalization;
 using System.Net;
 using BinaryKits.Zpl.Viewer;

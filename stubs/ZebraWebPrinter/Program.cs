@@ -4,7 +4,7 @@
 // image ("R:UNKNOWN.PNG"); GET /png?dev=R&oname=UNKNOWN&otype=PNG returns that label drawn by the
 // BinaryKits.Zpl stand-in at the printer's 8 dots/mm, sized by ^PW / ^LL (default 4x6 inches).
 // Start: dotnet run --project stubs/ZebraWebPrinter -- --urls http://localhost:5091
-// and set ZPL_PrinterIp to 127.0.0.1:5091 (the program accepts digits only) and ZPL_PrinterTimeout to 5000.
+// and set ZPL.Default.PrinterIp to 127.0.0.1:5091 (the program accepts digits only) and ZPL.Default.Timeout to 5000.
 using System.Collections.Concurrent;
 using System.Net;
 using System.Text.RegularExpressions;
