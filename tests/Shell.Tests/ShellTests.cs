@@ -64,8 +64,13 @@ public class ShellTests
         }
     }
 
+    private static bool _built;
+
+    /// <summary>Once a run, as the program builds it once: a second build would reload the settings under the first one's screens.</summary>
     private static void BuildContainer()
     {
+        if (_built) return;
+        _built = true;
         var startup = new WinStartup();
         StartupModuleContainer.Modules = startup.RegisterModules();
         OBDEREX.Desk.Core.AvaloniaStartupModule.System = startup.System;
@@ -96,6 +101,7 @@ public class ShellTests
             Pump(() => window.GetVisualDescendants().OfType<UstawieniaWindowView>().Any());
             Assert.IsType<UstawieniaWindowViewModel>(vm.Router.GetCurrentViewModel());
             Assert.NotEmpty(window.GetVisualDescendants().OfType<UstawieniaWindowView>());
+            window.Close(); // no screen of this start stays open for the next test's container
         }, CancellationToken.None).GetAwaiter().GetResult();
     }
 
