@@ -35,7 +35,8 @@ public partial class App : AppBase<App>
         if (popup != null)
         {
             popup.ViewModel = Locator.Current.GetService<PowiadomieniaWindowViewModel>();
-            popup.Show();
+            // It listens from the start but shows only with the first message.
+            popup.ViewModel!.Activator.Activate();
         }
 
         var arguments = Locator.Current.GetService<IArgumentsService>();

@@ -86,19 +86,19 @@ namespace CommunityToolkit.WinUI.Notifications
         {
             var toast = new ToastNotification();
             customize?.Invoke(toast);
-            Log.Information("Toast {Group}/{Tag}: {Content}", toast.Group, toast.Tag, string.Join(" | ", _parts));
+            Log.Information("Toast {Group}/{ToastTag}: {Content}", toast.Group, toast.Tag, string.Join(" | ", _parts));
         }
     }
 
     public sealed class ToastNotifierCompat
     {
         public void Update(NotificationData data, string tag, string group) =>
-            Log.Information("Toast update {Group}/{Tag}: {Values}", group, tag, string.Join(", ", data.Values.Select(x => $"{x.Key}={x.Value}")));
+            Log.Information("Toast update {Group}/{ToastTag}: {Values}", group, tag, string.Join(", ", data.Values.Select(x => $"{x.Key}={x.Value}")));
     }
 
     public sealed class ToastNotificationHistoryCompat
     {
-        public void Remove(string tag, string group) => Log.Information("Toast removed {Group}/{Tag}", group, tag);
+        public void Remove(string tag, string group) => Log.Information("Toast removed {Group}/{ToastTag}", group, tag);
     }
 
     public static class ToastNotificationManagerCompat

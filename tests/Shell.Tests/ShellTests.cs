@@ -18,7 +18,10 @@ using OBDEREX.Desk.Core.Containers;
 using OBDEREX.Desk.Core.MessageClients;
 using OBDEREX.Desk.Models.Enums;
 using OBDEREX.Desk.Models.Reactive;
+using OBDEREX.Desk.Modules.BrivoTecModule;
+using OBDEREX.Desk.Modules.LogModule.Views;
 using OBDEREX.Desk.Modules.MessageModule.Clients;
+using OBDEREX.Desk.Persistence.SqlLite.Sinks;
 using OBDEREX.Desk.ViewModels;
 using OBDEREX.Desk.Views;
 using OBDEREX.Desk.Win;
@@ -48,7 +51,11 @@ public class ShellTests
     {
         // The program's folders (database, settings, logs) go to a fresh data folder.
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateTempSubdirectory("shell-tests").FullName);
+        // Logs reach the program's database as the start sets it up.
+        Log.Logger = new LoggerConfiguration().Enrich.FromLogContext().WriteTo.LogRepository().CreateLogger();
         Session = HeadlessUnitTestSession.StartNew(typeof(TestApp));
+        // As the program's container sets it, on the UI thread (a test runner keeps it per thread).
+        Session.Dispatch(() => RxApp.MainThreadScheduler = ReactiveUI.Avalonia.AvaloniaScheduler.Instance, CancellationToken.None).GetAwaiter().GetResult();
     }
 
     private static void Pump(Func<bool> until)
@@ -86,6 +93,58 @@ public class ShellTests
             Pump(() => window.GetVisualDescendants().OfType<UstawieniaWindowView>().Any());
             Assert.IsType<UstawieniaWindowViewModel>(vm.Router.GetCurrentViewModel());
             Assert.NotEmpty(window.GetVisualDescendants().OfType<UstawieniaWindowView>());
+        }, CancellationToken.None).GetAwaiter().GetResult();
+    }
+
+    [Fact]
+    public void The_Logi_screen_goes_to_page_2_with_the_main_window_pager_and_EZD_RP_lists_a_BrivoTec_line()
+    {
+        Session.Dispatch(() =>
+        {
+            var startup = new WinStartup();
+            StartupModuleContainer.Modules = startup.RegisterModules();
+            OBDEREX.Desk.Core.AvaloniaStartupModule.System = startup.System;
+            AutofacAvaloniaContainerModule.ConfigureAutofacAsync();
+            AutofacAvaloniaContainerModule.ConfigureAutofac();
+            var resources = Application.Current!.Resources;
+            resources["FioletCiemny"] = Avalonia.Media.Brushes.Purple;
+            foreach (var font in new[] { "CodeFontFamilyNunitoSans", "CodeFontFamilyNunitoSansBold", "CodeFontFamilyNunitoSansRegular" })
+                resources[font] = Avalonia.Media.FontFamily.Default;
+
+            // A link the BrivoTec module cannot read (its consumer logs the error), then more than a page.
+            Locator.Current.GetService<IArgumentsService>()!.Args("brivotec://TOKEN/nie-base64!/Pobieranie");
+            for (var i = 0; i < 25; i++) Log.Information("wpis {Nr}", i);
+
+            var window = (Window)Locator.Current.GetService<IMainWindow>()!;
+            var vm = Locator.Current.GetService<MainWindowViewModel>()!;
+            ((IViewFor)window).ViewModel = vm;
+            window.Show();
+            Pump(() => vm.MenuItems.Any(x => x.Name == "Logi"));
+            vm.SelectedTabItem = vm.MenuItems.First(x => x.Name == "Logi");
+            LogView view = null!;
+            Pump(() => (view = window.GetVisualDescendants().OfType<LogView>().FirstOrDefault()!) != null);
+            var grid = view.FindControl<DataGrid>("Logs")!;
+            List<LogMessage> Rows(Func<List<LogMessage>, bool> until)
+            {
+                var rows = new List<LogMessage>();
+                Pump(() => until(rows = ((IEnumerable<LogMessage>?)grid.ItemsSource ?? []).ToList()));
+                return rows;
+            }
+
+            var first = Rows(x => x.Count == 20).Select(x => x.Id).ToList();
+            var pager = window.GetVisualDescendants().OfType<Button>().Where(x => x.Content is "<" or ">").ToList();
+            pager.Single(x => x.Content is ">").Command!.Execute(null);
+            var second = Rows(x => x.Count > 0 && x[0].Id != first[0]).Select(x => x.Id).ToList();
+            Assert.Equal(2, vm.Paginator.Page);
+            Assert.NotEmpty(second);
+            Assert.Empty(second.Intersect(first));
+            pager.Single(x => x.Content is "<").Command!.Execute(null);
+            Assert.Equal(first, Rows(x => x.Count > 0 && x[0].Id == first[0]).Select(x => x.Id));
+
+            view.FindControl<RadioButton>("SearchBrivoTec")!.IsChecked = true;
+            var brivoTec = Rows(x => x.Count > 0 && x.All(l => l.Tag == "BrivoTec"));
+            Assert.All(brivoTec, x => Assert.Equal("BrivoTec", x.Tag));
+            Assert.Contains(brivoTec, x => x.Name == typeof(EzdArgumentConsumer).FullName && x.Data.StartsWith("Error while parsing arguments"));
         }, CancellationToken.None).GetAwaiter().GetResult();
     }
 

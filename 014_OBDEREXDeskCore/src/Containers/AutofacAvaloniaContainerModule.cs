@@ -62,6 +62,8 @@ namespace OBDEREX.Desk.Core.Containers
             builder.RegisterType<App>().AsSelf().AsImplementedInterfaces().SingleInstance();
             builder.RegisterType<ApplicationViewModel>().AsSelf().AsImplementedInterfaces().SingleInstance();
             builder.RegisterType<MainWindowViewModel>().AsSelf().AsImplementedInterfaces().SingleInstance();
+            // One paginator for the main window's pager and the screen that pages with it.
+            builder.RegisterType<OBDEREX.Desk.Models.Reactive.PaginatorModel>().AsSelf().SingleInstance();
             builder.RegisterType<PipeServer>().AsImplementedInterfaces().SingleInstance();
             container = builder.Build();
             // The resolver can only hand out instances once it has the built lifetime scope.

@@ -9,22 +9,23 @@ using ReactiveUI.Avalonia;
 namespace OBDEREX.Desk.Views.Windows;
 
 /// <summary>
-/// The notification popup: opened once at start; a message shows it in the bottom-right corner of
-/// the screen, and it hides itself again when its view model closes it.
+/// The notification popup: a message shows it in the bottom-right corner of the screen, and it
+/// hides itself again when its view model closes it.
 /// </summary>
 public partial class PowiadomieniaWindow : ReactiveWindow<PowiadomieniaWindowViewModel>
 {
     public PowiadomieniaWindow()
     {
         AvaloniaXamlLoader.Load(this);
-        this.WhenActivated(d =>
+        // Joined to its view model as soon as it is set: the window is shown first by a message.
+        this.WhenAnyValue(x => x.ViewModel).WhereNotNull().Subscribe(vm =>
         {
-            d(ViewModel!.HideWindow.RegisterHandler(ctx =>
+            vm.HideWindow.RegisterHandler(ctx =>
             {
                 Hide();
                 ctx.SetOutput(Unit.Default);
-            }));
-            d(ViewModel!.UnhideWindow.RegisterHandler(ctx =>
+            });
+            vm.UnhideWindow.RegisterHandler(ctx =>
             {
                 var area = (Screens.Primary ?? Screens.All.FirstOrDefault())?.WorkingArea;
                 if (area is { } a)
@@ -34,7 +35,7 @@ public partial class PowiadomieniaWindow : ReactiveWindow<PowiadomieniaWindowVie
 
                 Show();
                 ctx.SetOutput(Unit.Default);
-            }));
+            });
         });
     }
 }
