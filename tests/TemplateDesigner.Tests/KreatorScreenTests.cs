@@ -17,6 +17,8 @@ using System.Reactive.Linq;
 using OBDEREX.Desk.Core.MessageClients;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO.Serializers;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.ElementySzablonu;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.MetaTagi;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.ViewModels.MetaTags;
 using QUADARIO.Module.Common.Models;
 using ReactiveUI;
 using Xunit;
@@ -141,6 +143,9 @@ public class KreatorScreenTests
             var tekst = window.GetVisualDescendants().OfType<PoleTekstoweElement>().Single();
             Assert.Equal("@NumerRPW@ @NazwaInstytucji@ @DataWplywu@", tekst.FindControl<TextBox>("Content").Text);
             Assert.Equal(("Numer", 10, 20, "90"), (tekst.ViewModel.FragmentName, tekst.ViewModel.StartPositionX, tekst.ViewModel.StartPositionY, tekst.ViewModel.Rotation));
+            var metatag = window.GetVisualDescendants().OfType<WyborMetaTagu>().First(x => x.DataContext is MetaTagViewModel { ReplacementValue: "@NumerRPW@" });
+            Assert.Equal(new[] { "Numer RPW", "@NumerRPW@" }, metatag.GetVisualDescendants().OfType<TextBlock>().Select(x => x.Text));
+            Assert.Empty(metatag.GetVisualDescendants().OfType<CheckBox>());         // the type's metatags as text, nothing to tick
             return true;
         }, CancellationToken.None);
     }

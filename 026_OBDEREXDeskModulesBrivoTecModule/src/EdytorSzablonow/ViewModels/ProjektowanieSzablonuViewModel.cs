@@ -83,9 +83,6 @@ public class ProjektowanieSzablonuViewModel : ActivatableViewModelBase<Projektow
             .DisposeWith(obj);
     }
 
-    /// <summary>
-    /// The chosen type's metatags, as the template must hold them ("@tag@"), required ones marked.
-    /// </summary>
     private void UstawMetaTagi(string typ)
     {
         var typSzablonu = Database?.TemplateTypes.FirstOrDefault(x => x.Name == typ);
