@@ -24,6 +24,7 @@ using OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Enums;
 using OBDEREX.Desk.Modules.EzdGarvatra.Core.ViewModels;
 using OBDEREX.Desk.Modules.LogModule.Views;
 using OBDEREX.Desk.Modules.MessageModule.Clients;
+using OBDEREX.Desk.Modules.MessageModule.Views;
 using OBDEREX.Desk.Persistence.SqlLite.Sinks;
 using OBDEREX.Desk.ViewModels;
 using OBDEREX.Desk.Views;
@@ -102,6 +103,9 @@ public class ShellTests
             Assert.Contains(vm.MenuItems, x => x.Name == "Logi");
             Assert.Contains(vm.MenuItems, x => x.Name == "Ustawienia");
             Assert.Equal("MessagesViewModel", vm.Router.GetCurrentViewModel()!.GetType().Name);
+            // Powiadomienia pages with the main window's pager alone.
+            Pump(() => window.GetVisualDescendants().OfType<MessagesView>().Any());
+            Assert.Single(window.GetVisualDescendants().OfType<Button>(), x => x.Content is ">");
 
             // Choosing a menu entry navigates to its screen and shows its view.
             vm.SelectedTabItem = vm.MenuItems.First(x => x.Name == "Ustawienia");
