@@ -118,6 +118,8 @@ public class ShellTests
         {
             BuildContainer();
             var vm = new MainWindowViewModel();
+            var window = new OBDEREX.Desk.Views.Windows.MainWindow { ViewModel = vm };
+            window.Show();
             using (vm.Activator.Activate())
             {
                 Pump(() => vm.Router.GetCurrentViewModel() != null);
@@ -127,6 +129,13 @@ public class ShellTests
                 Pump(() => vm.Router.GetCurrentViewModel() is PinViewModel);
                 var screen = Assert.IsType<PinViewModel>(vm.Router.GetCurrentViewModel());
                 screen.Pin = "12";
+
+                // A click on a locked menu entry chooses nothing.
+                var logi = window.GetVisualDescendants().OfType<ListBoxItem>().First(x => x.Content is DeskMenuItem { Name: "Logi" });
+                var at = logi.TranslatePoint(new Point(20, 10), window)!.Value;
+                window.MouseDown(at, Avalonia.Input.MouseButton.Left);
+                window.MouseUp(at, Avalonia.Input.MouseButton.Left);
+                Assert.NotSame(logi.Content, vm.SelectedTabItem);
 
                 // The wait resends its state every second: the menu stays locked, the screen and
                 // what was typed on it stay.
@@ -141,6 +150,8 @@ public class ShellTests
                 Pump(() => wait.IsCompleted);
                 Assert.True(wait.IsCompletedSuccessfully);
             }
+
+            window.ViewModel = null;
         }, CancellationToken.None).GetAwaiter().GetResult();
     }
 
