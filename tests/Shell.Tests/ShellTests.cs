@@ -57,7 +57,9 @@ public class ShellTests
         PathsProvider.Instance.CreateDirectories(); // as Main does before the start
         // Logs reach the program's database as the start sets it up.
         Log.Logger = new LoggerConfiguration().Enrich.FromLogContext().WriteTo.LogRepository().CreateLogger();
-        Session = HeadlessUnitTestSession.StartNew(typeof(TestApp));
+        // One application and UI thread for the run, as in the program (a session per test resets the UI
+        // thread after each test, and a screen's timer, e.g. the memory chart's, then ticks on its own thread).
+        Session = HeadlessUnitTestSession.StartNew(typeof(TestApp), AvaloniaTestIsolationLevel.PerAssembly);
         // As the program's container sets it, on the UI thread (a test runner keeps it per thread).
         Session.Dispatch(() => RxApp.MainThreadScheduler = ReactiveUI.Avalonia.AvaloniaScheduler.Instance, CancellationToken.None).GetAwaiter().GetResult();
     }

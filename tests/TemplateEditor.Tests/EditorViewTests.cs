@@ -56,7 +56,9 @@ public class EditorViewTests
 
     private static void Register()
     {
-            RxApp.MainThreadScheduler = ReactiveUI.Avalonia.AvaloniaScheduler.Instance;
+            // Main-thread observers go to this test's UI thread; a throttled value sent after the test is dropped (the
+            // session resets the UI thread then, and the AvaloniaScheduler would run it on the timer's thread).
+            RxApp.MainThreadScheduler = new System.Reactive.Concurrency.SynchronizationContextScheduler(System.Threading.SynchronizationContext.Current!, false);
             Locator.CurrentMutable.RegisterConstant<IActivationForViewFetcher>(new ReactiveUI.Avalonia.AvaloniaActivationForViewFetcher());
             Locator.CurrentMutable.RegisterConstant<IPropertyBindingHook>(new ReactiveUI.Avalonia.AutoDataTemplateBindingHook());
             Locator.CurrentMutable.RegisterViewsForViewModels(typeof(EdytorSzablonowMainView).Assembly);
