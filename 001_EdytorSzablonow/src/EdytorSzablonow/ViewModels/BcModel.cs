@@ -121,7 +121,7 @@ namespace EdytorSzablonow.ViewModels
         public List<OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties.InputAggregateViewModel>? agr { get; set; }
         /// <summary>
         /// Has no DataMember, so after deserialization it can be null and the language copy-back
-        /// would fail.
+        /// then uses an empty list.
         /// </summary>
         public List<GrupaJezykowa> Languages { get; set; }
 
@@ -144,7 +144,7 @@ namespace EdytorSzablonow.ViewModels
             barCodeViewModel.PrefixStart = this.Prefix;
             barCodeViewModel.PrefixStop = this.Postfix;
             barCodeViewModel.SeparatorTag = this.Separator;
-            barCodeViewModel.Languages = new DynamicData.Binding.ObservableCollectionExtended<GrupaJezykowa>(this.Languages);
+            barCodeViewModel.Languages = new DynamicData.Binding.ObservableCollectionExtended<GrupaJezykowa>(this.Languages ?? new List<GrupaJezykowa>());
             // Hands the view the same list reference this record holds.
             barCodeViewModel.agr = this.agr;
 
