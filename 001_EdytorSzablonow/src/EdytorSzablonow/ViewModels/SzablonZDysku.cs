@@ -83,9 +83,13 @@ public class SzablonZDysku : ReactiveObject, IValidatableViewModel
             .Where(x => !string.IsNullOrEmpty(x) && File.Exists(x))
             .Subscribe(x =>
             {
-                // The file name is split on "@" and needs at least two parts, or indexing the
-                // second part throws; with exactly two, the last part is also the second.
+                // The file name is split on "@" and names with fewer than two parts are skipped;
+                // with exactly two, the last part is also the second.
                 var filenametables = Path.GetFileNameWithoutExtension(x).Split("@");
+                if (filenametables.Length < 2)
+                {
+                    return;
+                }
                 SciezkaRawSzablon = PathsProvider.PathCombine(Path.GetDirectoryName(x) ?? string.Empty,
                     $"{filenametables.First().ToUpper()}@{filenametables[1]}@{filenametables.Last()}.txt");
                 // RawCode is left unchanged when no raw file exists next to the data file.
@@ -106,11 +110,12 @@ public class SzablonZDysku : ReactiveObject, IValidatableViewModel
 
     private void NazwaSzablonuValidation()
     {
-        // Whole-object rule: a non-empty name must appear inside the raw file path, tying the name
-        // to the file on disk.
+        // Whole-object rule: once a raw file path is set, a non-empty name must appear inside it,
+        // tying the name to the file on disk.
         this.ValidationRule(
             viewModel => viewModel,
             szablon => szablon == null || string.IsNullOrEmpty(szablon.NazwaSzablonu) ||
+                       string.IsNullOrEmpty(szablon.SciezkaRawSzablon) ||
                        szablon.SciezkaRawSzablon.Contains(szablon.NazwaSzablonu),
             "Szablon ma niezgodność w strukturze");
 
