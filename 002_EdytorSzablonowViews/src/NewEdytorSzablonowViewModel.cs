@@ -127,8 +127,9 @@ namespace EdytorSzablonow.Views
                 .Select(x => Database.GetTemplateTypes().ToObservable())
                 .Concat()
                 .Select(CreateNodes)
-                .SubscribeOn(RxApp.MainThreadScheduler)
-                .Subscribe(x => { Tree.Nodes.AddRange(x); });
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(x => { Tree.Nodes.AddRange(x); })
+                .DisposeWith(obj);
 
             // Only existing files are loaded; group and root nodes carry a language or type key
             // that is not a file path, so the File.Exists check keeps them out. Concat reads one
@@ -139,21 +140,19 @@ namespace EdytorSzablonow.Views
                 .Select(x => File.ReadAllTextAsync(x.Key).ToObservable())
                 .Concat()
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Subscribe(x => { CodeEditor.Code = x; });
+                .Subscribe(x => { CodeEditor.Code = x; })
+                .DisposeWith(obj);
         }
 
         private List<ReactiveNode> CreateNodes(Dictionary<string, ITemplateTypeObject> templateTypeObjects)
         {
             // Falls back to the default template folder when the setting is missing or points to a
-            // folder that no longer exists. If saving that fallback fails, the path becomes empty.
+            // folder that no longer exists. If saving that fallback fails, the default folder is still used.
             if (!SettingsContainer.Instance.GetSetting(SettingsKeys.Szablon_PATH_LOCAL, out string katalogSzablonow) ||
                 !Directory.Exists(katalogSzablonow))
             {
                 katalogSzablonow = PathsProvider.Instance.PathToSzablony();
-                if (!SettingsContainer.Instance.AddOrUpdateSetting(SettingsKeys.Szablon_PATH_LOCAL, katalogSzablonow))
-                {
-                    katalogSzablonow = string.Empty;
-                }
+                SettingsContainer.Instance.AddOrUpdateSetting(SettingsKeys.Szablon_PATH_LOCAL, katalogSzablonow);
             }
 
             var lista = new List<ReactiveNode>();
