@@ -14,14 +14,19 @@ public class LabelWithValidation : TemplatedControl
 
     public static readonly StyledProperty<string?> ValidationErrorProperty = AvaloniaProperty.Register<LabelWithValidation, string?>(nameof(ValidationError), string.Empty);
 
+    static LabelWithValidation()
+    {
+        ValidationErrorProperty.Changed.AddClassHandler<LabelWithValidation>((x, e) =>
+            x.IsValidationVisible = !string.IsNullOrEmpty(x.ValidationError));
+    }
+
     public string? ValidationError
     {
         get { return GetValue(ValidationErrorProperty); }
         set
         {
-	        // Visibility follows the error only when it is assigned through this property. A
-	        // binding or a direct SetValue on ValidationErrorProperty skips this setter and leaves
-	        // IsValidationVisible unchanged.
+	        // Visibility follows the error here and, for bindings or a direct SetValue on
+	        // ValidationErrorProperty, through the class handler registered in the static constructor.
 	        if (!string.IsNullOrEmpty(value))
 	        {
                 IsValidationVisible = true;
