@@ -50,9 +50,9 @@ namespace BRIVOTEC.Desktop.Common.Extensions
 
         public static bool CheckURLIsValid(this string source)
         {
-            // Only plain http counts as valid; https and relative URLs return false.
+            // Only http and https count as valid; relative URLs return false.
             bool result = Uri.TryCreate(source, UriKind.Absolute, out Uri uriResult)
-               && uriResult.Scheme == Uri.UriSchemeHttp;
+               && (uriResult.Scheme == Uri.UriSchemeHttp || uriResult.Scheme == Uri.UriSchemeHttps);
 
             return result;
         }
