@@ -47,6 +47,18 @@ public class LabelTests : IClassFixture<IceApiServer>
     }
 
     [Fact]
+    public void Zpl_specification_with_a_move_prints_the_same_label_twice()
+    {
+        var spec = new ZPLLabelSpecification(10, 5, new ZPLCodePageFragment(), null, null,
+            new ZPLRawTextFragment(new ZPLFieldOrigin(20, 20), new ZPLFieldData("RPW/1/2026"), height: 30, width: 30));
+
+        var first = spec.PrintModel();
+
+        Assert.Contains("^FO30,25,0", first);
+        Assert.Equal(first, spec.PrintModel());
+    }
+
+    [Fact]
     public void Epl_specification_prints_label_code()
     {
         var spec = new EPLLabelSpecification(Darkness.Darkness7, 400, 240)

@@ -80,7 +80,8 @@ public class ZPLLabelSpecification : ZPLFragment, ILabelSpecification, ILabelSpe
     /// </summary>
     public override string PrintModel()
     {
-        // Shifts the sections in place, so calling PrintModel twice moves them twice.
+        // Shifts the sections in place while printing and puts their own origins back afterwards.
+        var origins = LabelSections.Select(x => x.FieldOrigin).ToList();
         TranslateFragments();
         var allFragments = new StringBuilder();
         allFragments.AppendLine(CodePage.PrintModel());
@@ -91,6 +92,11 @@ public class ZPLLabelSpecification : ZPLFragment, ILabelSpecification, ILabelSpe
             // Sections are appended without separators; each fragment supplies its own line
             // breaks.
             allFragments.Append(fragment.PrintModel());
+        }
+
+        for (var i = 0; i < LabelSections.Count; i++)
+        {
+            LabelSections[i].FieldOrigin = origins[i];
         }
 
         return string.Format(FragmentPattern, allFragments.ToString());
