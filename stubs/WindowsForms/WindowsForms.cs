@@ -57,6 +57,9 @@ namespace System.Drawing.Printing
                 ? Directory.GetDirectories(PrintersDirectory).Select(Path.GetFileName).OrderBy(x => x).ToArray()
                 : []);
 
+        /// <summary>The default printer: the spooler stand-in marks none, so the first installed one, else empty.</summary>
+        public string PrinterName { get; set; } = InstalledPrinters.Count > 0 ? InstalledPrinters[0] : string.Empty;
+
         public class StringCollection(string[] items) : IEnumerable
         {
             public int Count => items.Length;

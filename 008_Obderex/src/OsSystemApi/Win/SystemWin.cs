@@ -26,9 +26,11 @@ public class SystemWin : ISystem
     
     public string GetDefaultPrinter()
     {
-        // Takes the first installed printer, not the system default; returns null when none are
+        // Takes the system default printer; returns null when none are
         // installed.
-        return System.Drawing.Printing.PrinterSettings.InstalledPrinters.Cast<string>().FirstOrDefault();
+        if (System.Drawing.Printing.PrinterSettings.InstalledPrinters.Count == 0)
+            return null;
+        return new System.Drawing.Printing.PrinterSettings().PrinterName;
     }
     
     [ExcludeFromCodeCoverage]
