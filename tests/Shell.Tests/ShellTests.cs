@@ -259,6 +259,34 @@ public class ShellTests
         Assert.False(setting.SetValue("abc"));
     }
 
+    [Fact]
+    public void A_load_that_fails_for_want_of_the_printer_list_keeps_the_saved_settings()
+    {
+        var settings = SettingsContainer.Instance;
+        var path = PathsProvider.Instance.SettingsJsonPath();
+        var system = new WinStartup().System;
+        settings.LoadSettingsFromJsonFileIfFileExists(path, false, system);
+        settings.AddOrUpdateSetting(SettingsKeys.OpisPinTab, "Moj PIN");
+        settings.SaveSettingsToJsonFile(path);
+
+        // no printer list to fill the empty default printer from
+        using (new ModernDependencyResolver().WithResolver())
+        {
+            Record.Exception(() => settings.LoadSettingsFromJsonFileIfFileExists(path, false));
+        }
+
+        Assert.True(settings.LoadSettingsFromJsonFileIfFileExists(path, false, system));
+        Assert.True(settings.GetSetting(SettingsKeys.OpisPinTab, out string value));
+        Assert.Equal("Moj PIN", value);
+
+        // a broken entry in the file itself still drops the file, and the start goes on
+        var file = Path.Combine(Directory.GetCurrentDirectory(), "settings.json");
+        File.WriteAllText(file, File.ReadAllText(file).Replace("\"Key\": \"Opis.Pin.Tab\"", "\"Key\": \"\""));
+        settings.LoadSettingsFromJsonFileIfFileExists(path, false, system);
+        Assert.False(File.Exists(file));
+        settings.SaveSettingsToJsonFile(path);
+    }
+
     private sealed class RecordingClient : MessageClientBase
     {
         public List<ClientMessage> Received { get; } = new();

@@ -370,10 +370,10 @@ namespace OBDEREX.Desk.Common.Settings
             if (!string.IsNullOrEmpty(valueFromRegistry))
             {
                 // When the key has no SettingDescription attribute, singleObject is null and
-                // ConvertFromRegistry dereferences it, so only declared keys can be read in from
-                // the registry or the environment here.
+                // nothing is converted, so only declared keys can be read in from the registry or
+                // the environment here.
                 var singleObject = Atrybuty.FirstOrDefault(x => x.Item2 == key);
-                var settingFromStore = ConvertFromRegistry(singleObject, valueFromRegistry);
+                var settingFromStore = singleObject == null ? null : ConvertFromRegistry(singleObject, valueFromRegistry);
                 if (settingFromStore != null)
                 {
                     settingFromStore.Locked = isPrivate;
@@ -592,14 +592,17 @@ namespace OBDEREX.Desk.Common.Settings
 
         private static void GloballConfigurationSave(string path = "")
         {
-            // With no path given and GlobalPath empty, path stays empty and the WriteAllText call
-            // below throws.
+            // With no path given and GlobalPath empty, nothing is written.
             if (string.IsNullOrEmpty(path))
             {
                 if (!string.IsNullOrEmpty(GlobalPath))
                 {
                     path = GlobalPath;
                 }
+            }
+            if (string.IsNullOrEmpty(path))
+            {
+                return;
             }
             // The global file is rewritten only when the main application path setting is
             // non-empty; the file is marked hidden after every write.
@@ -659,20 +662,41 @@ namespace OBDEREX.Desk.Common.Settings
             }
             catch (Exception ex)
             {
-                // A file that fails to load is removed, so a corrupt settings file is dropped
+                // A file that cannot be read is removed, so a corrupt settings file is dropped
                 // rather than failing on every start.
-                if (File.Exists(filePath))
+                if (File.Exists(filePath) && !IsSettingsFileReadable(filePath))
                 {
                     File.Delete(filePath);
                 }
                 Console.WriteLine(ex);
-                // The retry runs after the file was deleted, so
+                // The retry may run after the file was deleted, so
                 // FileHelper.DeserializeFromStreamFile must cope with a missing file; any
                 // exception it throws here is not caught and reaches the caller.
                 return LoadSettingsFromJson(filePath, diasbleInitializeSettingsFromSettingsKeysClassOfConstants, system);
             }
         }
         
+        private static bool IsSettingsFileReadable(string filePath)
+        {
+            try
+            {
+                // Each entry is built as the load builds it; the printer list and the registry,
+                // which are outside the file, are left out.
+                foreach (var setting in FileHelper.DeserializeFromStreamFile<List<Setting>>(filePath) ?? new List<Setting>())
+                {
+                    var settingObject = (Setting)Activator.CreateInstance(Type.GetType(setting.Type)!)!;
+                    settingObject.SetValue(setting.ValueString);
+                    settingObject.SetKey(setting.Key);
+                    settingObject.SetDefaultValue(setting.DefaultValueString);
+                }
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         private static string? GetSettingRegistryEnviroment(string subKeyPath, string settingName, out bool IsPrivate)
         {
             // The LocalMachine value wins over the CurrentUser value. A value found in either hive
