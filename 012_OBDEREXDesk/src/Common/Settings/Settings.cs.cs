@@ -180,10 +180,10 @@ namespace OBDEREX.Desk.Common.Settings
 
         public bool SetValue(TType value)
         {
-            // Returns false when nothing changes, and Valid is skipped in that case. On a new
-            // IntSetting, Value is already 0, so SetValue(0) returns false and leaves ValueString
-            // empty.
-            if (Value != null && Value.Equals(value))
+            // Returns false when nothing changes and ValueString is already filled, and Valid is
+            // skipped in that case. On a new IntSetting, Value is already 0 but ValueString is
+            // empty, so SetValue(0) still assigns it.
+            if (Value != null && Value.Equals(value) && !string.IsNullOrEmpty(ValueString))
             {
                 return false;
             }
