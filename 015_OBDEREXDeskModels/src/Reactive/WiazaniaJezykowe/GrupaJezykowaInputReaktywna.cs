@@ -91,6 +91,7 @@ namespace OBDEREX.Desk.Models.Reactive.WiazaniaJezykowe
                 // Value.
                 this.RaisePropertyChanging(nameof(ValueToDisplay));
                 this.RaiseAndSetIfChanged(ref _Value, value);
+                this.RaisePropertyChanged(nameof(ValueToDisplay));
             }
         }
         public override string ValueToDisplay => Value;
@@ -154,6 +155,7 @@ namespace OBDEREX.Desk.Models.Reactive.WiazaniaJezykowe
             {
                 this.RaisePropertyChanging(nameof(ValueToDisplay));
                 this.RaiseAndSetIfChanged(ref _Value, value);
+                this.RaisePropertyChanged(nameof(ValueToDisplay));
             }
         }
         public override string ValueToDisplay => Value;
@@ -180,6 +182,7 @@ namespace OBDEREX.Desk.Models.Reactive.WiazaniaJezykowe
             {
                 this.RaisePropertyChanging(nameof(ValueToDisplay));
                 this.RaiseAndSetIfChanged(ref _Value, value);
+                this.RaisePropertyChanged(nameof(ValueToDisplay));
             }
         }
         public override string ValueToDisplay => Value;
@@ -205,6 +208,7 @@ namespace OBDEREX.Desk.Models.Reactive.WiazaniaJezykowe
             {
                 this.RaisePropertyChanging(nameof(ValueToDisplay));
                 this.RaiseAndSetIfChanged(ref _Value, value);
+                this.RaisePropertyChanged(nameof(ValueToDisplay));
             }
         }
         List<int> _sourceOfValues = new();
