@@ -34,9 +34,14 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core
                 : (new EndpointAddress(new Uri(adress)));
 
 
-            // A cached client is returned as is, so a later call with a different transfer mode
-            // gets the first one's settings.
-            if (_addInProxyCollection.TryGetValue(endpointAddress.Uri.AbsoluteUri, out var client)) return client;
+            // A cached client that has not faulted is returned as is, so a later call with a different
+            // transfer mode gets the first one's settings.
+            if (_addInProxyCollection.TryGetValue(endpointAddress.Uri.AbsoluteUri, out var client))
+            {
+                if (!(client is ICommunicationObject commObj) || commObj.State != CommunicationState.Faulted) return client;
+                commObj.Abort();
+                _addInProxyCollection.Remove(endpointAddress.Uri.AbsoluteUri);
+            }
 
             var bindingElement = MtomEncoding();
 
