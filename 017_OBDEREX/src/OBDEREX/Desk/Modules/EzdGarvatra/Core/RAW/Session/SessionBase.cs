@@ -116,14 +116,15 @@ public abstract class SessionBase : IDisposable
     {
         SetSyncState(SyncState.WYBOR_PIN);
         // Polls every 25 ms with no timeout, so the calling thread waits until a PIN message
-        // arrives. The stored PIN is not cleared here, so a later call returns the same value at
-        // once.
+        // arrives. The stored PIN is cleared once taken, so a later call waits for a new one.
         while (_currentPin == null)
         {
             Thread.Sleep(25);
         }
 
         SetSyncState(SyncState.PODPIS_SKLADANIE);
-        return _currentPin;
+        var pin = _currentPin;
+        _currentPin = null;
+        return pin;
     }
 }
