@@ -60,7 +60,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Signature
             XmlNode metryka = doc.DocumentElement.SelectSingleNode("*[local-name()='metryka']/@*[local-name()='data']");
             if (metryka != null)
             {
-                var currentDateTime = DateTime.Now;
+                var currentDateTime = DateTime.UtcNow;
 
                 metryka.Value = $"{currentDateTime.ToString("yyyy-MM-dd")}T{currentDateTime.ToString("HH:mm:ss")}Z";
             }
