@@ -87,7 +87,15 @@ namespace ezd.AddIn.Core
                 currentDriver = kolejkaSterownikow.Dequeue();
                 Log?.Verbose("Próba odczytu przy pomocy sterownika: {CurrentDriver}", currentDriver);
 
-                cert = GetSignCertPKCS(serial, pinKarty, dataPodpisu, currentDriver);
+                try
+                {
+                    cert = GetSignCertPKCS(serial, pinKarty, dataPodpisu, currentDriver);
+                }
+                catch (Exception e) when (pkcsCertStorage == null && e is not SBBaseClasses.EElNonCatchableError)
+                {
+                    Log?.Warning(e, "Nie udało się załadować sterownika: {CurrentDriver}", currentDriver);
+                    continue;
+                }
 
                 // Tears down the storage so the next driver gets a fresh InitPKCS.
                 if (cert == null)
@@ -369,9 +377,19 @@ namespace ezd.AddIn.Core
         {
             Log?.Verbose("Inicjalizowanie providera PKCS {SterownikPath}", sterownikPath);
             pkcsCertStorage = new SBPKCS11CertStorage.TElPKCS11CertStorage();
-            pkcsCertStorage.CryptoProvider = new SBCryptoProvPKCS11.TElPKCS11CryptoProvider();
-            pkcsCertStorage.DLLName = sterownikPath;
-            pkcsCertStorage.Open();
+            try
+            {
+                pkcsCertStorage.CryptoProvider = new SBCryptoProvPKCS11.TElPKCS11CryptoProvider();
+                pkcsCertStorage.DLLName = sterownikPath;
+                pkcsCertStorage.Open();
+            }
+            catch
+            {
+                pkcsCertStorage.CryptoProvider?.Dispose();
+                pkcsCertStorage.Dispose();
+                pkcsCertStorage = null;
+                throw;
+            }
             Log?.Verbose("Provider PKCS zainicjalizowany");
         }
 
