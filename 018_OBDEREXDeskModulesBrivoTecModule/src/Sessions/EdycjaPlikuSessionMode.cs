@@ -218,7 +218,7 @@ public sealed class EdycjaPlikuSessionMode : ISessionMode
     
         // Each change event queues its own upload and returns at once, so several saves in quick
         // succession can upload at the same time.
-        ThreadPool.QueueUserWorkItem(async x =>
+        _ = Task.Run(async () =>
         {
             var fi = new FileInfo(File);
 
@@ -282,7 +282,8 @@ public sealed class EdycjaPlikuSessionMode : ISessionMode
                     $"Wystąpił problem z wysłaniem pliku {fi.Name} do systemu EZD " +
                     $"{ex.Message}");
             }
-        });
+        }).ContinueWith(t => Logger?.Error(t.Exception, "Wystąpił problem z wysłaniem {File} do systemu EZD", File),
+            TaskContinuationOptions.OnlyOnFaulted);
     }
 
     /// <summary>
