@@ -77,9 +77,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Sessions
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                 {
                     Logger.Verbose("Uruchamianie komendy diff {file1} {file2} w libreoffice", file1, file2);
-                    await LazyBase<ProcessesManager, ProcessesManager>.Instance
+                    await (LazyBase<ProcessesManager, ProcessesManager>.Instance
                         .LunchFileNoValidation("libreoffice", true, file1, file2)
-                        .WaitForExitAsync(cancellationToken);
+                        ?.WaitForExitAsync(cancellationToken) ?? Task.CompletedTask);
                 }
                 // On macOS each file is opened on its own; a null process result counts as already
                 // finished, so WhenAll still completes.
