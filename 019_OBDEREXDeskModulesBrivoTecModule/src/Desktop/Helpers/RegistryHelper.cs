@@ -135,10 +135,10 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
 
         public static string GetDefaultPrinter(ILogger logger = null)
         {
-            // FirstOrDefault returns null when no printer is marked default, and reading Name then
-            // throws before the registry is consulted.
-            var defaultValue = RawPrinterHelper.GetPrinterList().FirstOrDefault(x => x.IsDefault).Name;
-            return GetRegistryKeyValue(DaneAplikacji.USER_REGISTRY_PRINTER, logger, defaultValue).ToString();
+            // FirstOrDefault returns null when no printer is marked default; the default name is
+            // then null and only the stored registry value is used.
+            var defaultValue = RawPrinterHelper.GetPrinterList().FirstOrDefault(x => x.IsDefault)?.Name;
+            return GetRegistryKeyValue(DaneAplikacji.USER_REGISTRY_PRINTER, logger, defaultValue)?.ToString();
         }
 
         /// <summary>
