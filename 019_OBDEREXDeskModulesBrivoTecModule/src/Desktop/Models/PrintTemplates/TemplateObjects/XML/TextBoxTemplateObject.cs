@@ -5,8 +5,8 @@ using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.A
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.TemplateObjects.XML;
 
 /// <summary>
-/// A text element; formatting flags are attributes. FontSize has a default of "1" but no
-/// initializer, so a missing attribute reads back as null.
+/// A text element; formatting flags are attributes. FontSize has a default of "1" and an
+/// initializer of the same value, so a missing attribute reads back as "1".
 /// </summary>
 [XmlType("Text")]
 [Serializable]
@@ -24,5 +24,5 @@ public sealed class TextBoxTemplateObject : RotatibleTemplateObject, ITextBoxTem
 
     [XmlAttribute("FontSize")]
     [DefaultValue("1")]
-    public string FontSize { get; set; }
+    public string FontSize { get; set; } = "1";
 }
