@@ -24,11 +24,11 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplat
             RuleFor(x => x.TemplateName).NotEmpty();
             // The Count check depends on TemplateObjects being non-null, which the earlier rule on
             // the same property reports separately.
-            RuleFor(x => x.TemplateObjects).Must(x => x.Count > 0);
+            RuleFor(x => x.TemplateObjects).Must(x => x == null || x.Count > 0);
 
             RuleFor(x => x).Custom((data, context) =>
             {
-                var contentObjects = data.TemplateObjects.Where(x => x is IContentTemplateObject).Cast<IContentTemplateObject>();
+                var contentObjects = data.TemplateObjects?.Where(x => x is IContentTemplateObject).Cast<IContentTemplateObject>() ?? Enumerable.Empty<IContentTemplateObject>();
                 // Required placeholders are checked before and regardless of the per-object
                 // checks, so a template with no content objects still reports each missing
                 // placeholder.
