@@ -20,10 +20,10 @@ public sealed class TextBoxTemplateObject : RotatibleTemplateObject, ITextBoxTem
     public bool IsReverse { get; set; }
 
     /// <summary>
-    /// The serializer leaves out FontSize when it equals "1". Such files read back as null, since
-    /// the property has no initializer.
+    /// The serializer leaves out FontSize when it equals "1". Such files read back as "1" through
+    /// the property initializer.
     /// </summary>
     [DefaultValue("1")]
     [XmlAttribute("FontSize")]
-    public string FontSize { get; set; }
+    public string FontSize { get; set; } = "1";
 }
