@@ -19,7 +19,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Components.Templat
         /// Nullable with a default of zero, so an unset value can be told apart from zero.
         /// </summary>
         public static readonly StyledProperty<double?> WartoscProperty = AvaloniaProperty.Register<EtykietaSlider, double?>(nameof(Wartosc), defaultValue: 0D);
-        public static readonly StyledProperty<double> MinimumProperty = AvaloniaProperty.Register<EtykietaSlider, double>(nameof(Minimum), defaultValue: double.MaxValue);
+        public static readonly StyledProperty<double> MinimumProperty = AvaloniaProperty.Register<EtykietaSlider, double>(nameof(Minimum), defaultValue: 0D);
         public static readonly StyledProperty<double> MaximumProperty = AvaloniaProperty.Register<EtykietaSlider, double>(nameof(Maximum), defaultValue: double.MaxValue);
 
         public string Etykieta
