@@ -43,6 +43,7 @@ public class MetatagFillingTests
     [InlineData("[@k3[0,2][R-5]@]", "abcdefgh", "[  abc]")]    // indexed, right, padded to 5
     [InlineData("[@k4[0,1][C-6]@]", "abcdefgh", "[  ab  ]")]   // indexed, centred in 6
     [InlineData("[@k5[0,7][R-3]@]", "abcdefgh", "[fgh]")]      // indexed, right keeps the rightmost
+    [InlineData("[@k6[0,2][R]@]", "abcdefgh", "[abc]")]        // indexed, right, no width: the slice's own
     public void IndexedStrategies(string template, string value, string expected)
     {
         var key = template.Substring(2, 2);

@@ -28,7 +28,8 @@ internal abstract class IndexedMetaTagSplitEntry : MetaTagSplitEntry
         {
             // The alignment letter and any minus sign are dropped, so "[C-12]" gives a width of
             // 12.
-            MaxLineLength = int.Parse(Data[1].Replace(charToReplace, string.Empty).Replace("-", string.Empty));
+            var lengthText = Data[1].Replace(charToReplace, string.Empty).Replace("-", string.Empty);
+            MaxLineLength = lengthText.Length > 0 ? int.Parse(lengthText) : TagValueEndIndex - TagValueStartIndex + 1;
         }
         else
         {
