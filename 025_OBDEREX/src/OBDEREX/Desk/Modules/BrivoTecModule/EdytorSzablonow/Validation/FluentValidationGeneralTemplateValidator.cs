@@ -88,10 +88,14 @@ public sealed class FluentValidationGeneralTemplateValidator : IPrintTemplateVal
             RuleFor(x => x.TemplateType).NotEmpty();
             RuleFor(x => x.TemplateName).NotEmpty();
             // Duplicates the NotEmpty check above, so an empty list yields two failures.
-            RuleFor(x => x.TemplateObjects).Must(x => x.Count > 0);
+            RuleFor(x => x.TemplateObjects).Must(x => x.Count > 0).When(x => x.TemplateObjects is not null);
             RuleFor(x => x).Custom(
             (data, context) =>
             {
+                if (data.TemplateObjects is null)
+                {
+                    return;
+                }
                 // Only content objects count when looking for required replacements, so a
                 // placeholder placed in any other object does not satisfy the check.
                 IEnumerable<IContentTemplateObject> contentObjects = data.TemplateObjects.OfType<IContentTemplateObject>();
