@@ -52,13 +52,21 @@ public class KodQrElementViewModel
     public string FragmentType
     {
         get => fragmentType;
-        set => this.RaiseAndSetIfChanged(ref fragmentType, value);
+        set
+        {
+            this.RaiseAndSetIfChanged(ref fragmentType, value);
+            base.FragmentType = value;
+        }
     }
 
     public string Description
     {
         get => description;
-        set => this.RaiseAndSetIfChanged(ref description, value);
+        set
+        {
+            this.RaiseAndSetIfChanged(ref description, value);
+            base.Description = value;
+        }
     }
 
 
