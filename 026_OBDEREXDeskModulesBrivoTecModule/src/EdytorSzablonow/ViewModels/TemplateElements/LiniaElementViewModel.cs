@@ -39,7 +39,11 @@ public class LiniaElementViewModel
     public string Id
     {
         get => id;
-        set => this.RaiseAndSetIfChanged(ref id, value);
+        set
+        {
+            this.RaiseAndSetIfChanged(ref id, value);
+            base.Id = value;
+        }
     }
 
     public bool IsHorizontal
