@@ -60,12 +60,12 @@ public class ProstokatElementViewModel
                {
                    if (x.Item1 >= x.Item3)
                    {
-                       x.Item3 = x.Item1 + 1;
+                       EndingPositionX = x.Item1 + 1;
                    }
 
                    if (x.Item2 >= x.Item4)
                    {
-                       x.Item4 = x.Item2 + 1;
+                       EndingPositionY = x.Item2 + 1;
                    }
                });
 
