@@ -71,7 +71,7 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
     
     protected override void HandleActivationCommon(CompositeDisposable obj)
     {
-        base.HandleBeforeActivatedCommon();
+        base.HandleActivationCommon(obj);
         ZaladowanieTypowSzablonowZSerwisu(obj);
         ObserwacjaDomyslnegoTypuSzablonuPoZaladowaniuSzablonow(obj);
         ZmainaNazwyWysokosciSzerokowciPodWplywemZmianyTypuSzablonu(obj);
@@ -147,11 +147,10 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
     /// </summary>
     private void ObserwacjaDomyslnegoTypuSzablonuPoZaladowaniuSzablonow(CompositeDisposable obj)
     {
-        // Watches the collection reference, not its contents, so filling the list in place does
-        // not re-run this check on its own.
-        this.WhenAnyValue(x => x.DostepneTypSzablonow, x => x.Com.WybranyTypSzablonu)
-            .Where(x=> x.Item1.Any() && x.Item2 == null)
-            .Select(x=>x.Item1.FirstOrDefault())
+        // Watches the collection's Count, so filling the list in place re-runs this check.
+        this.WhenAnyValue(x => x.DostepneTypSzablonow.Count, x => x.Com.WybranyTypSzablonu)
+            .Where(x=> x.Item1 > 0 && x.Item2 == null)
+            .Select(x=>DostepneTypSzablonow.FirstOrDefault())
             .ObserveOn(RxApp.MainThreadScheduler)
             .Subscribe(szablon =>
         {
