@@ -45,10 +45,14 @@ public class BrivoTecSessionFactory
             session.SessionTokens = session?.Arguments[1]?.Split('-', StringSplitOptions.RemoveEmptyEntries).ToArray() ?? Array.Empty<string>(); ;
             // The addresses are joined by "*"; invalid Base64 throws here rather than leaving Urls
             // empty.
-            session.Urls = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(session?.Arguments[2] ?? string.Empty))?.Split("*");
+            var rest = session.ProtocolUrl.Substring("brivotec://".Length).Trim('/', '\\');
+            var tokensEnd = rest.IndexOfAny(new[] { '/', '\\' });
+            var operationStart = rest.LastIndexOfAny(new[] { '/', '\\' });
+            var encodedUrls = rest.Substring(tokensEnd + 1, operationStart - tokensEnd - 1);
+            session.Urls = System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(encodedUrls))?.Split("*");
 
             // An unknown or numeric-out-of-range operation leaves Operacja at its default.
-            if (Enum.TryParse(session?.Arguments[3], true, out TypOperacji result) && Enum.IsDefined(typeof(TypOperacji), result))
+            if (Enum.TryParse(session?.Arguments[^1], true, out TypOperacji result) && Enum.IsDefined(typeof(TypOperacji), result))
             {
                 session.Operacja = result;
             }

@@ -54,16 +54,21 @@ public class FileMonitorProxy : IFileMonitorProxy
         _logger?.Debug(OpisyLogow.PROXY_PARSOWANIE_ARGUMENTOW_KONFIGURACJA_INFO);
         try
         {
-            // Indexes 1 to 3 are read without a length check; fewer than four parts raise
-            // IndexOutOfRangeException, which is logged and rethrown.
-            var urls = OdtworzUrl(arrArgs[2]);
+            // Indexes 1 to 3 are read without a length check; fewer than four parts raise an
+            // out-of-range exception, which is logged and rethrown. The Base64 part may hold "/"
+            // itself, even at its end, so it is all the text between the token and the operation,
+            // the last part.
+            var operacja = Math.Max(3, arrArgs.Length - 1);
+            var link = args.First().TrimEnd('/', '\\');
+            var tokenEnd = link.IndexOfAny(new[] { '/', '\\' }, link.IndexOf(arrArgs[1], arrArgs[0].Length, StringComparison.Ordinal));
+            var urls = OdtworzUrl(link[(tokenEnd + 1)..(link.Length - arrArgs[operacja].Length - 1)]);
             _logger?.Verbose(OpisyLogow.PROXY_PARSOWANIE_ARGUMENTOW_ZAKONCZENIE_SUKCES);
             var worklistResponse = new ArgumentyStartuResponse
             {
                 Token = OdtworzToken(arrArgs[1]),
                 Url = urls?[0],
                 Proxy = urls != null && urls.Length == 2 ? urls[1] : null,
-                RodzajOperacji = OdtworzTypOperacji(arrArgs[3]),
+                RodzajOperacji = OdtworzTypOperacji(arrArgs[operacja]),
                 FileMonitorIdInstancji = args.Last()
             };
 

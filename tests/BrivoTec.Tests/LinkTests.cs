@@ -3,6 +3,7 @@ using Autofac.Core;
 using BRIVOTEC.Desktop.Common;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Interfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Session;
+using OBDEREX.Desk.Modules.BrivoTecModule.Logic;
 using OBDEREX.Desk.Modules.BrivoTecModule.Sessions;
 
 namespace BrivoTec.Tests;
@@ -25,6 +26,19 @@ public class LinkTests
         Assert.Equal("http://localhost:3128", args.Proxy);
         Assert.Equal(TypOperacji.PorownaniePlikow, args.RodzajOperacji);
         Assert.Equal("instance7", args.FileMonitorIdInstancji);
+    }
+
+    [Fact]
+    public void Link_whose_base64_holds_a_slash_gives_its_url_and_operation()
+    {
+        var link = $"brivotec://ab12/{TestEnvironment.Base64("http://ezd.local/ice?s=1/o?")}/EdycjaPliku"; // aHR0cDovL2V6ZC5sb2NhbC9pY2U/cz0xL28/
+
+        var args = Proxy.ParseArgumenty([link, "i"]);
+        var session = BrivoTecSessionFactory.Instance.Init(link).Build();
+
+        Assert.Equal(("http://ezd.local/ice?s=1/o?", TypOperacji.EdycjaPliku), (args.Url, args.RodzajOperacji));
+        Assert.Equal(new[] { "http://ezd.local/ice?s=1/o?" }, session.Urls);
+        Assert.Equal(TypOperacji.EdycjaPliku, session.Operacja);
     }
 
     [Theory]
