@@ -19,6 +19,14 @@ public static class JsonValidator
         var reader = new Utf8JsonReader(jsonBytes);
 
         // Only the first JSON value in the text is read.
-        return JsonDocument.TryParseValue(ref reader, out jsonDocument);
+        try
+        {
+            return JsonDocument.TryParseValue(ref reader, out jsonDocument);
+        }
+        catch (JsonException)
+        {
+            jsonDocument = null;
+            return false;
+        }
     }
 }
