@@ -91,6 +91,8 @@ public class WindowsPrinterManager : IPrinterManager
             return false;
 
         var pdfLabel = _printerService.ReadLabelSpecification<PDFLabelSpecification>(szablonXml);
+        if (pdfLabel is null)
+            return false;
 
         // The loop returns on the first section, so only the first section is previewed. With no
         // sections the result is false.
