@@ -280,7 +280,7 @@ public class StrictWatchQuartzService : IWatchService
 
             // An unparsable or null proxy URL leaves ProxyUri null instead of failing
             // construction.
-            if (Uri.TryCreate(proxyUrl, UriKind.RelativeOrAbsolute, out var uriproxy))
+            if (Uri.TryCreate(proxyUrl, UriKind.Absolute, out var uriproxy))
             {
                 this.ProxyUri = uriproxy;
             }
