@@ -117,7 +117,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis
             // PADES
             containerBuilder.RegisterType<PadesSb20Signer>()
                 .Keyed<ISigner<Certificate>>(SignatureType.PADES)
-				.WithParameter("signer", new Pdfsigner());
+				.WithParameter((pi, ctx) => pi.Name == "signer", (pi, ctx) => new Pdfsigner());
 
             // XADES
             foreach (var type in new[]
@@ -129,7 +129,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis
             {
                 containerBuilder.RegisterType<XadesSb20Signer>()
                     .Keyed<ISigner<Certificate>>(type)
-                    .WithParameter("signer", new Xadessigner
+                    .WithParameter((pi, ctx) => pi.Name == "signer", (pi, ctx) => new Xadessigner
                     {
                         SignatureType = Helpers.MapToXadesTypeSb20(type)
                     });
