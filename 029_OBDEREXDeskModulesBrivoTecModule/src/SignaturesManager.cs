@@ -67,6 +67,8 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis
 
             // Wybierz standard certyfikatu i podpisz dokumenty.
             await WybierzStandardIIPodpiszDokumenty(sesjaPodpisu);
+
+            WyswietlPodsumowanieSesjiPodpisuUzytkownikowi(sesjaPodpisu);
         }
 
         private void WyswietlPodsumowanieSesjiPodpisuUzytkownikowi(CacheSesjiPodpisu<TCertificate> sesjaPodpisu)

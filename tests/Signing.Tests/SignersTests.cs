@@ -1,15 +1,21 @@
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 using Autofac;
+using Autofac.Features.Indexed;
 using BRIVOTEC.Desktop.Common;
 using FileMonitor.Module.Signatures;
 using Moq;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.ComInterfaces;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models;
 using OBDEREX.Desk.Modules.BrivoTecModule.Podpis;
 using OBDEREX.Desk.Modules.BrivoTecModule.Podpis.CertificateProviders;
 using OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Settings;
+using OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Signers;
 using OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Storages;
+using QUADARIO.Module.Common.Models;
 using SBBaseClasses;
 using SBX509Ex;
 using Serilog;
@@ -70,6 +76,30 @@ public class SignersTests
         };
 
         await Assert.ThrowsAsync<EElLicenseError>(() => signer.SignAsync(Encoding.UTF8.GetBytes(Xml), "pismo.xml", SigningCertificate(), dane));
+    }
+
+    [Fact]
+    public async Task Signing_tells_the_user_when_no_standard_finds_the_certificate()
+    {
+        var api = new Mock<IIceApiIntegration>();
+        api.Setup(a => a.PobieranieDanychHurtowychPodpisu(It.IsAny<DaneHurtowePodpisuRequest>(), It.IsAny<string>(), It.IsAny<string>()))
+            .ReturnsAsync(new DaneHurtowePodpisuResponse { NumerSeryjnyCertyfikatu = "0badc0de", Tokeny = new[] { "dokument-1" } });
+        // Settings without the constructor's Windows defaults, as in Pkcs11ProviderTests.
+        var settings = (SignaturesSettings)RuntimeHelpers.GetUninitializedObject(typeof(SignaturesSettings));
+        settings.CommunicationInterfaces = new[] { CommunicationInterface.Csp };
+        var settingsManager = new Mock<ISettingsManager>();
+        settingsManager.Setup(s => s.GetSettings()).Returns(settings);
+        var provider = Mock.Of<ICertificateProvider<TElX509CertificateEx>>(); // finds no certificate
+        var providers = new Mock<IIndex<CommunicationInterface, ICertificateProvider<TElX509CertificateEx>>>();
+        providers.Setup(p => p.TryGetValue(CommunicationInterface.Csp, out provider)).Returns(true);
+        var common = new Mock<ICommonMethods>();
+
+        await new SignaturesManager<TElX509CertificateEx>(Serilog.Core.Logger.None, settingsManager.Object,
+                new SignaturesFactory<TElX509CertificateEx>(providers.Object, Mock.Of<IIndex<SignatureType, ISigner<TElX509CertificateEx>>>()),
+                api.Object, common.Object, Mock.Of<IMessageGroupClient>(), Mock.Of<ICertificateValidator>())
+            .SignFilesAsync(new ArgumentyStartuResponse { Token = "token-podpis", Url = "http://localhost:5080/" });
+
+        common.Verify(c => c.WyslijPowiadomienieUzytkownikowi(TypOperacji.Podpis, It.Is<string>(m => m.Contains("0badc0de")), It.IsAny<string>()));
     }
 
     [Fact]
