@@ -37,20 +37,20 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Signers
 			using var httpClient = new TElHTTPSClient();
 			using var tspClient = new TElHTTPTSPClient();
 
-			// The timestamp request is configured before signing so the XAdES processor can attach
-			// it when the signature is generated.
-			bool czyZnacznikCzasu = Helpers.CzyZnacznikCzasu(danePodpisu);
-			if (czyZnacznikCzasu)
-			{
-				AddTimestamp(signer.XAdESProcessor, httpClient, tspClient, danePodpisu);
-			}
-
 			// A countersignature takes precedence over the requested signature type; the input
 			// must then already hold at least one ds:Signature.
 			var outXmlDocument =
 				danePodpisu.CzyKontrasygnata
 					? await AddCounterSignature(file, certificate, signer, xmlDocument)
 					: await SignWithProperMethod(file, fileName, certificate, danePodpisu, signer, xmlDocument);
+
+			// The timestamp is requested once the signature has been generated, so it covers the
+			// signature value.
+			bool czyZnacznikCzasu = Helpers.CzyZnacznikCzasu(danePodpisu);
+			if (czyZnacznikCzasu)
+			{
+				AddTimestamp(signer.XAdESProcessor, httpClient, tspClient, danePodpisu);
+			}
 
 			await using var ms = new MemoryStream();
 			outXmlDocument.SaveToStream(ms);
@@ -287,6 +287,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Signers
 			};
 
 			signer.References.Add(xmlReference);
+			signer.UpdateReferencesDigest();
 			signer.GenerateSignature();
 			// The object is added after GenerateSignature; the reference resolves it by Id instead
 			// of embedding it in SignedInfo.
