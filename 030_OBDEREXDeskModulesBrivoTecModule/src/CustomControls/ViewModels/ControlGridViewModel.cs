@@ -110,10 +110,12 @@ public class ControlGridViewModel : ActivatableViewModelBase<ControlGridViewMode
                     item.Columns.Remove(item.Columns.LastOrDefault());
                 }
             }
+
+            this.ColumnCount = this.RowStack?.Select(x => x?.Columns?.Count ?? 0).Max() ?? 0;
         });
 
-        // Fires only when RowStack itself is replaced, not when rows are added or removed.
-        _ = this.WhenAnyValue(x => x.RowStack).Subscribe(x => this.RowCount = this.RowStack?.Count ?? 0);
+        // Fires when RowStack is replaced and when rows are added or removed.
+        _ = this.WhenAnyValue(x => x.RowStack.Count).Subscribe(x => this.RowCount = x);
     }
 
     /// <summary>
