@@ -28,6 +28,7 @@ public class QRCodeElementViewModel : ActivatableViewModelBase<QRCodeElementView
     private string _content = string.Empty;
     private int _startPositionX = IPrintTemplateObject.DefaultValue;
     private int _startPositionY = IPrintTemplateObject.DefaultValue;
+    private string _fragmentName = string.Empty;
 
     /// <inheritdoc />
     public QRCodeElementViewModel()
@@ -88,12 +89,17 @@ public class QRCodeElementViewModel : ActivatableViewModelBase<QRCodeElementView
     }
 
     /// <inheritdoc />
-    [DataMember]
+    [IgnoreDataMember]
     public ReactiveCommand<string, Unit> CopyTemplateElementCommand { get; set; }
 
     /// <inheritdoc />
     public ReactiveCommand<string, Unit> RemoveTemplateElementCommand { get; set; }
 
     /// <inheritdoc />
-    public string FragmentName { get; set; } = string.Empty;
+    [DataMember]
+    public string FragmentName
+    {
+        get => _fragmentName;
+        set => this.RaiseAndSetIfChanged(ref _fragmentName, value);
+    }
 }
