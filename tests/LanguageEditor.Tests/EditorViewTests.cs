@@ -11,6 +11,7 @@ using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.Common.Settings;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Providers;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModels;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views;
@@ -107,6 +108,19 @@ public class EditorViewTests : IDisposable
         var json = File.ReadAllText(PathsProvider.Instance.LanguageConfiguration());
         Assert.Contains("\"Nazwa\": \"Deutsch\"", json);
         Assert.Contains("Deutsch1", json);
+    }
+
+    [Fact]
+    public void Dynamic_values_added_to_a_parameter_stay_after_it_is_shown_again()
+    {
+        var input = new InputPropertyViewModel();
+        var shown = input.Activator.Activate();
+        input.DynamicValues.Add("A4");
+        shown.Dispose();
+
+        input.Activator.Activate();
+
+        Assert.Contains("A4", input.DynamicValues);
     }
 
     [Fact]

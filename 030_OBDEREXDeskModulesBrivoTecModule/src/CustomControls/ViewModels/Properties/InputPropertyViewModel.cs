@@ -147,12 +147,14 @@ public class InputPropertyViewModel : ActivatableViewModelBase<InputPropertyView
         this.AddValue = ReactiveCommand.Create(AddValueExecute, canAddObservable)
             .DisposeWith(obj);
 
-        // Activation replaces whatever the list held, including deserialized entries, with the
-        // three entries "1", "2" and "3".
-        DynamicValues.Clear();
-        DynamicValues.Add("1");
-        DynamicValues.Add("2");
-        DynamicValues.Add("3");
+        // Activation fills an empty list with the three entries "1", "2" and "3"; existing
+        // entries, such as ones the user added, are kept.
+        if (DynamicValues.Count == 0)
+        {
+            DynamicValues.Add("1");
+            DynamicValues.Add("2");
+            DynamicValues.Add("3");
+        }
     }
 
     private void AddValueExecute()
