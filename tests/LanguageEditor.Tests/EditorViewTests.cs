@@ -9,9 +9,12 @@ using Avalonia.Headless;
 using Avalonia.Threading;
 using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.Common.Settings;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models.PrintTemplates.Abstractions.TemplateObjects;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.PrinterLanguageEditorViewModels;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties;
+using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.Views.TemplateElements;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Providers;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModels;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views;
@@ -121,6 +124,22 @@ public class EditorViewTests : IDisposable
         input.Activator.Activate();
 
         Assert.Contains("A4", input.DynamicValues);
+    }
+
+    [Fact]
+    public void Opening_a_QR_code_element_keeps_its_model()
+    {
+        Session.Dispatch(() =>
+        {
+            Register();
+            var vm = new QRCodeElementViewModel { Model = IQRCodeTemplateObject.QRModels[0] };
+            var window = new Window { Content = new QRCodeElement { ViewModel = vm } };
+            window.Show();
+            Pump(() => false);
+
+            Assert.Equal(IQRCodeTemplateObject.QRModels[0], vm.Model);
+            window.Close();
+        }, default).GetAwaiter().GetResult();
     }
 
     [Fact]

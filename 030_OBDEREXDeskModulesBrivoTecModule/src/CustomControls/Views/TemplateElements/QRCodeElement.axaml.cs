@@ -39,8 +39,11 @@ public partial class QRCodeElement : ReactiveUserControl<QRCodeElementViewModel>
         
         this.Bind(ViewModel, vm => vm.Model, v => v.QRModel.SelectedItem);
         // Runs after the two-way binding, so the second QRModels entry is written back to the view
-        // model's Model on every activation.
-        QRModel.SelectedIndex = 1;
+        // model's Model only when no model has been chosen yet.
+        if (ViewModel?.Model == null)
+        {
+            QRModel.SelectedIndex = 1;
+        }
         
         this.OneWayBind(ViewModel, vm => vm.FragmentType, v => v.Type.Content);
         this.OneWayBind(ViewModel, vm => vm.StartPositionX, v => v.PositionInfoX.Content);
