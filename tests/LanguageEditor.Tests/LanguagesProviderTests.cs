@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using AutoMapper;
 using OBDEREX.Desk.Common.Providers;
 using OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor;
@@ -78,6 +79,15 @@ public class LanguagesProviderTests : IDisposable
 
         Assert.Equal(new[] { "ZPL", "EPL" }, loaded.Select(x => x.Header));
         Assert.True(File.Exists(PathsProvider.Instance.LanguageConfiguration()));
+    }
+
+    [Fact]
+    public async Task A_malformed_languages_json_gives_an_empty_list()
+    {
+        File.WriteAllText(PathsProvider.Instance.LanguageConfiguration(), "[{\"Nazwa\": \"ZPL\",,}]");
+
+        Assert.Empty(NewProvider().ReturnLanguages());
+        Assert.Empty(await NewProvider().ReturnLanguagesAsync());
     }
 
     [Fact]

@@ -114,7 +114,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Providers
 
                 return returnList;
             }
-            catch (JsonSerializationException ex)
+            catch (JsonException ex)
             {
                 Logger.Error(ex, "Błąd deserializacji języków {Path}", PathsProvider.Instance.LanguageConfiguration());
                 MessageClient?.SendError("Zakładki", "Błąd deserializacji zakładek " + ex.Message);
@@ -132,7 +132,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Providers
                 
                 languagesTab = Mapper.Map<List<TabViewModel>>(tmpTabs);
             }
-            catch (JsonSerializationException ex)
+            catch (JsonException ex)
             {
                 Logger.Error(ex, "Błąd deserializacji języków {Path}", PathsProvider.Instance.LanguageConfiguration());
                 if (MessageClient != null)
