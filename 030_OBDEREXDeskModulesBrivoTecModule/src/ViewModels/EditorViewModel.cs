@@ -101,7 +101,7 @@ public class EditorViewModel : ActivatableAndRoutableViewModelBase<EditorViewMod
             .Log(this, nameof(LanguagesTab))
             .Select(x => (x == null || x.Count <= 0) ? LanguageInit.InitTabs() : x)
             .Do(x => IsLoadingAsync = true)
-            .SubscribeOn(RxApp.MainThreadScheduler)
+            .ObserveOn(RxApp.MainThreadScheduler)
             .Subscribe(OnTabsLoaded)
             .DisposeWith(obj);
         // IsLoading is only ever set on the main thread, mirroring IsLoadingAsync, which may
