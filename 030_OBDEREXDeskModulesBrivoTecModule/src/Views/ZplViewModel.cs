@@ -198,11 +198,18 @@ public class ZplViewModel : ReactiveObject
         }
         catch (AccessViolationException ex)
         {
-            // Switching to the web service before retrying makes the recursive call take the web
-            // branch, which does not touch the local drawer again.
+            // Switching to the web service and rendering through it here does not touch the local
+            // drawer again.
             UseLabelaryClient = true;
             this.Logger.Fatal(ex, "ZplView {X}", code);
-            return this.GenrateZplCode(code);
+            byte[]? data = this.LabelaryClient(code).GetAwaiter().GetResult();
+            if (data is { Length: > 0 })
+            {
+                ImageFromBinding = ImageHelper.LoadFromBytes(data);
+                return true;
+            }
+
+            return false;
         }
         catch (Exception ex) when (ex.Message.Contains("HasFlagSystem.Drawing.Common is not supported on this platform."))
         {
