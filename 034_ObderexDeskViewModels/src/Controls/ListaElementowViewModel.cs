@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
@@ -64,11 +65,18 @@ public class ListaElementowViewModel : ActivatableViewModelBase<ListaElementowVi
     protected override void HandleActivationCommon(System.Reactive.Disposables.CompositeDisposable obj)
     {
         this.WhenAnyValue(x => x.AddElementCommands)
+            .Select(x => x == null
+                ? Observable.Return(x)
+                : Observable.FromEventPattern<NotifyCollectionChangedEventHandler, NotifyCollectionChangedEventArgs>(
+                        h => x.CollectionChanged += h, h => x.CollectionChanged -= h)
+                    .Select(_ => x)
+                    .StartWith(x))
+            .Switch()
             .Subscribe(x =>
             {
-                // A fresh flyout is built on every change of AddElementCommands, so a view bound
-                // earlier keeps the old instance; the setter raises no change notification.
-                AddCommandsFlyout = new MenuFlyout();
+                // The same flyout is refilled on every change of AddElementCommands or of its
+                // items, so a view bound earlier sees the current commands.
+                AddCommandsFlyout.ItemsSource = null;
 
                 // With a null or empty command list the flyout stays empty rather than showing
                 // stale items.
