@@ -92,12 +92,14 @@ public partial class PowiadomieniaWindowViewModel : ReactiveObject, IActivatable
             Observable
                 .FromEventPattern<ClientMessage[]>(EventClient, nameof(IEventMessagesClient.MessageEvent))
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Subscribe(x => SetMessage(x.EventArgs));
+                .Subscribe(x => SetMessage(x.EventArgs))
+                .DisposeWith(obj);
 
             Observable
                 .FromEventPattern<long>(EventClient, nameof(IEventMessagesClient.ProgressEvent))
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Subscribe(x => SetProgress(x.EventArgs));
+                .Subscribe(x => SetProgress(x.EventArgs))
+                .DisposeWith(obj);
         }
 
         if (Design.IsDesignMode) {
