@@ -55,4 +55,19 @@ public class WatcherConfigTests
         Assert.Equal("isLibreOffice", reread.GetValueByKey(SettingsKeys.IgnorujPierwszaZmiane));
         Assert.Equal(1, reread.Count());
     }
+
+    [Fact]
+    public async Task Watch_gives_the_id_while_the_file_is_watched()
+    {
+        using var db = new TempDatabase();
+        Locator.CurrentMutable.Register<IInternalConfigRepository>(() => new InternalConfigRepository(db.Bootstrap));
+        var file = Path.Combine(db.Directory, "pismo.txt");
+        File.WriteAllText(file, "tekst");
+        using var debounce = new SystemWatcherDebounce(new LoggerConfiguration().CreateLogger(), new Office(16.0, null));
+        using var watcher = new SystemWatcher(new SystemWatcherEventManager(), new SystemWatcherMessageBusManager(), debounce);
+
+        var id = await watcher.Watch(file).WaitAsync(TimeSpan.FromSeconds(5));
+
+        Assert.Equal(file, watcher.DictionaryGet(id));
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Threading;
@@ -98,9 +99,13 @@ namespace OBDEREX.Desk.Watcher
 			var fi = new FileInfo(filePath);
 			var id = Guid.NewGuid().ToString();
 			AddToDictionary(fi, id);
-			// WatchFile polls until IsRunning is false, so the returned task, and with it the id,
-			// completes only after Stop.
-			await WatchFile(fi.FullName, id);
+			// WatchFile polls until IsRunning is false, so its task is not awaited here and the id
+			// is returned at once. A setup failure completes the task early and is rethrown.
+			var watchTask = WatchFile(fi.FullName, id);
+			if (watchTask.IsCompleted)
+			{
+				await watchTask;
+			}
 			return id;
 		}
 
@@ -220,10 +225,10 @@ namespace OBDEREX.Desk.Watcher
 		/// </summary>
 		/// <param name="sender">The sender.</param>
 		/// <param name="e">The e.</param>
-		/// <exception cref="Exception">{e}</exception>
+		/// <remarks>The error is traced, as this runs on a thread-pool callback.</remarks>
 		private void WatcherOnError(object sender, ErrorEventArgs e)
 		{
-			throw new Exception(e.ToString());
+			Trace.TraceError(e.GetException()?.ToString() ?? string.Empty);
 		}
 
 		/// <summary>
