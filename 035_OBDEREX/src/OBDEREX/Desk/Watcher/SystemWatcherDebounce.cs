@@ -162,12 +162,11 @@ namespace OBDEREX.Desk.Watcher
 							lock (Locker)
 							{
 								_logger.Verbose("Lunch Event EventArgs:{EventArgs} TimerElapsed:{TimerElapsed} Timer.Enabled:{TimerEnabled}", x.EventArgs, TimerElapsed, Timer.Enabled);
-								// The action runs only when an event arrives while the timer is
-								// running and the elapsed flag is set. Example with a 500 ms
-								// window and the flag set: the first event only starts the timer.
-								// A second event within 500 ms runs the action and restarts the
-								// window, and further events in that window are dropped.
-								if (TimerElapsed && Timer.Enabled)
+								// The action runs when an event arrives while the elapsed flag
+								// is set. Example with a 500 ms window and the flag set: the
+								// event runs the action and restarts the window, and further
+								// events in that window are dropped.
+								if (TimerElapsed)
 								{
 									_logger.Verbose("Invoke Event EventArgs:{EventArgs} TimerElapsed:{TimerElapsed} Timer.Enabled:{TimerEnabled}", x.EventArgs, TimerElapsed, Timer.Enabled);
 									TimerElapsed = false;
