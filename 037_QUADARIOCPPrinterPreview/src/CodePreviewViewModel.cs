@@ -202,6 +202,10 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
         SelectedProviderOption = ProvidersOptions.FirstOrDefault();
 
         Messages = new ObservableCollectionExtended<string>();
+        this.RaisePropertyChanged(nameof(WidthAndHeightOptions));
+        this.RaisePropertyChanged(nameof(DensityOptions));
+        this.RaisePropertyChanged(nameof(ProvidersOptions));
+        this.RaisePropertyChanged(nameof(Messages));
         
         // Fills the size list only while it is null or empty, then preselects 3x2 inches if that
         // entry exists.
@@ -213,7 +217,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
                 WidthAndHeightOptions.AddRange(x);
                 var w=WidthAndHeightOptions.FirstOrDefault(y=>y.Width.Inches==3 && y.Height.Inches==2);
                 if(w is not null) WidthAndHeight = w;
-            });
+            }).DisposeWith(obj);
 
 
 
@@ -224,7 +228,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
             .Subscribe(x =>
             {
 	            IsLoading = x;
-            });
+            }).DisposeWith(obj);
 
         this.WhenAnyValue(x => x.SelectedProviderOption)
 	        .Where(x=>x is not null)
@@ -232,7 +236,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 	        .Subscribe(x=>
 	        {
 		        SelectedProvider= Providers.FirstOrDefault(y=>y.Id==x);
-	        });
+	        }).DisposeWith(obj);
         
 
 
@@ -254,7 +258,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 	        .Subscribe(x =>
 	        {
 		        Progression = x.Value;
-	        });
+	        }).DisposeWith(obj);
 
               // The ZPL check runs one second after typing stops and only decides visibility; an
               // empty string is filtered out, so clearing the code leaves the last visibility
@@ -268,7 +272,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
             {
                 IsVisible = x;
                 DisplayText = "Podgląd dostępny tylko w języku zpl";
-            });
+            }).DisposeWith(obj);
 
             // Each parse is concatenated, so results arrive in edit order and each one replaces
             // the message list; a null result leaves the list empty.
@@ -289,7 +293,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 		            IsCodeValid = false;
 		            Messages.AddRange(x.Item2.Select(a => $"Error: Line:{a.Key} - {a.Value}"));
 
-	            });
+	            }).DisposeWith(obj);
         
         // Render pipeline: progress is reset to 0 on every change, 10 once the input is complete,
         // 30 after the throttle, 50 when bytes arrive, 90 once decoded and 100 when the bitmap is
