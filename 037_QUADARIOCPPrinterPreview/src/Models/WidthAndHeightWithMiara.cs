@@ -1,3 +1,4 @@
+using System;
 using ReactiveUI;
 
 namespace QUADARIO.CP.PrinterPreview.Models
@@ -23,7 +24,7 @@ namespace QUADARIO.CP.PrinterPreview.Models
         {
             // Produces the "WxH" inches segment of the Labelary URL, for example "4x6". It throws
             // if Width or Height is null.
-            return $"{this.Width.Inches}x{this.Height.Inches}";
+            return FormattableString.Invariant($"{this.Width.Inches}x{this.Height.Inches}");
         }
     }
 }
