@@ -24,6 +24,15 @@ public class ParserTests
     }
 
     [Fact]
+    public async Task A_label_on_one_line_is_checked_as_zpl()
+    {
+        var parser = new ZplEplParser();
+
+        Assert.True((await parser.ParseWithErrorLines("^XA^FO40,40^FDTekst^FS^XZ")).Item1);
+        Assert.False(await parser.Parse("^XA^ZZ99^XZ"));
+    }
+
+    [Fact]
     public void Completion_list_follows_the_detected_language()
     {
         var parser = new ZplEplParser();

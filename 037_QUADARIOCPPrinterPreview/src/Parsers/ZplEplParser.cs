@@ -113,7 +113,7 @@ namespace QUADARIO.CP.PrinterPreview.Parsers
                 return false;
             }
 
-            return fl.StartsWith("^XA") && ll.StartsWith("^XZ");
+            return fl.StartsWith("^XA") && ll.Contains("^XZ");
         }
 
         public bool CheckIfEPlCodeHaseValidStartAndEndFormat(string eplCode)
@@ -145,23 +145,44 @@ namespace QUADARIO.CP.PrinterPreview.Parsers
         }
 
         /// <summary>
-        /// Unlike CheckLabelFormat, this loads the list without the Common commands. Whichever
-        /// method loads first decides what stays cached.
+        /// Like CheckLabelFormat, this loads the list with the Common commands appended once.
         /// </summary>
         public CommonModels.LanguageModels.ShortCommandsList GetCommandsListOnDetectedLannguage(string code)
         {
+            if (Common == null)
+            {
+                Common = FileHelper
+                    .DeserializeFromStreamFile<CommonModels.LanguageModels.ShortCommandsList>(@"Data/Common.json");
+            }
+
             if (CheckIfZplCodeHaseValidStartAndEndFormat(code))
             {
-                return ZplCommands ?? (ZplCommands = Newtonsoft.Json.JsonConvert
+                if (ZplCommands == null)
+                {
+                    ZplCommands = Newtonsoft.Json.JsonConvert
                            .DeserializeObject<CommonModels.LanguageModels.ShortCommandsList>(
-                               System.IO.File.ReadAllText("Data/ZplShort.json")));
+                               System.IO.File.ReadAllText("Data/ZplShort.json"));
+                    ZplCommands?
+                        .commands
+                        .AddRange(Common?.commands ?? new System.Collections.Generic.List<CommonModels.LanguageModels.ShortCommand>());
+                }
+
+                return ZplCommands;
             }
 
             if (CheckIfEPlCodeHaseValidStartAndEndFormat(code))
             {
-                return EplCommands ?? (EplCommands = Newtonsoft.Json.JsonConvert
+                if (EplCommands == null)
+                {
+                    EplCommands = Newtonsoft.Json.JsonConvert
                            .DeserializeObject<CommonModels.LanguageModels.ShortCommandsList>(
-                               System.IO.File.ReadAllText("Data/EplShort.json")));
+                               System.IO.File.ReadAllText("Data/EplShort.json"));
+                    EplCommands?
+                        .commands
+                        .AddRange(Common?.commands ?? new System.Collections.Generic.List<CommonModels.LanguageModels.ShortCommand>());
+                }
+
+                return EplCommands;
             }
 
             return new CommonModels.LanguageModels.ShortCommandsList();
