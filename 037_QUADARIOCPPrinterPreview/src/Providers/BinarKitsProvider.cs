@@ -50,9 +50,8 @@ namespace QUADARIO.CP.PrinterPreview.Providers
                 return Task.FromResult(System.Array.Empty<byte>());
             }
 
-            // The raw code is checked, so whitespace around it causes an empty result even though
-            // the trimmed code is what gets rendered.
-            if (!zplCode.StartsWith("^XA") || !zplCode.EndsWith("^XZ"))
+            // The trimmed code is checked, the same code that gets rendered.
+            if (!zplCodeTrimmed.StartsWith("^XA") || !zplCodeTrimmed.EndsWith("^XZ"))
             {
                 return Task.FromResult(System.Array.Empty<byte>());
             }

@@ -89,7 +89,7 @@ namespace QUADARIO.CP.PrinterPreview.Providers
 
         public async Task<byte[]> GetAsync(params object[] args)
         {
-            var zplCode = args[0] as string;
+            var zplCode = (args[0] as string)?.Trim();
             var density = args[1] as DensityToDpi;
             var widthAndHeight = args[2] as WidthAndHeightWithMiara;
             if (string.IsNullOrEmpty(zplCode))
@@ -97,8 +97,7 @@ namespace QUADARIO.CP.PrinterPreview.Providers
                 return System.Array.Empty<byte>();
             }
 
-            // No trimming is done here, so leading or trailing whitespace makes the input be
-            // rejected.
+            // The trimmed code is checked, the same code that gets posted.
             if (!zplCode.StartsWith("^XA") || !zplCode.EndsWith("^XZ"))
             {
                 return System.Array.Empty<byte>();
