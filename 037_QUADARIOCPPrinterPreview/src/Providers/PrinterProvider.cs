@@ -41,6 +41,7 @@ namespace QUADARIO.CP.PrinterPreview.Providers
                     if (codedIp.All(c => char.IsDigit(c)))
                     {
                         // Timeout is x milliseconds, so a setting of 5000 gives 5 seconds.
+                        Client?.Dispose();
                         Client = new HttpClient
                         {
                             BaseAddress = new Uri("http://" + trimmedIp),
