@@ -10,6 +10,7 @@ using OBDEREX.Desk.Abstraction.Interfaces;
 using OBDEREX.Desk.Common.Settings;
 using OBDEREX.Desk.Common.TemplateManagement.Abstractions;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Interfaces;
+using QUADARIO.Module.Common.Helpers;
 
 namespace BrivoTec.Tests;
 
@@ -79,6 +80,12 @@ public class LabelTests : IClassFixture<IceApiServer>
         var read = XMLSerializerHelper<EPLLabelSpecification>.DeserializeModelFromText(XMLSerializerHelper<EPLLabelSpecification>.SerializeModelToText(spec));
 
         Assert.Equal(30, ((EPLBarCodeFragment)read.LabelSections[0]).BarCodeHeight);
+    }
+
+    [Fact]
+    public void Zpl_data_of_a_label_is_read_value_by_value()
+    {
+        Assert.Equal(["RPW/1/2026", "00590001"], TemplateXMLDataRegexHelper.FindZplTagsFromText("<Data>RPW/1/2026</Data><Data>00590001</Data>"));
     }
 
     [Fact]

@@ -15,7 +15,7 @@ namespace QUADARIO.Module.Common.Helpers
         /// <summary>
         /// The second branch lets the value span newlines, which the first branch cannot.
         /// </summary>
-        public const string ZplDataTags = "(?<=<Data>)(.)+(?=</Data>)|(?<=<Data>)(.|\\n)+(?=</Data>)";
+        public const string ZplDataTags = "(?<=<Data>)(.)+?(?=</Data>)|(?<=<Data>)(.|\\n)+?(?=</Data>)";
 
         private static readonly string[] EplRemovals = new string[] { "Data=\"", "\"" };
         /// <summary>
