@@ -193,6 +193,9 @@ public class PDFEncryptorCore : sbx200dr
 	public void SetEncryptionCertificate(sbx200v value) {
 		// The previous certificate is released first; passing null just clears it. A non-null
 		// value is cloned, so the caller keeps ownership of its own object.
+		if ((object)value == (object)encryptionCertificate) {
+			return;
+		}
 		object certificate = encryptionCertificate;
 		sbx200hu.a(ref certificate);
 		encryptionCertificate = (sbx200v)certificate;

@@ -1255,6 +1255,7 @@ public class sbx200as : sbx200at
 	/// </summary>
 	public void a(sbx200v value)
 	{
+		if ((object)value == (object)signingCertificate) return;
 		object disposable = signingCertificate;
 		sbx200hu.a(ref disposable);
 		signingCertificate = (sbx200v)disposable;

@@ -818,6 +818,7 @@ public class sbx200e5 : sbx200hz
     /// </summary>
     public void a(sbx200v value)
     {
+        if ((object)value == (object)bpy) return;
         object obj = bpy;
         sbx200hu.a(ref obj);
         this.bpy = (sbx200v)(obj);

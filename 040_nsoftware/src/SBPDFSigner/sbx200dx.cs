@@ -1344,6 +1344,7 @@ namespace SBPDFSigner
 		/// </summary>
 		public void a(sbx200v value)
 		{
+			if ((object)value == (object)signingCert) return;
 			object obj;
 
 

@@ -1441,6 +1441,7 @@ namespace SBX200
 		/// </summary>
 		public void a(sbx200v value)
 		{
+			if ((object)value == (object)certificate) return;
 			object tempObject;
 			tempObject = certificate;
 			sbx200hu.a(ref tempObject);

@@ -285,6 +285,7 @@ namespace ZalreNo.MessageEncryptor
         /// </summary>
         public void SetEncryptionCertificate(sbx200v A_0)
         {
+            if ((object)A_0 == (object)this.certificate) return;
             object temp = this.certificate;
             sbx200hu.a(ref temp);
             this.certificate = (sbx200v)temp;

@@ -941,6 +941,7 @@ namespace ZalreNo.NetStd {
         /// caller keeps ownership of its own object. Null just clears it.
         /// </summary>
         public void SetSigningCertificate(sbx200v value) {
+            if ((object)value == (object)signingCertificate) return;
             object tmp = signingCertificate;
             sbx200hu.a(ref tmp);
             signingCertificate = (sbx200v)tmp;

@@ -545,7 +545,8 @@ public abstract class PDFDecryptionProcessor : PDFDocumentProcessor
     /// </summary>
     public void SetDecryptionCertificate(sbx200v value)
     {
-        // The old certificate is always released. A null value leaves the property null, and any
+        if ((object)value == (object)decryptionCertificate) return;
+        // The old certificate is released. A null value leaves the property null, and any
         // other value is stored as a clone, so later changes by the caller do not affect it.
         object oldCertificate = decryptionCertificate;
         sbx200hu.a(ref oldCertificate);

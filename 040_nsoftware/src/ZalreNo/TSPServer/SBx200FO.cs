@@ -113,6 +113,7 @@ namespace ZalreNo.TSPServer
 
 		public void a(sbx200v certificate)
 		{
+			if ((object)certificate == (object)signingCertificate) return;
 			object released = signingCertificate;
 			sbx200hu.a(ref released);
 			signingCertificate = (sbx200v) released;

@@ -158,6 +158,7 @@ namespace nsoftware.ZalreNo {
         /// Passing null leaves the field released.
         /// </summary>
         public void c(sbx200v A_0) {
+            if ((object)A_0 == (object)this.avu) return;
             object temp_obj = this.avu;sbx200hu.a(ref temp_obj);
             this.avu = (sbx200v)temp_obj;
             if ((A_0 != null)) {
@@ -175,6 +176,7 @@ namespace nsoftware.ZalreNo {
         /// into every new list entry, so the CA certificate must be set before the lists are built.
         /// </summary>
         public void d(sbx200v A_0) {
+            if ((object)A_0 == (object)this.avw) return;
             object temp_obj = this.avw;sbx200hu.a(ref temp_obj);
             this.avw = (sbx200v)temp_obj;
             if ((A_0 != null)) {

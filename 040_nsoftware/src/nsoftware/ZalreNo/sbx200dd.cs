@@ -632,6 +632,7 @@ namespace nsoftware.ZalreNo
 		/// </summary>
 		public void a(sbx200v value)
 		{
+			if ((object)value == (object)axm) return;
 			FreeObject(ref axm);
 			if (value != null)
 			{

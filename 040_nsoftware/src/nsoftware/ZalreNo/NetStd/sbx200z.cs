@@ -1082,6 +1082,7 @@ public class sbx200z : sbx200hz {
   public void a(sbx200v value) {
     object obj;
 
+    if ((object)value == (object)signingCertificate) return;
     obj = signingCertificate;
     sbx200hu.a(ref obj);
     signingCertificate = (sbx200v) obj;
