@@ -32,11 +32,10 @@ namespace SBASN1
 		public static byte[] WritePrimitiveListSeq(byte Tag, TElByteArrayList Strings)
 		{
 			int I = 0;
-			ushort Len = 0;
+			int Len = 0;
 			int Ptr = 0;
-			// First pass sums element lengths. Len is a ushort, so a total above 65535 wraps and
-			// the output buffer comes out too short for the copy pass. Null entries count as zero
-			// bytes.
+			// First pass sums element lengths into an int, so the output buffer matches the copy
+			// pass. Null entries count as zero bytes.
 			int tmp32 = Strings.Count - 1;
 			I = 0;
 			if (I <= tmp32)
@@ -45,7 +44,7 @@ namespace SBASN1
 				do
 				{
 					{
-						Len += (ushort)(((Strings[I] == null) ? 0 : Strings[I].Length));
+						Len += ((Strings[I] == null) ? 0 : Strings[I].Length);
 					}
 					I++;
 				}
@@ -55,9 +54,9 @@ namespace SBASN1
 			byte[] FinalString = default(byte[]);
 			try
 			{
-				// WriteSize emits at most a three-byte length form, so the header is one tag byte
-				// plus one to three length bytes.
-				SZ = WriteSize(Len);
+				// WriteSize emits at most a five-byte length form, so the header is one tag byte
+				// plus one to five length bytes.
+				SZ = WriteSize((uint)Len);
 				SBUtils.__Global.SetLength(ref FinalString, 1 + ((SZ != null) ? SZ.Length : 0) + Len);
 				FinalString[0] = Tag;
 				SBUtils.__Global.SBMove(SZ, 0, FinalString, 1, (SZ != null) ? SZ.Length : 0);
@@ -95,19 +94,19 @@ namespace SBASN1
 		public static byte[] WritePrimitiveArraySeq(byte Tag, byte[][] Strings)
 		{
 			int I = 0;
-			ushort Len = 0;
+			int Len = 0;
 			int Ptr = 0;
 			if (Strings != null)
 				for (I = 0; I <= Strings.Length - 1; I++)
 				{
-					Len += (ushort)(((Strings[I] == null) ? 0 : Strings[I].Length));
+					Len += ((Strings[I] == null) ? 0 : Strings[I].Length);
 				}
 			byte[] Temp = default(byte[]);
 			byte[] SZ = default(byte[]);
 			byte[] FinalString = default(byte[]);
 			try
 			{
-				SZ = WriteSize(Len);
+				SZ = WriteSize((uint)Len);
 				SBUtils.__Global.SetLength(ref FinalString, 1 + ((SZ != null) ? SZ.Length : 0) + Len);
 				FinalString[0] = Tag;
 				SBUtils.__Global.SBMove(SZ, 0, FinalString, 1, (SZ != null) ? SZ.Length : 0);
@@ -216,12 +215,12 @@ namespace SBASN1
 				SBUtils.__Global.SetLength(ref Tmp, 4);
 				SBUtils.__Global.FillChar(Tmp, (Tmp == null) ? 0 : Tmp.Length, 0, 0);
 				Ptr = ((Tmp == null) ? 0 : Tmp.Length) - 1;
-				// Number >>= 8 is an arithmetic shift, so a negative Number never reaches zero and
-				// Ptr would run below 0.
+				// The shift is unsigned, so a negative Number is written as its 32-bit pattern and
+				// reaches zero within four bytes, as in SBASN1Tree's ASN1WriteInteger.
 				while (Number != 0)
 				{
 					Tmp[Ptr] = (byte)(Number & 255);
-					Number >>= 8;
+					Number = (int)((uint)Number >> 8);
 					Ptr--;
 				}
 				// Ptr stops one before the first written byte, so the clone keeps only the
@@ -333,7 +332,7 @@ namespace SBASN1
 
 		/// <summary>
 		/// Short form for values below 128, 81 nn for values up to 255, and 82 hh ll otherwise.
-		/// Example: 300 gives 82 01 2C. Values of 65536 and above lose their high bits.
+		/// Example: 300 gives 82 01 2C. Larger values use 83 or 84 with three or four length bytes.
 		/// </summary>
 		public static byte[] WriteSize(uint Size)
 		{
@@ -349,12 +348,29 @@ namespace SBASN1
 				result[0] = (byte)129;
 				result[1] = (byte)Size;
 			}
-			else
+			else if (Size < 65536)
 			{
 				SBUtils.__Global.SetLength(ref result, 3);
 				result[0] = (byte)130;
 				result[1] = (byte)((int)Size >> 8);
 				result[2] = (byte)((int)Size & 255);
+			}
+			else if (Size < 16777216)
+			{
+				SBUtils.__Global.SetLength(ref result, 4);
+				result[0] = (byte)131;
+				result[1] = (byte)(Size >> 16);
+				result[2] = (byte)(Size >> 8);
+				result[3] = (byte)(Size & 255);
+			}
+			else
+			{
+				SBUtils.__Global.SetLength(ref result, 5);
+				result[0] = (byte)132;
+				result[1] = (byte)(Size >> 24);
+				result[2] = (byte)(Size >> 16);
+				result[3] = (byte)(Size >> 8);
+				result[4] = (byte)(Size & 255);
 			}
 			return result;
 		}
