@@ -137,7 +137,7 @@ namespace SBASN1
 				}
 				// Puts the current 7 bits into the high part of B[BPtr]. The next group ORs its
 				// overflow into the following byte.
-				B[BPtr] = (byte)((R & 127) << NextRestBit);
+				B[BPtr] = (byte)((int)B[BPtr] | (R & 127) << NextRestBit);
 			}
 			while ((R & 128) != 0);
 			if (!Revert)
@@ -173,6 +173,8 @@ namespace SBASN1
 				}
 				while (tmp5 != tmp4);
 			}
+			Ptr--;
+			TagSize--;
 			// Trims zero top bytes. This loop relies on some nonzero byte existing before Ptr
 			// reaches below zero.
 			while (BTemp[Ptr] == 0)
