@@ -66,7 +66,8 @@ namespace SBASiCContainer
 			MemoryStream
 				Result;
 			Result = new MemoryStream();
-			Result.Write(Data, 0, (Data != null) ? Data.Length : 0);
+			if (Data != null)
+				Result.Write(Data, 0, Data.Length);
 			Result.Position = 0;
 			return Result;
 		}
