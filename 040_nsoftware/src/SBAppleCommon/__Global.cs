@@ -702,7 +702,7 @@ namespace SBAppleCommon
 					str = SB_SecCopyErrorMessageString(status, IntPtr.Zero);
 					// Appending the numeric status keeps the code visible even when the framework
 					// returns an empty message.
-					res = CFStringToString(str) + " [" + SBStrUtils.__Global.IntToStr(status) + "]";
+					res = (str != IntPtr.Zero ? CFStringToString(str) : "") + " [" + SBStrUtils.__Global.IntToStr(status) + "]";
 					FreeAndNilCF(ref str);
 					break;
 			}
