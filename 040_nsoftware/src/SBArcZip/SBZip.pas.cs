@@ -184,12 +184,12 @@ namespace SBArcZip
 		/// </summary>
 		protected void DoPasswordNeeded(object Param, ref String Passphrase, ref bool Cancel)
 		{
-			// Cancel is set to true here even though a passphrase is supplied, so callers read
-			// Cancel together with Passphrase rather than as a plain abort flag.
+			// Cancel is set to false here when a stored passphrase is supplied, so callers can
+			// read Cancel as a plain abort flag.
 			if (FPassword != null && FPassword.Length > 0)
 			{
 				Passphrase = FPassword;
-				Cancel = true;
+				Cancel = false;
 			}
 			else
 			{
