@@ -257,9 +257,9 @@ namespace SBChSConv
             NBytes = (Str != null) ? Str.Length : 0;
             Exists = (NBytes > 0);
 
-            // Reads ahead from the stream until the buffer holds at least as many bytes as the
-            // sequence. If the stream ends first, Exists turns false and the match fails.
-            while (Exists && (fSize < NBytes))
+            // Reads ahead from the stream until the buffer holds at least as many bytes past the
+            // position as the sequence. If the stream ends first, Exists turns false and the match fails.
+            while (Exists && (fSize - TestPosition < NBytes))
             {
                 GetByte(Stream, ref Exists);
             }
