@@ -333,8 +333,11 @@ namespace SBCryptoProvBuiltInPKI
 				// Lengths are compared first, so CompareMem never reads past Buf. Two keys with
 				// both blobs empty compare equal.
 				Result = (FPublicKeyBlob != null ? FPublicKeyBlob.Length : 0) == (Buf != null ? Buf.Length : 0) && SBUtils.__Global.CompareMem(FPublicKeyBlob, 0, Buf, 0, FPublicKeyBlob != null ? FPublicKeyBlob.Length : 0);
-				Buf = (byte[])Source.GetKeyProp((byte[])(SBCryptoProv.__Global.SB_KEYPROP_EDDSA_SECRET_KEY), null);
-				Result = Result && (FSecretKeyBlob != null ? FSecretKeyBlob.Length : 0) == (Buf != null ? Buf.Length : 0) && SBUtils.__Global.CompareMem(FSecretKeyBlob, 0, Buf, 0, FSecretKeyBlob != null ? FSecretKeyBlob.Length : 0);
+				if (!PublicOnly)
+				{
+					Buf = (byte[])Source.GetKeyProp((byte[])(SBCryptoProv.__Global.SB_KEYPROP_EDDSA_SECRET_KEY), null);
+					Result = Result && (FSecretKeyBlob != null ? FSecretKeyBlob.Length : 0) == (Buf != null ? Buf.Length : 0) && SBUtils.__Global.CompareMem(FSecretKeyBlob, 0, Buf, 0, FSecretKeyBlob != null ? FSecretKeyBlob.Length : 0);
+				}
 			}
 			finally
 			{
