@@ -134,6 +134,10 @@ namespace SBCryptoProvBuiltInPKI
 				throw new EElBuiltInCryptoProviderError(SB_BUILTIN_ERROR_NOT_SUPPORTED, "Bad key material");
 			}
 
+			if (!FKeyMaterial.IsSecret)
+			{
+				throw new EElBuiltInCryptoProviderError(SB_BUILTIN_ERROR_NOT_SUPPORTED, "Bad key material");
+			}
 			SBUtils.__Global.SetLength(ref FSpool, 0);
 			// A hash function is built only when raw data is to be hashed; it takes the digest
 			// parameter set from the key, so the key must be a TElBuiltInGOST341094CryptoKey.
