@@ -138,7 +138,7 @@ namespace SBDumper
                 }
                 // If the list has no include rules, every event that passed the level check is
                 // accepted.
-                if (!C1) 
+                if (!C1 && I == FFilters.Count) 
                     Result = true;
             }
             if (FOnFilterEvent != null) 
