@@ -665,7 +665,7 @@ namespace SBEdMath
 					}
 				}
 			}
-			return 0;
+			return ~((uint)0);
 		}
 		
 		// `serial` must have at least 56 bytes
