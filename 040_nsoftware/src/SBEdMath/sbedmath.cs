@@ -756,7 +756,6 @@ ds=new TSBGroupElement448_TwistedProjectiveNiels[t-1];
 zs=new TSBFieldElement448[n*(1<<(t-1))];
 zsinv=new TSBFieldElement448[n*(1<<(t-1))];
 tnlist=new TSBGroupElement448_TwistedNiels[n*(1<<(t-1))];
-FTwistedNielsTable=tnlist;
 SBUtils.__Global.SetLength(ref FScalarAdjustments, 28);
 // All words are set to ones, then 2^(n·t·s mod 32) is added to the top word. For 448: 15 words,
 // the top word wraps to 0, leaving 2^448−1.
@@ -858,6 +857,7 @@ __Global.FE448_Mul(ref t1, tnlist[i].C, zsinv[i]);
 __Global.FE448_StrongReduce(ref t1);
 __Global.FE448_Copy(ref tnlist[i].C, t1);
 }
+FTwistedNielsTable=tnlist;
 return ~__Global.FE448_IsZero(zsinv[0]);
 }
 
@@ -875,13 +875,14 @@ if (((FDoubleExtensibleTable)!=(null)? ((Array)FDoubleExtensibleTable).Length: 0
 return;
 }
 __Global.GE448_Extensible_Copy(ref currentExt, FExtBasePoint);
-FDoubleExtensibleTable=new TSBGroupElement448_Extensible[448];
-__Global.GE448_Extensible_Copy(ref FDoubleExtensibleTable[0], currentExt);
-for(i=1; i<=((FDoubleExtensibleTable)==(null)? 0: ((Array)FDoubleExtensibleTable).Length)-1; i++)
+TSBGroupElement448_Extensible[] table = new TSBGroupElement448_Extensible[448];
+__Global.GE448_Extensible_Copy(ref table[0], currentExt);
+for(i=1; i<=((table)==(null)? 0: ((Array)table).Length)-1; i++)
 {
 __Global.GE448_DoubleExtensible(ref currentExt);
-__Global.GE448_Extensible_Copy(ref FDoubleExtensibleTable[i], currentExt);
+__Global.GE448_Extensible_Copy(ref table[i], currentExt);
 }
+FDoubleExtensibleTable=table;
 }
 
 /// <summary>
