@@ -295,8 +295,10 @@ namespace SBFTPSServer
                 {
                     Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "FTPSServer", "SBFTPSServer", "TElFTPSServer", "ReadCommandData",
                       "FTPSServer: received raw (non-SSL) CMD data: " + IntToStr(PostSize) + " bytes");
-                    Dumper.WriteBinary(TSBDumperDetailLevel.ddlDebug, "FTPSServer", "SBFTPSServer", "TElFTPSServer", "ReadCommandData",
-                      FCommandSpool, PrevSize, PostSize);
+                    // Raw bytes are not dumped while the spool holds a PASS line.
+                    if (StringOfBytes(FCommandSpool).IndexOf("PASS", StringComparison.OrdinalIgnoreCase) < 0)
+                        Dumper.WriteBinary(TSBDumperDetailLevel.ddlDebug, "FTPSServer", "SBFTPSServer", "TElFTPSServer", "ReadCommandData",
+                          FCommandSpool, PrevSize, PostSize);
                 }
             }
             if (FControlChannelClosed)
@@ -2306,7 +2308,7 @@ namespace SBFTPSServer
                 return;
             }
 
-            // Protocol 1 is IPv4 (digits and dots only); protocol 2 is IPv6 (digits and colons
+            // Protocol 1 is IPv4 (digits and dots only); protocol 2 is IPv6 (hex digits and colons
             // only). Other protocols get 522, listing the supported ones.
             if (addrArr[0] == "1")
             {
@@ -2327,7 +2329,7 @@ namespace SBFTPSServer
                 addr = addrArr[1];
                 for (i = 0; i < (addr == null ? 0 : addr.Length); i++)
                 {
-                    if (addr[i] != ':' && (addr[i] < '\x30' || addr[i] > '\x39'))
+                    if (addr[i] != ':' && !Uri.IsHexDigit(addr[i]))
                     {
                         self.SendCommandReply("EPRT", "", 501);
                         return;
@@ -3198,8 +3200,10 @@ namespace SBFTPSServer
                 {
                     Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "FTPSServer", "SBFTPSServer", "TElFTPSServer", "HandleSSLServerData",
                       "Buffer:");
-                    Dumper.WriteBinary(TSBDumperDetailLevel.ddlDebug, "FTPSServer", "SBFTPSServer", "TElFTPSServer", "HandleSSLServerData",
-                      Buffer, 0, (Buffer == null) ? 0 : ((System.Array)Buffer).Length);
+                    // Raw bytes are not dumped while the spool holds a PASS line.
+                    if (StringOfBytes(SBConcatArrays(FCommandSpool, Buffer)).IndexOf("PASS", StringComparison.OrdinalIgnoreCase) < 0)
+                        Dumper.WriteBinary(TSBDumperDetailLevel.ddlDebug, "FTPSServer", "SBFTPSServer", "TElFTPSServer", "HandleSSLServerData",
+                          Buffer, 0, (Buffer == null) ? 0 : ((System.Array)Buffer).Length);
                 }
                 PrevLen = (FCommandSpool == null) ? 0 : ((System.Array)FCommandSpool).Length;
                 SetLength(ref FCommandSpool, PrevLen + NewLen);
