@@ -206,11 +206,11 @@ namespace SBHTTPSClient
 							// server has sent us something between requests
 							CloseWithoutReport();
 
-						// InitiateRequest builds the headers and queues the request head.
-						// InitBeforeSending then clears everything left from the previous
-						// response.
-						InitiateRequest(FRequestMethod, req);
+						// InitBeforeSending clears everything left from the previous response
+						// and prepares the request compressor. InitiateRequest then builds the
+						// headers and queues the request head.
 						InitBeforeSending();
+						InitiateRequest(FRequestMethod, req);
 						// Records whether an existing connection is reused for this pass.
 						isOpen = Active;
 						// Cleared before each pass, so only this response's redirect or
@@ -268,6 +268,9 @@ namespace SBHTTPSClient
 							{
 								retried = true;
 								ResetConnectionPartial();
+								// The lost connection disposed the body streams, so only a request
+								// without a body (not POST, PUT or custom) is sent again.
+								FDoReconnect = FRequestMethod != 2 && FRequestMethod != 7 && FRequestMethod != 0;
 								continue;
 							}
 							else
