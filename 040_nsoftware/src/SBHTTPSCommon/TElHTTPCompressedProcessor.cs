@@ -439,6 +439,7 @@ namespace SBHTTPSCommon
 					}
 					SBUtils.__Global.SetLength(ref ret, (int)fromwrite + (int)towrite);
 					SBUtils.__Global.SBMove(finalbuf, 0, ret, (int)fromwrite, (int)towrite);
+					FFirstCall = false;
 				}
 			} 
 			SBUtils.__Global.ReleaseArrays(ref buf2, ref finalbuf);
