@@ -338,7 +338,6 @@ namespace SBHTTPSServer
 
             SBUtils.__Global.ReleaseString(ref Encoded);
             SBUtils.__Global.ReleaseString(ref Decoded);
-            SBUtils.__Global.ReleaseString(ref ClientID);
             SBUtils.__Global.ReleaseString(ref Password);
             if ((SBDumper.__Global.Dumper != null) && (SBDumper.__Global.Dumper.Level != SBDumper.TSBDumperDetailLevel.ddlDisable))
             {
@@ -1187,7 +1186,7 @@ namespace SBHTTPSServer
                             String Scope = SBEncoding.__Global.URLDecode(LoginData.Value("scope"), false);
 
                             String ClientID;
-                            if (!CheckBasicAuthForOAuth2(out ClientID))
+                            if (!CheckBasicAuthForOAuth2(out ClientID) || SBStrUtils.__Global.StringIsEmpty(ClientID))
                             {
                                 _.SendJsonError();
                                 return;
@@ -2243,6 +2242,12 @@ namespace SBHTTPSServer
                 RedirectURI = ActualAppInfo.RedirectURI;
                 RedirectURIPresent = true;
             }
+            else if (ActualAppInfo.RedirectURI != null && ActualAppInfo.RedirectURI.Length > 0 && !SBStrUtils.__Global.StringEquals(RedirectURI, ActualAppInfo.RedirectURI))
+            {
+                bool Result;
+                Result = _.SendStatusCode(400);
+                return Result;
+            }
 
             if (SBStrUtils.__Global.StringEquals(ClientID, SBStrUtils.__Global.EmptyString))
             {
@@ -2321,6 +2326,12 @@ namespace SBHTTPSServer
                 RedirectURI = ActualAppInfo.RedirectURI;
                 RedirectURIPresent = true;
             }
+            else if (ActualAppInfo.RedirectURI != null && ActualAppInfo.RedirectURI.Length > 0 && !SBStrUtils.__Global.StringEquals(RedirectURI, ActualAppInfo.RedirectURI))
+            {
+                bool Result;
+                Result = _.SendStatusCode(400);
+                return Result;
+            }
 
             if (SBStrUtils.__Global.StringEquals(ClientID, SBStrUtils.__Global.EmptyString))
             {
@@ -2376,7 +2387,7 @@ namespace SBHTTPSServer
                 SBDumper.__Global.Dumper.WriteString(SBDumper.TSBDumperDetailLevel.ddlDebug, "HTTPServer", "SBHTTPSServer", "TElHTTPSServer", "PrepareConfirmationPage", "Scope: " + Scope);
             }
             String TempContent = SBStrUtils.__Global.StringReplace(FConfirmPageTemplate, "%APPNAME%", AppName);
-            TempContent = SBStrUtils.__Global.StringReplace(TempContent, "%SCOPE%", Scope);
+            TempContent = SBStrUtils.__Global.StringReplace(TempContent, "%SCOPE%", System.Net.WebUtility.HtmlEncode(Scope));
             TempContent = SBStrUtils.__Global.StringReplace(TempContent, "%DENY_URL%", FAuthDenyURL + FCurrentSession.ConfirmPostfix);
             TempContent = SBStrUtils.__Global.StringReplace(TempContent, "%ALLOW_URL%", FAuthAllowURL + FCurrentSession.ConfirmPostfix);
             byte[] Result = SBStrUtils.__Global.StrToUTF8(TempContent);
@@ -2748,7 +2759,7 @@ namespace SBHTTPSServer
                 SBDumper.__Global.Dumper.WriteString(SBDumper.TSBDumperDetailLevel.ddlTrace, "HTTPServer", "SBHTTPSServer", "TElHTTPSServer", "SendResponseHeaders", "Response:");
                 SBDumper.__Global.Dumper.WriteBinary(SBDumper.TSBDumperDetailLevel.ddlTrace, "HTTPServer", "SBHTTPSServer", "TElHTTPSServer", "SendResponseHeaders", Headers, 0, Headers != null ? Headers.Length : 0);
             }
-            if (ResponseParameters.FPreferGzip && ResponseParameters.FGZipped)
+            if (ResponseParameters.FGZipped && ResponseParameters.FDeflated ? ResponseParameters.FPreferGzip : ResponseParameters.FGZipped)
             {
                 FRespCompressedProcessor.Gzipped = true;
             }
@@ -2810,7 +2821,7 @@ namespace SBHTTPSServer
                 if (FCurrentResponseParams.FRealCompressed)
                 {
                     _.SendContentEncodedData(EOFChunk, 0, 0);
-                    if (FCurrentResponseParams.FRealChunked && FCurrentResponseParams.FPreferGzip && FCurrentResponseParams.FGZipped)
+                    if (FCurrentResponseParams.FRealChunked && (FCurrentResponseParams.FGZipped && FCurrentResponseParams.FDeflated ? FCurrentResponseParams.FPreferGzip : FCurrentResponseParams.FGZipped))
                     {
                         _.SendTransferEncodedData(EOFChunk, 0, 0);
                     }
