@@ -78,12 +78,11 @@ namespace SBHTTPSServer
 			// was marked authenticated, or when its attached session is authenticated. A null
 			// session simply fails the session branch.
 			bool result = (self.RequireAuth && FAuthenticated) || (self.RequireAuth && FSession != null && FSession.Authenticated) || !self.RequireAuth;
-			// OAuth2 is checked only after the basic test passes. It dereferences FSession without
-			// a null check, so when RequireOAuth2 is set, a session must be attached before this
-			// is called.
+			// OAuth2 is checked only after the basic test passes. When RequireOAuth2 is set, a
+			// request with no session attached fails the OAuth2 check.
 			if (result && FRequireOAuth2)
 			{
-				result = result && FSession.OAuth2Authenticated;
+				result = result && FSession != null && FSession.OAuth2Authenticated;
 			}
 
 			return result;
