@@ -56,6 +56,7 @@ namespace SBHTTPSServer
 		{
 			// Copies the raw field and the stored hash instead of calling SetPassword, so the hash
 			// is carried over rather than recomputed.
+			base.Assign(User);
 			FPassword = User.Password;
 			if (User is TElHTTPSUser)
 			{
@@ -72,9 +73,9 @@ namespace SBHTTPSServer
 				EstimateStringSize(FSalt) + 
 				EstimateStringSize(FPasswordHA1);
 
-		    // Data is written only when the buffer is strictly larger than the estimate; otherwise
+		    // Data is written only when the buffer is at least as large as the estimate; otherwise
 		    // Size returns the needed length so the caller can allocate and call again.
-		    if (Size < (Buffer != null ? ((Array)Buffer).Length : 0))
+		    if (Size <= (Buffer != null ? ((Array)Buffer).Length : 0))
 		    {
 		        int Offset = 0;
 				WriteStr(ref Buffer, ref Offset, FName);
