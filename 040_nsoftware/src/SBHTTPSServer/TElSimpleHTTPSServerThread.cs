@@ -58,6 +58,7 @@ namespace SBHTTPSServer
 			FResponseContentType = SBStrUtils.__Global.EmptyString;
 			FResponseStatusCode = 200;
 			FDataStream = null;
+			ReleaseTempStream();
 			CreateTempStream();
 			FCurrentResponse = new TElHTTPServerResponseParams();
 			FCurrentResponse.UseKeepAlive = FCurrentRequest.KeepAlive;
@@ -119,7 +120,7 @@ namespace SBHTTPSServer
 			{
 				// The stored HA1 is returned so that the digest layer can check the client's
 				// response itself.
-				AuthInfo = LHTTPSUser.PasswordHA1;
+				AuthInfo = (LHTTPSUser != null) ? LHTTPSUser.PasswordHA1 : AuthInfo;
 				FUsername = Username;
 			}
 			else
@@ -311,6 +312,21 @@ namespace SBHTTPSServer
 			}
 		}
 		
+		private void ReleaseTempStream()
+		{
+			if (FTempStream != null)
+			{
+				System.Object tempRefParam = FTempStream;
+				SBUtils.__Global.FreeAndNil(ref tempRefParam);
+				FTempStream = (System.IO.Stream) tempRefParam;
+			}
+			if (!SBStrUtils.__Global.StringIsEmpty(FTempFileName))
+			{
+				FileDelete(FTempFileName);
+				SBUtils.__Global.ReleaseString(ref FTempFileName);
+			}
+		}
+		
 		protected internal void CreateTempStream()
 		{
 			// With no temp directory, the body is kept in memory. Otherwise it goes to a randomly
@@ -387,6 +403,7 @@ namespace SBHTTPSServer
 			FCurrentResponse.UseChunkedTransfer = false;
 			FCurrentResponse.UseCompression = false;
 			FCurrentResponse.StatusCode = StatusCode;
+			FResponseStatusCode = StatusCode;
 			FResponseString = __Global.GetDefaultReasonPhrase(StatusCode);
 		}
 		
