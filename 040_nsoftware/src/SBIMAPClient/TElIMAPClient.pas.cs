@@ -986,7 +986,7 @@ namespace SBIMAPClient
 			int S;
 			I = FSASLPriorities.IndexOfName(Name);
 			if (I >= 0)
-				FSASLPriorities.Remove( (object)I );
+				FSASLPriorities.Remove( (object)FSASLPriorities[I] );
 			I = 0;
 			while (I < FSASLPriorities.Count)
 			{
@@ -1067,12 +1067,6 @@ namespace SBIMAPClient
 			FLoginDisabled = FCapabilities.IndexOf("LOGINDISABLED") >= 0;
 			FSASL_IR = FCapabilities.IndexOf("SASL-IR") >= 0;
 			UpdateSASLPriorities();
-			// When the server reports LOGINDISABLED in the not-authenticated state, the state is
-			// advanced to authenticated. Login then skips straight past its CheckState gate.
-			if (FLoginDisabled && FState == TSBIMAPState.imapNotAuthenticated)
-			{
-				FState = TSBIMAPState.imapAuthenticated;
-			}
 		}
 		
 		/// <summary>
