@@ -493,7 +493,7 @@ namespace SBJWCrypto
 			IV = SBEncoding.__Global.Base64DecodeArray(SBEncoding.__Global.Base64UrlToBase64(FEncodedIV));
 
 			if ((AAD != null ? AAD.Length : 0) > 0)
-				AuthData = SBUtils.__Global.BytesOfString(FEncodedHeader + '.' + SBUtils.__Global.StringOfBytes(AAD));
+				AuthData = SBUtils.__Global.BytesOfString(FEncodedHeader + '.' + SBEncoding.__Global.Base64ToBase64Url(SBEncoding.__Global.Base64EncodeArray(AAD, true)));
 			else
 				AuthData = SBUtils.__Global.BytesOfString(FEncodedHeader);
 
@@ -946,12 +946,6 @@ namespace SBJWCrypto
 								break;
 							}
 						}
-					}
-					else if (Source.ValueExists("header"))
-					{
-						if (FDecryptExceptions)
-							throw new EElJWCryptoError(string.Format("Header \"{0}\" must not exists", new object[] {"header"}));
-						Results[0] = TSBJWDecryptionResult.jwdrInvalidInput;
 					}
 					else
 					{
@@ -1572,7 +1566,7 @@ namespace SBJWCrypto
 			IV = EncryptPrepareIV();
 
 			if ((AAD != null ? AAD.Length : 0) > 0)
-				AuthData = SBUtils.__Global.BytesOfString(FEncodedHeader + '.' + SBUtils.__Global.StringOfBytes(AAD));
+				AuthData = SBUtils.__Global.BytesOfString(FEncodedHeader + '.' + SBEncoding.__Global.Base64ToBase64Url(SBEncoding.__Global.Base64EncodeArray(AAD, true)));
 			else
 				AuthData = SBUtils.__Global.BytesOfString(FEncodedHeader);
 
@@ -1779,6 +1773,7 @@ namespace SBJWCrypto
 					break;
 
 				case TSBJWKeyAlgorithm.jwkalECDH_ES:
+					FActualEncAlgorithm = FEncAlgorithm;
 					FCEK = EncryptDeriveECDHKey(Key, KeyBytes, ProtectedHeader, UnprotectedHeader, PerRecipientHeader);
 					break;
 
