@@ -12,9 +12,9 @@ namespace SBKMIPAttributes
 		
 		public TElKMIPCompromiseDateAttribute() : base()
 		{
-			// The name keeps its double space as written; matching by name depends on this exact
+			// The name uses the standard single-spaced spelling; matching by name depends on this exact
 			// text.
-			FName = "Compromise  Date";
+			FName = "Compromise Date";
 			FReadOnly = true;
 		}
 	}
