@@ -376,7 +376,7 @@ namespace SBKMIPBuiltInServer
             TElKMIPAttribute result;
             if (MinIndexAttribute > -1)
             {
-                result = AttributeFromByteArray("Cryptographic Parameters", GetAttributeValue(ObjectKind, Index, Name, MinIndexAttribute), 0);
+                result = AttributeFromByteArray(Name, GetAttributeValue(ObjectKind, Index, Name, MinIndexAttribute), MinIndexAttribute);
             }
             else
             {
