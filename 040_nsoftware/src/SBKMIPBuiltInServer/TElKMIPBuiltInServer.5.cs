@@ -468,7 +468,7 @@ namespace SBKMIPBuiltInServer
                 !StringEquals(spn, "Deactivation Date") &&
                 !StringEquals(spn, "Destroy Date") &&
                 !StringEquals(spn, "Compromise Occurrence Date") &&
-                !StringEquals(spn, "Compromise  Date") &&
+                !StringEquals(spn, "Compromise Date") &&
                 !StringEquals(spn, "Revocation Reason") &&
                 !StringEquals(spn, "Digest") &&
                 !StringEquals(spn, "State") &&
