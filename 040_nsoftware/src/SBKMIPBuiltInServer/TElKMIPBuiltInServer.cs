@@ -81,8 +81,11 @@ namespace SBKMIPBuiltInServer
             FCACertificate = (TElX509CertificateEx)FCACertificateTemp;
 
             
-            FCACertificate = new TElX509CertificateEx(null);
-            Value.Clone(FCACertificate, true);
+            if (Value != null)
+            {
+                FCACertificate = new TElX509CertificateEx(null);
+                Value.Clone(FCACertificate, true);
+            }
         }
 
         /// <summary>
