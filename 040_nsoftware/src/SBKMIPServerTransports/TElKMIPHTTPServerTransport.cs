@@ -50,12 +50,13 @@ namespace SBKMIPServerTransports
 							"KMIPServer", "SBKMIPServerTransports", "TKMIPHTTPServerTransportThread", "ProcessRequest", "Calling DoRequestReceived");
 					// The request stream comes from the server for this connection id. The handler
 					// fills ResponseData rather than writing to the HTTP response directly.
+					if (FOnRequestReceived == null)
+						throw new InvalidOperationException("No request handler is attached");
 					DoRequestReceived(ConnectionId, FServer.GetRequestStream(ConnectionId), ResponseData);
 					// Blocks this server thread until the handler marks the response complete. If
-					// no handler is attached or the handler never sets Completed, the call does
-					// not return.
+					// the handler never sets Completed, the call does not return.
 					while (!ResponseData.Completed)
-						;
+						System.Threading.Thread.MemoryBarrier();
 					// Reads the whole response stream into one byte array and sends it with the
 					// content type the handler chose.
 					FServer.SetResponseBytes(ConnectionId, SBStreams.__Global.StreamReadAll(ResponseData.ResponseStream), ResponseData.ContentType);
@@ -99,8 +100,8 @@ namespace SBKMIPServerTransports
 		}
 
 		/// <summary>
-		/// Does nothing when no request handler is attached. In that case ResponseData is never
-		/// completed and DoRequest waits on it indefinitely.
+		/// Does nothing when no request handler is attached. DoRequest does not call it in that
+		/// case and answers with 404 instead.
 		/// </summary>
 		protected internal void DoRequestReceived(System.Int64 ConnectionId, Stream Request, TKMIPResponseData Response)
 		{
