@@ -409,7 +409,11 @@ namespace SBKMIPSimpleServer
 		/// </summary>
 		public override void Destroy()
 		{
-			object o = FCACertificate;
+			if (FTransport.Active)
+				FTransport.Stop();
+			object o = FTransport;
+			SBUtils.__Global.FreeAndNil(ref o); FTransport = (SBKMIPServerTransports.TElKMIPHTTPServerTransport) o;
+			o = FCACertificate;
 			SBUtils.__Global.FreeAndNil(ref o); FCACertificate = (SBX509Ex.TElX509CertificateEx) o;
 			o = FDefaultEncoder;
 			SBUtils.__Global.FreeAndNil(ref o); FDefaultEncoder = (SBKMIPMessageEncoding.TElKMIPEncoder) o;
