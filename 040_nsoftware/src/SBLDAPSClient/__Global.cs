@@ -55,6 +55,8 @@ namespace SBLDAPSClient
                     }
                     i ++;
                 } while (!(i == __d2));
+                if (Buf != "")
+                    List.Add(Buf);
             }
         }
 
