@@ -133,6 +133,8 @@ public class TElMessageHeader : SBBaseClasses.TSBDisposableBase {
                     if (ParseAddressListField(fld, Charset, IgnoreEmbeddedCharset)) {
                         fHeaderFields.RemoveAt(I);
                         fld = (TElMessageHeaderField)FreeAndNil(fld);
+                    } else {
+                        I += 1;
                     }
                 }
             } else {
