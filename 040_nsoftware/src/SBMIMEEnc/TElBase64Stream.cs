@@ -74,10 +74,10 @@ namespace SBMIMEEnc
 				if (fInOutBuf <= Count)
 				{
 					BytesRead = fInReadBuf;
-					if (fStreamLen > 0)
+					if (fStreamLen != 0)
 					{
 						// Reads at most 4088 bytes, leaving part of the 4096-byte buffer unused.
-						// The unlimited case (-1) never reads from the inner stream here.
+						// The unlimited case (-1) also reads from the inner stream here.
 						BytesRead = fInReadBuf + ReadFromInnerStream(ref fReadBuf, fInReadBuf, 4088 - fInReadBuf);
 					}
 					if (BytesRead > 0)
@@ -138,7 +138,7 @@ namespace SBMIMEEnc
 				{
 					return Total;
 				}
-				SBUtils.__Global.SBMove(fOutBuffer, 0, Buffer, Total, BytesToMove);
+				SBUtils.__Global.SBMove(fOutBuffer, 0, Buffer, Offset + Total, BytesToMove);
 				// Shifts the undelivered decoded bytes to the front of fOutBuffer so that
 				// fOutBuffer[0..fInOutBuf) stays the pending data.
 				SBUtils.__Global.SBMove(fOutBuffer, BytesToMove, fOutBuffer, 0, fInOutBuf - BytesToMove);
