@@ -56,6 +56,13 @@ namespace SBMIMEEnc
 					{
 						case 10:
 						case 13:
+							if (LastWasWSP)
+							{
+								/* soft break with trailing whitespace */
+								if (B == 10)
+									LastWasWSP = false;
+								break;
+							}
 							Buffer[Offset + Result] = B;
 							Result++;
 							break;
@@ -65,6 +72,7 @@ namespace SBMIMEEnc
 								/* improper soft break */
 								fErrorOccured = true;
 							}
+							LastWasWSP = false;
 							// Reads the two characters after "=". Only upper-case hex is accepted
 							// as valid here.
 							for (I = 0; I <= 1; I++)
@@ -126,7 +134,8 @@ namespace SBMIMEEnc
 								case 9:
 								case 32:
 									// Once a soft break with trailing whitespace has been seen,
-									// later blanks are dropped until the next "=" clears the flag.
+									// later blanks are dropped until a line end, other text or the
+									// next "=" clears the flag.
 									if (LastWasWSP)
 									{
 										/* skip WSP at eol */
@@ -142,6 +151,7 @@ namespace SBMIMEEnc
 									{
 										fErrorOccured = true;
 									}
+									LastWasWSP = false;
 									Buffer[Offset + Result] = B;
 									Result++;
 									break;
