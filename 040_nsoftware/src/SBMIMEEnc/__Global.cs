@@ -199,9 +199,8 @@ namespace SBMIMEEnc
 					Dest[0 + oldlen + 1] = hex[0];
 					Dest[0 + oldlen + 2] = hex[1];
 
-					// Counts source bytes, not output bytes, so an escaped byte adds 3 to Dest but
-					// only 1 to written.
-					written++;
+					// Counts output bytes, so an escaped byte adds 3 to Dest and 3 to written.
+					written += 3;
 				}
 
 				Offset = Offset + 1;
@@ -297,9 +296,9 @@ namespace SBMIMEEnc
 			for (i = 1; i <= Quads; i++)
 			{
 				Temp1 = Result;
-				// Copy offsets are i * SplitOnLen with i running from 1, unlike the remainder
-				// copy, which uses Quads * SplitOnLen.
-				Temp2 = SBStrUtils.__Global.Copy(Out, i * SplitOnLen, SplitOnLen);
+				// Copy offsets are (i - 1) * SplitOnLen with i running from 1, so the remainder
+				// copy continues at Quads * SplitOnLen.
+				Temp2 = SBStrUtils.__Global.Copy(Out, (i - 1) * SplitOnLen, SplitOnLen);
 				Result = SBStrUtils.__Global.SBConcatAnsiStrings(new byte[][] { Temp1, Temp2, SBConstants.__Global.CRLFByteArray });
 				SBUtils.__Global.ReleaseString(ref Temp1);
 				SBUtils.__Global.ReleaseString(ref Temp2);
