@@ -195,7 +195,7 @@ namespace SBMIMEStream
 
 		/// <summary>
 		/// Count 0 means copy everything from the start of SrcStream. The buffer is sized to what
-		/// remains in the source, or 32768 bytes when that is unknown or 0.
+		/// remains in the source, at most 32768 bytes, or 32768 bytes when that is unknown or 0.
 		/// </summary>
 		public virtual long CopyFrom(Stream SrcStream, long Count = 0)
 		{
@@ -218,7 +218,7 @@ namespace SBMIMEStream
 			if (BytesRead > 0)
 			{
 				BufSize = BytesRead - BytesToRead;
-				if (BufSize <= 0)
+				if (BufSize <= 0 || BufSize > 32768)
 				{
 					BufSize = 32768;
 				}
@@ -298,7 +298,7 @@ namespace SBMIMEStream
 			if (BytesRead > 0)
 			{
 				BufSize = BytesRead - BytesToRead;
-				if (BufSize <= 0)
+				if (BufSize <= 0 || BufSize > 32768)
 				{
 					BufSize = 32768;
 				}
