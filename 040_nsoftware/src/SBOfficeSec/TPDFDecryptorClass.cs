@@ -76,6 +76,7 @@ namespace SBOfficeSec
                 object TempVar4 = FCertStorage;
                 TIDAPIUtils.FreeAndNil(ref TempVar4);
                 FCertStorage = (SBCustomCertStorage.TElCustomCertStorage)TempVar4;
+                Self.FreeFStreams(false);
                 TIDAPIUtils.RaiseError(26214403, "The file is not encrypted");
             }
         }
