@@ -292,7 +292,7 @@ namespace SBPDF
 				doc.ExtractSecurityInformation(false);
                 FPDFFile.OnDecryptStream += DecryptCallback;
                 doc.EnumerateStringsAndStreams(DecryptCallback, true, false, 0, false, null, true);
-				FPDFFile.OnDecryptStream += DecryptCallback;
+				FPDFFile.OnDecryptStream -= DecryptCallback;
 				// Records how many objects were decrypted before signatures are relinked and
 				// content is encrypted again.
 				FDecryptedObjectsCount = (int)(doc.DocumentRoot.Count);
