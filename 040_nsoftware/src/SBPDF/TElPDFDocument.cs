@@ -86,7 +86,7 @@ public partial class TElPDFDocument : TSBControlBase {
 		String name = ALocalName;
 		while (dict != null) {
 			TElPDFObject par = dict.GetItemByName("Parent");
-			if ((par is TElPDFRef) && ((TElPDFRef)par).Obj.Obj is TElPDFDictionary) {
+			if ((par is TElPDFRef) && ((TElPDFRef)par).Obj != null && ((TElPDFRef)par).Obj.Obj is TElPDFDictionary) {
 				parent = ((TElPDFRef)par).Obj.Obj as TElPDFDictionary;
 			} else if (par is TElPDFDictionary) {
 				parent = par as TElPDFDictionary;
