@@ -2123,7 +2123,7 @@ namespace SBPDFCore
 							for (touchedIdx = 0; touchedIdx < fTouched.Count; touchedIdx++)
 							{
 								entry = fTouched[touchedIdx] as TElPDFXrefEntry;
-								if (entry.ObjN == objRef.Obj.ObjNumber && entry.ObjN == objRef.Obj.ObjNumber)
+								if (entry.ObjN == objRef.Obj.ObjNumber && entry.GenN == objRef.Obj.GenNumber)
 								{
 									if (entry.Ofs == 0)
 									{
