@@ -632,7 +632,7 @@ namespace SBPDFSigner
 					
 					// In async mode the returned state is serialized to a UTF-8 string so the
 					// caller can pass it to the remote signer and later to SignAsyncEnd.
-					if (async)
+					if (async && asyncState != null)
 					{
 						stateStream = new System.IO.MemoryStream();
 						try
