@@ -436,9 +436,9 @@ namespace SBPGPEntities
 		{
 			if (Size < 1)
 				throw new EElPGPInvalidSignatureSubpacketException("Invalid signature subpacket");
-			// Only an exact first byte of 0x01 sets the flag. Any other bits in that byte are
+			// Bit 0x01 of the first byte sets the flag. Any other bits in that byte are
 			// dropped, and extra octets are only counted.
-			FModificationDetection = (Buffer[0] == 0x01);
+			FModificationDetection = ((Buffer[0] & 0x01) == 0x01);
 			FOctets = Size;
 		}
 		
