@@ -765,10 +765,10 @@ namespace SBPKCS11Base
 		}
 		protected internal void SetValue(byte[] Value)
 		{
-			// This writes CKA_VALUE straight to the token and leaves FPropValue as it was. Once
-			// ReadProperties has run, the Value getter keeps returning the bytes cached at that
-			// time.
+			// This writes CKA_VALUE straight to the token and then updates FPropValue, so once
+			// ReadProperties has run, the Value getter returns the bytes just written.
 			TElPKCS11Utils.SetBufferTypeAttribute(FModule, FSession.Handle, FHandle, (UInt32)SBPKCS11.Unit.CK_ATTRIBUTE_TYPE.CKA_VALUE, Value);
+			FPropValue = Value;
         }
 
 		public TElPKCS11DataObject(TElPKCS11Module Module, TElPKCS11SessionInfo Session, TElPKCS11SlotInfo Slot, UInt32 Handle, bool CompatibleMode, SBCryptoProv.TElCustomCryptoProvider CryptoProvider) : base(Module, Session, Slot, Handle, CompatibleMode, CryptoProvider)
