@@ -434,7 +434,7 @@ namespace SBPKCS11Base
 					// so the garbage collector cannot move or collect it while native drivers may
 					// call it. UnloadModule frees this handle when the list becomes empty again,
 					// so the two must stay paired.
-					if (FList.Count == 1) {
+					if (FList.Count == 1 && !__Global.PKCS11NotifyCallbackEventPin.IsAllocated) {
                         __Global.PKCS11NotifyCallbackEventPin = 
                             GCHandle.Alloc(__Global.PKCS11NotifyCallbackEvent);
                     }
@@ -485,7 +485,7 @@ namespace SBPKCS11Base
 					SBUtils.__Global.FreeAndNil(ref obj);
 					aModule = (TElPKCS11Module)obj;
 					__Global.PKCS11ProxyManager.UnloadExternalModule(moduleHandle);
-					if (FList.Count == 0) {
+					if (FList.Count == 0 && __Global.PKCS11NotifyCallbackEventPin.IsAllocated) {
                         __Global.PKCS11NotifyCallbackEventPin.Free();
 					}
 				}
