@@ -363,7 +363,7 @@ public class TElPKCS11SlotInfo : TSBDisposableBase
                         hnd = GCHandle.Alloc(mechlist[i], GCHandleType.Pinned);
                         try
                         {
-                            err = __Global.PKCS11ProxyManager.C_GetMechanismInfo(FModule.HLib, FSlotID, (uint)((long)(hnd.AddrOfPinnedObject())), infoPtr);
+                            err = __Global.PKCS11ProxyManager.C_GetMechanismInfo(FModule.HLib, FSlotID, mechlist[i], infoPtr);
                         }
                         finally
                         {
