@@ -959,11 +959,11 @@ namespace SBPKCS11CertStorage {
             Crt.SaveToBuffer(ref Data, ref j);
             Attributes.Add(17u, Data);
             // Public-key-first and priv-key-first-pub-second both put the keys before the
-            // certificate. The last argument chooses whether the public key goes in before the
-            // private key.
+            // certificate. The last argument chooses whether the private key goes in before the
+            // public key.
             if (((ImportOrder == TSBPKCS11CertStorageImportOrder.csioPublicKeyFirst) || (ImportOrder == TSBPKCS11CertStorageImportOrder.csioPrivKeyFirstPubSecond))) {
               if (CopyPrivateKey && X509Certificate.PrivateKeyExists && X509Certificate.PrivateKeyExtractable) {
-                this.AddAsymmetricKeyPair(SessionIndex, X509Certificate.KeyMaterial, KeyLabelData, APKI, Exportable, ImportOrder == TSBPKCS11CertStorageImportOrder.csioPublicKeyFirst);
+                this.AddAsymmetricKeyPair(SessionIndex, X509Certificate.KeyMaterial, KeyLabelData, APKI, Exportable, ImportOrder == TSBPKCS11CertStorageImportOrder.csioPrivKeyFirstPubSecond);
               }
               else if ((this.PKCS11Options & 2) == 2) {
                 this.AddAsymmetricPublicKey(SessionIndex, X509Certificate.KeyMaterial, KeyLabelData, APKI, Exportable);
@@ -978,9 +978,10 @@ namespace SBPKCS11CertStorage {
             FreeAndNil(ref Tmp);
             Attributes = (TElPKCS11AttributeList)Tmp;
           }
-          // In key-first order the keys are imported only after the certificate object exists.
+          // In certificate-first and key-first order the keys are imported only after the
+          // certificate object exists.
           // This still uses the same label and ID, so they can be linked later.
-          if (ImportOrder == TSBPKCS11CertStorageImportOrder.csioKeyFirst) {
+          if ((ImportOrder == TSBPKCS11CertStorageImportOrder.csioCertificateFirst) || (ImportOrder == TSBPKCS11CertStorageImportOrder.csioKeyFirst)) {
             if (CopyPrivateKey && X509Certificate.PrivateKeyExists && X509Certificate.PrivateKeyExtractable) {
               this.AddAsymmetricKeyPair(SessionIndex, X509Certificate.KeyMaterial, KeyLabelData, APKI, Exportable, true);
             }
@@ -1272,8 +1273,10 @@ namespace SBPKCS11CertStorage {
           if (((ObjID != null) && (ObjID.Length > 0)) || ((ObjSubject != null) && (ObjSubject.Length > 0))) {
             po = Ctx.Session.GetObjectBySubjectOrID(TSBPKCS11ObjectType.otPrivateKey, ObjSubject, ObjID, (this.PKCS11Options & 32) == 0, (this.PKCS11Options & 32) == 0);
             if (po != null) {
-              Ctx.Cert.KeyMaterial.KeyHandle = po.Handle;
-              Ctx.Cert.KeyMaterial.SessionHandle = Ctx.Session.Handle;
+              if (Ctx.Cert != null) {
+                Ctx.Cert.KeyMaterial.KeyHandle = po.Handle;
+                Ctx.Cert.KeyMaterial.SessionHandle = Ctx.Session.Handle;
+              }
               b1 = true;
               Ctx.PrivKeyHandle = po.Handle;
               try{
@@ -1292,7 +1295,7 @@ namespace SBPKCS11CertStorage {
               Ctx.PubKeyHandle = po.Handle;
               // When no private key was found, the public key handle takes its place as the
               // certificate's key handle. This matches the fallback in UpdateCertificate.
-              if (!b1) {
+              if ((!b1) && (Ctx.Cert != null)) {
                 Ctx.Cert.KeyMaterial.KeyHandle = po.Handle;
                 Ctx.Cert.KeyMaterial.SessionHandle = Ctx.Session.Handle;
               }
