@@ -435,8 +435,7 @@ namespace SBX509Ext
 		}
 		
 		/// <summary>
-		/// Copies only the OID and raw value of each extension through Copy; the Critical flag of
-		/// each extension is not copied.
+		/// Copies the OID, raw value and Critical flag of each extension through Copy.
 		/// </summary>
 		public void Assign(TElCertificateExtensions Source)
 		{
@@ -485,6 +484,7 @@ namespace SBX509Ext
 		private static void Copy(TElCustomExtension Src, TElCustomExtension Dest)
 		{
 			Dest.Clear();
+			Dest.Critical = Src.Critical;
 			Dest.SetValue(Src.GetValue());
 			Dest.SetOID(Src.GetOID());
 		}
