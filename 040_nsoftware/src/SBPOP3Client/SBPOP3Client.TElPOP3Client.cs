@@ -1091,6 +1091,7 @@ namespace SBPOP3Client
                 {
                     Result[i] = (TSBPOP3MessageID)List[i];
                 }
+                List.Clear();
             }
             finally
             {
@@ -1336,6 +1337,7 @@ namespace SBPOP3Client
             // without such a pair leaves FTimestamp null, which means APOP is unavailable.
             TCPos = SBStrUtils.__Global.StringIndexOf(Reason, '<');
             TE1Pos = SBStrUtils.__Global.StringIndexOf(Reason, '>');
+            FExtAPOPSupported = false;
             if ((TCPos >= 0) && !(TE1Pos < 0) && TE1Pos > TCPos)
             {
                 FTimestamp = SBUtils.__Global.BytesOfString(SBStrUtils.__Global.StringSubstring(Reason, TCPos, TE1Pos - TCPos + 1));
