@@ -172,6 +172,7 @@ namespace SBPortKnock {
 			FSocket.WebTunnelPassword = WebTunnelPassword;
 			FSocket.WebTunnelRequestHeaders.Assign(WebTunnelRequestHeaders);
 			FSocket.OutgoingLocalBinding = SocketBinding;
+			FSocket.Address = AHost;
 
 			for (I = 0; I <= L.Count - 1; I++) {
 				Item = L[I] as TElPortKnockEntry;
