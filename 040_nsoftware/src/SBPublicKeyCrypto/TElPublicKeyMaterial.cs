@@ -179,9 +179,8 @@ namespace SBPublicKeyCrypto
 		
 		protected internal void SetCNGKeyHandle(IntPtr Value)
 		{
-			// The handle is narrowed to 32 bits before storage, so only the low 32 bits of a
-			// 64-bit pointer are kept.
-			FCryptoKey.SetKeyProp(SBCryptoProv.__Global.SB_KEYPROP_WIN32_CNG_KEY_HANDLE, SBCryptoProvUtils.__Global.GetBufferFromInt64((uint)(Int32)Value));
+			// The handle is stored as a full 64-bit value.
+			FCryptoKey.SetKeyProp(SBCryptoProv.__Global.SB_KEYPROP_WIN32_CNG_KEY_HANDLE, SBCryptoProvUtils.__Global.GetBufferFromInt64(Value.ToInt64()));
 		}
 
 		protected internal override bool GetValid()
