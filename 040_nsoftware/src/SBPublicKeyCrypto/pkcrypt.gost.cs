@@ -467,9 +467,9 @@ public class TElGOST2001PublicKeyCrypto : TElPublicKeyCrypto
 		// The type check also rejects a null key, since "is" is false for null.
 		if (!(FKeyMaterial is TElGOST2001KeyMaterial))
 			throw new EElPublicKeyCryptoError("Bad key material");
-		// Encryption also requires a secret key, because the provider is given the full key for
-		// the key agreement.
-		if (FKeyMaterial.SecretKey != true) throw new EElPublicKeyCryptoError("Bad key material");
+		// Encryption requires the recipient's public key, which the provider uses for the key
+		// agreement.
+		if (FKeyMaterial.PublicKey != true) throw new EElPublicKeyCryptoError("Bad key material");
 		SBUtils.__Global.SetLength(ref FSpool, 0);
 
 		TElCPParameters Params = new TElCPParameters();
