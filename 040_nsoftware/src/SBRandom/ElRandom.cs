@@ -39,6 +39,8 @@ namespace SBRandom
         public static bool G_UseSystemRandom = true;
         
         internal static TElRandom FGlobalRandom = null;
+
+        private static volatile bool FGlobalRandomSeeded = false;
 		
         /// <summary>
         /// Creates a fresh generator, then mixes in a fixed byte string and the current time; each
@@ -51,6 +53,7 @@ namespace SBRandom
             SBRndCreate();
             SBRndSeed(Init_string);
             SBRndSeedTime();
+            FGlobalRandomSeeded = true;
         }
 
 
@@ -60,7 +63,7 @@ namespace SBRandom
         /// </summary>
         public static void SBRndInitOnDemand()
         {
-            if (FGlobalRandom == null)
+            if (!FGlobalRandomSeeded)
             {
                 SBUtils.__Global.AcquireGlobalLock();
                 try
@@ -101,6 +104,7 @@ namespace SBRandom
             SBUtils.__Global.AcquireGlobalLock();
             try
             {
+                FGlobalRandomSeeded = false;
                 SBUtils.__Global.UnregisterGlobalObject(FGlobalRandom);
                 FGlobalRandom = null;
             }
