@@ -154,6 +154,7 @@ namespace SBSAMLServiceProvider
   public class TElSAMLMemoryOneTimeUseCache : TElSAMLCustomOneTimeUseCache
   {
     protected SBSharedResource.TElSharedResource FMtx;
+    private int FLockOwner;
 
     /// <summary>
     /// Holds TElSAMLOneTimeUseRecord items; every access goes through FMtx via Lock and Unlock.
@@ -207,24 +208,26 @@ namespace SBSAMLServiceProvider
     }
 
     /// <summary>
-    /// FLocked makes Lock idempotent: a second call while locked does not wait on the mutex again.
+    /// FLocked makes Lock idempotent: a second call from the thread holding the lock does not wait on the mutex again.
     /// Unlock must be paired with it, or the write lock on FMtx is held for good.
     /// </summary>
     public override void Lock()
     {
-      if (!FLocked)
+      if (!FLocked || FLockOwner != Thread.CurrentThread.ManagedThreadId)
       {
         FMtx.WaitToWrite();
+        FLockOwner = Thread.CurrentThread.ManagedThreadId;
         FLocked = true;
       }
     }
 
     public override void Unlock()
     {
-      if (FLocked)
+      if (FLocked && FLockOwner == Thread.CurrentThread.ManagedThreadId)
       {
         // FLocked is cleared before Done so that no other caller sees the flag still set after the
         // mutex is released.
+        FLockOwner = 0;
         FLocked = false;
         FMtx.Done();
       }
