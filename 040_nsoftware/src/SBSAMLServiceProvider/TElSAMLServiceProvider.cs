@@ -785,6 +785,7 @@ namespace SBSAMLServiceProvider
 									D = StrUtils.StrToUTF8(S);
 									FResponse.Write(D, 0, D != null ? D.Length : 0);
 									FCurrentResponse.ContentType = "text/html";
+									SetResponseStatus(200);
 								}
 								finally
 								{
