@@ -1018,6 +1018,7 @@ public class TElSMTPClient : SBCmdSSLClient.TElCommandSSLClient {
           FState = TSBSMTPState.ssPlain;
           return;
         }
+        throw;
       }
       FErrorOccured = false;
       FClient.Close(false);
