@@ -774,7 +774,7 @@ namespace SBSSHClient
 
 		/// <summary>
 		/// Looks only at the first ValLength bytes and removes leading zero bytes. When
-		/// StripLeading is false and the first remaining byte is above 128, a single zero byte is
+		/// StripLeading is false and the first remaining byte is 128 or above, a single zero byte is
 		/// kept in front. In the other branches the result is set to ValLength bytes.
 		/// </summary>
 		internal static void TrimValueEx(ref byte[] Value, bool StripLeading, int ValLength)
@@ -797,7 +797,7 @@ namespace SBSSHClient
 			{
 				Location2 = 0;
 				Cnt2 = Cnt - Ptr + 0;
-				if ((Cnt2 > 0) && (Value[Ptr] > 128) || ((Value != null ? (int)Value.LongLength : 0) == 0))
+				if ((Cnt2 > 0) && (Value[Ptr] >= 128) || ((Value != null ? (int)Value.LongLength : 0) == 0))
 				{
 					if ((!StripLeading))
 					{
@@ -830,7 +830,7 @@ namespace SBSSHClient
 			}
 			else
 			{
-				if ((Value != null ? (int)Value.LongLength : 0) > 0 && Value[Ptr] > 128 || (Value != null ? (int)Value.LongLength : 0) == 0)
+				if ((Value != null ? (int)Value.LongLength : 0) > 0 && Value[Ptr] >= 128 || (Value != null ? (int)Value.LongLength : 0) == 0)
 				{
 					if ((!StripLeading))
 					{
