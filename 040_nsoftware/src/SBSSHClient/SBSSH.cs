@@ -944,6 +944,7 @@ namespace SBSftpHandler
 
 			}
 
+			base.NFinalize();
 		}
 
 		protected void SetServer(SBSftpServer.TElSFTPServer Value)

@@ -28,6 +28,7 @@ namespace SBSSHForwardingHandlers
 		
 		protected override void NFinalize()
 		{
+			base.NFinalize();
 			object tmpRef_0 = FClientSocket;
 			SBUtils.__Global.FreeAndNil(ref tmpRef_0);
 			FClientSocket = (TElSocket)tmpRef_0;

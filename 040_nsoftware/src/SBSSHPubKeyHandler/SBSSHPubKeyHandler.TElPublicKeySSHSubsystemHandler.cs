@@ -68,6 +68,7 @@ namespace SBSSHPubKeyHandler
 			{
 				FServer.Close();
 			}
+			base.NFinalize();
 		}
 
 		protected void SetServer(TElSSHPublicKeyServer Value)
