@@ -24,6 +24,7 @@ namespace SBSSHHandlers
 		private TElCustomSSHSubsystemHandler FHandler;
 		private Task FThread;
 		private TNotifyEvent FOnTerminateSubsystem;
+		private volatile bool FDestroying;
 
 		/// <summary>
 		/// Tells the handler to stop once the task has finished in any way: cancelled, faulted or
@@ -31,7 +32,7 @@ namespace SBSSHHandlers
 		/// </summary>
 		private void TerminateRequest(Object Sender, ref bool Terminate)
 		{
-			Terminate = ((FThread.Status == TaskStatus.Canceled || FThread.Status == TaskStatus.Faulted) || FThread.Status == TaskStatus.RanToCompletion);
+			Terminate = FDestroying || ((FThread.Status == TaskStatus.Canceled || FThread.Status == TaskStatus.Faulted) || FThread.Status == TaskStatus.RanToCompletion);
 		}
 		
 		/// <summary>
@@ -68,7 +69,18 @@ namespace SBSSHHandlers
 		/// <include file='SBSSHHandlers.xml' path='doc/method[@name="TElSSHSubsystemThread.Destroy"]/*'/>
 		public override void Destroy()
 		{
-			// Frees the handler but does not wait for the task, which may still be using it.
+			// Asks the handler to stop and waits for the task before freeing the handler.
+			FDestroying = true;
+			if (FThread != null && FThread.Status != TaskStatus.Created && Task.CurrentId != FThread.Id)
+			{
+				try
+				{
+					FThread.Wait();
+				}
+				catch (AggregateException)
+				{
+				}
+			}
 			Object tmpFHandler = FHandler;
 			SBUtils.__Global.FreeAndNil(ref tmpFHandler);
 			FHandler = (TElCustomSSHSubsystemHandler)tmpFHandler;
