@@ -662,11 +662,11 @@ namespace SBSSHServer
                     }
                     else
                     {
-                        // During negotiation, extended data is placed in the normal window buffer,
-                        // not the extended buffer.
-                        lv_Len = (uint)GetWindowBufferLength();
-                        SetWindowBufferLength((int)lv_Len + Size);
-                        SBUtils.Global.SBMove(Buffer, Offset, FWindowBuffer, (int)lv_Len, Size);
+                        // During negotiation, extended data is placed in the extended buffer,
+                        // not the normal window buffer.
+                        lv_Len = (uint)GetExtWindowBufferLength();
+                        SetExtWindowBufferLength((int)lv_Len + Size);
+                        SBUtils.Global.SBMove(Buffer, Offset, FExtWindowBuffer, (int)lv_Len, Size);
                         FAppDataCachedDuringKeyRenegotiation = true;
                     }
                 }
