@@ -328,9 +328,9 @@ namespace SBSSHServer
 					}
 					
 					// For these MAC codes the MAC is checked after decryption, over
-					// FInBufferHeader and the decrypted bytes. Code 19 also passed the earlier
-					// pre-decryption check, so it is checked twice.
-					if (FSSH2Params.MacAlgorithmCS == 4 || FSSH2Params.MacAlgorithmCS == 16 || FSSH2Params.MacAlgorithmCS == 17 || FSSH2Params.MacAlgorithmCS == 18 || FSSH2Params.MacAlgorithmCS == 19)
+					// FInBufferHeader and the decrypted bytes. Code 19 is checked only by the
+					// earlier pre-decryption check.
+					if (FSSH2Params.MacAlgorithmCS == 4 || FSSH2Params.MacAlgorithmCS == 16 || FSSH2Params.MacAlgorithmCS == 17 || FSSH2Params.MacAlgorithmCS == 18)
 					{
 						// Let's check the actual MAC - code taken from above
 						if (FInBufferIndex - SBSSHConstants.__Global.SSH2MacDigestSizes[FSSH2Params.MacAlgorithmCS] < 0)
