@@ -765,6 +765,7 @@ namespace SBSSHServer
 						SBUtils.__Global.SetLength(ref c, b);
 						FOutputCrypto.EncryptAEAD(f, 0, f != null ? f.Length : 0, InBuffer, 4, Size - 4, ref c, 0, ref b);
 						SBUtils.__Global.SetLength(ref h, FOutputCrypto.TagSize);
+						SBUtils.__Global.SBMove(f, 0, OutBuffer, 0, 4);
 						SBUtils.__Global.SBMove(c, 0, OutBuffer, 4, b - FOutputCrypto.TagSize);
 						SBUtils.__Global.SBMove(c, b - FOutputCrypto.TagSize, h, 0, FOutputCrypto.TagSize);
 					}
