@@ -135,7 +135,7 @@ namespace SBSSHServer
 							Channel.Close(false);
 						}
 
-						if (i < FChannels.Count && FChannels[i] == (object) Channel)
+						if (i < FChannels.Count && (Channel == null || FChannels[i] == (object) Channel))
 						{
 							i++;
 						}
