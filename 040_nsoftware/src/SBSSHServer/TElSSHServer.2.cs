@@ -240,7 +240,7 @@ namespace SBSSHServer
                 return;
             }
 
-            if (Size < StringLength + 4)
+            if ((StringLength < 0) || (Size - 6 < StringLength))
             {
                 DoError(6);
                 CloseByError(2, "Invalid packet");
