@@ -493,6 +493,7 @@ namespace SBSSHServer
                             }
                             else
                             {
+                                DoAuthSucceeded(FSSH2LastUserauthMethod);
                                 SSH2SendUserauthSuccess();
                                 DoOpenConnection();
                                 FKexInitSent = false;
