@@ -125,9 +125,9 @@ namespace SBSSHServer
 				{
 					try
 					{
-						OriginatorHost = SBSSHUtils.__Global.ReadString(Buffer, Index, (Size - Index));
+						OriginatorHost = SBSSHUtils.__Global.ReadString(Buffer, Index, Size);
 						Index += 4 + ((OriginatorHost != null) ? OriginatorHost.Length : 0);
-						OriginatorPort = (int)SBSSHUtils.__Global.ReadLength(Buffer, Index, (Size - Index));
+						OriginatorPort = (int)SBSSHUtils.__Global.ReadLength(Buffer, Index, Size);
 					}
 					catch (Exception E)
 					{
@@ -156,6 +156,8 @@ namespace SBSSHServer
 					else
 						SSH2SendChannelOpenFailure(RemoteChannel, FAdditionalSettings.FOperationStatusCode, SBStrUtils.__Global.StrToUTF8(FAdditionalSettings.FOperationStatusString), SBUtils.__Global.EmptyArray());
 				}
+				else
+					SSH2SendChannelOpenFailure(RemoteChannel, 3, SBStrUtils.__Global.StrToUTF8("Unknown channel type"), SBUtils.__Global.EmptyArray());
 			}
 			finally
 			{
@@ -773,10 +775,17 @@ namespace SBSSHServer
 				if (RequestName == "tcpip-forward")
 				{
 					bool tSsGlobalResult = DoServerForwardingRequest(RemoteHost, RemotePort, ref AssignedPort);
-					// A success reply carrying the assigned port is sent only when the client
-					// asked for port 0, the hook agreed, and a reply was wanted.
-					if ((RemotePort == 0) && tSsGlobalResult && WantReply)
-						SSH2SendRequestSuccess(SBUtils.__Global.GetBytes32((uint)AssignedPort));
+					// When a reply is wanted, a success reply carries the assigned port only when
+					// the client asked for port 0; a refusal by the hook sends a failure.
+					if (WantReply)
+					{
+						if (!tSsGlobalResult)
+							SSH2SendRequestFailure();
+						else if (RemotePort == 0)
+							SSH2SendRequestSuccess(SBUtils.__Global.GetBytes32((uint)AssignedPort));
+						else
+							SSH2SendRequestSuccess(SBUtils.__Global.EmptyArray());
+					}
 				}
 				else if (RequestName == "cancel-tcpip-forward")
 					DoServerForwardingCancel(RemoteHost, RemotePort);
