@@ -14,7 +14,7 @@ namespace SBSSHUtils
 		
 		/// <summary>
 		/// Builds an SSH string: a 4-byte big-endian length, then the bytes. With AddZero, a 0x00
-		/// is put in front when the first byte is above 128. Example: {0x81} gives 00 00 00 02 00
+		/// is put in front when the first byte is 128 or above. Example: {0x81} gives 00 00 00 02 00
 		/// 81. S must not be empty when AddZero is set, because S[0] is read.
 		/// </summary>
 		public static byte[] WriteString(byte[] S, bool AddZero = false) {
@@ -23,7 +23,7 @@ namespace SBSSHUtils
 			bool ReleaseData = false;
 			byte[] result = null;
 			
-			if (AddZero && (S[0] > 128))
+			if (AddZero && (S[0] >= 128))
 			{
 				Data = SBConcatArrays((byte)0, S);
 				ReleaseData = true;
@@ -75,9 +75,11 @@ namespace SBSSHUtils
 			
 			if (Size == 0)
 			{
-				SetLength(ref final_result, 2);
+				SetLength(ref final_result, 4);
 				final_result[0] = 0;
 				final_result[1] = 0;
+				final_result[2] = 0;
+				final_result[3] = 0;
 				return final_result;
 			}
 
