@@ -658,7 +658,8 @@ public partial class TElSSLClient
                 else if ((Cert.KeyMaterial) is SBPublicKeyCrypto.TElECKeyMaterial)
                 {
                     result = ((FExtensions.SignatureAlgorithms.get_TLS13Algorithms(i) == 1027) ||
-                        (FExtensions.SignatureAlgorithms.get_TLS13Algorithms(i) == 1027));
+                        ((FExtensions.SignatureAlgorithms.get_TLS13Algorithms(i) == 1283) && ((Cert.KeyMaterial as SBPublicKeyCrypto.TElECKeyMaterial).Curve == 25102)) ||
+                        ((FExtensions.SignatureAlgorithms.get_TLS13Algorithms(i) == 1539) && ((Cert.KeyMaterial as SBPublicKeyCrypto.TElECKeyMaterial).Curve == 25103)));
                 }
                 else if ((Cert.KeyMaterial) is SBPublicKeyCrypto.TElEdDSAKeyMaterial)
                 {
