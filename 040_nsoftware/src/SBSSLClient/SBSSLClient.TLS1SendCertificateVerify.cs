@@ -480,8 +480,8 @@ namespace SBSSLClient
                     // below, an empty body is sent.
                     signatureLen = 0;
 
-                    // Only a secret RSA key in the first URL entry qualifies.
-                    if ((FExtensions.ClientCertURLs.Count > 0) && (FExtensions.ClientCertURLs[0].PrivateKey.SecretKey && FExtensions.ClientCertURLs[0].PrivateKey is TElRSAKeyMaterial))
+                    // Only a secret RSA or DSA key in the first URL entry qualifies.
+                    if ((FExtensions.ClientCertURLs.Count > 0) && (FExtensions.ClientCertURLs[0].PrivateKey.SecretKey && (FExtensions.ClientCertURLs[0].PrivateKey is TElRSAKeyMaterial || FExtensions.ClientCertURLs[0].PrivateKey is TElDSAKeyMaterial)))
                     {
                         try
                         {
