@@ -101,7 +101,7 @@ partial class TElSSLClient
 		}
 		for (i = 0; i <= 6; ++i)
 		{
-			if ((__Global.SSL2SuitesFirsts[i] == FSSL2ServerCipherSuites[0].First) && (__Global.SSL2SuitesSeconds[i] == FSSL2ServerCipherSuites[0].Second) && (__Global.SSL2SuitesThirds[i] == FSSL2ServerCipherSuites[0].Third))
+			if ((this)[__Global.SSL2Suites[i]] && (__Global.SSL2SuitesFirsts[i] == FSSL2ServerCipherSuites[0].First) && (__Global.SSL2SuitesSeconds[i] == FSSL2ServerCipherSuites[0].Second) && (__Global.SSL2SuitesThirds[i] == FSSL2ServerCipherSuites[0].Third))
 			{
 				j = i;
 				break;
@@ -140,12 +140,14 @@ partial class TElSSLClient
 			{
 				SSL2Error(SBSSLCommon.TSBAlertDescription.adBadRecordMac, false);
 				DoCloseConnection(SBUtils.TSBCloseReason.crError);
+				Buffer = null;
 				return;
 			}
 			if (OutSize < FSSL2CurrentCipherSuite.HashSize + FSSL2PaddingLength)
 			{
 				SSL2Error(SBSSLCommon.TSBAlertDescription.adBadRecordMac, false);
 				DoCloseConnection(SBUtils.TSBCloseReason.crError);
+				Buffer = null;
 				return;
 			}
 			SSL2CalcMACData(Buffer, FSSL2CurrentCipherSuite.HashSize, (int)(BufferSize - FSSL2CurrentCipherSuite.HashSize), SBSSLClient.TSSL2SequenceNumberOwner.snServer, ref NewMAC);
@@ -153,6 +155,7 @@ partial class TElSSLClient
 			{
 				SSL2Error(SBSSLCommon.TSBAlertDescription.adBadRecordMac, false);
 				DoCloseConnection(SBUtils.TSBCloseReason.crError);
+				Buffer = null;
 				return;
 			}
 			if (FSSL2State == TSSL2State.stEstablished)
@@ -498,6 +501,10 @@ partial class TElSSLClient
 			{
 				Dummy = SBStrUtils.__Global.Copy(Buffer, 0, Size);
 				SSL2DecryptRecord(ref Dummy);
+				if (Dummy == null)
+				{
+					return;
+				}
 				int TmpSize = Size - FSSL2CurrentCipherSuite.HashSize - FSSL2PaddingLength;
 				SBUtils.__Global.SBMove(Dummy, FSSL2CurrentCipherSuite.HashSize, Dummy, 0, TmpSize);
 				SBUtils.__Global.SetLength(ref Dummy, TmpSize);
