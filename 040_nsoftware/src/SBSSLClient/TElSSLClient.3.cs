@@ -246,7 +246,7 @@ namespace SBSSLClient
 					SBDumper.__Global.Dumper.WriteString(SBDumper.TSBDumperDetailLevel.ddlDebug, "SSLClient", "SBSSLClient", "TElSSLClient", "TLS1SendEncrypted", SBStrUtils.__Global.IntToStr(Len));
 				}
 				bool isAEAD;
-				if (FSecureHandshake && !(ContentType == TSSL3ContentType.ctHandshake && FOutBuffer[5] == __Global.SSL3HandshakeTypes[9]))
+				if (FSecureHandshake && !(ContentType == TSSL3ContentType.ctHandshake && Buffer[StartIndex] == __Global.SSL3HandshakeTypes[9]))
 				{
 					digestAlg = FTLS1PrevCipherSuite.DigestAlgorithm;
 					isAEAD = FTLS1PrevCipherSuite.AEADCipher;
@@ -265,9 +265,8 @@ namespace SBSSLClient
 				}
 				if (Len > FMaxFragmentLength)
 				{
-					// Oversized records always go out with epoch 0 here, whatever Epoch was passed
-					// in.
-					TLS1SendFragmented(ContentType, Buffer, StartIndex, Len, SBUtils.__Global.EmptyArray(), 0, 0, SBUtils.__Global.EmptyArray(), 0, 0, true, 0);
+					// Oversized records go out with the Epoch that was passed in.
+					TLS1SendFragmented(ContentType, Buffer, StartIndex, Len, SBUtils.__Global.EmptyArray(), 0, 0, SBUtils.__Global.EmptyArray(), 0, 0, true, Epoch);
 					return;
 				}
 				int explicitNonceLen;
