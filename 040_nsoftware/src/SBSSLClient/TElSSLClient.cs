@@ -120,7 +120,10 @@ namespace SBSSLClient
 			// chain, then DoCertificateNeeded with 4096-byte buffers. If none is produced, the
 			// connection is closed with an error.
 			if ((FClientCertStorage != null && FClientCertStorage.Count > 0))
+			{
 			    this.CopyClientCertificates();
+			    this.SSL2SendClientCertificate();
+			}
 			else if (FOnCertificateNeededEx != null)
 			{
 		    		this.RequestCertificateChain();  
