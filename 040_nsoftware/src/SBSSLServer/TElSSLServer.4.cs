@@ -416,7 +416,7 @@ namespace SBSSLServer
 					// Each EncryptUpdate is given its input length plus one block as capacity and
 					// returns the bytes it actually wrote in the same variable.
 					Per = Per + CryptoObj.BlockSize;
-					CryptoObj.EncryptUpdate(IV, 0, Per, ref EncBuffer, EncStartIndex, ref Per);
+					CryptoObj.EncryptUpdate(IV, 0, ((IV != null) ? IV.Length : 0), ref EncBuffer, EncStartIndex, ref Per);
 					OutSize = OutSize + Per;
 				}
 				Per = Size + CryptoObj.BlockSize;
@@ -499,7 +499,7 @@ namespace SBSSLServer
 				// When the length is too short, a MAC is still computed over a clamped length
 				// before returning false, so a malformed record costs about the same work as a
 				// valid one.
-				if (Size - 16 - (LastByte + 1) < 0)
+				if (Size - DigestSize - (LastByte + 1) < 0)
 				{
 					TLS1CalculateMAC(Buffer, StartIndex, (int)Max(Size - DigestSize, 0), ContentType,
 						TSBEndPoint.epClient, ref StoredMAC, ref MacSize, DTLSEpoch, DTLSSeqNum);
