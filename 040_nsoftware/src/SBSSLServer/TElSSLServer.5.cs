@@ -739,7 +739,7 @@ namespace SBSSLServer
 					Tag.SaveToBuffer(ref X500Name, ref CertSize);
 					if (CertSize + 2 > BufferLeft)
 					{
-						return ;
+						break;
 					}
 					SBUtils.__Global.SetLength(ref X500Name, CertSize);
 					Tag.SaveToBuffer(ref X500Name, ref CertSize);
