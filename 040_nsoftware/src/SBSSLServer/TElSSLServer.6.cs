@@ -122,7 +122,10 @@ namespace SBSSLServer
                 // When the client sent a server name, a certificate that fits the exchange is
                 // still skipped unless it matches that name.
                 if (NameExt != null && !CertMatchesServerName(Cert, NameExt))
+                {
+                    result = false;
                     continue;
+                }
 
                 if (result || RetIndex == i)
                     FCertificateIndex = i;
@@ -244,7 +247,7 @@ namespace SBSSLServer
                             }
                             else
                             {
-                                if ((KA == TSBKeyExchangeAlgorithm.kaRSA || KA == TSBKeyExchangeAlgorithm.kaRSAPSK || KA == TSBKeyExchangeAlgorithm.kaSRP || KA == TSBKeyExchangeAlgorithm.kaDHE) && SA != TSBSignatureAlgorithm.saDSA)
+                                if ((KA == TSBKeyExchangeAlgorithm.kaRSA || KA == TSBKeyExchangeAlgorithm.kaRSAPSK || KA == TSBKeyExchangeAlgorithm.kaSRP || KA == TSBKeyExchangeAlgorithm.kaDHE || KA == TSBKeyExchangeAlgorithm.kaECDHE_RSA) && SA != TSBSignatureAlgorithm.saDSA)
                                 {
                                     if (result)
                                         break;
@@ -333,7 +336,7 @@ namespace SBSSLServer
                         }
                         else
                         {
-                            if ((Cert.Algorithm == CertAlgorithmEC) &&
+                            if ((Cert.Algorithm == KeyAlgorithmEC || Cert.Algorithm == KeyAlgorithmECDSA) &&
                                 (KA == TSBKeyExchangeAlgorithm.kaECDH_ECDSA || KA == TSBKeyExchangeAlgorithm.kaECDHE_ECDSA ||
                                 KA == TSBKeyExchangeAlgorithm.kaECDH_RSA || KA == TSBKeyExchangeAlgorithm.kaECDHE_RSA ||
                                 KA == TSBKeyExchangeAlgorithm.kaECDH_anon))
@@ -513,6 +516,7 @@ namespace SBSSLServer
                 return false;
             }
 
+            RetIndex = FCertificateIndex;
             CurIndex = RetIndex;
             // The caller's list is emptied first and then holds the end-entity certificate
             // followed by its issuers in order.
@@ -533,9 +537,8 @@ namespace SBSSLServer
             }
             while (Issuer != null);
 
-            // The selection is overwritten with the owner of the longest chain. This can differ
-            // from the certificate chosen earlier by name or signature scheme, as long as the
-            // public key algorithm is the same.
+            // The selection stays on the certificate chosen earlier by name or signature scheme,
+            // whose chain was built above.
             FCertificateIndex = RetIndex;
 
             // select appropriate parameters
