@@ -924,16 +924,25 @@ public class CryptoKeyStorage : sbx200hz
         Stream stream;
         String text;
         bool imported = false;
+        long startPosition = -1;
         if (format == 4 && SBStrUtils.__Global.StringIsEmpty(password))
         {
             stream = source;
-            // The stream is read from its current position to the end. It is not rewound for the
-            // fallback importer, which then reads from wherever the stream was left.
+            // The stream is read from its current position to the end. A seekable stream is
+            // rewound to that position for the fallback importer.
+            if (stream.CanSeek)
+            {
+                startPosition = stream.Position;
+            }
             text = SBStrUtils.__Global.UTF8ToStr(SBStreams.__Global.StreamReadAllFromCurrentPosition(stream));
             imported = self.ImportJWKeySet(text);
         }
         if (!imported)
         {
+            if (startPosition >= 0)
+            {
+                source.Position = startPosition;
+            }
             importer = new sbx200a9(null, null);
             try
             {
