@@ -418,7 +418,7 @@ namespace SBSftpCommon
 			}   //attrTextHint
 			if ((Value & 2048) != 0)
 			{
-				Result |= -32768;
+				Result |= 32768;
 			}   //attrMimeType
 			if ((Value & 4096) != 0)
 			{
@@ -492,7 +492,7 @@ namespace SBSftpCommon
 			{
 				Result |= 1024;
 			}   //attrTextHint
-			if ((-32768 & Value) != 0)
+			if ((32768 & Value) != 0)
 			{
 				Result |= 2048;
 			}   //attrMimeType
@@ -556,7 +556,6 @@ namespace SBSftpCommon
 		internal static void DecodeSFTPTime(DateTime Value, ref long Seconds, ref uint NSeconds)
 		{
 			// seconds since 01.01.1970, leap seconds are not counted
-			Seconds = (long)Math.Round((SBUtils.__Global.DateTimeToOADate(Value) - 25569) * 86400);
 			// Takes the sub-second part from the absolute OADate expressed in nanoseconds, modulo
 			// one second. Double precision limits how fine this value can be.
 			long temp3 = (long)Math.Round(SBUtils.__Global.DateTimeToOADate(Value) * (1e+009) * 86400) % 1000000000;
@@ -568,6 +567,7 @@ namespace SBSftpCommon
 				temp3 += 1000000000;
 			}
 			NSeconds = (uint)temp3;
+			Seconds = (long)Math.Round((SBUtils.__Global.DateTimeToOADate(Value) - 25569) * 86400 - NSeconds / 1e+009);
 		}
 
 		/// <summary>
