@@ -1074,6 +1074,8 @@ namespace SBSimpleFTPSServer
                         LocalPath = LocalPathForPath(LocalPath);
                         if ((LocalPath == null ? 0 : LocalPath.Length) > 0 && FFileSystemAdapter.DirectoryExists(LocalPath))
                             ErrorCode = FFileSystemAdapter.DirectoryRemove(LocalPath);
+                        else
+                            ErrorCode = FTPS_ER_DIRECTORY_NOT_FOUND;
                     }
                 }
             }
@@ -1203,7 +1205,7 @@ namespace SBSimpleFTPSServer
                 if (FPassiveModeAddress != null && FPassiveModeAddress.Length > 0)
                     Address = FPassiveModeAddress;
                 else if (FDataListeningSocket.BoundAddress == "0.0.0.0")
-                    Address = "127.0.0.1";
+                    Address = FSocket.BoundAddress;
                 else
                     Address = FDataListeningSocket.BoundAddress;                    
 
