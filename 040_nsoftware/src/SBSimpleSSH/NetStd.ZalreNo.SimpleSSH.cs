@@ -398,7 +398,7 @@ public class TElSimpleSSHClient : TElSSHBaseClient
                     }
                     else
                         SleepTimeout = 0;
-                    if (!(this.Active))
+                    if (!(this.Active) && !DataAreInBuffers())
                         break;
                     // The loop keeps going while the connection closes itself when no tunnels
                     // remain, while the last pass produced data, or while a channel is still open.
