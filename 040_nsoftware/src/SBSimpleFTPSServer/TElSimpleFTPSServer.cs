@@ -290,8 +290,8 @@ namespace SBSimpleFTPSServer
         }
 
         /// <summary>
-        /// Raises OnBeforeNewConnection with the client's remote IP address and the local port it
-        /// connected to. With no handler, every connection is accepted.
+        /// Raises OnBeforeNewConnection with the client's remote IP address and remote port. With
+        /// no handler, every connection is accepted.
         /// </summary>
         protected internal void DoBeforeNewConnection(TElSocket Socket, ref bool Reject)
         {
@@ -300,7 +300,7 @@ namespace SBSimpleFTPSServer
             {
                 // Reject is passed by ref, so a handler chain can flip it. The last handler to set
                 // it decides.
-                FOnBeforeNewConnection(this, Socket.RemoteIPAddress, Socket.BoundPort, ref Reject);
+                FOnBeforeNewConnection(this, Socket.RemoteIPAddress, Socket.Port, ref Reject);
             }
         }
 

@@ -217,7 +217,7 @@ namespace SBSimpleSSHServer
 		Reject = false;
 		if (FOnBeforeNewConnection != null)
 		{
-			FOnBeforeNewConnection(this, Socket.RemoteIPAddress, Socket.BoundPort, ref Reject);
+			FOnBeforeNewConnection(this, Socket.RemoteIPAddress, Socket.Port, ref Reject);
 		}
 	}
 
