@@ -476,9 +476,9 @@ namespace SBSimpleSSHServer
 			try
 			{
 				for (i = 0; i <= FServerForwardings.Count - 1; i++)
-					if (((TElSimpleSSHServerForwardingSessionThread) FServerForwardings[i]).Socket.Address == Address && ((TElSimpleSSHServerForwardingSessionThread) FServerForwardings[i]).Socket.Port == Port)
+					if (((TElSimpleSSHServerForwardingListeningThread) FServerForwardings[i]).Socket.Address == Address && ((TElSimpleSSHServerForwardingListeningThread) FServerForwardings[i]).Socket.Port == Port)
 					{
-						((TElSimpleSSHServerForwardingSessionThread) FServerForwardings[i]).Terminate();
+						((TElSimpleSSHServerForwardingListeningThread) FServerForwardings[i]).Terminate();
 						// Only the first entry matching both address and port is terminated.
 						break;
 					}
