@@ -149,7 +149,7 @@ namespace SBStreams
 
         override public long Position {
             get {
-                long result = FStream.Position;
+                long result = FStream.Position + FDataInCache;
 
               
                 return result;
