@@ -375,7 +375,9 @@ namespace SBTCPServer
 			{
 				if (FConnectionsMap.TryGetValue(Key, ref O))
 				{
-					(O as TElTCPServerClientThread).Close(Forced);
+					// The session thread closes its own transport when it leaves its loop.
+					(O as TElTCPServerClientThread).FCloseForced = Forced;
+					(O as TElTCPServerClientThread).Terminate();
 
 					// HandleTerminateConnection will later try the same removal; removing a
 					// missing entry a second time is expected to be harmless.
@@ -910,6 +912,12 @@ namespace SBTCPServer
 		// --------------------------------------------------------------
 		protected internal long FThreadId;
 
+		// --------------------------------------------------------------
+		private bool FConnectionOpened;
+
+		// --------------------------------------------------------------
+		protected internal bool FCloseForced;
+
 		// ----------------------------------------------------------------------------
 		// Open
 		// ----------------------------------------------------------------------------
@@ -959,11 +967,10 @@ namespace SBTCPServer
                     else
                         SBThreading.__Global.Sleep(1);
 
-                    // This counts from the last activity, not from the start of the handshake, so
-                    // it also ends a session idle longer than HandshakeTimeout. With both set, the
-                    // smaller one decides: with 30000 and 360000, an idle client is dropped after
-                    // about 30 s. A value of 0 turns the check off.
-                    if (FHandshakeTimeout != 0)
+                    // This counts from the last activity and applies only until the connection has
+                    // opened; afterwards only SessionTimeout ends an idle session. A value of 0
+                    // turns the check off.
+                    if (FHandshakeTimeout != 0 && !FConnectionOpened)
                     {
                         T = SBUtils.__Global.GetTickCount();
 
@@ -1003,10 +1010,10 @@ namespace SBTCPServer
 
             try
             {
-                // Closing is forced if the socket has already dropped, since a graceful close
-                // could not send anything.
+                // Closing is forced when CloseClient asked for it, or if the socket has already
+                // dropped, since a graceful close could not send anything.
                 if (FSocket.State == TSBSocketState.wsConnected || Active())
-                    Close(FSocket.State != TSBSocketState.wsConnected);
+                    Close(FCloseForced || FSocket.State != TSBSocketState.wsConnected);
 
                 if (FSocket.State == TSBSocketState.wsConnected)
                     FSocket.Close(false);
@@ -1085,6 +1092,7 @@ namespace SBTCPServer
         // ----------------------------------------------------------------------------
         protected internal void DoSrvOpen(object Sender)
 		{
+            FConnectionOpened = true;
             if (FOwner.FOnOpenConnection != null)
                 FOwner.FOnOpenConnection(this);
         }
