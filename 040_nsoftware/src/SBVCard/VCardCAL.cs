@@ -78,7 +78,7 @@ namespace SBVCard
             for (i = 0; i <= FAttrs.Count - 1; i++)
             {
                 Attr = FAttrs[i] as TElDirInfoAttribute;
-                result = result + ";" + Attr.Name + "=" + Attr.Value;
+                result = result + ";" + Attr.Name + (Attr.Value == null ? "" : "=" + Attr.Value);
             }
             return result;
         }
@@ -587,9 +587,9 @@ namespace SBVCard
                 {
                     CurrStr = Lines[i];
                     i++;
-                    // Unfolding: a line that starts with a space continues the previous line, and
-                    // the leading space is dropped.
-                    while (i <= Lines.Count - 1 && Lines[i] != null && (Lines[i].Length > 0) && Lines[i][0] == ' ')
+                    // Unfolding: a line that starts with a space or tab continues the previous
+                    // line, and the leading space or tab is dropped.
+                    while (i <= Lines.Count - 1 && Lines[i] != null && (Lines[i].Length > 0) && (Lines[i][0] == ' ' || Lines[i][0] == '\t'))
                     {
                         CurrStr += SBStrUtils.__Global.StringSubstring(Lines[i], 1);
                         i++;
@@ -635,19 +635,20 @@ namespace SBVCard
                             Prop.Value = Arr[1];
                             if (SBStrUtils.__Global.StringIndexOf(Arr[0], ';') > 0)
                             {
-                                // Attribute pieces must each contain exactly one '='. Values that
-                                // contain '=' are rejected as a format error.
+                                // Attribute pieces contain at most one '='; a bare piece is kept
+                                // as a name with no value. Values that contain '=' are rejected
+                                // as a format error.
                                 Arr1 = SBStrUtils.__Global.StringSplit(Arr[0], ';');
                                 Prop.Name = Arr1[0];
                                 for (j = 1; j <= (Arr1 != null ? Arr1.Length : 0) - 1; j++)
                                 {
                                     Arr2 = SBStrUtils.__Global.StringSplit(Arr1[j], '=');
-                                    if (Arr2 == null || (int)Arr2.Length != 2)
+                                    if (Arr2 == null || (int)Arr2.Length < 1 || (int)Arr2.Length > 2)
                                         throw new EElVCardCalError(2, "Wrong vCard format");
 
                                     Attr = new TElDirInfoAttribute();
                                     Attr.Name = Arr2[0];
-                                    Attr.Value = Arr2[1];
+                                    Attr.Value = (int)Arr2.Length == 2 ? Arr2[1] : null;
                                     Prop.AddAttribute(Attr);
                                 }
                             }
