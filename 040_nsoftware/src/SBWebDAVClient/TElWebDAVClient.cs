@@ -1600,7 +1600,7 @@ namespace SBWebDAVClient
 		
 		/// <summary>
 		/// True only when the probe returns exactly 200 and the resource type is a file. Redirects
-		/// and other 2xx codes count as absent. The URL is sent to the probe as given, without
+		/// and other 2xx codes count as absent. The URL is sent to the probe through
 		/// URLEncodeInt.
 		/// </summary>
 		public bool FileExists(string URL)
@@ -1614,9 +1614,9 @@ namespace SBWebDAVClient
             SBCustomFSAdapter.TSBFileType ResourceType = SBCustomFSAdapter.TSBFileType.sftUnknown;
 
 			if (FUseOptionsForExistenceCheck)
-				HTTPResult = FHTTPSWebDAVClient.Options(URL);
+				HTTPResult = FHTTPSWebDAVClient.Options(_this.URLEncodeInt(URL));
 			else
-				HTTPResult = FHTTPSWebDAVClient.Head(URL);
+				HTTPResult = FHTTPSWebDAVClient.Head(_this.URLEncodeInt(URL));
 
 			if (HTTPResult == 200)
 				ResourceType = _this.GetResourceType(URL);
@@ -1640,9 +1640,9 @@ namespace SBWebDAVClient
             SBCustomFSAdapter.TSBFileType ResourceType = SBCustomFSAdapter.TSBFileType.sftUnknown;
             
 			if (FUseOptionsForExistenceCheck)
-				HTTPResult = FHTTPSWebDAVClient.Options(URL);
+				HTTPResult = FHTTPSWebDAVClient.Options(_this.URLEncodeInt(URL));
 			else
-				HTTPResult = FHTTPSWebDAVClient.Head(URL);
+				HTTPResult = FHTTPSWebDAVClient.Head(_this.URLEncodeInt(URL));
 
 			if (HTTPResult == 200)
             	ResourceType = _this.GetResourceType(URL);
