@@ -210,11 +210,11 @@ namespace SBWebDAVServer
             TElXMLDOMDocument XMLDoc = Element.OwnerDocument;
             // Two address data types are advertised, vCard 3.0 and 4.0, each as its own child
             // element appended in that order.
-            TElXMLDOMElement El = XMLDoc.CreateElementNS("urn:ietf:params:xml:ns:carddav", AppendPrefix("DAV:", "address-data-type"));
+            TElXMLDOMElement El = XMLDoc.CreateElementNS("urn:ietf:params:xml:ns:carddav", AppendPrefix("urn:ietf:params:xml:ns:carddav", "address-data-type"));
             El.SetAttributeNS("urn:ietf:params:xml:ns:carddav", "content-type", "text/vcard");
             El.SetAttributeNS("urn:ietf:params:xml:ns:carddav", "version", "3.0");
             Element.AppendChild(El);
-            El = XMLDoc.CreateElementNS("urn:ietf:params:xml:ns:carddav", AppendPrefix("DAV:", "address-data-type"));
+            El = XMLDoc.CreateElementNS("urn:ietf:params:xml:ns:carddav", AppendPrefix("urn:ietf:params:xml:ns:carddav", "address-data-type"));
             El.SetAttributeNS("urn:ietf:params:xml:ns:carddav", "content-type", "text/vcard");
             El.SetAttributeNS("urn:ietf:params:xml:ns:carddav", "version", "4.0");
             Element.AppendChild(El);
