@@ -265,6 +265,11 @@ namespace SBWebDAVServer
                         chld = child.FirstChild;
                         while (chld != null)
                         {
+                            if (!(chld is TElXMLDOMElement))
+                            {
+                                chld = chld.NextSibling;
+                                continue;
+                            }
                             prop = GetProperty(chld.NamespaceURI, chld.LocalName);
 
                             // DAV: properties that are protected, or that were just written above,
@@ -920,6 +925,8 @@ namespace SBWebDAVServer
             // The status starts at 201. Each validation failure below replaces it with 423 and
             // returns, so the etag block further down runs only if nothing failed.
             DoStatusCode(201);
+            try
+            {
             if (!FSkipData)
             {
                 if (FPutVCard)
@@ -1094,25 +1101,28 @@ namespace SBWebDAVServer
                     SBUtils.__Global.ReleaseArray(ref outHash);
                 }
             }
-
-            if (FCurrentFile != null)
-            {
-                FFSAdapter.FileClose(FCurrentFile);
-                FCurrentFile = null;
             }
-
-            // The lock's use is ended while the global lock list is held, so no other lock
-            // operation runs at the same time.
-            if (FGlobalLockList != null && FCurrentLock != null)
+            finally
             {
-                FGlobalLockList.Enter(false);
-                try
+                if (FCurrentFile != null)
                 {
-                    FCurrentLock.EndUse();
+                    FFSAdapter.FileClose(FCurrentFile);
+                    FCurrentFile = null;
                 }
-                finally
+
+                // The lock's use is ended while the global lock list is held, so no other lock
+                // operation runs at the same time.
+                if (FGlobalLockList != null && FCurrentLock != null)
                 {
-                    FGlobalLockList.Done();
+                    FGlobalLockList.Enter(false);
+                    try
+                    {
+                        FCurrentLock.EndUse();
+                    }
+                    finally
+                    {
+                        FGlobalLockList.Done();
+                    }
                 }
             }
         }
