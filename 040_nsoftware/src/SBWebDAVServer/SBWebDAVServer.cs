@@ -376,6 +376,7 @@ namespace SBWebDAVServer
 			string[] oldValues = null;
 			string value = null;
 			int failedIndex, index, newCount;
+			bool readDone = false;
 			TElXMLDOMElement response = null;
 			
 			failedIndex = -1;
@@ -402,6 +403,7 @@ namespace SBWebDAVServer
 				
 				if (failedIndex == -1)
 				{
+					readDone = true;
 					for (index = 0; index <= newCount-1; index++)
 					{
 						prop = List[index] as TElWebDAVProperty;
@@ -460,10 +462,10 @@ namespace SBWebDAVServer
 				}
 				else
 				{
-					// Rolls back by writing the saved value to every property in List, including
-					// those never reached. A failing restore moves failedIndex to that index, and
-					// the 403 or 409 status is reported there.
-					for (index = 0; index <= List.Count-1; index++)
+					// When every read succeeded, rolls back by writing the saved value to every
+					// property in List, including those never reached. A failing restore moves
+					// failedIndex to that index, and the 403 or 409 status is reported there.
+					for (index = 0; readDone && index <= List.Count-1; index++)
 					{
 						if (!(List[index] as TElWebDAVProperty).Write(URL, oldValues[index]))
 						{
@@ -906,7 +908,7 @@ namespace SBWebDAVServer
 							affirmative = true;
 						}
 						else if ( listCh == 'N') {
-							if (list[1] == 'o' && list[2] == 't' && !affirmative)
+							if (i+2 > list.Length-1 || list[i+1] != 'o' || list[i+2] != 't' || !affirmative)
 							{
 								return false;
 							}
