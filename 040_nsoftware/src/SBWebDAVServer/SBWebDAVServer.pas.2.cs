@@ -691,6 +691,11 @@ namespace SBWebDAVServer
 				if (child != null)
 				{
 					child = SBXMLUtils.__Global.FindChildElementByLocalName(child as SBXMLCore.TElXMLDOMElement, "prop");
+					if (child == null)
+					{
+						ab.DoStatusCode(400);
+						return;
+					}
 					child = child.FirstChild;
 					while (child != null)
 					{
