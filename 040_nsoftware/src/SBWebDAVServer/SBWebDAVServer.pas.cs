@@ -137,10 +137,10 @@ namespace SBWebDAVServer
 						doc.AppendChild(multistatus);
 						for (int index = 0; index < urls.Count; index++)
 						{
-							matchProp.Read(urls[index], ref principalURL);
+							principalURL = null;
 							// A URL is reported only when the property value equals the
 							// authenticated principal's URL exactly.
-							if (SBStrUtils.__Global.StringEquals(principalURL, FPrincipal.URL))
+							if (matchProp.Read(urls[index], ref principalURL) && SBStrUtils.__Global.StringEquals(principalURL, FPrincipal.URL))
 							{
 								SBXMLCore.TElXMLDOMNode response = CreatePrincipalMatchResponse(doc, urls[index], Privileges, props, unknownProps);
 								multistatus.AppendChild(response);
