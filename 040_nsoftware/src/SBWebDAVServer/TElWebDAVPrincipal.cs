@@ -894,11 +894,11 @@ public class TElWebDAVAddressBookRequest : TElWebDAVExtendedRequest
 		// straight to the property selection below.
 		if (SBStrUtils.__Global.StringEquals(FReportName, "addressbook-query"))
 		{
+			Result = false;
 			Limit = SBXMLUtils.__Global.FindChildElement(Element, "limit", "urn:ietf:params:xml:ns:carddav", SBStrUtils.__Global.EmptyString) as TElXMLDOMElement;
 			FilterElement = SBXMLUtils.__Global.FindChildElement(Element, "filter", "urn:ietf:params:xml:ns:carddav", SBStrUtils.__Global.EmptyString) as TElXMLDOMElement;
-			// An addressbook-query without a CardDAV filter element is rejected, since Result is
-			// still true from the base call only if it falls through; here it returns the base
-			// result unchanged, so a missing filter does not fail the parse.
+			// An addressbook-query without a CardDAV filter element is rejected; Result is false
+			// on every early return in this block and is set to true again after it.
 			if (FilterElement == null)
 			{
 				return Result;
@@ -973,6 +973,7 @@ public class TElWebDAVAddressBookRequest : TElWebDAVExtendedRequest
 				SBUtils.__Global.FreeAndNil(ref TempObj_);
 				Map = (TElXMLNamespaceMap)(TempObj_);
 			}
+			Result = true;
 		}
 		// A DAV:allprop child takes precedence over prop and propname and ends parsing with
 		// success, leaving Names empty and AllProp false.
