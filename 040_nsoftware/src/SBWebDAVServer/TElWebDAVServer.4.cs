@@ -259,15 +259,15 @@ public partial class TElWebDAVServer : TElTransportControlBase
             }
         }
 
-        // A non-empty, defined property filter must carry a time range or a text match. The time
-        // range takes precedence when both are set. Having neither is treated as an internal
-        // error.
+        // A non-empty, defined property filter may carry a time range or a text match. The time
+        // range takes precedence when both are set. With neither, the passed parameter checks
+        // alone decide, and the property matches.
         if (Filter.TimeRange != null)
             result = EvaluateTimeRange(PropList, Filter.TimeRange);
         else if (Filter.TextMatch != null)
             result = EvaluateTextMatch(PropList, Filter.TextMatch);
         else
-            throw new EElWebDAVError("Internal error!");
+            result = true;
 
         if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlOff)
             SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "DAVServer", "SBWebDAVServer", nameof(TElWebDAVServer), "EvaluatePropFilter", "Result: " + SBUtils.__Global.SBBoolToStr(result));
