@@ -449,10 +449,10 @@ public partial class TElWebDAVServer : TElTransportControlBase {
                   (SBUtils.__Global.DateTimeCompare(TimeRange.End_, dtValueDate) > 0);
           }
           else {
-              // A START-related trigger is computed only when the alarm also has DURATION.
-              // Otherwise the following branches, which require RELATED=END, do not match and the
-              // method returns false.
-              if ((SBStrUtils.__Global.StringEquals(sRelated, "START")) && (bStartDefined) && (bRepeatDefined)) {
+              // A START-related trigger is computed from the parent's DTSTART. Otherwise the
+              // following branches require RELATED=END; if none matches, the method returns
+              // false.
+              if ((SBStrUtils.__Global.StringEquals(sRelated, "START")) && (bStartDefined)) {
                   dtValueDate = CalcDateTime(dtStart, bNegative, iTriggerWeeks, iTriggerDays, iTriggerHours, 
                       iTriggerMinutes, iTriggerSeconds);
               }
@@ -476,7 +476,8 @@ public partial class TElWebDAVServer : TElTransportControlBase {
               }
               else if ((SBStrUtils.__Global.StringEquals(Parent.Name, "VTODO")) && (SBStrUtils.__Global.StringEquals(sRelated, "END"))) {
                   if (bDueDefined) {
-                      dtValueDate = dtDueDate;
+                      dtValueDate = CalcDateTime(dtDueDate, bNegative, iTriggerWeeks, iTriggerDays, iTriggerHours, 
+                          iTriggerMinutes, iTriggerSeconds);
                   }
                   else if ((bStartDefined) && (bDurationDefined)) {
                       dtEnd = CalcDateTime(dtStart, bDurationNegative, iDurationWeeks, iDurationDays, iDurationHours, 
@@ -558,10 +559,10 @@ public partial class TElWebDAVServer : TElTransportControlBase {
         }
       }
       for (J = 0; J <= Di.SectionCount - 1; J++) {
-        // A nonzero result from a subsection returns immediately. Each subsection's result
-        // replaces the value computed from this section's own properties.
-        CheckDateTimeLimits = this.CheckDateTimeLimits(Di.get_Sections(J));
-        if (CheckDateTimeLimits != 0) return CheckDateTimeLimits;
+        // A nonzero result from a subsection returns immediately. A zero result from a
+        // subsection keeps the value computed from this section's own properties.
+        Int32 SubResult = this.CheckDateTimeLimits(Di.get_Sections(J));
+        if (SubResult != 0) return SubResult;
       }
       return CheckDateTimeLimits;
   }
