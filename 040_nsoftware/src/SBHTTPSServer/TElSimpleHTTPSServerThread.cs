@@ -202,17 +202,7 @@ namespace SBHTTPSServer
 			}
 			// The request body buffer is freed once the handler returns. GetRequestStream and
 			// GetRequestBytes are only usable from inside the request handler.
-			if (FTempStream != null)
-			{
-				System.Object tempRefParam = FTempStream;
-				SBUtils.__Global.FreeAndNil(ref tempRefParam);
-				FTempStream = (System.IO.Stream) tempRefParam;
-			}
-			if (!SBStrUtils.__Global.StringIsEmpty(FTempFileName))
-			{
-				FileDelete(FTempFileName);
-				SBUtils.__Global.ReleaseString(ref FTempFileName);
-			}
+			ReleaseTempStream();
 			FCurrentResponse.StatusCode = FResponseStatusCode;
 			FCurrentResponse.ContentType = FResponseContentType;
 			// The first pass picks the source of the response body. If it yields no stream (for
