@@ -684,10 +684,7 @@ namespace OBDEREX.Desk.Common.Settings
                 // which are outside the file, are left out.
                 foreach (var setting in FileHelper.DeserializeFromStreamFile<List<Setting>>(filePath) ?? new List<Setting>())
                 {
-                    var settingObject = (Setting)Activator.CreateInstance(Type.GetType(setting.Type)!)!;
-                    settingObject.SetValue(setting.ValueString);
-                    settingObject.SetKey(setting.Key);
-                    settingObject.SetDefaultValue(setting.DefaultValueString);
+                    BuildSetting(setting);
                 }
                 return true;
             }
@@ -695,6 +692,17 @@ namespace OBDEREX.Desk.Common.Settings
             {
                 return false;
             }
+        }
+
+        private static Setting BuildSetting(Setting setting)
+        {
+            // The stored Type string has to resolve through Type.GetType to a Setting subtype
+            // with a parameterless constructor.
+            var settingObject = Activator.CreateInstance(Type.GetType(setting.Type)) as Setting;
+            settingObject.SetValue(setting.ValueString);
+            settingObject.SetKey(setting.Key);
+            settingObject.SetDefaultValue(setting.DefaultValueString);
+            return settingObject;
         }
 
         private static string? GetSettingRegistryEnviroment(string subKeyPath, string settingName, out bool IsPrivate)
@@ -784,12 +792,7 @@ namespace OBDEREX.Desk.Common.Settings
 
                     setting.ValueString = value;
                 }
-                // The stored Type string has to resolve through Type.GetType to a Setting subtype
-                // with a parameterless constructor.
-                var settingObject = Activator.CreateInstance(Type.GetType(setting.Type)) as Setting;
-                settingObject.SetValue(setting.ValueString);
-                settingObject.SetKey(setting.Key);
-                settingObject.SetDefaultValue(setting.DefaultValueString);
+                var settingObject = BuildSetting(setting);
                 // TryAdd keeps the first entry when the file repeats a key.
                 this.Settings.TryAdd(setting.Key, settingObject);
             }
