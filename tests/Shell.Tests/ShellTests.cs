@@ -29,6 +29,7 @@ using OBDEREX.Desk.Persistence.SqlLite.Sinks;
 using OBDEREX.Desk.ViewModels;
 using OBDEREX.Desk.Views;
 using OBDEREX.Desk.Win;
+using OsSystemApi.Common;
 using QUADARIO.Module.Common.Interfaces;
 using QUADARIO.Module.Common.Models;
 using ReactiveUI;
@@ -240,8 +241,7 @@ public class ShellTests
         Assert.Equal(first.Received, second.Received);
     }
 
-    [Fact]
-    public void A_saved_setting_comes_back_on_reload_and_a_number_setting_refuses_text()
+    private static (SettingsContainer settings, string path, ISystem system) SaveOpisPin()
     {
         var settings = SettingsContainer.Instance;
         var path = PathsProvider.Instance.SettingsJsonPath();
@@ -249,6 +249,13 @@ public class ShellTests
         settings.LoadSettingsFromJsonFileIfFileExists(path, false, system);
         settings.AddOrUpdateSetting(SettingsKeys.OpisPinTab, "Moj PIN");
         settings.SaveSettingsToJsonFile(path);
+        return (settings, path, system);
+    }
+
+    [Fact]
+    public void A_saved_setting_comes_back_on_reload_and_a_number_setting_refuses_text()
+    {
+        var (settings, path, system) = SaveOpisPin();
         settings.AddOrUpdateSetting(SettingsKeys.OpisPinTab, "not saved");
 
         Assert.True(settings.LoadSettingsFromJsonFileIfFileExists(path, false, system));
@@ -262,12 +269,7 @@ public class ShellTests
     [Fact]
     public void A_load_that_fails_for_want_of_the_printer_list_keeps_the_saved_settings()
     {
-        var settings = SettingsContainer.Instance;
-        var path = PathsProvider.Instance.SettingsJsonPath();
-        var system = new WinStartup().System;
-        settings.LoadSettingsFromJsonFileIfFileExists(path, false, system);
-        settings.AddOrUpdateSetting(SettingsKeys.OpisPinTab, "Moj PIN");
-        settings.SaveSettingsToJsonFile(path);
+        var (settings, path, system) = SaveOpisPin();
 
         // no printer list to fill the empty default printer from
         using (new ModernDependencyResolver().WithResolver())
