@@ -530,12 +530,18 @@ namespace SBWebDAVServer
 					// First of all, parse the 'set' element.
 					if (SetProp != null) {
 						SetProp = SBXMLUtils.__Global.FindChildElementByLocalName(SetProp as TElXMLDOMElement, "prop");
+						if (SetProp == null) {
+							self.DoStatusCode(400);
+							return;
+						}
 						// Walk through the 'prop' element and find all requested properties.
 						SetProp = SetProp.FirstChild;
 						// Values gets one entry per known "set" property, in the same order as
 						// Props. Known "remove" properties follow in Props with no value, so
 						// positions at or past Values.Count in Props come from "remove".
 						for (; SetProp != null; SetProp = SetProp.NextSibling) {
+							if (SetProp.NodeType != 1)
+								continue;
 							Property = self.GetProperty(SetProp.NamespaceURI, SetProp.LocalName);
 							if (Property != null) {
 								Props.Add(Property);
@@ -549,9 +555,15 @@ namespace SBWebDAVServer
 					// Then parse the 'remove' element.
 					if (RemoveProp != null) {
 						RemoveProp = SBXMLUtils.__Global.FindChildElementByLocalName(RemoveProp as TElXMLDOMElement, "prop");
+						if (RemoveProp == null) {
+							self.DoStatusCode(400);
+							return;
+						}
 						// Walk through the 'prop' element and find all requested properties.
 						RemoveProp = RemoveProp.FirstChild;
 						for (; RemoveProp != null; RemoveProp = RemoveProp.NextSibling) {
+							if (RemoveProp.NodeType != 1)
+								continue;
 							Property = self.GetProperty(RemoveProp.NamespaceURI, RemoveProp.LocalName);
 							if (Property != null) {
 								Props.Add(Property);
