@@ -448,7 +448,7 @@ namespace SBWebDAVServer
 			// This rewrites the URL on the caller's RequestInfo object, so handlers and the
 			// OnBeforeRequest and OnRequest events see the decoded path rather than the raw
 			// request URL.
-			FCurrentRequest.URL = SBWebDAVCommon.__Global.URLExtractPath(SBEncoding.__Global.URLDecode(FCurrentRequest.URL, false));
+			FCurrentRequest.URL = SBEncoding.__Global.URLDecode(SBWebDAVCommon.__Global.URLExtractPath(FCurrentRequest.URL), false);
 			FCurrentResponse.ContentLength = 0;
 			FCurrentResponse.UseChunkedTransfer = false;
 			// The server object is reused across requests, so every per-request field is reset
