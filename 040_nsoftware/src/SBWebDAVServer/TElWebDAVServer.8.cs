@@ -71,7 +71,10 @@ namespace SBWebDAVServer
                 StoreSize = (Buffer != null) ? Buffer.Length : 0;
             else if (FUploadLimit == 0)
             {
+                self.DoStatusCode(507);
+                FRespXML = "<?xml version=\"1.0\"?><error xmlns=\"DAV:\"><quota-not-exceeded/></error>";
                 FSkipData = true;
+                self.SendResponse();
                 return;
             }
             else
@@ -91,11 +94,13 @@ namespace SBWebDAVServer
                 self.DoStatusCode(507);
                 FRespXML = "<?xml version=\"1.0\"?><error xmlns=\"DAV:\"><quota-not-exceeded/></error>";
                 FSkipData = true;
+                self.SendResponse();
             }
             else if ((Counter != 0) || (r != StoreSize))
             {
                 self.DoStatusCode(500);
                 FSkipData = true;
+                self.SendResponse();
             }
             else
             {
