@@ -127,9 +127,10 @@ namespace SBWebDAVServer {
 
         /// <summary>
         /// Parses a signed duration such as "-P1W2D", which gives Negative true, Weeks 1 and Days
-        /// 2. Only the unit letters W, D, H, M and S are accepted after the leading P, and M always
-        /// means minutes. Any other character makes the result false. A repeated unit overwrites
-        /// the earlier value, and a bare "P" succeeds with all parts zero.
+        /// 2. Only the unit letters W, D, H, M and S and the time separator T are accepted after
+        /// the leading P, and M always means minutes. Any other character makes the result false.
+        /// A repeated unit overwrites the earlier value, and a bare "P" succeeds with all parts
+        /// zero.
         /// </summary>
         private static bool ParseDuration(string Duration, ref bool Negative, ref int Weeks, ref int Days, ref int Hours, ref int Mins, ref int Secs) {
             string Period = null;
@@ -175,6 +176,10 @@ namespace SBWebDAVServer {
                                 break;
                             case 'S':
                                 Secs = SBStrUtils.__Global.StrToInt(CurNum);
+                                break;
+                            case 'T':
+                                if (CurNum.Length > 0)
+                                    return Res;
                                 break;
                             default:
                                 return Res;
@@ -260,10 +265,11 @@ namespace SBWebDAVServer {
                     Prop = List[i] as TElWebDAVProperty;
                     Child = Doc.CreateElementNS(Prop.NS, AppendPrefix(Prop.NS, Prop.Name));
                     Prop_.AppendChild(Child);
-                    // When Read fails, the empty child stays in the 200 block and the property is
-                    // also listed under 403.
+                    // When Read fails, the empty child is removed from the 200 block and the
+                    // property is listed only under 403.
                     if (!Prop.Read(URL, ref Text, Child, null)) {
                         NotWritten.Add(Prop);
+                        Prop_.RemoveChild(Child);
                     } else if (!Prop.AsXML) {
                         if (SBStrUtils.__Global.StringEquals(Prop.NS, "DAV:") && SBStrUtils.__Global.StringEquals(Prop.Name, "displayname")) {
                             SBXMLUtils.__Global.AddTextToXMLElement(Text, Child);
