@@ -1828,11 +1828,14 @@ namespace SBXMLAdESIntf {
                 }
                 if (SigningCertificates.Count == 0 && SigningCertificatesEx.Count == 0 && (Certs.Count == 0 || Certs.ChainCount == 0)) {
                     Certs.Clear();
-                    // The verifier's signer certificate is added only when it is not already in
-                    // the cache.
+                    // The verifier's signer certificate is added, and put into the cache when it
+                    // is not already there.
                     if ((this is TElXAdESVerifier) && ((this as TElXAdESVerifier).FVerifier != null) && (this as TElXAdESVerifier).FVerifier is TElXMLVerifier) {
                         TElXMLVerifier Verifier = (this as TElXAdESVerifier).FVerifier as TElXMLVerifier;
-                        if (Verifier.SignerCertificate != null && !FCachedCertificates.Contains(Verifier.SignerCertificate)) {
+                        if (Verifier.SignerCertificate != null) {
+                            if (!FCachedCertificates.Contains(Verifier.SignerCertificate)) {
+                                FCachedCertificates.Add(Verifier.SignerCertificate, true);
+                            }
                             Certs.Add(Verifier.SignerCertificate, true);
                         }
                     }
