@@ -627,8 +627,7 @@ namespace SBXMLBase {
 		}
 		
 		[TSBXMLSignaturePropsMethodCreate("", true)]
-		public TSBXMLReference(string AID) {
-			FReference = new SBXMLSec.TElXMLReference();
+		public TSBXMLReference(string AID) : this() {
 			FReference.ID = AID;
 		}
 		
