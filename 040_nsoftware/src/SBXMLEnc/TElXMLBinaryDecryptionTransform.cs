@@ -9,9 +9,9 @@ namespace SBXMLEnc
 		protected internal override SBXMLTransform.TElXMLTransform Clone()
 		{
 			int i;
-			// The clone is a TElXMLDecryptionTransform, not this class, so only the algorithm URI,
+			// The clone is a new TElXMLBinaryDecryptionTransform; only the algorithm URI,
 			// key data, key callback and except list are carried over.
-			SBXMLTransform.TElXMLTransform result = new TElXMLDecryptionTransform();
+			SBXMLTransform.TElXMLTransform result = new TElXMLBinaryDecryptionTransform();
 			result.TransformAlgorithmURI = FTransformAlgorithmURI;
 			((TElXMLCustomDecryptionTransform)((result is TElXMLCustomDecryptionTransform) ? result : null)).FKeyData = FKeyData;
 			((TElXMLCustomDecryptionTransform)((result is TElXMLCustomDecryptionTransform) ? result : null)).FOnKeyData = FOnKeyData;
