@@ -754,6 +754,7 @@ namespace SBXMLEnc
 			tempObject = FEncryptedKey;
 			SBUtils.__Global.FreeAndNil(ref tempObject);
 			FEncryptedKey = (TElXMLEncryptedKey)(tempObject);
+			base.Clear();
 		}
 
 		/// <summary>
