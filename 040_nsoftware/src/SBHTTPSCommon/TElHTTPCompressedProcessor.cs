@@ -45,6 +45,7 @@ namespace SBHTTPSCommon
 						FGZSkipBytes = (int)(FGZSkipBytes - l);
 						rl = 0;
 						l = 0;
+						sz = 0;
 					}
 				}
 

@@ -70,6 +70,7 @@ namespace SBXMLSAMLBind
 						FGZSkipBytes -= Len;
 						SrcIndex = 0;
 						Len = 0;
+						i = 0;
 					}
 				}
 
