@@ -293,9 +293,8 @@ namespace SBXMLSAMLBind
                             else 
                             {FRelayState = Value;}
                             
-                            // RelayState is decoded again on every matching input, so a value that
-                            // still looks escaped after one decode gets decoded a second time.
-                            if (SBStrUtils.__Global.StringLength(FRelayState) > 0)
+                            // RelayState is decoded once, right after its own input is read.
+                            if (!IsBody && (SBStrUtils.__Global.StringLength(FRelayState) > 0))
                             {
                                 FRelayState = __Global.DecodeParam(FRelayState);
                             }
