@@ -30,6 +30,7 @@ namespace SBXMLSAMLCore
 			SBUtils.__Global.FreeAndNil(ref tempVar);
 			FSubjectLocality = (TElSAMLSubjectLocalityElement)tempVar;
 			SBUtils.__Global.ReleaseString(ref FSessionIndex);
+			FSessionNotOnOrAfter = SBUtils.__Global.EmptyDateTime();
 		}
 		
 		public TElSAMLAuthnStatementElement() : base()
@@ -370,19 +371,19 @@ namespace SBXMLSAMLCore
 			}
 			TElXMLDOMElement Element = __Global.CreateElementNS(Document, "urn:oasis:names:tc:SAML:2.0:assertion", "AuthzDecisionStatement");
 			Element.SetAttribute("Resource", FResource);
-			// Evidence is written before the actions, which is the reverse of the order in which
+			// Evidence is written after the actions, which is the reverse of the order in which
 			// LoadFromXML reads them.
 			Element.SetAttribute("Decision", DecisionToStr(FDecision));
 			TElXMLDOMElement Child;
-			if (FEvidence != null)
-			{
-				Child = FEvidence.SaveToXML(Document, Formatter);
-				Element.AppendChild(Child);
-			}
 			int Cnt = FActions.Count - 1;
 			for (int i = 0; i <= Cnt; i++)
 			{
 				Child = (FActions[i] as TElSAMLActionElement).SaveToXML(Document, Formatter);
+				Element.AppendChild(Child);
+			}
+			if (FEvidence != null)
+			{
+				Child = FEvidence.SaveToXML(Document, Formatter);
 				Element.AppendChild(Child);
 			}
 			if (SBDumper.__Global.Dumper != null && (int) SBDumper.__Global.Dumper.Level != (int) TSBDumperDetailLevel.ddlOff && Element != null)
@@ -676,12 +677,6 @@ namespace SBXMLSAMLCore
 			TElXMLDOMElement Element = __Global.CreateElementNS(Document, "urn:oasis:names:tc:SAML:2.0:assertion", "AuthnContext");
 			int Cnt = FAuthenticatingAuthorities.Count - 1;
 			TElXMLDOMElement Child;
-			for (int i = 0; i <= Cnt; i++)
-			{
-				Child = __Global.CreateElementNS(Document, "urn:oasis:names:tc:SAML:2.0:assertion", "AuthenticatingAuthority");
-				Child.TextContent = FAuthenticatingAuthorities[i];
-				Element.AppendChild(Child);
-			}
 			// The class reference is written only in the sacV1 form; in sacV2 it is dropped even
 			// if the AuthnContextClassRef property set a value.
 			if (FChoice == TSBSAMLAuthnContextChoice.sacV1)
@@ -705,6 +700,12 @@ namespace SBXMLSAMLCore
 			{
 				Child = __Global.CreateElementNS(Document, "urn:oasis:names:tc:SAML:2.0:assertion", "AuthnContextDeclRef");
 				Child.TextContent = FAuthnContextDeclRef;
+				Element.AppendChild(Child);
+			}
+			for (int i = 0; i <= Cnt; i++)
+			{
+				Child = __Global.CreateElementNS(Document, "urn:oasis:names:tc:SAML:2.0:assertion", "AuthenticatingAuthority");
+				Child.TextContent = FAuthenticatingAuthorities[i];
 				Element.AppendChild(Child);
 			}
 			if (SBDumper.__Global.Dumper != null && (int) SBDumper.__Global.Dumper.Level != (int) TSBDumperDetailLevel.ddlOff && Element != null)
