@@ -138,7 +138,8 @@ public class TElSAMLSignatureHandler : TElSAMLSecurityHandler
 				if (result)
 				{
 					Cert = Verifier.SignerCertificate;
-					Storage = (Verifier.SignerKeyData as TElXMLKeyInfoX509Data).CertStorage;
+					if (Verifier.SignerKeyData is TElXMLKeyInfoX509Data)
+						Storage = (Verifier.SignerKeyData as TElXMLKeyInfoX509Data).CertStorage;
 				}
 
 				if (result == false && FCertificate != null)
@@ -180,6 +181,14 @@ public class TElSAMLSignatureHandler : TElSAMLSecurityHandler
 
 						return false;
 					}
+				}
+
+				if (result == false)
+				{
+					if (FThrowExceptionOnFailure)
+						throw new EElSAMLError("Element signature is invalid");
+
+					return false;
 				}
 
 				if (FValidateReferences)
