@@ -449,6 +449,8 @@ namespace SBXMLSAMLCore {
 			SBUtils.__Global.ReleaseString(ref FRecipient);
 			SBUtils.__Global.ReleaseString(ref FInResponseTo);
 			SBUtils.__Global.ReleaseString(ref FAddress);
+			FNotBefore = SBUtils.__Global.EmptyDateTime();
+			FNotOnOrAfter = SBUtils.__Global.EmptyDateTime();
 		}
 		
 		public TElSAMLSubjectConfirmationDataElement()

@@ -359,6 +359,8 @@ namespace SBXMLSAMLCore
 				Condition = (TElSAMLConditionAbstractType) TempObj;
 			}
 			FConditions.Clear();
+			FNotBefore = SBUtils.__Global.EmptyDateTime();
+			FNotOnOrAfter = SBUtils.__Global.EmptyDateTime();
 		}
 
 		public TElSAMLConditionsElement() : base()
@@ -833,10 +835,13 @@ namespace SBXMLSAMLCore
 
 			Result = __Global.CreateElementNS(Document, "urn:oasis:names:tc:SAML:2.0:assertion", "Subject");
 
-			// FID must be set before saving; a Subject loaded with confirmations only, or built
-			// without assigning ID, has a null FID here.
-			Element = FID.SaveToXML(Document, Formatter);
-			Result.AppendChild(Element);
+			// A Subject loaded with confirmations only, or built without assigning ID, has a null
+			// FID here and is saved without an identifier.
+			if (FID != null)
+			{
+				Element = FID.SaveToXML(Document, Formatter);
+				Result.AppendChild(Element);
+			}
 
 			int i = 0;
 			for (i = 0; i <= FSubjectConfirmations.Count - 1; i++)
