@@ -87,6 +87,12 @@ namespace SBXMLSAMLMetadata
       SBUtils.__Global.FreeAndNil(ref Obj);
       FSignature = (TElXMLSignature) Obj;
       FSigned = false;
+      Obj = FAffiliationDescriptor;
+      SBUtils.__Global.FreeAndNil(ref Obj);
+      FAffiliationDescriptor = (TElSAMLAffiliationDescriptorElement) Obj;
+      Obj = FOrganization;
+      SBUtils.__Global.FreeAndNil(ref Obj);
+      FOrganization = (TElSAMLOrganizationElement) Obj;
       SBXMLSAMLCore.__Global.FreeList(FExtensions);
       SBXMLSAMLCore.__Global.FreeList(FDescriptors);
       SBXMLSAMLCore.__Global.FreeList(FContactPersons);
