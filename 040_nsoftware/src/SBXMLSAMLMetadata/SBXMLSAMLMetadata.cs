@@ -628,6 +628,7 @@ namespace SBXMLSAMLMetadata
 	{
 		public TElSAMLAuthzServiceElement() : base()
 		{
+			FElementName = "AuthzService";
 		}
 	}
 
