@@ -119,10 +119,12 @@ namespace SBXMLSAMLMetadata
 				throw new EElSAMLError(725009, "Invalid XML element.");
 			}
 			
-			// Clear runs before parsing, which removes the default protocol entry. After a
+			// Clear runs before parsing, and the enumeration is then emptied, which removes the
+			// default protocol entry. After a
 			// successful load the enumeration therefore holds only the values read from the
 			// attribute.
 			Clear();
+			FProtocolSupportEnumeration.Clear();
 			FXMLElement = Element;
 			TElXMLDOMNode Attribute;
 			TElXMLNamespaceMap ResolveMap;
