@@ -124,6 +124,7 @@ namespace SBXMLSAMLProtocol
 		public string SPNameQualifier
 		{
 			get { return FSPNameQualifier; }
+			set { FSPNameQualifier = value; }
 		}
 		
 		public bool AllowCreate
