@@ -536,6 +536,10 @@ public class TElSAMLRequestAbstractType : TElSAMLElement
 		{
 			return FConsent;
 		}
+		set
+		{
+			FConsent = value;
+		}
 	}
 	
 	public TElSAMLIssuerElement Issuer
