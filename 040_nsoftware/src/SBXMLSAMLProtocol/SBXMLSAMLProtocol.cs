@@ -34,12 +34,11 @@ namespace SBXMLSAMLProtocol
 
     /// <summary>
     /// Shared by Clear and Destroy. It releases the strings and frees owned children, then puts
-    /// Consent and Signed back to their defaults. FVersion is left alone here, so Clear keeps the
-    /// version and only Destroy releases it.
+    /// Consent and Signed back to their defaults. FVersion and FElementName are left alone here, so
+    /// Clear keeps them and only Destroy releases them.
     /// </summary>
     void Cleanup()
     {
-      SBUtils.__Global.ReleaseString(ref FElementName);
       SBUtils.__Global.ReleaseString(ref FID);
       SBUtils.__Global.ReleaseString(ref FInResponseTo);
       SBUtils.__Global.ReleaseString(ref FDestination);
@@ -86,7 +85,7 @@ namespace SBXMLSAMLProtocol
       FIssueInstant = SBUtils.__Global.UTCNow();
       FConsent = SBStrUtils.__Global.EmptyString;
       FInResponseTo = SBStrUtils.__Global.EmptyString;
-      FInResponseTo = SBStrUtils.__Global.EmptyString;
+      FDestination = SBStrUtils.__Global.EmptyString;
       // The child names in the order the response schema lists them: Issuer, Signature,
       // Extensions, Status.
       FBaseElementNames = new string[4];
@@ -100,6 +99,7 @@ namespace SBXMLSAMLProtocol
     {
       Cleanup();
       SBUtils.__Global.ReleaseString(ref FVersion);
+      SBUtils.__Global.ReleaseString(ref FElementName);
       base.Destroy();
     }
 
