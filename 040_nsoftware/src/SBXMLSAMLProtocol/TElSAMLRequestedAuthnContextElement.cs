@@ -166,9 +166,10 @@ public class TElSAMLRequestedAuthnContextElement : TElSAMLElement
 		
 		FXMLElement = Element;
 		
-		// The attribute is looked up in the protocol namespace, so an unqualified Comparison
-		// attribute is not found and the comparison stays 0.
+		// The unqualified Comparison attribute is looked up first, then one in the protocol namespace.
 		var
+			Node = Element.Attributes.GetNamedItem("Comparison");
+		if (Node == null)
 			Node = Element.Attributes.GetNamedItemNS("urn:oasis:names:tc:SAML:2.0:protocol", "Comparison");
 		if (Node != null)
 		{
