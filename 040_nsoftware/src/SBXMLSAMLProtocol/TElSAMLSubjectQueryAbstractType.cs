@@ -29,6 +29,7 @@ namespace SBXMLSAMLProtocol
 		public TElSAMLSubjectQueryAbstractType() : base()
 		{
 			FVersion = "2.0";
+			FSubject = new TElSAMLSubjectElement();
 		}
 
         public override void Destroy()
@@ -40,6 +41,7 @@ namespace SBXMLSAMLProtocol
         public override void Clear()
         {
 	        Cleanup();
+	        FSubject = new TElSAMLSubjectElement();
             base.Clear();
         }
 
@@ -51,9 +53,9 @@ namespace SBXMLSAMLProtocol
 			// children of the query.
 			TElXMLDOMElement Child = SBXMLSAMLCore.__Global.SamlFindChildElement(Element, "Subject", 
 				"urn:oasis:names:tc:SAML:2.0:assertion");
+			// base.LoadFromXML has run Clear, which made a fresh FSubject.
 			if (Child != null)
 			{
-				FSubject = new TElSAMLSubjectElement();
 				FSubject.LoadFromXML(Child);
 			}
 			else
@@ -65,8 +67,7 @@ namespace SBXMLSAMLProtocol
 			TElXMLDOMElement Result, Child;
 			Result = base.SaveToXML(Document, Formatter);
 
-			// FSubject must be set before saving; an instance built by the constructor and never
-			// loaded has none, and this call would fail.
+			// FSubject is created by the constructor and by Clear, so it is always present here.
 			Child = FSubject.SaveToXML(Document, Formatter);
 			Result.AppendChild(Child);
 
