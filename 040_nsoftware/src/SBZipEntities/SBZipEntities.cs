@@ -172,6 +172,7 @@ namespace SBZipEntities
 		public override void Load(object UserData)
 		{
 			base.Load(UserData);
+			FWriteSignature = false;
 			if (FZip64Used)
 				FBytesNeeded = 20;
 			else
@@ -217,7 +218,7 @@ namespace SBZipEntities
 			base.DataAvailable();
 			if (FDataInSpool == FBytesNeeded)
 			{
-				if ((FZip64Used && (FBytesNeeded == 20)) || (!FZip64Used && (FBytesNeeded == 12)))
+				if (!FWriteSignature && ((FZip64Used && (FBytesNeeded == 20)) || (!FZip64Used && (FBytesNeeded == 12))))
 				{
 					Signature = BufferToUINT32(FInputSpool, 0);
 					FWriteSignature = Signature == 134695760;
