@@ -304,12 +304,12 @@ namespace ZalreNo.Blackbox
                     false);
             }
 
-            // With no content type set, the attachment object itself is changed to "application",
+            // With no content type set, the part's content type is set to "application",
             // and the subtype defaults to "octet-stream" when it is empty too. On this path the
-            // part's own content type is not set here.
+            // attachment object itself is not changed.
             if (string.IsNullOrEmpty(attachment.ContentType))
             {
-                attachment.ContentType = "application";
+                part.SetContentType("application", false);
                 if (string.IsNullOrEmpty(attachment.ContentSubtype))
                 {
                     part.SetContentSubtype("octet-stream", false);
