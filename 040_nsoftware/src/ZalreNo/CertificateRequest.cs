@@ -108,7 +108,7 @@ namespace ZalreNo
 
 		public bool IsKeyValid()
 		{
-			bool Result = FCertificateRequest.KeyMaterial.Valid;
+			bool Result = FCertificateRequest.KeyMaterial != null && FCertificateRequest.KeyMaterial.Valid;
 			return Result;
 		}
 
