@@ -451,8 +451,8 @@ namespace ZalreNo.OfficeEncryptor
 					else
 					{
 						// With neither a file name nor a stream set, the document is encrypted
-						// into a temporary MemoryStream that is freed as soon as EncryptTo
-						// returns.
+						// into a temporary MemoryStream whose bytes are copied to OutputBytes
+						// before it is freed.
 						if (OutputStream == null)
 						{
 							FStr = new System.IO.MemoryStream();
@@ -464,6 +464,10 @@ namespace ZalreNo.OfficeEncryptor
 						try
 						{
 							FOfficeDocument.EncryptTo(FStr);
+							if (OutputStream == null)
+							{
+								this.FOutputBytes = ((System.IO.MemoryStream)FStr).ToArray();
+							}
 						}
 						finally
 						{
