@@ -2154,6 +2154,7 @@ public class SBFTPClient : SBComponentBase
 		client.IncomingSpeedLimit = socketSettings.GetIncomingSpeedLimit();
 		client.OutgoingSpeedLimit = socketSettings.GetOutgoingSpeedLimit();
 		client.UseIPv6 = socketSettings.GetUseIPv6();
+		PrepareStorages();
 		try
 		{
 			try
@@ -2164,7 +2165,6 @@ public class SBFTPClient : SBComponentBase
 				// available even if Login fails.
 				connectionInfo.Assign(client.ControlConnectionInfo);
 				client.Login();
-				serverCertificates.Clear();
 			}
 			catch (Exception ex)
 			{
@@ -2184,6 +2184,7 @@ public class SBFTPClient : SBComponentBase
 				proxySettings.SetResponseBody(client.WebTunnelResponseBody);
 			}
 			connectionInfo.Assign(client.ControlConnectionInfo);
+			ClearStorages();
 		}
 	}
 	
