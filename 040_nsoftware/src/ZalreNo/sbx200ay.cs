@@ -691,6 +691,10 @@ namespace ZalreNo
 				try
 				{
 					this.SetupAlgorithmParameters(keyAlgId, sigAlgId, keyAlgorithm);
+					if (keyAlgId is SBAlgorithmIdentifier.TElECAlgorithmIdentifier)
+					{
+						(keyAlgId as SBAlgorithmIdentifier.TElECAlgorithmIdentifier).Curve = global::ZalreNo.SBECCommon.__Global.GetOIDByCurve(global::ZalreNo.sbx200h2.a(this.certificateRequest.zv));
+					}
 					// The Before and After notifications wrap Generate, so handlers can adjust the
 					// request first and inspect the result after.
 					this.a(0, "CertificateManager.BeforeGenerateCSR.CertificateRequest", this.certificateRequest.u());
