@@ -305,10 +305,10 @@ public class XMLVerifier : SBXWrapper
                 }
             }
 
-            // A certificate whose public key algorithm is not one of the listed codes counts as
-            // usable directly; for the listed codes, or with no certificate, the signer is looked
+            // A certificate whose public key algorithm is one of the listed codes counts as
+            // usable directly; for other codes, or with no certificate, the signer is looked
             // up in the CA storage instead.
-            if (SigningCert != null && SigningCert.PublicKeyAlgorithm != 0 && SigningCert.PublicKeyAlgorithm != 12 && SigningCert.PublicKeyAlgorithm != 11 && SigningCert.PublicKeyAlgorithm != 4 && SigningCert.PublicKeyAlgorithm != 23 && SigningCert.PublicKeyAlgorithm != 25 && SigningCert.PublicKeyAlgorithm != 24 && SigningCert.PublicKeyAlgorithm != 26 && SigningCert.PublicKeyAlgorithm != 21)
+            if (SigningCert != null && (SigningCert.PublicKeyAlgorithm == 0 || SigningCert.PublicKeyAlgorithm == 12 || SigningCert.PublicKeyAlgorithm == 11 || SigningCert.PublicKeyAlgorithm == 4 || SigningCert.PublicKeyAlgorithm == 23 || SigningCert.PublicKeyAlgorithm == 25 || SigningCert.PublicKeyAlgorithm == 24 || SigningCert.PublicKeyAlgorithm == 26 || SigningCert.PublicKeyAlgorithm == 21))
             {
                 CertLooksValid = true;
             }
