@@ -36,7 +36,7 @@ namespace csCP500
         
         public override string GetDescription()
         {
-            return "Baltic (IBM-500)";
+            return "IBM EBCDIC (International) (IBM-500)";
         }
         
         public override string GetClassNameStr()
