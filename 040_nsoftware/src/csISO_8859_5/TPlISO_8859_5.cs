@@ -17,11 +17,11 @@ namespace csISO_8859_5
 		}
 	
 		/// <summary>
-		/// Aliases are comma-separated. This list claims "latin5" and "l5", so a lookup by those
-		/// names resolves to this set.
+		/// Aliases are comma-separated. This list claims only the Cyrillic names, so a lookup by
+		/// those names resolves to this set.
 		/// </summary>
 		protected internal override String GetAliases() {
-			String a = "iso-8859-5,csISOLatin5,csISOLatinCyrillic,cyrillic,ISO_8859-5,ISO_8859-5:1988,iso-ir-144,l5,latin5,28595";
+			String a = "iso-8859-5,csISOLatinCyrillic,cyrillic,ISO_8859-5,ISO_8859-5:1988,iso-ir-144,28595";
 			return a;
 		}
 		

@@ -17,10 +17,11 @@ namespace csISO_8859_9
 		}
 	
 		/// <summary>
-		/// The comma-separated list names no "latin" alias for this set.
+		/// Comma-separated aliases. "latin5" and "l5" belong to this set (Latin-5), not to
+		/// ISO-8859-5.
 		/// </summary>
 		protected internal override String GetAliases() {
-			String a = "iso-8859-9,ISO_8859-9,ISO_8859-9:1989,iso-ir-148,28599";
+			String a = "iso-8859-9,csISOLatin5,ISO_8859-9,ISO_8859-9:1989,iso-ir-148,l5,latin5,28599";
 			return a;
 		}
 		
