@@ -166,12 +166,12 @@ namespace nsoftware.IPWorksWSKit
             SBSAMLServiceProvider.TElSAMLSPSession spSession = session as SBSAMLServiceProvider.TElSAMLSPSession;
             SBXMLSAMLCommon.TElSimpleSAMLServerSessionThread sessionThread = sender as SBXMLSAMLCommon.TElSimpleSAMLServerSessionThread;
 
-            if ( spSession.Stage == SBSAMLServiceProvider.TSBSAMLSPSessionStages.spsStart )
+            if ( eventSink != null && spSession.Stage == SBSAMLServiceProvider.TSBSAMLSPSessionStages.spsStart )
             {
             	eventSink.FireSessionEstablished(sessionThread.ThreadId, spSession.Session);
             }
             else
-            if ( spSession.Stage == SBSAMLServiceProvider.TSBSAMLSPSessionStages.spsExiting )
+            if ( eventSink != null && spSession.Stage == SBSAMLServiceProvider.TSBSAMLSPSessionStages.spsExiting )
             {
             	eventSink.FireSessionClosed(sessionThread.ThreadId);
             }
