@@ -395,8 +395,11 @@ public class sbx200cu : sbx200hz {
     asm.HTTPClient = asn;
     asm.HashAlgorithm = ask.HashAlgorithm;
     asm.URL = aso;
-    // Handlers are added with += on each call, so running e() repeatedly on the same client adds
-    // the same handler more than once.
+    // Handlers are removed before being added on each call, so running e() repeatedly on the same
+    // client keeps a single registration of each handler.
+    asn.OnCertificateValidate -= new SBX509.TSBCertificateValidateEvent(this.a);
+    asn.OnCertValidatorPrepared -= new SBSSLClient.TSBSSLCertValidatorPreparedEvent(this.a);
+    asn.OnCertValidatorFinished -= new SBSSLClient.TSBSSLCertValidatorFinishedEvent(this.a);
     asn.OnCertificateValidate += new SBX509.TSBCertificateValidateEvent(this.a);
     asn.OnCertValidatorPrepared += new SBSSLClient.TSBSSLCertValidatorPreparedEvent(this.a);
     asn.OnCertValidatorFinished += new SBSSLClient.TSBSSLCertValidatorFinishedEvent(this.a);
