@@ -2002,10 +2002,10 @@ public class sbx200z : sbx200hz {
                 try {
                   self.SetupProcessor(processor, false);
 
-                  // The CAdES target comes from the component's level setting through bw().
-                  // toLevel is used only on the XAdES branch below. Only the levels listed here
-                  // can be reached by upgrading; every other level raises an error.
-                  switch (self.bw()) {
+                  // The CAdES target comes from toLevel, as on the XAdES branch below. Only the
+                  // levels listed here can be reached by upgrading; every other level raises an
+                  // error.
+                  switch (toLevel) {
                     case 3: {
                       processor.UpgradeToT(tspClient);
                       break;
