@@ -430,8 +430,8 @@ namespace nsoftware.ZalreNo
 
 		/// <summary>
 		/// The host supplies the data by calling SetConnBuffer for this session and handle during
-		/// FireReadFile. The block is then copied into buffer at bufferOffset, and read is set to
-		/// its length.
+		/// FireReadFile. At most count bytes of the block are then copied into buffer at
+		/// bufferOffset, and read is set to the number copied.
 		/// </summary>
 		protected void HandleReadFile(object sender, string handle, object data, long offset, ref byte[] buffer, int bufferOffset, int count, ref int read, ref int errorCode, ref string comment)
 		{
@@ -446,10 +446,9 @@ namespace nsoftware.ZalreNo
 					// host intact.
 					events.FireReadFile(sessionId, handle, (int)offset, count, resultBox);
 					byte[] chunk = connBuffers.Get(sessionId, handle);
-					// With no block stored, read becomes 0 and nothing is copied. The count
-					// parameter is not applied here, so a block longer than count is copied in
-					// full.
-					read = (chunk != null) ? chunk.Length : 0;
+					// With no block stored, read becomes 0 and nothing is copied. A block longer
+					// than count is cut to count bytes.
+					read = (chunk != null) ? Math.Min(chunk.Length, count) : 0;
 					SBUtils.__Global.SBMove(chunk, 0, buffer, bufferOffset, read);
 				}
 				finally
