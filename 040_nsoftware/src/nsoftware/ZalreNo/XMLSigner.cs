@@ -197,6 +197,7 @@ public class XMLSigner : ZalreNo {
 					// File and caller-stream output leave _outputBytes empty.
 					if (_outputStream == null)
 					{
+						stream.Position = 0L;
 						_outputBytes = IOUtils.ReadAllBytes(stream);
 					}
 				}
