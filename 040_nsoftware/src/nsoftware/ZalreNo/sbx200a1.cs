@@ -1981,8 +1981,8 @@ namespace nsoftware.ZalreNo
                 sbx200hu.b(28311561, "Unsupported storage location");
             }
 
-            RebuildCertificates();
             aag = A_0;
+            RebuildCertificates();
             aah = A_1;
         }
 
@@ -2050,12 +2050,12 @@ namespace nsoftware.ZalreNo
             {
                 sbx200hu.b(28311561, "Unsupported storage location");
             }
+            aag = location;
             RebuildCertificates();
             
-            aag = location;
-            // The whole original address is recorded as the id, not just the part after "://";
+            // Only the part after "://" is recorded as the id;
             // Close uses it as the file path for file stores.
-            aah = A_0;
+            aah = id;
         }
 
         /// <summary>
@@ -2544,13 +2544,17 @@ namespace nsoftware.ZalreNo
             try
             {
                 ss = A_0;
+                long startPos = (ss != null && ss.CanSeek) ? ss.Position : 0;
                 result = cert.LoadFromStreamAuto(ss, "", 0);
 				
                 if (result == 7426 || result == 7955)
                 {
                     pwd = RequestPassword("Read password for certificate file");
-                    // The retry reads the same stream again from its current position without
-                    // rewinding it.
+                    // The retry reads the stream again from where the first attempt started.
+                    if (ss != null && ss.CanSeek)
+                    {
+                        ss.Position = startPos;
+                    }
                     result = cert.LoadFromStreamAuto(ss, pwd, 0);
                 }
 				
