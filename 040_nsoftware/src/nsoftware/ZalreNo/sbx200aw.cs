@@ -188,12 +188,15 @@ namespace nsoftware.ZalreNo {
 							bool validateSignature = action == sbx200jd.b || action == sbx200jd.d;
 							bool validateChain = action == sbx200jd.c || action == sbx200jd.d;
 							DateTime earliestTimestamp = SBUtils.__Global.EmptyDateTime();
-							if (validateSignature)
+							if (validateSignature || validateChain)
 							{
-								a(0, "CAdESVerifier.BeforeSignatureValidate.CMSSignature", (object)signature);
-								a(0, "CAdESVerifier.BeforeSignatureValidate.SignatureProcessor", (object)processor);
-								SBPKICommon.TSBCMSSignatureValidity signatureValidity = signature.Validate();
-								ReportSignatureValidated(signature, signatureValidity);
+								if (validateSignature)
+								{
+									a(0, "CAdESVerifier.BeforeSignatureValidate.CMSSignature", (object)signature);
+									a(0, "CAdESVerifier.BeforeSignatureValidate.SignatureProcessor", (object)processor);
+									SBPKICommon.TSBCMSSignatureValidity signatureValidity = signature.Validate();
+									ReportSignatureValidated(signature, signatureValidity);
+								}
 								// The chain processor also runs when countersignature or timestamp
 								// reporting is on, even if the handler declined chain validation;
 								// in that case completeChain is false and the complete chain check
