@@ -72,7 +72,8 @@ public class sbx200b1 : sbx200hz {
       akl = false;
       ali = 0;
       ac = new SBIMAPClient.TElIMAPClient ();
-      ac.IdleAuto = false;
+      ac.IdleAuto = l;
+      ac.IdleTimeout = aku;
       ac.OnCertificateNeededEx += new SBSSLClient.TSBCertificateNeededExEvent (a);
       ac.OnCertificateValidate += new SBX509.TSBCertificateValidateEvent (a);
       ac.OnCertValidatorPrepared += new SBSSLClient.TSBSSLCertValidatorPreparedEvent (a);
