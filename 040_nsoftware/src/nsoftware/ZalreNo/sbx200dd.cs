@@ -48,7 +48,7 @@ namespace nsoftware.ZalreNo
 		/// Shared body of local, external and async-begin signing. Inputs must be exactly one of
 		/// filename, stream or byte array, and outputs at most one of filename or stream. A
 		/// certificate with a private key is only required for plain local signing. The returned
-		/// state stays null in every path shown here.
+		/// state is set only by async-begin signing and stays null otherwise.
 		/// </summary>
 		protected SBDC.TElDCAsyncState a(bool externalSign, bool asyncSign)
 		{
@@ -159,11 +159,12 @@ namespace nsoftware.ZalreNo
 							// do not use these fields.
 							binaryCapiHandler.SignTime = axy;
 							binaryCapiHandler.ExpireTime = axx;
-							binaryCapiHandler.Certificate = axm.bj();
+							if ((axm != null) && (axm.bj() != null))
+								binaryCapiHandler.Certificate = axm.bj();
 							sbx200h3.a(axn, binaryCapiHandler.IntermediateCertificatesStorage, false);
 							if (asyncSign)
 							{
-								binaryCapiHandler.InitiateAsyncSign(dcParams, SBStrUtils.__Global.StrToUTF8(axz.s()));
+								asyncState = binaryCapiHandler.InitiateAsyncSign(dcParams, SBStrUtils.__Global.StrToUTF8(axz.s()));
 							}
 							else
 							{
@@ -189,9 +190,9 @@ namespace nsoftware.ZalreNo
 							if (asyncSign)
 							{
 								if (certStorage.Count == 1)
-									binaryXmlHandler.InitiateAsyncSign(dcParams, certStorage[0], true, SBStrUtils.__Global.StrToUTF8(axz.s()));
+									asyncState = binaryXmlHandler.InitiateAsyncSign(dcParams, certStorage[0], true, SBStrUtils.__Global.StrToUTF8(axz.s()));
 								else
-									binaryXmlHandler.InitiateAsyncSign(dcParams, certStorage, SBStrUtils.__Global.StrToUTF8(axz.s()));
+									asyncState = binaryXmlHandler.InitiateAsyncSign(dcParams, certStorage, SBStrUtils.__Global.StrToUTF8(axz.s()));
 							}
 							else if (certStorage.Count == 1)
 							{
@@ -234,9 +235,9 @@ namespace nsoftware.ZalreNo
 							// The certificate is embedded inside the signature XML here, whereas
 							// XPS below places it in a separate certificate part.
 							if (certStorage.Count == 1)
-								openXmlHandler.InitiateAsyncSign(dcParams, certStorage[0], SBOfficeSecurity.TSBOfficeOpenXMLEmbedCertificate.InSignature, SBStrUtils.__Global.StrToUTF8(axz.s()));
+								asyncState = openXmlHandler.InitiateAsyncSign(dcParams, certStorage[0], SBOfficeSecurity.TSBOfficeOpenXMLEmbedCertificate.InSignature, SBStrUtils.__Global.StrToUTF8(axz.s()));
 							else
-								openXmlHandler.InitiateAsyncSign(dcParams, certStorage, SBOfficeSecurity.TSBOfficeOpenXMLEmbedCertificate.InSignature, SBStrUtils.__Global.StrToUTF8(axz.s()));
+								asyncState = openXmlHandler.InitiateAsyncSign(dcParams, certStorage, SBOfficeSecurity.TSBOfficeOpenXMLEmbedCertificate.InSignature, SBStrUtils.__Global.StrToUTF8(axz.s()));
 
 						}
 						else if (certStorage.Count == 1)
@@ -266,9 +267,9 @@ namespace nsoftware.ZalreNo
 						if (asyncSign)
 						{
 							if (certStorage.Count == 1)
-								xpsHandler.InitiateAsyncSign(dcParams, certStorage[0], SBOfficeSecurity.TSBOfficeOpenXMLEmbedCertificate.InCertificatePart, SBStrUtils.__Global.StrToUTF8(axz.s()));
+								asyncState = xpsHandler.InitiateAsyncSign(dcParams, certStorage[0], SBOfficeSecurity.TSBOfficeOpenXMLEmbedCertificate.InCertificatePart, SBStrUtils.__Global.StrToUTF8(axz.s()));
 							else
-								xpsHandler.InitiateAsyncSign(dcParams, certStorage, SBOfficeSecurity.TSBOfficeOpenXMLEmbedCertificate.InCertificatePart, SBStrUtils.__Global.StrToUTF8(axz.s()));
+								asyncState = xpsHandler.InitiateAsyncSign(dcParams, certStorage, SBOfficeSecurity.TSBOfficeOpenXMLEmbedCertificate.InCertificatePart, SBStrUtils.__Global.StrToUTF8(axz.s()));
 
 						}
 						else if (certStorage.Count == 1)
@@ -293,9 +294,9 @@ namespace nsoftware.ZalreNo
 						if (asyncSign)
 						{
 							if (certStorage.Count == 1)
-								openOfficeHandler.InitiateAsyncSign(dcParams, certStorage[0], SBStrUtils.__Global.StrToUTF8(axz.s()));
+								asyncState = openOfficeHandler.InitiateAsyncSign(dcParams, certStorage[0], SBStrUtils.__Global.StrToUTF8(axz.s()));
 							else
-								openOfficeHandler.InitiateAsyncSign(dcParams, certStorage, SBStrUtils.__Global.StrToUTF8(axz.s()));
+								asyncState = openOfficeHandler.InitiateAsyncSign(dcParams, certStorage, SBStrUtils.__Global.StrToUTF8(axz.s()));
 
 						}
 						else if (certStorage.Count == 1)
@@ -410,6 +411,8 @@ namespace nsoftware.ZalreNo
 					try
 					{
 						SBStreams.__Global.CopyStream(awq, target, 0, SBStreams.__Global.StreamSize(awq), false);
+						if (axk == null)
+							axl = ((System.IO.MemoryStream)target).ToArray();
 					}
 					finally
 					{
