@@ -842,8 +842,9 @@ public class sbx200fc : sbx200fd {
 	public void a(int timestampType, string timestampServer) {
 		sbx200fc self = this;
 		self.LoadSignature();
-		// AddTimestamp is the only Add* operation without its own bv call before the change; it
-		// still calls bw before saving.
+		// Like the other Add* operations, AddTimestamp calls bv before the change and bw before
+		// saving.
+		self.xadesVerifier.bv();
 		self.xadesVerifier.a(timestampType, timestampServer);
 		if (self.saveRequired) {
 			self.xadesVerifier.bw();
