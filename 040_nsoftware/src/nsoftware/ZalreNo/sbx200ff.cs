@@ -578,6 +578,7 @@ namespace nsoftware.ZalreNo
 					}
 					catch (Exception)
 					{
+						bsq = false;
 						return;
 					}
 				}
