@@ -448,8 +448,7 @@ public class sbx200p : sbx200hz {
    
    /// <summary>
    /// The event handler is expected to set the password property. The current password is then
-   /// passed back to the reader. The returned cancel is the negation of the flag after the handler
-   /// runs, so a flag left true (not cancelled) yields cancel false.
+   /// passed back to the reader, and the handler's Cancel is passed back as is.
    /// </summary>
    protected void OnZipPasswordNeeded(object sender, object entry, ref string entryPassword, ref bool cancel) {
     if (owner != null) {
@@ -459,7 +458,7 @@ public class sbx200p : sbx200hz {
      bool[] cancelFlag = sbx200hu.a(cancel);
      owner.FireDecryptionPasswordNeeded(path, cancelFlag);
      entryPassword = password;
-     cancel = !sbx200hu.a(cancelFlag);
+     cancel = sbx200hu.a(cancelFlag);
     }
    }
    
