@@ -79,6 +79,7 @@ public class SessionDataCache : sbx200r
 						System.Object obj = oldData;
 						sbx200hu.a(ref obj);
 						oldData = (sbx200bj)obj;
+						entry.SetData(null);
 					}
 				}
 				else
