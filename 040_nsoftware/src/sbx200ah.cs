@@ -615,7 +615,7 @@ public class sbx200ah : sbx200hz
             validation.bv();
             validation.a(validateChain, true);
             }
-         else if (validateChain)
+         else if (validateChain && signingCertificate != null)
             {
             validation.bv();
             if (keyData != null)
@@ -632,8 +632,11 @@ public class sbx200ah : sbx200hz
          currentSignature.j = validation.bd();
          currentSignature.k = validation.be();
          currentSignature.l = validation.bf();
-         // Reached only with result 0, which here needs a found signer certificate.
-         validation.a(signingCertificate.bj());
+         // Reached only with result 0; the signer is recorded when one was found.
+         if (signingCertificate != null)
+            {
+            validation.a(signingCertificate.bj());
+            }
          currentSignature.si = validation.bg().g();
          }
       }
@@ -662,12 +665,12 @@ public class sbx200ah : sbx200hz
 
    /// <summary>
    /// Records the chain result and log only for the signer's own certificate; results for
-   /// intermediate certificates are ignored. This relies on signingCertificate being set while a
-   /// chain check runs.
+   /// intermediate certificates are ignored. Nothing is recorded when no signer certificate was
+   /// found.
    /// </summary>
    protected void a(Object sender, TElX509CertificateValidator validator, TElX509Certificate certificate, TSBCertificateValidity validity, Int32 reason)
       {
-      if (certificate.SameCertificate(signingCertificate.bj()))
+      if (signingCertificate != null && certificate.SameCertificate(signingCertificate.bj()))
          {
          validation.e(validation.bf() + validator.InternalLogger.Log.Text);
          validation.c(sbx200h2.a(validity));
@@ -719,7 +722,7 @@ public class sbx200ah : sbx200hz
 
    /// <summary>
    /// Clears signedData before each entry, then fills it from the memory stream when memory
-   /// extraction was chosen. The stream is released afterwards, including a stream the caller gave
+   /// extraction was chosen. The stream is released afterwards, except a stream the caller gave
    /// as input.
    /// </summary>
    protected void a(Object sender, TElZipArchiveDirectoryEntry entry)
@@ -742,9 +745,12 @@ public class sbx200ah : sbx200hz
             }
          finally
             {
-            Object released = stream;
-            sbx200hu.a(ref released);
-            stream = (System.IO.Stream)released;
+            if (stream != inputStream)
+               {
+               Object released = stream;
+               sbx200hu.a(ref released);
+               stream = (System.IO.Stream)released;
+               }
             }
          }
       }
