@@ -48,6 +48,9 @@ public class sbx200cd : sbx200hz /* (MailReader) */ {
         if (message!= null) message.b();
         securityInfo.b();
         if (usedCertificates!= null) usedCertificates.Clear();
+        object obj = signingCertificate;
+        sbx200hu.a(ref obj);
+        signingCertificate = (sbx200v) obj;
         // The validation moment is reset as well, so a moment set before one parse does not carry
         // over to the next parse or message assignment.
         validationMoment = sbx200hu.f();
@@ -396,8 +399,8 @@ public class sbx200cd : sbx200hz /* (MailReader) */ {
                 if (handler.ResultCode == 8194) sbx200hu.b(22020099, "No decryption certificate found");
                 sbx200hu.b(handler.ResultCode, "Failed to decrypt the message");
             }
-            securityInfo.apv = sbx200h2.e(handler.DecoderCryptAlgorithm);
         }
+        securityInfo.apv = sbx200h2.e(handler.DecoderCryptAlgorithm);
         // A signed payload that has no handler of its own is verified on the outer part. A decoded
         // part with its own handler is verified directly.
         if (handler.DecoderIsSigned() && handler.DecodedPart!= null) if (handler.DecodedPart.MessagePartHandler == null) reader.VerifyPart(part);
