@@ -582,7 +582,7 @@ public class sbx200ec : sbx200hz
     string result;
     if (SBStrUtils.__Global.StringEquals(name, "SignBufferingMethod", true))
     {
-      result = self.f(self.@as());
+      result = base.f(self.@as());
     }
     else if (SBStrUtils.__Global.StringEquals(name, "UseOldPackets", true))
     {
@@ -610,7 +610,7 @@ public class sbx200ec : sbx200hz
     }
     else if (SBStrUtils.__Global.StringEquals(name, "PasswordAttempts", true))
     {
-      result = self.f(self.a8());
+      result = base.f(self.a8());
     }
     else
     {

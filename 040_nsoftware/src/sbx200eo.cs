@@ -656,11 +656,11 @@ public partial class sbx200eo : sbx200hz
             }
             else if (StringEquals(A_0, "MaxIssueInstantTimeDiff", true))
                 {
-                    result = self.f(server.MaxIssueInstantTimeDiff);
+                    result = base.f(server.MaxIssueInstantTimeDiff);
                 }
                 else if (StringEquals(A_0, "AssertionsTTL", true))
                     {
-                        result = self.f(server.AssertionsTTL);
+                        result = base.f(server.AssertionsTTL);
                     }
                     else if (StringEquals(A_0, "DefaultPassiveAuthnContextClassRef", true))
                         {
@@ -676,31 +676,31 @@ public partial class sbx200eo : sbx200hz
                                 }
                                 else if (StringEquals(A_0, "NotBeforeTimeout", true))
                                     {
-                                        result = self.f(server.NotBeforeTimeout);
+                                        result = base.f(server.NotBeforeTimeout);
                                     }
                                     else if (StringEquals(A_0, "PortRangeFrom", true))
                                         {
-                                            result = self.f(server.PortRangeFrom);
+                                            result = base.f(server.PortRangeFrom);
                                         }
                                         else if (StringEquals(A_0, "PortRangeTo", true))
                                             {
-                                                result = self.f(server.PortRangeTo);
+                                                result = base.f(server.PortRangeTo);
                                             }
                                             else if (StringEquals(A_0, "BoundPort", true))
                                                 {
-                                                    result = self.f(server.BoundPort);
+                                                    result = base.f(server.BoundPort);
                                                 }
                                                 else if (StringEquals(A_0, "SessionTTL", true))
                                                     {
-                                                        result = self.f(server.SessionTTL);
+                                                        result = base.f(server.SessionTTL);
                                                     }
                                                     else if (StringEquals(A_0, "SessionTimeout", true))
                                                         {
-                                                            result = self.f(server.SessionTimeout);
+                                                            result = base.f(server.SessionTimeout);
                                                         }
                                                         else if (StringEquals(A_0, "HandshakeTimeout", true))
                                                             {
-                                                                result = self.f(server.HandshakeTimeout);
+                                                                result = base.f(server.HandshakeTimeout);
                                                             }
                                                             else if (StringEquals(A_0, "TempPath", true))
                                                                 {

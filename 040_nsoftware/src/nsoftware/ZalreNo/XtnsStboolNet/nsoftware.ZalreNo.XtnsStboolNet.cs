@@ -432,8 +432,8 @@ public class sbx200e9 : sbx200e5 {
 		else if(SBStrUtils.__Global.StringEquals(name, "ForceCompleteChainValidation", true)) {result = self.ai(self.by());}
 		else if(SBStrUtils.__Global.StringEquals(name, "TLSClientAuthRequested", true)) {result = self.ai(bqw.bc().bh());}
 		else if(SBStrUtils.__Global.StringEquals(name, "TLSValidationLog", true)) {result = self.bl(bqw.bc().bk());}
-		else if(SBStrUtils.__Global.StringEquals(name, "TLSChainValidationResult", true)) {result = self.f(bqw.bc().bl());}
-		else if(SBStrUtils.__Global.StringEquals(name, "TLSChainValidationDetails", true)) {result = self.f(bqw.bc().bm());}
+		else if(SBStrUtils.__Global.StringEquals(name, "TLSChainValidationResult", true)) {result = ((sbx200s) (self)).f(bqw.bc().bl());}
+		else if(SBStrUtils.__Global.StringEquals(name, "TLSChainValidationDetails", true)) {result = ((sbx200s) (self)).f(bqw.bc().bm());}
 		else {result = base.a7(name);}
 		
 		return result;
