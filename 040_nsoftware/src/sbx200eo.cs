@@ -120,13 +120,17 @@ public partial class sbx200eo : sbx200hz
 
     /// <summary>
     /// This handler serves both session create and session destroy, and the session stage tells the
-    /// two apart. Stages other than 0 and 13 raise no event. The owner is not null-checked here,
-    /// unlike the other handlers.
+    /// two apart. Stages other than 0 and 13 raise no event. Without an owner no event is raised,
+    /// as in the other handlers.
     /// </summary>
     protected void a(object A_0, SBXMLSAMLCommon.TElSAMLSession A_1)
     {
         var session = A_1 as SBSAMLIdentityProvider.TElSAMLIDPSession;
         var thread = A_0 as SBXMLSAMLCommon.TElSimpleSAMLServerSessionThread;
+        if (owner == null)
+        {
+            return;
+        }
         if ((int)session.Stage == InitialSessionStage)
         {
             owner.FireSessionEstablished(thread.ThreadId, session.Login);
