@@ -928,6 +928,7 @@ public class sbx200ie : sbx200h5
 		ciz = new int[0];
 		cjb = "";
 		ar = "";
+		cja = "";
 		cjc.Clear();
 	}
 
