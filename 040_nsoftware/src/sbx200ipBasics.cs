@@ -925,6 +925,8 @@ public class VerificationHelper {
       object obj;
       // Only the first validation result decides the returned code: 0 is success, 2 is invalid,
       // not signed or bad input, 3 is key not found, 4 is anything else.
+      result = 2;
+      if (signature.ValidationResults != null && signature.ValidationResults.Length > 0)
       switch (signature.ValidationResults[0])
       {
         case SBJWCrypto.TSBJWValidationResult.jwvrSuccess:
