@@ -20,7 +20,7 @@ namespace SBKMIPServer
     /// <summary>
     /// Represents the base class of KMIP servers.<br />
     /// </summary>
-    public abstract class TElKMIPBaseServer : TSBComponentBase {
+    public abstract partial class TElKMIPBaseServer : TSBComponentBase {
 
         protected internal TElKMIPResponseMessage FResponseMessage;
 
