@@ -37,7 +37,7 @@ namespace SBSSHServer
 	/// Server side of the protocol engine. It sends and reads identification lines, receives and
 	/// checks packets, builds and sends packets, and closes channels.
 	/// </summary>
-	public class TElSSHServer : SBSSHCommon.TElSSHClass
+	public partial class TElSSHServer : SBSSHCommon.TElSSHClass
 	{
 		protected internal string FClientCloseReason;
 		protected internal bool FAfterSendKexInit;
