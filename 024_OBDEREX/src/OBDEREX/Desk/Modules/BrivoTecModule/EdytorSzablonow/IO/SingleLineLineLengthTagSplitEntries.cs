@@ -6,9 +6,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO;
 /// "@name[line][length][R]@": the value is made one line, wrapped at length and right-aligned;
 /// the tag takes the given line.
 /// </summary>
-internal class SingleLineRightAlignLineLegnthTagSplitEntry : RightAlignLineLengthTagSplitEntry
+internal class SingleLineRightAlignLineLengthTagSplitEntry : RightAlignLineLengthTagSplitEntry
 {
-    public SingleLineRightAlignLineLegnthTagSplitEntry(string tagValue) : base(tagValue, 0, 1)
+    public SingleLineRightAlignLineLengthTagSplitEntry(string tagValue) : base(tagValue, 0, 1)
     {
     }
 

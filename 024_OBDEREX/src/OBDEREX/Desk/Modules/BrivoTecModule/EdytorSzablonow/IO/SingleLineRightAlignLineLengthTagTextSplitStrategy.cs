@@ -10,7 +10,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
     public class SingleLineRightAlignLineLengthTagTextSplitStrategy : RightAlignLineLengthTagTextSplitStrategy
     {
         /// <inheritdoc/>
-        protected override Func<string, ITagSplitEntry> MetatagCreation { get; set; } = (x) => new SingleLineRightAlignLineLegnthTagSplitEntry(x);
+        protected override Func<string, ITagSplitEntry> MetatagCreation { get; set; } = (x) => new SingleLineRightAlignLineLengthTagSplitEntry(x);
 
         /// <inheritdoc/>
         public override string MetatagTextPattern { get; protected set; } = "@{1}\\w+((\\[){1}\\d+(\\]){1}){2}(\\[){1}R(\\]){1}@{1}";
