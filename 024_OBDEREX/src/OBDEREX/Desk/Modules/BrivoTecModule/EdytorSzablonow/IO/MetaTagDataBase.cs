@@ -93,7 +93,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
         /// <summary>
         /// These tags appear only in the RKW envelope, insert and ZPO types.
         /// </summary>
-        private static ContentReplacementModel _proawadzacySprawe = new ContentReplacementModel("Prowadzący sprawę", "prowadzacySprawe", false);
+        private static ContentReplacementModel _prowadzacySprawe = new ContentReplacementModel("Prowadzący sprawę", "prowadzacySprawe", false);
         private static ContentReplacementModel _stanowisko = new ContentReplacementModel("Stanowisko", "stanowisko", false);
         private static ContentReplacementModel _komorkaOrganizacyjna = new ContentReplacementModel("Komorka organizacyjna", "komorkaOrganizacyjna", false);
         private static ContentReplacementModel _informacjeNaWydruku = new ContentReplacementModel("Informacje na wydruku", "informacjeNaWydruku", false);
@@ -151,7 +151,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
             new ContentReplacementModel(_priorytet, false),
             new ContentReplacementModel(_dodatkoweInformacje, false),
             new ContentReplacementModel(_rodzajKorespondencji, false),
-            new ContentReplacementModel(_proawadzacySprawe, false),
+            new ContentReplacementModel(_prowadzacySprawe, false),
             new ContentReplacementModel(_stanowisko, false),
             new ContentReplacementModel(_komorkaOrganizacyjna, false),
             new ContentReplacementModel(_umowaZPocztaPolska, false),
@@ -193,7 +193,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
             new ContentReplacementModel(_adresInstytucji, false),
             new ContentReplacementModel(_priorytet, false),
             new ContentReplacementModel(_rodzajKorespondencji, false),
-            new ContentReplacementModel(_proawadzacySprawe, false),
+            new ContentReplacementModel(_prowadzacySprawe, false),
             new ContentReplacementModel(_stanowisko, false),
             new ContentReplacementModel(_komorkaOrganizacyjna, false),
             new ContentReplacementModel(_umowaZPocztaPolska, false),
