@@ -52,14 +52,14 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
         internal static List<string> SplitIndividual(string text, int maxLineLength)
         {
 
-            var text_ = new List<string>();
+            var lines = new List<string>();
             foreach (var item in Split(text))
             {
-                text_.AddRange(SplitTextInLines(new string[] { item }, maxLineLength));
+                lines.AddRange(SplitTextInLines(new string[] { item }, maxLineLength));
                 
             }
 
-            return text_;
+            return lines;
 
         }
         
@@ -73,32 +73,32 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
         /// <returns>A list of strings representing the lines produced by the split operation.</returns>
         internal static List<string> SplitTextInLines(IEnumerable<string> textInLines, int maxLineLength) {
 
-            var input = new List<string>();
+            var lines = new List<string>();
             foreach(var line in textInLines)
             {
                 // Compares by value, so any earlier line equal to the last one also gets its
                 // trailing space trimmed.
                 if(textInLines.Last().Equals(line))
                 {
-                    var res_ = ChunkLine(line, maxLineLength).ToList();
+                    var chunks = ChunkLine(line, maxLineLength).ToList();
                     // ChunkLine always returns at least one entry because Process ends with
                     // EndLine, so Last() cannot fail.
-                    var item_ = res_.Last();
+                    var lastChunk = chunks.Last();
 
-                    if (item_.EndsWith(' '))
+                    if (lastChunk.EndsWith(' '))
                     {
                         // Replace swaps the first item equal to the last one, which may be an
                         // earlier identical chunk.
-                        res_.Replace(res_.Last(), item_.Substring(0, item_.Length-1));
+                        chunks.Replace(chunks.Last(), lastChunk.Substring(0, lastChunk.Length-1));
                     }
-                        input.AddRange(res_);
+                        lines.AddRange(chunks);
                 }
                 else
                 {
-                    input.AddRange(ChunkLine(line, maxLineLength));
+                    lines.AddRange(ChunkLine(line, maxLineLength));
                 }
             }
-            return input;
+            return lines;
         }
 
         /// <summary>
