@@ -31,7 +31,6 @@ internal class IndexedLeftAlignMetatagSplitEntry : IndexedMetaTagSplitEntry
 
     private string Expand(string data)
     {
-        var padded = data.PadRight(MaxLineLength.Value);
-        return padded;
+        return data.PadRight(MaxLineLength.Value);
     }
 }
