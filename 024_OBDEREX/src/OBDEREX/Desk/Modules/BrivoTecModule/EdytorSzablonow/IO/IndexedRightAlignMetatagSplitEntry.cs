@@ -16,9 +16,9 @@ internal class IndexedRightAlignMetatagSplitEntry : IndexedMetaTagSplitEntry
             return result;
         }
         // For a long line it is how many characters are dropped from the left.
-        var modulo = Math.Abs((result.Length - MaxLineLength).Value);
+        var charsToTrim = Math.Abs((result.Length - MaxLineLength).Value);
 
-        return result.Length > MaxLineLength ? Trim(result, modulo) : Expand(result);
+        return result.Length > MaxLineLength ? Trim(result, charsToTrim) : Expand(result);
     }
 
     private string Trim(string data, int charToTrim)
