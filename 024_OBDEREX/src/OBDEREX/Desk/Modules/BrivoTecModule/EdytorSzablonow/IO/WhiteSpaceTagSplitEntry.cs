@@ -95,17 +95,17 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
         /// <returns>Podzielony tekst</returns>
         protected List<string> SplitLine(string data)
         {
-            bool firstNod = true;
+            bool isFirstStrategy = true;
             List<string> ret= [];
 
             // Each divider splits every piece produced by the previous one, so the order of the
             // letters sets the split order.
             foreach (char strategy in Strategies)
             {
-                if (firstNod)
+                if (isFirstStrategy)
                 {
                     ret = Split_Internal(data, strategy);
-                    firstNod = false;
+                    isFirstStrategy = false;
                 }
                 else
                 {
