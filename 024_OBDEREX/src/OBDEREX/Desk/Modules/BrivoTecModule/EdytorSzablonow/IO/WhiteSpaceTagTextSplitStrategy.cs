@@ -70,10 +70,10 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
 
             // The last entry is the empty subset, so the joined text ends with "|"; cutting one
             // character removes that separator and leaves no empty alternative.
-            string secondReturn = string.Join("|", subsets);
-            secondReturn = secondReturn.Substring(0, secondReturn.Length - 1);
+            string alternatives = string.Join("|", subsets);
+            alternatives = alternatives.Substring(0, alternatives.Length - 1);
 
-            return secondReturn.Substring(0, secondReturn.Length);
+            return alternatives.Substring(0, alternatives.Length);
         }
 
         /// <summary>
