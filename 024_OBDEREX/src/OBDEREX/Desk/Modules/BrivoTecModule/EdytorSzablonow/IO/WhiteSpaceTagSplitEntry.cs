@@ -27,7 +27,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
         private const char Divide_Underline = 'U';
 
         /// <summary>Wszystkie dostępne dzielniki</summary>
-        private const string Divider_Max = "DESTU";
+        private const string AllDividers = "DESTU";
 
         /// <summary>Maksymalna długość linii wymagane dla wszystkich</summary>
         protected int? LineMaxLength = default;
