@@ -4,8 +4,8 @@ using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateO
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Validation.Bases;
 
-public abstract class GraphicObjectValidator<TGraphicObjectValidator> : PrintObjectValidator<TGraphicObjectValidator>
-    where TGraphicObjectValidator : IGraphicalTemplateObject
+public abstract class GraphicObjectValidator<TGraphicObject> : PrintObjectValidator<TGraphicObject>
+    where TGraphicObject : IGraphicalTemplateObject
 {
     public GraphicObjectValidator()
     {
