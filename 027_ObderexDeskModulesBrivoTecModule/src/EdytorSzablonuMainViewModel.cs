@@ -220,8 +220,8 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
         if (projektowanieModel != null)
         {
             projektowanieModel.Com.NazwaSzablonu = data.TemplateName;
-            projektowanieModel.Com.SzerokoscEtykiety = (decimal)data.DesignWidth;
-            projektowanieModel.Com.WysokoscEtykiety = (decimal)data.DesignHeight;
+            projektowanieModel.Com.SzerokoscEtykiety = data.DesignWidth;
+            projektowanieModel.Com.WysokoscEtykiety = data.DesignHeight;
             projektowanieModel.Typ = data.TemplateType;
 
             // Existing elements are cleared even when MessageClient is null, in which case the
