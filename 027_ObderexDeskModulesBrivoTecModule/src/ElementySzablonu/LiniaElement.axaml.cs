@@ -58,7 +58,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.ElementySzab
 
             // The XAML gives this spinner Minimum="1", so thickness entered here cannot go below
             // 1.
-            this.Bind(ViewModel, vm => vm.LineThickness, vm => vm.LineThickness.Wartosc,
+            this.Bind(ViewModel, vm => vm.LineThickness, v => v.LineThickness.Wartosc,
                 NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt);
         }
     }

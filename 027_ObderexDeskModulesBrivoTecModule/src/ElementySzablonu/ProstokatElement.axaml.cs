@@ -55,7 +55,7 @@ public partial class ProstokatElement : ReactiveUserControl<ProstokatElementView
         this.Bind(ViewModel, vm => vm.EndingPositionY, v =>
             v.EndingPositionY.Wartosc, NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt);
         // The markup sets Minimum="1" on this editor, so thickness cannot be stepped below one.
-        this.Bind(ViewModel, vm => vm.LineThickness, vm => vm.LineThickness.Wartosc,
+        this.Bind(ViewModel, vm => vm.LineThickness, v => v.LineThickness.Wartosc,
             NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt);
 
     }
