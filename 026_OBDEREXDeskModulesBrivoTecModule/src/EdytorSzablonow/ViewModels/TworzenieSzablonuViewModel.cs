@@ -162,9 +162,9 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
     /// An error ends this subscription, so no default type is chosen again until the next
     /// activation.
     /// </summary>
-    private void DomyslnyTypSzablonuOnError(Exception obj)
+    private void DomyslnyTypSzablonuOnError(Exception exception)
     {
-        Logger?.Error(obj, "Błąd podczas wybierania domyślnego typu szablonu");
+        Logger?.Error(exception, "Błąd podczas wybierania domyślnego typu szablonu");
         MessageClient?.SendError("Błąd podczas wybierania domyślnego typu szablonu",EzdSystemType.Unknown);
     }
 
@@ -172,9 +172,9 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
     /// An error ends the loading subscription; types are not fetched again until the next
     /// activation.
     /// </summary>
-    private void TypySzablonowOnError(Exception obj)
+    private void TypySzablonowOnError(Exception exception)
     {
-        Logger?.Error(obj, "Błąd podczas pobierania typów szablonów");
+        Logger?.Error(exception, "Błąd podczas pobierania typów szablonów");
         MessageClient?.SendError("Błąd podczas pobierania typów szablonów",EzdSystemType.Unknown);
     }
     /// <summary>
