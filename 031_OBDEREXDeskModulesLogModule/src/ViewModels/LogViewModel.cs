@@ -207,10 +207,10 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
 
     private async Task CreatLogZipFromLogDirectory(CancellationToken token)
     {
-      var x = new PackLogs();
-      x.DataContext = this;
-      x.Topmost = true;
-      x.Show();
+      var packLogs = new PackLogs();
+      packLogs.DataContext = this;
+      packLogs.Topmost = true;
+      packLogs.Show();
     }
 
     private async Task GenerateAndOpenExcel()
