@@ -86,7 +86,7 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
     protected override void HandleBeforeActivatedCommon()
     {
       EksportujCommand = ReactiveCommand.CreateFromTask(GenerateAndOpenExcel);
-      ZipCommand = ReactiveCommand.CreateFromTask(CreatLogZipFromLogDirectory);
+      ZipCommand = ReactiveCommand.CreateFromTask(ShowPackLogsWindow);
       // The paginator is fetched from the service locator each time before activation; activation
       // fails if none is registered.
       Paginator = Locator.Current.GetService<PaginatorModel>() ?? throw new Exception("No PaginatorViewMod");
@@ -205,7 +205,7 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
 
 
 
-    private async Task CreatLogZipFromLogDirectory(CancellationToken token)
+    private async Task ShowPackLogsWindow(CancellationToken token)
     {
       var packLogs = new PackLogs();
       packLogs.DataContext = this;
