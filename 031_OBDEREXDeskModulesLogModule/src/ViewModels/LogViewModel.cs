@@ -248,8 +248,8 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
     {
       try
       {
-        var startInfo = new FileInfo(fileName);
-        if (!startInfo.Exists)
+        var fileInfo = new FileInfo(fileName);
+        if (!fileInfo.Exists)
         {
           Logger.Error("File {fileName} not exists", fileName);
           MessageClient?.SendError($"Plik eksportu nie istnieje {fileName}");
@@ -262,9 +262,9 @@ namespace OBDEREX.Desk.Modules.LogModule.ViewModels
 
           // The file is opened by name from its own directory with the shell, so the program the
           // system has linked to the file type opens it.
-          process.StartInfo = new ProcessStartInfo(startInfo.Name, string.Join(" ", arguments))
+          process.StartInfo = new ProcessStartInfo(fileInfo.Name, string.Join(" ", arguments))
           {
-            WorkingDirectory = startInfo.DirectoryName,
+            WorkingDirectory = fileInfo.DirectoryName,
             UseShellExecute = true
           };
           if (process.Start())
