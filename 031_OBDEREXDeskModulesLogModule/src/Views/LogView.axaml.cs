@@ -49,13 +49,13 @@ namespace OBDEREX.Desk.Modules.LogModule.Views
                 global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
             }
             var nameScope = global::Avalonia.Controls.NameScopeExtensions.FindNameScope((global::Avalonia.LogicalTree.ILogical)this);
-            this.Wyszukiwaraka = (global::QUADARIO.CP.Wyszukiwarka.Wyszukiwarka?)((nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::QUADARIO.CP.Wyszukiwarka.Wyszukiwarka>(nameScope, "Wyszukiwaraka") : null);
-            this.SearchBrivoTec = (global::Avalonia.Controls.RadioButton?)((nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.RadioButton>(nameScope, "SearchBrivoTec") : null);
-            this.SearchEzdGarvatra = (global::Avalonia.Controls.RadioButton?)((nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.RadioButton>(nameScope, "SearchEzdGarvatra") : null);
-            this.SearchAll = (global::Avalonia.Controls.RadioButton?)((nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.RadioButton>(nameScope, "SearchAll") : null);
-            this.Wyslij = (global::Avalonia.Controls.Button?)((nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.Button>(nameScope, "Wyslij") : null);
-            this.Eksportuj = (global::Avalonia.Controls.Button?)((nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.Button>(nameScope, "Eksportuj") : null);
-            this.Logs = (global::Avalonia.Controls.DataGrid?)((nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.DataGrid>(nameScope, "Logs") : null);
+            this.Wyszukiwaraka = (nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::QUADARIO.CP.Wyszukiwarka.Wyszukiwarka>(nameScope, "Wyszukiwaraka") : null;
+            this.SearchBrivoTec = (nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.RadioButton>(nameScope, "SearchBrivoTec") : null;
+            this.SearchEzdGarvatra = (nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.RadioButton>(nameScope, "SearchEzdGarvatra") : null;
+            this.SearchAll = (nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.RadioButton>(nameScope, "SearchAll") : null;
+            this.Wyslij = (nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.Button>(nameScope, "Wyslij") : null;
+            this.Eksportuj = (nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.Button>(nameScope, "Eksportuj") : null;
+            this.Logs = (nameScope != null) ? global::Avalonia.Controls.NameScopeExtensions.Find<global::Avalonia.Controls.DataGrid>(nameScope, "Logs") : null;
         }
     }
 }
