@@ -28,9 +28,9 @@ namespace QUADARIO.CP.Wyszukiwarka
             this.WhenActivated(HandleActivation);
         }
 
-        private void HandleActivation(CompositeDisposable obj)
+        private void HandleActivation(CompositeDisposable disposables)
         {
-            SearchTextInApp(obj);
+            SearchTextInApp(disposables);
         }
 
         private void SearchTextInApp(CompositeDisposable disposables)
