@@ -46,25 +46,25 @@ public abstract class ActivatableViewModelBase<TVm> : ViewModelBase<TVm>, IActiv
         }
     }
 
-    protected virtual void HandleActivation(CompositeDisposable obj)
+    protected virtual void HandleActivation(CompositeDisposable disposables)
     {
         
     }
 
-    protected virtual void HandleActivationCommon(CompositeDisposable obj)
+    protected virtual void HandleActivationCommon(CompositeDisposable disposables)
     {
         
     }
 
-    private void WrapperStartHandleActivation(CompositeDisposable obj)
+    private void WrapperStartHandleActivation(CompositeDisposable disposables)
     {
         try
         {
-            HandleActivation(obj);
-            HandleActivationCommon(obj);
+            HandleActivation(disposables);
+            HandleActivationCommon(disposables);
             // Deactivation is tied to the activation scope, so it runs once the view deactivates;
             // if a hook above throws, this line is skipped and no deactivation is registered.
-            Disposable.Create(HandleDeactivation).DisposeWith(obj);
+            Disposable.Create(HandleDeactivation).DisposeWith(disposables);
         }
         catch (Exception e)
         {
@@ -74,7 +74,7 @@ public abstract class ActivatableViewModelBase<TVm> : ViewModelBase<TVm>, IActiv
     }
     
     
-    protected virtual void HandleActivationInDebug(CompositeDisposable obj)
+    protected virtual void HandleActivationInDebug(CompositeDisposable disposables)
     {
         
     }
@@ -88,13 +88,13 @@ public abstract class ActivatableViewModelBase<TVm> : ViewModelBase<TVm>, IActiv
     /// The order is the reverse of the runtime path: the common hook runs first, then the debug
     /// one.
     /// </summary>
-    private void WrapperHandleActivationInDebug(CompositeDisposable obj)
+    private void WrapperHandleActivationInDebug(CompositeDisposable disposables)
     {
         try
         {
-            HandleActivationCommon(obj);
-            HandleActivationInDebug(obj);
-            Disposable.Create(HandleDeactivation).DisposeWith(obj);
+            HandleActivationCommon(disposables);
+            HandleActivationInDebug(disposables);
+            Disposable.Create(HandleDeactivation).DisposeWith(disposables);
         }
         catch (Exception e)
         {
