@@ -38,17 +38,17 @@ public class BitmapAssetValueConverter : IBitmapAssetValueConverter
             // The lookup order is the name as given, then upper case, then lower case, and then
             // the XMark.png fallback, so an unknown name still yields an image when that asset
             // exists.
-            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri, out var convert))
-                return convert;
+            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri, out var asset))
+                return asset;
 
-            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri.ToUpper(), out var convert2))
-                return convert2;
+            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri.ToUpper(), out var upperCaseAsset))
+                return upperCaseAsset;
 
-            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri.ToLower(), out var convert3))
-                return convert3;
+            if (SearchForAssetInAssemblies(assembliesToSearch, rawUri.ToLower(), out var lowerCaseAsset))
+                return lowerCaseAsset;
 
-            if (SearchForAssetInAssemblies(assembliesToSearch, "XMark.png", out var convert4))
-                return convert4;
+            if (SearchForAssetInAssemblies(assembliesToSearch, "XMark.png", out var fallbackAsset))
+                return fallbackAsset;
         }
 
         // Reached for non-string values, for targets that cannot take a Bitmap, or when even the
@@ -61,7 +61,7 @@ public class BitmapAssetValueConverter : IBitmapAssetValueConverter
         throw new NotSupportedException();
     }
 
-    private static bool SearchForAssetInAssemblies(List<string> assembliesToSearch, string rawUri, out object convert)
+    private static bool SearchForAssetInAssemblies(List<string> assembliesToSearch, string rawUri, out object asset)
     {
         foreach (var assemblyName in assembliesToSearch)
         {
@@ -70,29 +70,29 @@ public class BitmapAssetValueConverter : IBitmapAssetValueConverter
             Uri assetUri = new($"avares://{assemblyName}/Assets/{rawUri}");
             if (AssetLoader.Exists(assetUri))
             {
-                convert = OpenAsset(assetUri);
+                asset = OpenAsset(assetUri);
                 return true;
             }
             assetUri = new Uri($"avares://{assemblyName}/Assets/{rawUri}.jpg");
             if (AssetLoader.Exists(assetUri))
             {
-                convert = OpenAsset(assetUri);
+                asset = OpenAsset(assetUri);
                 return true;
             }
             assetUri = new Uri($"avares://{assemblyName}/Assets/{rawUri}.png");
             if (AssetLoader.Exists(assetUri))
             {
-                convert = OpenAsset(assetUri);
+                asset = OpenAsset(assetUri);
                 return true;
             }
             assetUri = new Uri($"avares://{assemblyName}/Assets/{rawUri}.svg");
             if (AssetLoader.Exists(assetUri))
             {
-                convert = OpenAsset(assetUri);
+                asset = OpenAsset(assetUri);
                 return true;
             }
         }
-        convert = null!;
+        asset = null!;
         return false;
     }
 
