@@ -22,8 +22,7 @@ namespace QUADARIO.Module.Common.Extensions
             var rezultatyValid = new List<bool>();
             validationResult.ToList().ForEach(x =>
             {
-                var isvalid = x.IsValid;
-                rezultatyValid.Add(isvalid);
+                rezultatyValid.Add(x.IsValid);
             });
             return rezultatyValid.All(x => x);
         }
@@ -47,8 +46,7 @@ namespace QUADARIO.Module.Common.Extensions
             // Every result is validated so all errors are sent, even after the first failure.
             validationResult.ToList().ForEach(x =>
             {
-                var isvalid = x.IsValid(messageGroupClient, grupujKomunkaty);
-                rezultatyValid.Add(isvalid);
+                rezultatyValid.Add(x.IsValid(messageGroupClient, grupujKomunkaty));
             });
             return rezultatyValid.All(x => x);
         }
