@@ -13,7 +13,7 @@ namespace QUADARIO.Module.Common.Extensions
         {
             get
             {
-                var options = new JsonSerializerOptions
+                return new JsonSerializerOptions
                 {
                     WriteIndented = true,
                     PropertyNamingPolicy = JsonNamingPolicy.CamelCase,
@@ -26,7 +26,6 @@ namespace QUADARIO.Module.Common.Extensions
                     DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
                     MaxDepth = 100
                 };
-                return options;
             }
         }
 
