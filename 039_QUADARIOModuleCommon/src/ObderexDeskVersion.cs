@@ -40,7 +40,7 @@ namespace QUADARIO.Module.Common
             }
         }
 
-        [ExcludeFromCodeCoverage(Justification = "EZDRPONB-14273 Wersja aplikacji ustawiana w czasie uruchomienia")]
+        [ExcludeFromCodeCoverage(Justification = "Wersja aplikacji ustawiana w czasie uruchomienia")]
         public static string? Version { get; set; } = null;
 
         /// <summary>
