@@ -127,11 +127,11 @@ namespace QUADARIO.Module.Common.Models
                 // which setting is saved.
                 if (SettingsContainer.Instance.GetSetting(klucz, out Setting setting))
                 {
-                    var x_ = x?.ToString() ?? string.Empty;
-                    if (x_ == null) x_ = string.Empty;
+                    var valueText = x?.ToString() ?? string.Empty;
+                    if (valueText == null) valueText = string.Empty;
                     // An empty value is never saved, so clearing the field leaves the stored
                     // setting unchanged.
-                    if (!string.IsNullOrEmpty(x_))
+                    if (!string.IsNullOrEmpty(valueText))
                     {
                         // WartoscOld tracks the last value sent to the store.
                         WartoscOld = x;
