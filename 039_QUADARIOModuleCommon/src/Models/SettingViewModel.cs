@@ -22,7 +22,7 @@ namespace QUADARIO.Module.Common.Models
         private string _grupa = null!;
         private bool _locked;
         private string _opis = null!;
-        private Setting _SettingObject;
+        private Setting _settingObject;
 
         public SettingViewModel()
         {
@@ -70,8 +70,8 @@ namespace QUADARIO.Module.Common.Models
         }
         public Setting SettingObject
         {
-            get => _SettingObject;
-            set => this.RaiseAndSetIfChanged(ref _SettingObject, value);
+            get => _settingObject;
+            set => this.RaiseAndSetIfChanged(ref _settingObject, value);
         }
 
         public bool IsMultiselect { get; set; }
