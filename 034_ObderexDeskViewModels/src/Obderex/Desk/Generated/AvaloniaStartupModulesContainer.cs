@@ -204,7 +204,7 @@ namespace OBDEREX.Desk.ViewModels
             this.WhenActivated(HandleActivation);
         }
 
-        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
         {
             Modules.Clear();
             var showNowMemory = false;
@@ -242,7 +242,7 @@ namespace OBDEREX.Desk.ViewModels
                 .Select(_ => System.Diagnostics.Process.GetCurrentProcess())
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(x => UpdateMemoryUsage(x.PrivateMemorySize64))
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
 
             // This disposable runs HandleDeactivation when the activation's CompositeDisposable is
             // disposed. The chart and module list are emptied each time the view goes away, and
@@ -252,7 +252,7 @@ namespace OBDEREX.Desk.ViewModels
                 {
                     HandleDeactivation();
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
 
         private void HandleDeactivation()
