@@ -84,7 +84,7 @@ public partial class PowiadomieniaWindowViewModel : ReactiveObject, IActivatable
         }
     }
 
-    private void HandleActivation(CompositeDisposable obj) {
+    private void HandleActivation(CompositeDisposable disposables) {
         // When no client is registered, only the close timer runs and no messages arrive.
         EventClient = Locator.Current.GetService<IEventMessagesClient>();
 
@@ -93,13 +93,13 @@ public partial class PowiadomieniaWindowViewModel : ReactiveObject, IActivatable
                 .FromEventPattern<ClientMessage[]>(EventClient, nameof(IEventMessagesClient.MessageEvent))
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(x => SetMessage(x.EventArgs))
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
 
             Observable
                 .FromEventPattern<long>(EventClient, nameof(IEventMessagesClient.ProgressEvent))
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(x => SetProgress(x.EventArgs))
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
 
         if (Design.IsDesignMode) {
@@ -120,11 +120,11 @@ public partial class PowiadomieniaWindowViewModel : ReactiveObject, IActivatable
                 // tick.
                 ClosingTime = null;
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         _ = Disposable
             .Create(HandleDeactivation)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
     private void SetProgress(long progressValue) {
