@@ -62,7 +62,7 @@ public class ListaElementowViewModel : ActivatableViewModelBase<ListaElementowVi
         UsunElementCommand = ReactiveCommand.CreateFromTask(UsunElement);
     }
 
-    protected override void HandleActivationCommon(System.Reactive.Disposables.CompositeDisposable obj)
+    protected override void HandleActivationCommon(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         this.WhenAnyValue(x => x.AddElementCommands)
             .Select(x => x == null
