@@ -58,13 +58,13 @@ public class WybieraczPlikuViewModel : ReactiveObject, IViewModelValidation
             });
 
         // Picking is enabled only while the default folder is non-empty and exists on disk.
-        var canWriteHelperFile = this.WhenAnyValue(x => x.DomyslnaSciezka,
+        var canPickFile = this.WhenAnyValue(x => x.DomyslnaSciezka,
             sciezka => !string.IsNullOrEmpty(sciezka) && Directory.Exists(sciezka));
 
         // Set after the condition is created so it is evaluated against the desktop folder.
         DomyslnaSciezka = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
-        WybierzPlik = ReactiveCommand.Create(PickFile, canWriteHelperFile);
+        WybierzPlik = ReactiveCommand.Create(PickFile, canPickFile);
     }
 
     private async Task PickFile()
