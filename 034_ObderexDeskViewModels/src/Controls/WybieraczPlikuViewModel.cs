@@ -69,17 +69,17 @@ public class WybieraczPlikuViewModel : ReactiveObject, IViewModelValidation
 
     private async Task PickFile()
     {
-        var file = await FileDialogHelper.OpenFileDialogAsync(
+        var files = await FileDialogHelper.OpenFileDialogAsync(
             FileDialogHelper.SetExtensions(FileDialogHelper.CreateOpenFileDialog(), FilePickerFileTypes.All)
         );
 
         // A cancelled dialog yields null or an empty list; the path then stays unchanged.
-        var path = file?.FirstOrDefault();
+        var file = files?.FirstOrDefault();
 
 
-        if (path != null)
+        if (file != null)
         {
-            SciezkaDoPliku = path.Path.LocalPath;
+            SciezkaDoPliku = file.Path.LocalPath;
         }
     }
 }
