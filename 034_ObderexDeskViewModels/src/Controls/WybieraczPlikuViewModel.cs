@@ -50,11 +50,11 @@ public class WybieraczPlikuViewModel : ReactiveObject, IViewModelValidation
         IsValid = false;
 
         this.WhenAnyValue(x => x.SciezkaDoPliku)
-            .Subscribe((t) =>
+            .Subscribe((path) =>
             {
                 // File.Exists returns false for null or empty paths, so the initial null path
                 // leaves IsValid false.
-                IsValid = File.Exists(t);
+                IsValid = File.Exists(path);
             });
 
         // Picking is enabled only while the default folder is non-empty and exists on disk.
