@@ -246,23 +246,23 @@ public partial class MainWindowViewModel : ReactiveObject, IActivatableViewModel
         return false;
     }
 
-    private void ZmianaStanuMenu(DeskMenuItemType c)
+    private void ZmianaStanuMenu(DeskMenuItemType state)
     {
         // DeskHub and Pin lock every menu item and jump straight to that screen. Any other value
         // unlocks the menu and does not navigate. A repeat while that screen is shown (UiMessaging
         // resends it while it waits for the PIN) only keeps the menu locked.
         List<DeskMenuItemType> items = [DeskMenuItemType.DeskHub, DeskMenuItemType.Pin];
 
-        if (items.Contains(c))
+        if (items.Contains(state))
         {
             foreach (DeskMenuItem menuItem in MenuItems)
             {
                 menuItem.Locked = true;
             }
 
-            if (CurrentViewId != c)
+            if (CurrentViewId != state)
             {
-                ZmienWidokCommand.Execute(c).Subscribe();
+                ZmienWidokCommand.Execute(state).Subscribe();
             }
         }
         else
