@@ -411,9 +411,9 @@ public partial class MainWindowViewModel : ReactiveObject, IActivatableViewModel
 
     #region Subscribe
 
-    private async void DoSearch(string s)
+    private async void DoSearch(string searchText)
     {
-        MessageBus.Current.SendMessage(s, "filter.view");
+        MessageBus.Current.SendMessage(searchText, "filter.view");
     }
 
     #endregion
