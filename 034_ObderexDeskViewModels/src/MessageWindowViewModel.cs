@@ -61,7 +61,7 @@ public class MessageWindowViewModel : ReactiveObject, IActivatableViewModel {
                     .DisposeWith(disposables);
 
                 if (Design.IsDesignMode) {
-                    IsDesignMode();
+                    SendDesignTimeMessage();
                 }
             } catch (Exception e) {
                 _logger?.Error(e, "WhenActivated error");
@@ -125,7 +125,7 @@ public class MessageWindowViewModel : ReactiveObject, IActivatableViewModel {
         }
     }
 
-    private void IsDesignMode() {
+    private void SendDesignTimeMessage() {
         try {
             _logger?.Debug("IsDesignMode");
             // Design-time sample message, sent through the bus so it takes the same path as a real
