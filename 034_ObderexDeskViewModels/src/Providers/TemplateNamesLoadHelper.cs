@@ -34,8 +34,7 @@ public static class TemplateNamesLoadHelper
             var sciezka = LoadTemplatePath();
             if (Directory.Exists(sciezka))
             {
-                var templatesByEndOf = GetListTemplateNames(result, sciezka);
-                return templatesByEndOf;
+                return GetListTemplateNames(result, sciezka);
             }
         }
         return new List<string>();
