@@ -99,8 +99,7 @@ public static class TemplateNamesLoadHelper
     {
         // If the container refuses the update, an empty path is returned, which the caller's
         // Directory.Exists check then rejects.
-        var success = SettingsContainer.Instance.AddOrUpdateSetting(settingKey, settingValue);
-        if (!success)
+        if (!SettingsContainer.Instance.AddOrUpdateSetting(settingKey, settingValue))
         {
             return string.Empty;
         }
