@@ -10,5 +10,5 @@ public interface IInternalConfigRepository: IRepository<InternalConfig>, IDispos
     /// <summary>
     /// Parameter names are positional only; the first is the key, the second a nullable value.
     /// </summary>
-    void SetValueByKey(string ignorujPierwszaZmiane, string? ismicrosoftoffice);
+    void SetValueByKey(string key, string? value);
 }
