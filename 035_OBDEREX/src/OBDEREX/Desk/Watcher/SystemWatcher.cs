@@ -28,9 +28,9 @@ namespace OBDEREX.Desk.Watcher
 		/// </summary>
 		/// <param name="systemWatcherEventManager">The system watcher event manager.</param>
 		/// <param name="systemWatcherMessageBusManager">The system watcher message bus manager.</param>
-		/// <param name="systemWatcherThrottler">The system watcher throttler.</param>
+		/// <param name="systemWatcherDebounce">The system watcher debounce.</param>
 		/// <exception cref="ArgumentNullException">
-		/// systemWatcherThrottler
+		/// systemWatcherDebounce
 		/// or
 		/// systemWatcherMessageBusManager
 		/// or
@@ -38,10 +38,10 @@ namespace OBDEREX.Desk.Watcher
 		/// </exception>
 		public SystemWatcher(ISystemWatcherEventManager systemWatcherEventManager,
 			ISystemWatcherMessageBusManager systemWatcherMessageBusManager,
-			ISystemWatcherDebounce systemWatcherThrottler)
+			ISystemWatcherDebounce systemWatcherDebounce)
 		{
-			SystemWatcherThrottler =
-				systemWatcherThrottler ?? throw new ArgumentNullException(nameof(systemWatcherThrottler));
+			SystemWatcherDebounce =
+				systemWatcherDebounce ?? throw new ArgumentNullException(nameof(systemWatcherDebounce));
 			SystemWatcherMessageBusManager = systemWatcherMessageBusManager ??
 			                                 throw new ArgumentNullException(nameof(systemWatcherMessageBusManager));
 			Watcher = systemWatcherEventManager ??
@@ -49,12 +49,12 @@ namespace OBDEREX.Desk.Watcher
 		}
 
 		/// <summary>
-		/// Gets the system watcher throttler.
+		/// Gets the system watcher debounce.
 		/// </summary>
 		/// <value>
-		/// The system watcher throttler.
+		/// The system watcher debounce.
 		/// </value>
-		private ISystemWatcherDebounce SystemWatcherThrottler { get; }
+		private ISystemWatcherDebounce SystemWatcherDebounce { get; }
 		/// <summary>
 		/// Gets the system watcher message bus manager.
 		/// </summary>
@@ -187,7 +187,7 @@ namespace OBDEREX.Desk.Watcher
 			IsRunning = true;
 			// Debounce returns the same watcher after subscribing, so the reassignment keeps this
 			// instance. The event names must match FileSystemWatcher events, hence nameof.
-			watcher = SystemWatcherThrottler?.Debounce<FileSystemWatcher, FileSystemEventArgs>(watcher, TimeSpan.FromMilliseconds(500),
+			watcher = SystemWatcherDebounce?.Debounce<FileSystemWatcher, FileSystemEventArgs>(watcher, TimeSpan.FromMilliseconds(500),
 				(args) =>
 				{
 					var eventArgs = args.EventArgs;
