@@ -157,7 +157,7 @@ namespace OBDEREX.Desk.Watcher
 						// This subscribes by event name through reflection, so the name must be a
 						// public event of TType.
 						var observable = Observable.FromEventPattern<TEventArgs>(objectToObserveEvents, ev);
-						var throttledSubscription = observable.Subscribe((x) =>
+						var subscription = observable.Subscribe((x) =>
 						{
 							lock (Locker)
 							{
@@ -185,7 +185,7 @@ namespace OBDEREX.Desk.Watcher
 								}
 							}
 						});
-						Observables.Add(throttledSubscription);
+						Observables.Add(subscription);
 					}
 					// The timer is added once per call, so disposing the subscriptions also
 					// disposes it.
