@@ -15,11 +15,11 @@ public abstract class ReactiveWindowBase<TModel> : ReactiveWindow<TModel> where 
     {
         if (ViewModel == null!)
         {
-            ViewModel = ResolveView();
+            ViewModel = ResolveViewModel();
         }
     }
 
-    public TModel ResolveView()
+    public TModel ResolveViewModel()
     {
         // The null-forgiving operator only quiets the compiler; a missing registration still
         // returns null and is handled below.
