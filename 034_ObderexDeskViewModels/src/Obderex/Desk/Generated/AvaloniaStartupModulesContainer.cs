@@ -268,9 +268,9 @@ namespace OBDEREX.Desk.ViewModels
             // The colour is chosen by comparing against the newest column. Each series holds a
             // single value, so FirstOrDefault is that column's reading. When the chart is empty,
             // diff stays null and the bar is purple.
-            if (Series.LastOrDefault() is LiveChartsCore.SkiaSharpView.ColumnSeries<long> pair)
+            if (Series.LastOrDefault() is LiveChartsCore.SkiaSharpView.ColumnSeries<long> lastSeries)
             {
-                var value = pair.Values.FirstOrDefault();
+                var value = lastSeries.Values.FirstOrDefault();
                 diff = memoryUsed - value;
 
                 // Only growth changes the colour. Falls or equal readings keep the default purple.
