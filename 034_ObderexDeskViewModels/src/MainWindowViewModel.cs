@@ -177,11 +177,11 @@ public partial class MainWindowViewModel : ReactiveObject, IActivatableViewModel
         // Nodes are grouped and ordered by Index, so menu order follows Index rather than list
         // order. Nodes that share an Index keep their list order.
         var menuzIndexami =
-            MenuList.MenuItems.GroupBy(x => x.Index, (key, g) => new { key, mc = g.ToList() })
+            MenuList.MenuItems.GroupBy(x => x.Index, (key, g) => new { key, nodes = g.ToList() })
                 .OrderBy(x => x.key);
         List<DeskMenuItem> itemsMenu = [];
 
-        foreach (MenuNode menuItem in menuzIndexami.SelectMany(x => x.mc))
+        foreach (MenuNode menuItem in menuzIndexami.SelectMany(x => x.nodes))
         {
             if (CzyMenuItemNieJestAktywne(menuItem))
             {
