@@ -5,6 +5,6 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Managers;
 /// <summary>
 /// Menadżer zdarzeń dostarczanych przez obserwatora pliku lub katalogu.
 /// </summary>
-public interface ISystemWatcherManager : IWatcher
+public partial interface ISystemWatcherManager
 {
 }

@@ -6,7 +6,7 @@ using OBDEREX.Desk.Watcher;
 
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Managers;
 
-public interface ISystemWatcherManager : IDisposable
+public partial interface ISystemWatcherManager : IDisposable
 {
     event EventHandler<SystemWatcherEventArgs> OnChange;
     /// <summary>
