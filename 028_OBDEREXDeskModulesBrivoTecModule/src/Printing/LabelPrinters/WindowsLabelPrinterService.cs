@@ -46,10 +46,10 @@ public partial class WindowsLabelPrinterService : ILabelPrinterService
       // PDF labels go through the external repository path and block on its async result. All
       // other specifications are sent as raw printer text.
       if (data is PDFLabelSpecification)
-         return PrintLabelFromExternalRepository(printerName, ((IRawCode)data).PrintModel()).GetAwaiter().GetResult();
+         return PrintLabelFromExternalRepository(printerName, data.PrintModel()).GetAwaiter().GetResult();
 
       // Uses the overload without a code page argument.
-      return PrintLabelFromRawText(printerName, ((IRawCode)data).PrintModel());
+      return PrintLabelFromRawText(printerName, data.PrintModel());
    }
 
 
