@@ -270,7 +270,7 @@ public abstract class IceApiIntegration : IIceApiIntegration
             {
                 // When the setting cannot be read, 175 is sent as Patch on every request built
                 // here.
-                patch = 175;
+                patch = FileMonitorVersion.Patch;
             }
 
             // When forcing is on and the URL setting is read, it replaces the caller's proxy even
