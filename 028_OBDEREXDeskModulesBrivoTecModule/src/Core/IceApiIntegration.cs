@@ -396,14 +396,14 @@ public abstract class IceApiIntegration : IIceApiIntegration
 
         using var stream = new MemoryStream();
 
-        var x = Encoding.UTF8.GetBytes(operationRequest.Token);
+        var tokenBytes = Encoding.UTF8.GetBytes(operationRequest.Token);
 
-        await stream.WriteAsync(x);
+        await stream.WriteAsync(tokenBytes);
         stream.Position = 0;
-        var rtVal = await sha1.ComputeHashAsync(stream);
+        var hash = await sha1.ComputeHashAsync(stream);
 
         StringBuilder sb = new();
-        foreach (var item in rtVal)
+        foreach (var item in hash)
         {
             // Each hash byte is appended in decimal with no padding or separator, so bytes 1, 23,
             // 200 give "123200". The CX value therefore varies in length and is not hex.
