@@ -84,7 +84,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                 _logger?.Verbose(OpisyLogow.CORE_THREAD_KOLEJKOWANIE_SESJI_INFO_T, args.RodzajOperacji);
                 // ReSharper disable once AsyncApostle.AsyncWait
                 // ReSharper disable once AsyncApostle.AsyncVoidLambda
-                ThreadPool.QueueUserWorkItem(async foo =>
+                ThreadPool.QueueUserWorkItem(async state =>
                 {
                     try
                     {
@@ -200,13 +200,13 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                     case TypOperacji.WydrukR:
                     case TypOperacji.WydrukRKWZwrotkaBlank:
                     case TypOperacji.WydrukWEW:
-                        var edytujScope = LifetimeScope.BeginLifetimeScope();
+                        var sessionScope = LifetimeScope.BeginLifetimeScope();
                         _logger?.Information(OpisyLogow.CORE_THREAD_URUCHAMIANIE_WATKU_INFO_T,
                                        startArgs.FileMonitorIdInstancji,
                                        MaskedToken, startArgs.Url, startArgs.RodzajOperacji);
-                        var ses = edytujScope?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji) ??
+                        var sessionMode = sessionScope?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji) ??
                                               throw new InvalidOperationException();
-                        await ses.Run(startArgs, cancellationTokenSource.Token); // Run the service
+                        await sessionMode.Run(startArgs, cancellationTokenSource.Token); // Run the service
                         break;
                     default:
                         _logger.Error(OpisyLogow.CORE_THREAD_OPERACJA_BLAD, startArgs.FileMonitorIdInstancji,
