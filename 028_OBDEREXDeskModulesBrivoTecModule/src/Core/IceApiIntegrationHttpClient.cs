@@ -6,10 +6,10 @@ using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Interfaces;
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core;
 
 /// <summary>
-/// The registered IIceApiIntegration (missing from the first commit; written from its callers):
-/// the calls of IceApiIntegration, plus the stream variants the sessions use. A download is
-/// fetched through the streamed endpoint and handed over as a stream of its content; an upload
-/// stream is read to its end and sent as the "file" part of the streamed upload.
+/// The registered IIceApiIntegration: the calls of IceApiIntegration, plus the stream variants
+/// the sessions use. A download is fetched through the streamed endpoint and handed over as a
+/// stream of its content; an upload stream is read to its end and sent as the "file" part of the
+/// streamed upload.
 /// </summary>
 public class IceApiIntegrationHttpClient : IceApiIntegration
 {

@@ -4,9 +4,8 @@ using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers;
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Printing.LabelPrinters;
 
 /// <summary>
-/// The other half of the partial WindowsLabelPrinterService (missing from the first commit; written
-/// from ILabelPrinterService and the PDF branch of PrintLabelFromSpecificationObject): a document
-/// kept in an external repository is downloaded and sent to the printer as a raw job.
+/// The other half of the partial WindowsLabelPrinterService: a document kept in an external
+/// repository is downloaded and sent to the printer as a raw job.
 /// </summary>
 public partial class WindowsLabelPrinterService
 {
