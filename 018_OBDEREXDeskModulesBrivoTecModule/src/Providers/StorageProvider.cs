@@ -100,9 +100,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
                 // stays the same.
                 var shortenFileName = fileName.Substring(0, fileName.Length - fileInfo.Extension.Length);
 
-                var newFileName = shortenFileName.Substring(0, maxFileInfoLength) + fileInfo.Extension;
-
-                fileName = newFileName;
+                fileName = shortenFileName.Substring(0, maxFileInfoLength) + fileInfo.Extension;
             }
 
             var file = await PathHelper.Instance.WriteFileToPath(content, path, fileName);
@@ -125,9 +123,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
             {
                 var shortenFileName = fileName.Substring(0, fileName.Length - fileInfo.Extension.Length);
 
-                var newFileName = shortenFileName.Substring(0, maxFileInfoLength) + fileInfo.Extension;
-
-                fileName = newFileName;
+                fileName = shortenFileName.Substring(0, maxFileInfoLength) + fileInfo.Extension;
             }
 
             // The cleanup log is written only after the stream write finishes; a failed write

@@ -240,9 +240,8 @@ public sealed class EdycjaPlikuSessionMode : ISessionMode
                 // edited file.
                 var tempFile = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid():N}{fi.Extension}");
                 await CreateFileSnapshotAsync(File, tempFile, _cancellationToken);
-                var snap = new FileInfo(tempFile);
                 // Integer division: 1500 bytes gives 1 KB, and anything under 1024 bytes gives 0.
-                var rozmiar = snap.Length / 1024;
+                var rozmiar = new FileInfo(tempFile).Length / 1024;
                 await using var src = await OpenForReadWithRetryAsync(tempFile, TimeSpan.FromSeconds(1), TimeSpan.FromMilliseconds(150), _cancellationToken);
                 using (LogContext.PushProperty("RozmiarPlikuKB", rozmiar))
                 using (LogContext.PushProperty("File", File))

@@ -122,8 +122,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Sessions
         {
             try
             {
-                string nazwa = new System.IO.FileInfo(nazwaPlikuSzablonu).Name.Split("@")[0];
-                return nazwa;
+                return new System.IO.FileInfo(nazwaPlikuSzablonu).Name.Split("@")[0];
             }
             catch (Exception)
             {
@@ -146,8 +145,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Sessions
                 throw new ArgumentNullException(nameof(startArgs));
             }
             // The format is instance id, URL, a fixed *** marker, then the print kind.
-            string operand = $"{startArgs.FileMonitorIdInstancji}::{startArgs.Url}::*** | {WydrukRodzaj}";
-            return operand;
+            return $"{startArgs.FileMonitorIdInstancji}::{startArgs.Url}::*** | {WydrukRodzaj}";
         }
 
         /// <summary>
