@@ -63,7 +63,7 @@ public class FileMonitorProxy : IFileMonitorProxy
             var tokenEnd = link.IndexOfAny(new[] { '/', '\\' }, link.IndexOf(arrArgs[1], arrArgs[0].Length, StringComparison.Ordinal));
             var urls = OdtworzUrl(link[(tokenEnd + 1)..(link.Length - arrArgs[operacja].Length - 1)]);
             _logger?.Verbose(OpisyLogow.PROXY_PARSOWANIE_ARGUMENTOW_ZAKONCZENIE_SUKCES);
-            var worklistResponse = new ArgumentyStartuResponse
+            return new ArgumentyStartuResponse
             {
                 Token = OdtworzToken(arrArgs[1]),
                 Url = urls?[0],
@@ -71,8 +71,6 @@ public class FileMonitorProxy : IFileMonitorProxy
                 RodzajOperacji = OdtworzTypOperacji(arrArgs[operacja]),
                 FileMonitorIdInstancji = args.Last()
             };
-
-            return worklistResponse;
         }
         catch (Exception ex)
         {

@@ -41,11 +41,9 @@ public class WindowsPrinterManager : IPrinterManager
 
         _logger.Verbose(OpisyLogow.PRINTER_MANAGER_WYDRUK_JEDNA, szablonXml, drukarka);
 
-        var trybDrukarki = printerMode;
-
         // The mode match is exact and case-sensitive: only "ZPL" or "EPL". Any other value,
         // including null, logs an error and returns false.
-        switch (trybDrukarki)
+        switch (printerMode)
         {
            case "ZPL":
               // The print call is synchronous. Task.FromResult only fits the async signature.
