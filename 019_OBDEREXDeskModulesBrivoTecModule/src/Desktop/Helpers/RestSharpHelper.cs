@@ -72,9 +72,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
                 // Retry is the outer policy, so every retry attempt passes through the breaker.
                 // Once the breaker opens, later attempts fail with a broken-circuit exception
                 // instead of a response.
-                var compLauncherPolicy = waitAndRetryPolicy.WrapAsync(circuitBreakerPolicy);
-
-                return compLauncherPolicy.ExecuteAsync(async () =>
+                return waitAndRetryPolicy.WrapAsync(circuitBreakerPolicy).ExecuteAsync(async () =>
                 {
                     await logFunction("Sending request to " + restRequest.Resource);
                     return await restClient.ExecuteAsync(restRequest);
