@@ -234,9 +234,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
         private string GetSetting(string key, string alternativeValue = null)
         {
             // A stored value is returned only when the lookup succeeds and the value is not empty.
-            if (SettingsContainer.Instance.GetSetting(key, out string szabonSciezka) && !string.IsNullOrEmpty(szabonSciezka))
+            if (SettingsContainer.Instance.GetSetting(key, out string storedValue) && !string.IsNullOrEmpty(storedValue))
             {
-                return szabonSciezka;
+                return storedValue;
             }
             else if (!string.IsNullOrEmpty(alternativeValue))
             {
@@ -249,22 +249,22 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
 
         private int GetSetting(string key, int alternativeValue = 0)
         {
-            if (!SettingsContainer.Instance.GetSettingInt(key, out var szabonSciezka))
+            if (!SettingsContainer.Instance.GetSettingInt(key, out var storedValue))
             {
                 SettingsContainer.Instance.AddOrUpdateSettingInt(key, alternativeValue);
                 return alternativeValue;
             }
-            return szabonSciezka;
+            return storedValue;
         }
 
         private bool GetSetting(string key, bool alternativeValue = false)
         {
-            if (!SettingsContainer.Instance.GetSettingBool(key, out var szabonSciezka))
+            if (!SettingsContainer.Instance.GetSettingBool(key, out var storedValue))
             {
                 SettingsContainer.Instance.AddOrUpdateSettingBool(key, alternativeValue);
                 return alternativeValue;
             }
-            return szabonSciezka;
+            return storedValue;
         }
 
         private Task<string> RequestTypWydrukuZUI()
