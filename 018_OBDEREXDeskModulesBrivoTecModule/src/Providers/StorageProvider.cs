@@ -22,7 +22,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
         /// Upper limit for the full path of a saved file, which WriteFileToPath keeps by cutting
         /// the base name.
         /// </summary>
-        private static int FilePathLenght = 255;
+        private static int MaxFilePathLength = 255;
         private readonly string _fileLog;
         
         public StorageProvider(ILogger logger)
@@ -92,15 +92,15 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
             var fileInfo = new FileInfo(fileName);
             // Example: a path of 100 characters and ".pdf" give 255-100-4 = 151 characters left
             // for the base name.
-            int maxFileInfoLength = FilePathLenght - path.Length - fileInfo.Extension.Length;
+            int maxBaseNameLength = MaxFilePathLength - path.Length - fileInfo.Extension.Length;
 
-            if (fileName.Length - fileInfo.Extension.Length > maxFileInfoLength)
+            if (fileName.Length - fileInfo.Extension.Length > maxBaseNameLength)
             {
                 // Only the base name is cut, and the extension is added back so the file type
                 // stays the same.
-                var shortenFileName = fileName.Substring(0, fileName.Length - fileInfo.Extension.Length);
+                var baseName = fileName.Substring(0, fileName.Length - fileInfo.Extension.Length);
 
-                fileName = shortenFileName.Substring(0, maxFileInfoLength) + fileInfo.Extension;
+                fileName = baseName.Substring(0, maxBaseNameLength) + fileInfo.Extension;
             }
 
             var file = await PathHelper.Instance.WriteFileToPath(content, path, fileName);
@@ -117,13 +117,13 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Providers
             var path = GetOrCreateSessionDirectory(id, Guid.NewGuid().ToString().Replace(@"-", string.Empty));
 
             var fileInfo = new FileInfo(fileName);
-            int maxFileInfoLength = FilePathLenght - path.Length - fileInfo.Extension.Length;
+            int maxBaseNameLength = MaxFilePathLength - path.Length - fileInfo.Extension.Length;
 
-            if (fileName.Length - fileInfo.Extension.Length > maxFileInfoLength)
+            if (fileName.Length - fileInfo.Extension.Length > maxBaseNameLength)
             {
-                var shortenFileName = fileName.Substring(0, fileName.Length - fileInfo.Extension.Length);
+                var baseName = fileName.Substring(0, fileName.Length - fileInfo.Extension.Length);
 
-                fileName = shortenFileName.Substring(0, maxFileInfoLength) + fileInfo.Extension;
+                fileName = baseName.Substring(0, maxBaseNameLength) + fileInfo.Extension;
             }
 
             // The cleanup log is written only after the stream write finishes; a failed write
