@@ -36,7 +36,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Decorators
             using var urlLog = LogContext.PushProperty("url", startArgs.Url);
             // Logs only the token part before the first '-', so "ab-cd" gives ["ab"]; a null token
             // logs ["Brak"].
-            using var tokeLog = LogContext.PushProperty("Tokens", startArgs.Token?.Split('-').Take(1).ToArray() ?? ["Brak"]);
+            using var tokenLog = LogContext.PushProperty("Tokens", startArgs.Token?.Split('-').Take(1).ToArray() ?? ["Brak"]);
             using var idInstancjiLog = LogContext.PushProperty("IdInstancji", startArgs.FileMonitorIdInstancji);
             using var proxyLog = LogContext.PushProperty("Proxy", startArgs.Proxy);
             // The pushed properties stay on every log entry until Run returns, and are then
