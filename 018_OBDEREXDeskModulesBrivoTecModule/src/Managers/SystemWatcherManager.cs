@@ -92,20 +92,20 @@ internal class SystemWatcherManager : ISystemWatcherManager, IDisposable
             checkInterval: TimeSpan.FromMilliseconds(200), maxWait: TimeSpan.FromMilliseconds(2000));
         // The worker is started only after stabilization, so changes made during that wait are
         // never queued.
-        var watcher = _fileSystemWatcherWorker.Watch(path, cancellationToken, FileChange);
-        await Task.WhenAll(kolejkaTask, watcher);
+        var watchTask = _fileSystemWatcherWorker.Watch(path, cancellationToken, FileChange);
+        await Task.WhenAll(kolejkaTask, watchTask);
     }
 
-    private void FileChange((object sender, FileSystemEventArgs e) obj)
+    private void FileChange((object sender, FileSystemEventArgs e) change)
     {
-        if (_temporaryAndSystemFileDetector.IsTempOrSystem(obj.e.FullPath))
+        if (_temporaryAndSystemFileDetector.IsTempOrSystem(change.e.FullPath))
         {
             return;
         }
 
         // Id is the session set by the latest StartWatch, not the one that was current when the
         // event happened.
-        SendToQue(Id, obj.e.FullPath, obj.e.ChangeType);
+        SendToQue(Id, change.e.FullPath, change.e.ChangeType);
     }
 
     private async Task QueueProcessor(CancellationToken cancellationToken)
