@@ -51,9 +51,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
                 // says "seconds" but prints the whole TimeSpan.
                 var waitAndRetryPolicy = Policy
                     .HandleResult<IRestResponse>(x => !x.IsSuccessful)
-                    .WaitAndRetryAsync(_maxRetryAttempts, x => _pauseBetweenFailures, async (iRestResponse, timeSpan, retryCount, context) =>
+                    .WaitAndRetryAsync(_maxRetryAttempts, x => _pauseBetweenFailures, async (outcome, timeSpan, retryCount, context) =>
                     {
-                        await logFunction($"The request failed. HttpStatusCode={iRestResponse.Result.StatusCode}. Waiting {timeSpan} seconds before retry. Number attempt {retryCount}. Uri={iRestResponse.Result.ResponseUri}; RequestResponse={iRestResponse.Result.Content}");
+                        await logFunction($"The request failed. HttpStatusCode={outcome.Result.StatusCode}. Waiting {timeSpan} seconds before retry. Number attempt {retryCount}. Uri={outcome.Result.ResponseUri}; RequestResponse={outcome.Result.Content}");
                     });
 
                 // Counts every non-200 response, including other 2xx codes, toward opening the
@@ -61,9 +61,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
                 var circuitBreakerPolicy = Policy
                     .HandleResult<IRestResponse>(x => x.StatusCode != HttpStatusCode.OK)
                     .CircuitBreakerAsync(circuitFailureThreshold, TimeSpan.FromSeconds(circuitBreakSeconds),
-                        onBreak: async (iRestResponse, timespan, context) =>
+                        onBreak: async (outcome, timespan, context) =>
                         {
-                            await logFunction("Circuit went into a fault state. Reason: " + iRestResponse.Result.Content);
+                            await logFunction("Circuit went into a fault state. Reason: " + outcome.Result.Content);
                         }, onReset: async context =>
                         {
                             await logFunction("Circuit left the fault state.");
