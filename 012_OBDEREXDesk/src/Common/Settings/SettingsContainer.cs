@@ -42,8 +42,7 @@ namespace OBDEREX.Desk.Common.Settings
                 }
                 if (File.Exists(path))
                 {
-                    var str = File.ReadAllText(path);
-                    var parser = new ConfigParser(str, new ConfigParserSettings() { Culture = new CultureInfo("pl-PL"), MultiLineValues = MultiLineValues.QuoteDelimitedValues | MultiLineValues.AllowValuelessKeys });
+                    var parser = new ConfigParser(File.ReadAllText(path), new ConfigParserSettings() { Culture = new CultureInfo("pl-PL"), MultiLineValues = MultiLineValues.QuoteDelimitedValues | MultiLineValues.AllowValuelessKeys });
                     var pathFromConfg = parser.GetValue("Path", "InstallPath", null);
                     var rootPath = Environment.SpecialFolder.LocalApplicationData;
                     // InstallPath picks the root folder: "ProgramData" maps to
@@ -500,14 +499,12 @@ namespace OBDEREX.Desk.Common.Settings
                 throw new ArgumentException("Value cannot be null or empty.", nameof(path));
             }
 
-            var jsonString = path;
             // The JSON fallback below runs only if FileHelper left no file behind at this path.
-            FileHelper.SerializeToStreamFile(jsonString, this.Settings.Select(x => x.Value).ToList());
+            FileHelper.SerializeToStreamFile(path, this.Settings.Select(x => x.Value).ToList());
 
             if (!File.Exists(path))
             {
-                var jsonStringx = Newtonsoft.Json.JsonConvert.SerializeObject(this.Settings.Select(x => x.Value).ToList(), Newtonsoft.Json.Formatting.Indented);
-                File.WriteAllText(path, jsonStringx);
+                File.WriteAllText(path, Newtonsoft.Json.JsonConvert.SerializeObject(this.Settings.Select(x => x.Value).ToList(), Newtonsoft.Json.Formatting.Indented));
             };
             // The global configuration is written before the per-key registry values, so a failure
             // there leaves the registry unchanged.
