@@ -82,7 +82,7 @@ namespace OBDEREX.Desk.Common.Settings
             {
                 if (!Settings.ContainsKey(key.Item2))
                 {
-                    var valueFromRegistry = GetSettingRegistryEnviroment(SubKeyPath, key.Item2, out var isPrivate);
+                    var valueFromRegistry = GetSettingRegistryEnvironment(SubKeyPath, key.Item2, out var isPrivate);
                     var setting = ConvertFromRegistry(key, valueFromRegistry);
                     if (setting == null)
                     {
@@ -365,7 +365,7 @@ namespace OBDEREX.Desk.Common.Settings
                     return true;
                 }
             }
-            var valueFromRegistry = GetSettingRegistryEnviroment(SubKeyPath, key, out var isPrivate);
+            var valueFromRegistry = GetSettingRegistryEnvironment(SubKeyPath, key, out var isPrivate);
             if (!string.IsNullOrEmpty(valueFromRegistry))
             {
                 // When the key has no SettingDescription attribute, singleObject is null and
@@ -508,7 +508,7 @@ namespace OBDEREX.Desk.Common.Settings
             };
             // The global configuration is written before the per-key registry values, so a failure
             // there leaves the registry unchanged.
-            GloballConfigurationSave();
+            GlobalConfigurationSave();
             foreach (var item in this.Settings)
             {
                 SetRegistryValue(item.Key, item.Value);
@@ -587,7 +587,7 @@ namespace OBDEREX.Desk.Common.Settings
             return null;
         }
 
-        private static void GloballConfigurationSave(string path = "")
+        private static void GlobalConfigurationSave(string path = "")
         {
             // With no path given and GlobalPath empty, nothing is written.
             if (string.IsNullOrEmpty(path))
@@ -702,7 +702,7 @@ namespace OBDEREX.Desk.Common.Settings
             return settingObject;
         }
 
-        private static string? GetSettingRegistryEnviroment(string subKeyPath, string settingName, out bool IsPrivate)
+        private static string? GetSettingRegistryEnvironment(string subKeyPath, string settingName, out bool IsPrivate)
         {
             // The LocalMachine value wins over the CurrentUser value. A value found in either hive
             // marks the setting as private (locked); an environment variable never does.
