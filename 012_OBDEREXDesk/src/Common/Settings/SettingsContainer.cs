@@ -572,10 +572,10 @@ namespace OBDEREX.Desk.Common.Settings
                 {
                     if (key != null)
                     {
-                        Object? o = key.GetValue(settingName);
-                        if (o != null)
+                        Object? registryValue = key.GetValue(settingName);
+                        if (registryValue != null)
                         {
-                            return o.ToString();
+                            return registryValue.ToString();
                         }
                     }
                 }
@@ -702,27 +702,27 @@ namespace OBDEREX.Desk.Common.Settings
             return settingObject;
         }
 
-        private static string? GetSettingRegistryEnvironment(string subKeyPath, string settingName, out bool IsPrivate)
+        private static string? GetSettingRegistryEnvironment(string subKeyPath, string settingName, out bool isPrivate)
         {
             // The LocalMachine value wins over the CurrentUser value. A value found in either hive
             // marks the setting as private (locked); an environment variable never does.
-            var oVariable = GetRegistryValue(Registry.LocalMachine, subKeyPath, settingName);
-            if (oVariable == null || string.IsNullOrEmpty(oVariable))
+            var settingValue = GetRegistryValue(Registry.LocalMachine, subKeyPath, settingName);
+            if (settingValue == null || string.IsNullOrEmpty(settingValue))
             {
-                oVariable = GetRegistryValue(Registry.CurrentUser, subKeyPath, settingName);
-                IsPrivate = !string.IsNullOrEmpty(oVariable);
+                settingValue = GetRegistryValue(Registry.CurrentUser, subKeyPath, settingName);
+                isPrivate = !string.IsNullOrEmpty(settingValue);
             }
             else
             {
-                IsPrivate = true;
+                isPrivate = true;
             }
             // Only a null result falls back to the environment. An empty string read from
             // CurrentUser stops the lookup and is returned as is.
-            if (oVariable == null)
+            if (settingValue == null)
             {
                 try
                 {
-                    oVariable = Environment.GetEnvironmentVariable(settingName);
+                    settingValue = Environment.GetEnvironmentVariable(settingName);
                 }
                 catch (ArgumentNullException ex)
                 {
@@ -733,7 +733,7 @@ namespace OBDEREX.Desk.Common.Settings
                     Console.WriteLine(ex2);
                 }
             }
-            return oVariable;
+            return settingValue;
         }
         private bool LoadSettingsFromJson(string filePath, bool diasbleInitializeSettingsFromSettingsKeysClassOfConstants = false, ISystem? system = null)
         {
