@@ -69,6 +69,6 @@ public interface ISettingsContainer
     /// </summary>
     bool LoadSettingsFromJsonFileIfFileExists(
         string filePath,
-        bool diasbleInitializeSettingsFromSettingsKeysClassOfConstants = false,
+        bool disableInitializeSettingsFromSettingsKeysClassOfConstants = false,
         ISystem? system = null);
 }

@@ -631,7 +631,7 @@ namespace OBDEREX.Desk.Common.Settings
         /// </param>
         /// <returns>True if the settings are loaded successfully, false otherwise.</returns>
         /// <exception cref="ArgumentException">Thrown if the file path is null or empty.</exception>
-        public bool LoadSettingsFromJsonFileIfFileExists(string filePath, bool diasbleInitializeSettingsFromSettingsKeysClassOfConstants = false, ISystem? system = null)
+        public bool LoadSettingsFromJsonFileIfFileExists(string filePath, bool disableInitializeSettingsFromSettingsKeysClassOfConstants = false, ISystem? system = null)
         {
             if (TestEnvironment.IsUnderTest)
             {
@@ -645,7 +645,7 @@ namespace OBDEREX.Desk.Common.Settings
             // registry and the environment, but the method returns false.
             if (!File.Exists(filePath))
             {
-                if (!diasbleInitializeSettingsFromSettingsKeysClassOfConstants)
+                if (!disableInitializeSettingsFromSettingsKeysClassOfConstants)
                 {
                     InitializeSettingsFromSettingsKeysClassOfConstants();
 
@@ -655,7 +655,7 @@ namespace OBDEREX.Desk.Common.Settings
 
             try
             {
-                return LoadSettingsFromJson(filePath, diasbleInitializeSettingsFromSettingsKeysClassOfConstants, system);
+                return LoadSettingsFromJson(filePath, disableInitializeSettingsFromSettingsKeysClassOfConstants, system);
             }
             catch (Exception ex)
             {
@@ -669,7 +669,7 @@ namespace OBDEREX.Desk.Common.Settings
                 // The retry may run after the file was deleted, so
                 // FileHelper.DeserializeFromStreamFile must cope with a missing file; any
                 // exception it throws here is not caught and reaches the caller.
-                return LoadSettingsFromJson(filePath, diasbleInitializeSettingsFromSettingsKeysClassOfConstants, system);
+                return LoadSettingsFromJson(filePath, disableInitializeSettingsFromSettingsKeysClassOfConstants, system);
             }
         }
         
@@ -735,7 +735,7 @@ namespace OBDEREX.Desk.Common.Settings
             }
             return settingValue;
         }
-        private bool LoadSettingsFromJson(string filePath, bool diasbleInitializeSettingsFromSettingsKeysClassOfConstants = false, ISystem? system = null)
+        private bool LoadSettingsFromJson(string filePath, bool disableInitializeSettingsFromSettingsKeysClassOfConstants = false, ISystem? system = null)
         {
             var settings = FileHelper.DeserializeFromStreamFile<List<Setting>>(filePath);
             if (settings == null)
@@ -793,7 +793,7 @@ namespace OBDEREX.Desk.Common.Settings
                 // TryAdd keeps the first entry when the file repeats a key.
                 this.Settings.TryAdd(setting.Key, settingObject);
             }
-            if (!diasbleInitializeSettingsFromSettingsKeysClassOfConstants)
+            if (!disableInitializeSettingsFromSettingsKeysClassOfConstants)
             {
                 InitializeSettingsFromSettingsKeysClassOfConstants();
             }
