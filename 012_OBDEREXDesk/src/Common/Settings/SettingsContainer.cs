@@ -805,7 +805,7 @@ namespace OBDEREX.Desk.Common.Settings
     }
     public class SettingTypeNotSupported : Exception
     {
-        public SettingTypeNotSupported(string? item1Typ) : base(item1Typ)
+        public SettingTypeNotSupported(string? typeName) : base(typeName)
         {
         }
     }
