@@ -8,18 +8,17 @@ public static class AttributeExtensions
     /// Returns every public property of the instance that carries TAttribute, paired with its value
     /// as a string. A null or non-string value becomes the empty string.
     /// </summary>
-    public static List<Tuple<TAttribute, string>> GetAttributes<TAttribute>(this object t) where TAttribute : Attribute
+    public static List<Tuple<TAttribute, string>> GetAttributes<TAttribute>(this object instance) where TAttribute : Attribute
     {
         List<Tuple<TAttribute, string>> propertyValueTuples = [];
         // This enumerates instance-type properties only, and the static keys in SettingsKeys are
         // never returned here.
-        foreach (PropertyInfo propertyInfo in t.GetType().GetProperties())
+        foreach (PropertyInfo propertyInfo in instance.GetType().GetProperties())
         {
             if (Attribute.GetCustomAttribute(propertyInfo, typeof(TAttribute)) is TAttribute attribute)
             {
-                var propertyValue = propertyInfo.GetValue(t) as string ?? string.Empty;
-                Tuple<TAttribute, string> tuple = new(attribute, propertyValue);
-                propertyValueTuples.Add(tuple);
+                var propertyValue = propertyInfo.GetValue(instance) as string ?? string.Empty;
+                propertyValueTuples.Add(new(attribute, propertyValue));
             }
         }
 
