@@ -86,7 +86,7 @@ namespace OBDEREX.Desk.Common.Settings
         /// For value types Value is never null, so this always returns Value and DefaultValue is
         /// never reached. The fallback only applies to reference types.
         /// </summary>
-        public static implicit operator TType(SettingBase<TType> d) => d.Value ?? d.DefaultValue ?? default!;
+        public static implicit operator TType(SettingBase<TType> setting) => setting.Value ?? setting.DefaultValue ?? default!;
 
         public SettingBase(string key, TType value, TType defaultValue = default!)
         {
