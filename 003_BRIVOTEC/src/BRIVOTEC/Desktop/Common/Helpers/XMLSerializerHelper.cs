@@ -90,9 +90,9 @@ namespace BRIVOTEC.Desktop.Common.Helpers
 				if (label == null)
 					throw new ArgumentNullException(paramName: nameof(label));
 
-				using (var strwr = new StringWriter())
+				using (var stringWriter = new StringWriter())
 				{
-					return SerializeModel(label: label, writer: strwr);
+					return SerializeModel(label: label, writer: stringWriter);
 				}
 			}
 			catch (Exception)
@@ -116,8 +116,8 @@ namespace BRIVOTEC.Desktop.Common.Helpers
 		/// </summary>
 		private static string SerializeModel(TModel label, TextWriter writer)
 		{
-			var yetAnotherSerializer = new XmlSerializer(type: typeof(TModel));
-			yetAnotherSerializer.Serialize(textWriter: writer,  o: label);
+			var serializer = new XmlSerializer(type: typeof(TModel));
+			serializer.Serialize(textWriter: writer,  o: label);
 			return writer.ToString();
 		}
 
