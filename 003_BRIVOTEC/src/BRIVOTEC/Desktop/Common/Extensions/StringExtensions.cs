@@ -51,22 +51,18 @@ namespace BRIVOTEC.Desktop.Common.Extensions
         public static bool CheckURLIsValid(this string source)
         {
             // Only http and https count as valid; relative URLs return false.
-            bool result = Uri.TryCreate(source, UriKind.Absolute, out Uri uriResult)
+            return Uri.TryCreate(source, UriKind.Absolute, out Uri uriResult)
                && (uriResult.Scheme == Uri.UriSchemeHttp || uriResult.Scheme == Uri.UriSchemeHttps);
-
-            return result;
         }
 
         public static string InsertSpaceBetweenUppercase(this string source)
         {
-            string[] result = Regex.Split(
+            return string.Join(" ", Regex.Split(
                 source,
                 UppercaseRegex,
                 RegexOptions.None,
                 DefaultTimeSpan
-                );
-
-            return string.Join(" ", result);
+                ));
         }
     }
 }
