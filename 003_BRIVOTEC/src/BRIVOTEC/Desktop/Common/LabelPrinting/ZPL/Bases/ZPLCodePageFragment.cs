@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
+using BRIVOTEC.Desktop.Common.LabelPrinting.ZPL.Attributes;
 
 namespace BRIVOTEC.Desktop.Common.LabelPrinting.ZPL.Bases
 {
@@ -14,7 +15,7 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.ZPL.Bases
         /// <summary>
         /// Konstruuje domyślny obiekt, wykorzystujący identyfikator 28.
         /// </summary>
-        public ZPLCodePageFragment() : this(28)
+        public ZPLCodePageFragment() : this((int)ZPLCharacterSet.UnicodeUTF8)
         {
         }
 
