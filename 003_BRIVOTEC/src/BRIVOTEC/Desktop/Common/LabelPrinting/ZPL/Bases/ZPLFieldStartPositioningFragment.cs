@@ -21,8 +21,7 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.ZPL.Bases
             // Minimum and Maximum are abstract properties read while the base constructor runs.
             // Derived overrides therefore must not depend on their own constructor state, which is
             // not yet set.
-            position = GetProperValue(position, Minimum, Maximum);
-            Position = position;
+            Position = GetProperValue(position, Minimum, Maximum);
         }
 
         /// <summary>
