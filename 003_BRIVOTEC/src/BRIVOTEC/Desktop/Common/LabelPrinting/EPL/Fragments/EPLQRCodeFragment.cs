@@ -90,10 +90,9 @@ namespace BRIVOTEC.Desktop.Common.LabelPrinting.EPL.Fragments
         public override string PrintModel()
         {
             // Example: X=5, Y=7, model 2, scale 1, level H, data "A1" gives b5,7,Q,m2,s1,H,"A1".
-            var xpos = CodeName + this.X.ToString();
             var values = new[]
             {
-                xpos,
+                CodeName + this.X.ToString(),
                 Y.ToString(),
                 "Q",
                 CodeModel.HasValue ? $"m{(int) CodeModel.Value}" : null,
