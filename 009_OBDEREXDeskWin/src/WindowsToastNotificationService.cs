@@ -100,11 +100,11 @@ public class WindowsToastNotificationService : INotificationService
         {
             // Keeps percent in 0..100 so the bar value stays within 0..1; for example 57 gives
             // "0.57" and "57%".
-            int v = Math.Clamp(percent, 0, 100);
+            int clampedPercent = Math.Clamp(percent, 0, 100);
             var data = new NotificationData();
             // Invariant culture gives a dot decimal separator whatever the user's locale is.
-            data.Values["progressValue"] = (v / 100d).ToString("0.##", CultureInfo.InvariantCulture);
-            data.Values["progressValueString"] = $"{v}%";
+            data.Values["progressValue"] = (clampedPercent / 100d).ToString("0.##", CultureInfo.InvariantCulture);
+            data.Values["progressValueString"] = $"{clampedPercent}%";
             data.Values["progressStatus"] = status ?? "W trakcie...";
             ToastNotificationManagerCompat.CreateToastNotifier().Update(data, _tag, group ?? (group = _group));
         }
