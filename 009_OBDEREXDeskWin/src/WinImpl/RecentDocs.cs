@@ -94,8 +94,7 @@ public class RecentDocsWin: IRecentDocs
         {
             // Oldest first, so the most recently written target is added last and ends up at the
             // top of the list.
-            var items = _recentDocsFiles.FilterAndSort(list);
-            foreach (var item in items)
+            foreach (var item in _recentDocsFiles.FilterAndSort(list))
             {
                 await AddFile(item);
             }
