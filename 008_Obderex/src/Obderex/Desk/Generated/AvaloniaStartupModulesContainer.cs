@@ -10,10 +10,8 @@ public static class AvaloniaStartupModulesContainer
 {
     public static List<Type> ReturnModules()
     {
-        var result = new List<Type>();
-
         // The list is always empty, so callers get no startup modules to load and must cope with
         // zero entries.
-        return result;
+        return new List<Type>();
     }
 }
