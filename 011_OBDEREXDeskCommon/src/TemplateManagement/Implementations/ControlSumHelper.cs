@@ -35,17 +35,17 @@ public static class ControlSumHelper
     /// </summary>
     public static bool CompareControlSum(FileInfo info1, FileInfo info2)
     {
-        var item1 = info1.GetControlSum();
-        var item2 = info2.GetControlSum();
+        var controlSum1 = info1.GetControlSum();
+        var controlSum2 = info2.GetControlSum();
 
-        return item1.Equals(item2);
+        return controlSum1.Equals(controlSum2);
     }
 
     public static bool CompareControlSum(string file1, string file2)
     {
-        var item1 = file1.GetControlSum();
-        var item2 = file2.GetControlSum();
+        var controlSum1 = file1.GetControlSum();
+        var controlSum2 = file2.GetControlSum();
 
-        return item1.Equals(item2);
+        return controlSum1.Equals(controlSum2);
     }
 }
