@@ -47,9 +47,7 @@ public class TemplateManager : ITemplateManager
     {
         // Name and type both match exactly and are case-sensitive. Returns null when nothing
         // matches.
-        var templates = Filter(path, type, name);
-
-        return templates?.FirstOrDefault() ?? null;
+        return Filter(path, type, name)?.FirstOrDefault() ?? null;
     }
 
     public List<ITemplatePackage> GetTemplatesByName(string path, string name)
