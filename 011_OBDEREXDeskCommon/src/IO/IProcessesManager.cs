@@ -10,5 +10,5 @@ public interface IProcessesManager
     /// <summary>
     /// Opens an existing file; the returned process is the opener the system started.
     /// </summary>
-    Process LunchFile(string file);
+    Process LaunchFile(string file);
 }

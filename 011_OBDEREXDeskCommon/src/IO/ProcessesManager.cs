@@ -4,7 +4,7 @@ using System.IO;
 namespace OBDEREX.Desk.IO;
 
 /// <summary>
-/// Starts programs and opens files (written from its callers: LunchFile, LunchFileNoValidation).
+/// Starts programs and opens files (written from its callers: LaunchFile, LaunchFileNoValidation).
 /// </summary>
 public class ProcessesManager : LazyBase<ProcessesManager, ProcessesManager>
 {
@@ -12,21 +12,21 @@ public class ProcessesManager : LazyBase<ProcessesManager, ProcessesManager>
     /// Opens an existing file through the system's file associations; a missing file throws
     /// FileNotFoundException.
     /// </summary>
-    public Process LunchFile(string file)
+    public Process LaunchFile(string file)
     {
         if (!File.Exists(file))
         {
             throw new FileNotFoundException(file, file);
         }
 
-        return LunchFileNoValidation(file, true);
+        return LaunchFileNoValidation(file, true);
     }
 
     /// <summary>
     /// Starts the file or program as given, without checking that it exists; the arguments are
     /// passed one by one. With useShellExecute the system's file associations choose the program.
     /// </summary>
-    public Process LunchFileNoValidation(string file, bool useShellExecute = true, params string[] args)
+    public Process LaunchFileNoValidation(string file, bool useShellExecute = true, params string[] args)
     {
         var startInfo = new ProcessStartInfo(file) { UseShellExecute = useShellExecute };
         foreach (var arg in args)
@@ -43,5 +43,5 @@ public class ProcessesManager : LazyBase<ProcessesManager, ProcessesManager>
 /// </summary>
 public class ProcessesManagerImpl : IProcessesManager
 {
-    public Process LunchFile(string file) => ProcessesManager.Instance.LunchFile(file);
+    public Process LaunchFile(string file) => ProcessesManager.Instance.LaunchFile(file);
 }

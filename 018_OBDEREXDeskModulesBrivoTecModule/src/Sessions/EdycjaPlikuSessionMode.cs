@@ -85,7 +85,7 @@ public sealed class EdycjaPlikuSessionMode : ISessionMode
 
         File = await _storageProvider.WriteFileToPath(streamContent, startArgs.FileMonitorIdInstancji, response.Name);
         Locker = File;
-        using var process = _processesManager.LunchFile(File);
+        using var process = _processesManager.LaunchFile(File);
         // The launched application works on the saved file, so the downloaded stream is no longer
         // needed.
         await streamContent.DisposeAsync();

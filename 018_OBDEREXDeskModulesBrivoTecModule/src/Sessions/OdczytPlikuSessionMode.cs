@@ -62,7 +62,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Sessions
                     // keyed by the start arguments' instance id.
                     var file = await _storageProvider.WriteFileToPath(streamContent, startArgs.FileMonitorIdInstancji, zadanie.Name);
 
-                    _processesManager.LunchFile(file);
+                    _processesManager.LaunchFile(file);
                     _logger.Information("Plik został pobrany i otwarty {File}", file);
                     // The short delay runs after launch and before the notification; cancellation
                     // here throws TaskCanceledException, which the outer catch reports as a

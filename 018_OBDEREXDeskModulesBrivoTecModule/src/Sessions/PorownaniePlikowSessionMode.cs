@@ -78,17 +78,17 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Sessions
                 {
                     Logger.Verbose("Uruchamianie komendy diff {file1} {file2} w libreoffice", file1, file2);
                     await (LazyBase<ProcessesManager, ProcessesManager>.Instance
-                        .LunchFileNoValidation("libreoffice", true, file1, file2)
+                        .LaunchFileNoValidation("libreoffice", true, file1, file2)
                         ?.WaitForExitAsync(cancellationToken) ?? Task.CompletedTask);
                 }
                 // On macOS each file is opened on its own; a null process result counts as already
                 // finished, so WhenAll still completes.
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
                 {
-                    var t1 = LazyBase<ProcessesManager, ProcessesManager>.Instance.LunchFileNoValidation(file1, true)
+                    var t1 = LazyBase<ProcessesManager, ProcessesManager>.Instance.LaunchFileNoValidation(file1, true)
                         ?.WaitForExitAsync(cancellationToken) ?? Task.CompletedTask;
                     var t2 = LazyBase<ProcessesManager, ProcessesManager>.Instance
-                                 .LunchFileNoValidation(file2)
+                                 .LaunchFileNoValidation(file2)
                                  ?.WaitForExitAsync(cancellationToken) ?? Task.CompletedTask;
                     await Task.WhenAll(t1, t2);
                 }
