@@ -16,12 +16,12 @@ public class SystemWin : ISystem
 
     public List<string> GetPrinters()
     {
-        var tmpResult = new List<string>();
+        var printerNames = new List<string>();
         foreach (var item in System.Drawing.Printing.PrinterSettings.InstalledPrinters)
-            tmpResult.Add(item?.ToString() ?? string.Empty);
+            printerNames.Add(item?.ToString() ?? string.Empty);
 
         // Distinct drops repeated printer names, keeping the first occurrence's order.
-        return tmpResult.Distinct().ToList();
+        return printerNames.Distinct().ToList();
     }
     
     public string GetDefaultPrinter()
