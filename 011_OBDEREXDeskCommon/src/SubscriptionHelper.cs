@@ -25,15 +25,15 @@ public static class SubscriptionHelper
     }
 
     /// <summary>
-    /// A null disposable is ignored. When obj is given, the disposable is also tied to that
+    /// A null disposable is ignored. When compositeDisposable is given, the disposable is also tied to that
     /// CompositeDisposable.
     /// </summary>
     public static void RegisterSubscription(this List<IDisposable> disposables, IDisposable disposable,
-        CompositeDisposable obj = null)
+        CompositeDisposable compositeDisposable = null)
     {
-        if (obj != null && disposable != null)
+        if (compositeDisposable != null && disposable != null)
         {
-            disposable.DisposeWith(obj);
+            disposable.DisposeWith(compositeDisposable);
         }
 
         if (disposable != null)
