@@ -368,11 +368,11 @@ namespace OBDEREX.Desk.Common.Settings
             var valueFromRegistry = GetSettingRegistryEnvironment(SubKeyPath, key, out var isPrivate);
             if (!string.IsNullOrEmpty(valueFromRegistry))
             {
-                // When the key has no SettingDescription attribute, singleObject is null and
+                // When the key has no SettingDescription attribute, keyDescription is null and
                 // nothing is converted, so only declared keys can be read in from the registry or
                 // the environment here.
-                var singleObject = Atrybuty.FirstOrDefault(x => x.Item2 == key);
-                var settingFromStore = singleObject == null ? null : ConvertFromRegistry(singleObject, valueFromRegistry);
+                var keyDescription = Atrybuty.FirstOrDefault(x => x.Item2 == key);
+                var settingFromStore = keyDescription == null ? null : ConvertFromRegistry(keyDescription, valueFromRegistry);
                 if (settingFromStore != null)
                 {
                     settingFromStore.Locked = isPrivate;
