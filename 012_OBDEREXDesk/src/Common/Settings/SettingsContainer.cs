@@ -43,15 +43,15 @@ namespace OBDEREX.Desk.Common.Settings
                 if (File.Exists(path))
                 {
                     var parser = new ConfigParser(File.ReadAllText(path), new ConfigParserSettings() { Culture = new CultureInfo("pl-PL"), MultiLineValues = MultiLineValues.QuoteDelimitedValues | MultiLineValues.AllowValuelessKeys });
-                    var pathFromConfg = parser.GetValue("Path", "InstallPath", null);
+                    var pathFromConfig = parser.GetValue("Path", "InstallPath", null);
                     var rootPath = Environment.SpecialFolder.LocalApplicationData;
                     // InstallPath picks the root folder: "ProgramData" maps to
                     // CommonApplicationData and "AppDataFolderRoaming" to ApplicationData. Any
                     // other non-empty value also maps to CommonApplicationData, but a missing
                     // value keeps LocalApplicationData.
-                    if (!string.IsNullOrEmpty(pathFromConfg))
+                    if (!string.IsNullOrEmpty(pathFromConfig))
                     {
-                        rootPath = pathFromConfg switch
+                        rootPath = pathFromConfig switch
                         {
                             "ProgramData" => Environment.SpecialFolder.CommonApplicationData,
                             "AppDataFolder" => Environment.SpecialFolder.LocalApplicationData,
