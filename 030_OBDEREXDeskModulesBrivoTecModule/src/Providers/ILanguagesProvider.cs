@@ -12,12 +12,8 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Providers
     /// </summary>
     public interface ILanguagesProvider : QUADARIO.Module.Common.ILanguagesProviderExtended
     {
-        /// <summary>
-        /// These hide the base interface members with TabViewModel versions; calls made through the
-        /// base type reach the base members instead.
-        /// </summary>
-        new List<TabViewModel> ReturnLanguages();
-        new Task<List<TabViewModel>> ReturnLanguagesAsync();
-        new bool SaveLanguages(List<TabViewModel> languagesTab);
+        List<TabViewModel> ReturnLanguages();
+        Task<List<TabViewModel>> ReturnLanguagesAsync();
+        bool SaveLanguages(List<TabViewModel> languagesTab);
     }
 }
