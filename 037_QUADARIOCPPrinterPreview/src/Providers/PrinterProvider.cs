@@ -27,25 +27,25 @@ namespace QUADARIO.CP.PrinterPreview.Providers
         }
         private void InitClient()
         {
-            int x = 0;
+            int timeoutMilliseconds = 0;
             // The client is rebuilt only when both settings exist. Otherwise it is cleared; a bad
             // IP or zero timeout leaves the previous client in place.
             if (SettingsContainer.Instance.GetSetting(SettingsKeys.ZPL_PrinterIp, out string ip) &&
-                SettingsContainer.Instance.GetSettingInt(SettingsKeys.ZPL_PrinterTimeout, out x))
+                SettingsContainer.Instance.GetSettingInt(SettingsKeys.ZPL_PrinterTimeout, out timeoutMilliseconds))
             {
                 var trimmedIp = ip.Trim();
-                if (x != 0 && trimmedIp.Length >= 7 && trimmedIp != string.Empty && trimmedIp.Contains("."))
+                if (timeoutMilliseconds != 0 && trimmedIp.Length >= 7 && trimmedIp != string.Empty && trimmedIp.Contains("."))
                 {
                     var codedIp = trimmedIp.Replace(".", string.Empty).Replace(":", String.Empty);
 
                     if (codedIp.All(c => char.IsDigit(c)))
                     {
-                        // Timeout is x milliseconds, so a setting of 5000 gives 5 seconds.
+                        // Timeout is timeoutMilliseconds, so a setting of 5000 gives 5 seconds.
                         Client?.Dispose();
                         Client = new HttpClient
                         {
                             BaseAddress = new Uri("http://" + trimmedIp),
-                            Timeout = TimeSpan.FromMilliseconds(x)
+                            Timeout = TimeSpan.FromMilliseconds(timeoutMilliseconds)
                         };
                     }
                 }
