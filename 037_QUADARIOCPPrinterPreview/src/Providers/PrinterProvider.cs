@@ -129,10 +129,9 @@ namespace QUADARIO.CP.PrinterPreview.Providers
 
             var doc = new HtmlDocument();
             doc.LoadHtml(htmlContent);
-            var xPathC = "/html[1]/body[1]/div[1]/img[1]/@alt[1]";
             // The first two characters and the last four of the alt text are cut to get the stored
             // image name, for example "R:NAME.PNG" gives "NAME". A missing img node throws here.
-            string imageName = doc.DocumentNode.SelectSingleNode(xPathC).GetAttributeValue("alt", String.Empty).Substring(2);
+            string imageName = doc.DocumentNode.SelectSingleNode("/html[1]/body[1]/div[1]/img[1]/@alt[1]").GetAttributeValue("alt", String.Empty).Substring(2);
             imageName = imageName.Substring(0, imageName.Length - 4);
 
             return await LoadImageFromPrinter(imageName);
