@@ -92,12 +92,12 @@ namespace QUADARIO.CP.PrinterPreview.Providers
 
             // For 8 dpmm and a 4x6 inch label this gives "/v1/printers/8dpmm/labels/4x6/0/". Index
             // 0 asks for the first label only.
-            var endc = $"/v1/printers/{density.Dpmm}dpmm/labels/{widthAndHeight}/0/";
+            var requestPath = $"/v1/printers/{density.Dpmm}dpmm/labels/{widthAndHeight}/0/";
             Client ??= CreateClient();
             var response =
                 await Client
                     .PostAsync(
-                        endc,
+                        requestPath,
                         new StringContent(zplCode,
                             Encoding.UTF8,
                             "application/x-www-form-urlencoded"));
