@@ -67,9 +67,8 @@ namespace QUADARIO.CP.PrinterPreview.Providers
             var labelInfos = analysis.LabelInfos.FirstOrDefault();
             // The label size is passed in millimetres rounded to two places, together with the
             // printer's dots per millimetre.
-            var res = drawer.Draw(labelInfos?.ZplElements,
-                Math.Round(widthAndHeight.Width.Milimeters, 2), Math.Round(widthAndHeight.Height.Milimeters, 2), density.Dpmm);
-            return Task.FromResult(res);
+            return Task.FromResult(drawer.Draw(labelInfos?.ZplElements,
+                Math.Round(widthAndHeight.Width.Milimeters, 2), Math.Round(widthAndHeight.Height.Milimeters, 2), density.Dpmm));
         }
 
         public int DisplayOrder { get; set; } = 2;
