@@ -386,15 +386,14 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 	    try
 	    {
 
-            var _code = Replacer(code);
-            var c = await Parser?.Parse(_code);
+            var previewCode = Replacer(code);
 
-            if (!c)
+            if (!await Parser?.Parse(previewCode))
             {
                 return null;
             }
 
-            return await provider?.GetBitmapAsync(_code, density, widthAndHeight);
+            return await provider?.GetBitmapAsync(previewCode, density, widthAndHeight);
 	    }
 	    catch (Exception e)
 	    {
