@@ -115,9 +115,9 @@ public class ZplViewModel : ReactiveObject
     {
         // When the setting is present it overrides the current choice on every render, including a
         // choice made by the fallback handlers below.
-        if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.labelary_FORCE, out bool find))
+        if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.labelary_FORCE, out bool forceLabelary))
         {
-            UseLabelaryClient = find;
+            UseLabelaryClient = forceLabelary;
         }
 
         ProgressEnabled = true;
@@ -284,9 +284,9 @@ public class ZplViewModel : ReactiveObject
             // Used unless the setting holds a non-empty URL; the label code is posted as the raw
             // request body.
             string url = "http://api.labelary.com/v1/printers/8dpmm/labels/4x6/0/";
-            if (SettingsContainer.Instance.GetSetting(SettingsKeys.labelary_FORCE_Url, out string find) && !string.IsNullOrEmpty(find))
+            if (SettingsContainer.Instance.GetSetting(SettingsKeys.labelary_FORCE_Url, out string forcedUrl) && !string.IsNullOrEmpty(forcedUrl))
             {
-                url = find;
+                url = forcedUrl;
             }
 
             var response = await this.HttpClient.PostAsync(url, new StringContent(code, Encoding.UTF8, "application/x-www-form-urlencoded"));
