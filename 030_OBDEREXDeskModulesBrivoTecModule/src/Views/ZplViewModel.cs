@@ -142,8 +142,7 @@ public class ZplViewModel : ReactiveObject
                 if (UseLabelaryClient)
                 {
                     ProgressValue = 30;
-                    var source = this.LabelaryClient(code).GetAwaiter();
-                    var data = source.GetResult();
+                    var data = this.LabelaryClient(code).GetAwaiter().GetResult();
 
                     ProgressValue = 80;
 
@@ -214,8 +213,7 @@ public class ZplViewModel : ReactiveObject
         catch (Exception ex) when (ex.Message.Contains("HasFlagSystem.Drawing.Common is not supported on this platform."))
         {
             Logger.Error(ex, "ZplView {X}", code);
-            var source = this.LabelaryClient(code).GetAwaiter();
-            byte[]? data = source.GetResult();
+            byte[]? data = this.LabelaryClient(code).GetAwaiter().GetResult();
             if (data is { Length: > 0 })
             {
                 ImageFromBinding = ImageHelper.LoadFromBytes(data);
@@ -236,9 +234,7 @@ public class ZplViewModel : ReactiveObject
 
             MessageClient?.SendError("ZplView", ex.Message);
 
-            var source = this.LabelaryClient(code).GetAwaiter();
-
-            byte[]? data = source.GetResult();
+            byte[]? data = this.LabelaryClient(code).GetAwaiter().GetResult();
             if (data is { Length: > 0 })
             {
                 ImageFromBinding = ImageHelper.LoadFromBytes(data);
