@@ -167,11 +167,11 @@ public class EditorViewModel : ActivatableAndRoutableViewModelBase<EditorViewMod
     {
         var newTab = Locator.Current.GetService<TabViewModel>();
         newTab.Header = TabName;
-        var toDbgInputsInTab = new InputAggregateViewModel()
+        var inputsInTab = new InputAggregateViewModel()
         {
             Nazwa = TabName + "1"
         };
-        newTab.SourceOfControls.Add(toDbgInputsInTab);
+        newTab.SourceOfControls.Add(inputsInTab);
         LanguagesTab.Add(newTab);
         // Clearing the name disables AddTabCommand until a new name is typed.
         TabName = string.Empty;
