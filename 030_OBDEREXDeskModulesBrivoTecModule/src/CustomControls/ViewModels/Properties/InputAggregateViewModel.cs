@@ -340,24 +340,23 @@ public void Renderer(string prefixStart, string prefixStop)
                         ?.Where(x => int.TryParse(x, out _))
                         .Select(int.Parse)
                         .ToList() ?? [];
-                    var items = parsedValues;
                     // With no numeric entries, First() throws. The catch below then reports the
                     // error, and the parts collected before this tag are still returned.
-                    inputrange.Start = items.First();
-                    inputrange.End = items.Last();
+                    inputrange.Start = parsedValues.First();
+                    inputrange.End = parsedValues.Last();
                     inputrange.Value = inputrange.Start;
                     if (item?.Properties.TryGetValue("Name", out var name) == true)
                         inputrange.Name = name;
                     // A Default is used only when it is one of the listed numbers; otherwise the
                     // value falls back to the first number.
                     if (item?.Properties.TryGetValue("Default", out var defaultValue) == true &&
-                        int.TryParse(defaultValue, out var dv) && items.Contains(dv))
+                        int.TryParse(defaultValue, out var dv) && parsedValues.Contains(dv))
                     {
                         inputrange.Value = dv;
                     }
-                    else if (items.Any())
+                    else if (parsedValues.Any())
                     {
-                        inputrange.Value = items.First();
+                        inputrange.Value = parsedValues.First();
                     }
                     inputs.Add(inputrange);
 
