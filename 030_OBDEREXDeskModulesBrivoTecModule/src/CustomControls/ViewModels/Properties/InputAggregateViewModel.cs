@@ -558,9 +558,7 @@ public void Renderer(string prefixStart, string prefixStop)
         {
             // A new range starts at 1..8 with value 1, the same defaults Parse uses before it
             // reads the tag.
-            InputRangePropertyViewModel inputrange = new InputRangePropertyViewModel() { Value = 1, Start = 1, End = 8 };
-
-            SourceOfTypes.Add(inputrange);
+            SourceOfTypes.Add(new InputRangePropertyViewModel() { Value = 1, Start = 1, End = 8 });
         });
         RangeProperty.ThrownExceptions
             .Subscribe(x =>
