@@ -50,13 +50,13 @@ public class CellWrapper : ReactiveObject,
         // entry.
         foreach (var input in _languages?.FirstOrDefault()?.SourceOfControls ?? Enumerable.Empty<InputAggregateViewModel>())
         {
-            // An unknown icon name leaves result at the enum default rather than failing.
-            Enum.TryParse(input.Icon, out Material.Icons.MaterialIconKind result);
-            foreach (IInput typo in input.SourceOfTypes)
+            // An unknown icon name leaves iconKind at the enum default rather than failing.
+            Enum.TryParse(input.Icon, out Material.Icons.MaterialIconKind iconKind);
+            foreach (IInput inputType in input.SourceOfTypes)
             {
                 // Only range inputs get a menu entry, one per matching type, so an input with
                 // several range types adds several entries.
-                if (typo is InputRangePropertyViewModel)
+                if (inputType is InputRangePropertyViewModel)
                 {
                     var header = "Zakresowa wartość";
                     var menu = Locator.Current.GetService<MenuItemSource>();
@@ -68,7 +68,7 @@ public class CellWrapper : ReactiveObject,
                         IsList = true;
                         IsLabel = false;
                     });
-                    menu.Ico = result;
+                    menu.Ico = iconKind;
                     ItemSources.Add(menu);
                 }
             }
