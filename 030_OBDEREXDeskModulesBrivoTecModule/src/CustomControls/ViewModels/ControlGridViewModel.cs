@@ -70,9 +70,7 @@ public class ControlGridViewModel : ActivatableViewModelBase<ControlGridViewMode
             // row grows by one.
             this.SyncColumns(stack, add: true, languages: languages, disposables: obj);
 
-            var currentColumn = this.RowStack?.Select(x => x?.Columns?.Count ?? 0).Max() ?? 0;
-
-            this.ColumnCount = currentColumn;
+            this.ColumnCount = this.RowStack?.Select(x => x?.Columns?.Count ?? 0).Max() ?? 0;
         });
 
         this.RemoveRow = ReactiveCommand.Create(() =>
