@@ -38,7 +38,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Templates
         }
         
         public static readonly StyledProperty<MaterialIconKind> IkonaProperty = AvaloniaProperty.Register<UniwersalnySzablonJezykowy, MaterialIconKind>(
-            nameof(Ikona), (MaterialIconKind)6663);
+            nameof(Ikona), MaterialIconKind.TextBoxMinus);
 
         public MaterialIconKind Ikona
         {
