@@ -26,11 +26,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomCon
             set => this.RaiseAndSetIfChanged(ref _nazwa, value);
         }
 
-        /// <summary>
-        /// The default icon is whatever enum member has the numeric value 404, chosen by number and
-        /// not by name.
-        /// </summary>
-        private MaterialIconKind _icon = (MaterialIconKind)404;
+        private MaterialIconKind _icon = MaterialIconKind.ApplicationBraces;
         private string _nazwa = "";
 
 
