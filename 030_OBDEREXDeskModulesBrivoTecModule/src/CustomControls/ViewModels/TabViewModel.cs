@@ -78,20 +78,20 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
         this.AddPanel = ReactiveCommand.Create<TabViewModel>(tab =>
         {
             var content = new InputAggregateViewModel();
-            var local = this.SourceOfControls.LastOrDefault();
+            var lastElement = this.SourceOfControls.LastOrDefault();
 
             // A new element follows the last one: its start prefix gains a trailing marker and its
             // separator a leading one; the first element keeps defaults.
-            if (local is not null)
+            if (lastElement is not null)
             {
                 foreach (var item in this.SourceOfControls)
                 {
                     item.IsExpanded = false;
                 }
 
-                content.PrefixStart = local.PrefixStart + NL;
-                content.SeparatorTag = NL + local.SeparatorTag;
-                content.PrefixStop = local.PrefixStop;
+                content.PrefixStart = lastElement.PrefixStart + NL;
+                content.SeparatorTag = NL + lastElement.SeparatorTag;
+                content.PrefixStop = lastElement.PrefixStop;
                 content.Nazwa = "Nowy element";
             }
 
