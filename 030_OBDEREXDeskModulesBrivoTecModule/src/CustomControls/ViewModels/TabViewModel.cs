@@ -70,7 +70,7 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
 
         // AddPanel can execute only while SourceOfControls is not null; Count is observed so the
         // check re-runs when items change.
-        var observable = this.WhenAnyValue(
+        var canAddPanel = this.WhenAnyValue(
                     x => x.SourceOfControls,
                     x => x.Count,
                     (x, y) => x != null);
@@ -98,7 +98,7 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
             content.IsExpanded = true;
 
             tab.SourceOfControls?.Add(content);
-        }, observable);
+        }, canAddPanel);
 
     }
 
