@@ -50,9 +50,9 @@ public partial class InputRangeProperty : ReactiveUserControl<InputRangeProperty
     /// </summary>
     private Decimal? ConversionHint(int arg)
     {
-        // A failed parse leaves r at zero, so this returns zero rather than null.
-        Decimal.TryParse(arg.ToString(), out Decimal r);
-        return r;
+        // A failed parse leaves value at zero, so this returns zero rather than null.
+        Decimal.TryParse(arg.ToString(), out Decimal value);
+        return value;
     }
 
     
