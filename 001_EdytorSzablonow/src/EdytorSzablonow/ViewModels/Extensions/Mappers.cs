@@ -18,8 +18,8 @@ internal static class Mappers
         {
             Key = kvp.Key,
             Name = kvp.Value?.Name ?? String.Empty,
-            Szerokosc = (decimal)(kvp.Value?.DefaultWidth ?? 0),
-            Wysokosc = (decimal)(kvp.Value?.DefaultHeight ?? 0)
+            Szerokosc = kvp.Value?.DefaultWidth ?? 0,
+            Wysokosc = kvp.Value?.DefaultHeight ?? 0
         };
     }
 }
