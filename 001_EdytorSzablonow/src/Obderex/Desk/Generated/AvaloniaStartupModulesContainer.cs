@@ -19,9 +19,7 @@ public static class AvaloniaStartupModulesContainer
     public static List<Type> ReturnModules()
     {
         // Always returns a new, empty list, so callers get no startup modules from here.
-        List<Type> listOfModules = new();
-
-        return listOfModules;
+        return new();
 
     }
 }
