@@ -422,7 +422,7 @@ namespace EdytorSzablonow.ViewModels
                 .DisposeWith(obj);
         }
 
-        private void ReagujNaZmianeWKodzieZrodlowym(CompositeDisposable eventArgs)
+        private void ReagujNaZmianeWKodzieZrodlowym(CompositeDisposable disposables)
         {
             // Code is rebuilt from all elements whenever the collection changes or any element's
             // Code changes. The 100 ms throttle merges bursts, such as loading many elements at
@@ -435,7 +435,7 @@ namespace EdytorSzablonow.ViewModels
                 .Subscribe(
                     x => { Code = x; }
                 )
-                .DisposeWith(eventArgs);
+                .DisposeWith(disposables);
         }
 
         /// <summary>
