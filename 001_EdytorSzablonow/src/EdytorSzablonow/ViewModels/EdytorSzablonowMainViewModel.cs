@@ -796,13 +796,13 @@ namespace EdytorSzablonow.ViewModels
 
         private void TworzenieNowegoSzablonu(CompositeDisposable obj)
         {
-            IObservable<bool>? canZapiszSzablon =
+            IObservable<bool>? canNowySzablon =
                 this.WhenAnyValue(
                         x => x.Languages,
                         x => x.SelectedLanguage)
                     .Select(x => x.Item1 is not null && x.Item1.Any() &&
                                  x.Item2 is not null && x.Item2.GrupyJezykowe.Any());
-            NowySzablon = ReactiveCommand.Create(NowySzablonHandler, canZapiszSzablon).DisposeWith(obj);
+            NowySzablon = ReactiveCommand.Create(NowySzablonHandler, canNowySzablon).DisposeWith(obj);
         }
 
         private void PodgladSzablonHandler()
@@ -816,10 +816,10 @@ namespace EdytorSzablonow.ViewModels
         {
             // Preview is enabled only for ZPL-shaped code, which starts with "^XA" and ends with
             // "^XZ" once trimmed.
-            IObservable<bool>? canZapiszSzablon =
+            IObservable<bool>? canPodglad =
                 this.WhenAnyValue(x => x.Code)
                     .Select(x => !string.IsNullOrEmpty(x) && x.Trim().StartsWith("^XA") && x.Trim().EndsWith("^XZ"));
-            Podglad = ReactiveCommand.Create(PodgladSzablonHandler, canZapiszSzablon).DisposeWith(obj);
+            Podglad = ReactiveCommand.Create(PodgladSzablonHandler, canPodglad).DisposeWith(obj);
         }
 
         private void CommandTworzeniaObiektowListyElementow()
