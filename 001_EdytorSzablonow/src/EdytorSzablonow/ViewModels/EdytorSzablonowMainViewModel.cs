@@ -276,7 +276,7 @@ namespace EdytorSzablonow.ViewModels
 
             PodgladanieSzablonu(disposables);
             //obsługa wizualnej karty
-            var hasVieModelElements = Elementy
+            Elementy
                 .ToObservableChangeSet()
                 .Where(x => x is not null)
                 .Where(x => x.Any())
@@ -290,8 +290,8 @@ namespace EdytorSzablonow.ViewModels
                     WybraneElemenyKomponentuNazwa = x.Nazwa;
                     WybranyKomponent = x;
                     IsOpenPane = true;
-                });
-            hasVieModelElements?.DisposeWith(disposables);
+                })
+                .DisposeWith(disposables);
 
             SubscribeMessageBus(disposables);
         }
@@ -662,8 +662,7 @@ namespace EdytorSzablonow.ViewModels
                     // leaves them out of step.
                     UpdatedSzablon.Elementy = Elementy.Select(x => new BcModel(x)).ToArray();
                     UpdatedSzablon.Zapisany = true;
-                    var text = UpdatedSzablon.ToJson();
-                    File.WriteAllText(UpdatedSzablon.Sciezka, text);
+                    File.WriteAllText(UpdatedSzablon.Sciezka, UpdatedSzablon.ToJson());
                     File.WriteAllText(UpdatedSzablon.SciezkaRawSzablon, Code!.Trim());
                     MessageClient?.SendInformation("Zapisano Szablon",
                         "Szablon został zapisany " + SelectedSzablonZDysku.NazwaSzablonu);
