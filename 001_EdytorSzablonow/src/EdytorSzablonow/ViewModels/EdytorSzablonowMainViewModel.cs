@@ -495,42 +495,42 @@ namespace EdytorSzablonow.ViewModels
         /// </summary>
         private string AgregateCode(IChangeSet<BarCodeViewModel> changeSet)
         {
-            var x = Elementy
+            var prefixes = Elementy
                 .Where(x => !string.IsNullOrEmpty(x.PrefixStart?.Trim() ?? string.Empty))
                 .Select(x => x.PrefixStart.Trim())
                 .Distinct()
                 .ToList();
-            x ??= new List<string>();
-            x = x.Any() ? x.Distinct().ToList() : new List<string>();
-            var prefixStart = x.FirstOrDefault() ?? string.Empty; // takie samo start
+            prefixes ??= new List<string>();
+            prefixes = prefixes.Any() ? prefixes.Distinct().ToList() : new List<string>();
+            var prefixStart = prefixes.FirstOrDefault() ?? string.Empty; // takie samo start
 
             var code = prefixStart + string.Join(string.Empty, Elementy.Select(x => x.Code));
 
-            x = Elementy
+            prefixes = Elementy
                 .Where(x => !string.IsNullOrEmpty(x.PrefixStop?.Trim() ?? string.Empty))
                 .Select(x => x.PrefixStop.Trim())
                 .Distinct()
                 .ToList();
-            x ??= new List<string>();
-            x = x.Distinct().Select(x => x).ToList();
-            x = x
+            prefixes ??= new List<string>();
+            prefixes = prefixes.Distinct().Select(x => x).ToList();
+            prefixes = prefixes
                 .Where(x => !string.IsNullOrEmpty(x))
                 .Select(x => x.Replace("${NL}", Environment.NewLine).Trim())
                 .Distinct()
                 .ToList();
-            var prefixStop = x?.FirstOrDefault() ?? string.Empty; // takie samo stop
+            var prefixStop = prefixes?.FirstOrDefault() ?? string.Empty; // takie samo stop
 
             // "${NL}" markers turn into newlines only here, after the start prefix, element code
             // and stop prefix are joined together.
             var formatted = (code + prefixStop).Replace("${NL}", Environment.NewLine);
             // Lines made only of whitespace are removed.
-            var formatted2 = Regex.Replace(formatted, "^\\s+$[\\r\\n]*", string.Empty, RegexOptions.Multiline);
+            var withoutBlankLines = Regex.Replace(formatted, "^\\s+$[\\r\\n]*", string.Empty, RegexOptions.Multiline);
             // Consecutive repeats of the same "${prefixStart:'...'}" token collapse to one. For
             // example, "${prefixStart:'A'} ${prefixStart:'A'}" becomes "${prefixStart:'A'}".
-            var formatted3 = Regex.Replace(formatted2, @"(\${prefixStart:'.*?'})(\s*\1)+", "$1", RegexOptions.Multiline);
+            var withoutRepeatedPrefixStart = Regex.Replace(withoutBlankLines, @"(\${prefixStart:'.*?'})(\s*\1)+", "$1", RegexOptions.Multiline);
             // The result is joined with "\n" and blank lines are dropped, so saved code uses LF
             // line breaks whatever Environment.NewLine is.
-            return string.Join("\n", formatted3.Split("\n").Where(x => !string.IsNullOrEmpty(x.Trim())));
+            return string.Join("\n", withoutRepeatedPrefixStart.Split("\n").Where(x => !string.IsNullOrEmpty(x.Trim())));
         }
 
         /// <summary>
