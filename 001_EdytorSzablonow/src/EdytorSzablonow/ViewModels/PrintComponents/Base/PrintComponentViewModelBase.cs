@@ -138,61 +138,61 @@ public abstract class PrintComponentViewModelBase<TModel> : ActivatableViewModel
 
             foreach (var input in Languages.FirstOrDefault().Inputs)
             {
-                if (input is InputSeparatorPropertyModel a)
+                if (input is InputSeparatorPropertyModel separatorInput)
                 {
                     Types.Add(new TextComponentViewModel
                     {
-                        Wartosc = a.IsnNewLine ? Environment.NewLine : Agregat?.SeparatorTag ?? string.Empty,
-                        Nazwa = a.Nazwa,
+                        Wartosc = separatorInput.IsnNewLine ? Environment.NewLine : Agregat?.SeparatorTag ?? string.Empty,
+                        Nazwa = separatorInput.Nazwa,
                         Opis = string.Empty
                     });
                 }
-                else if (input is InputTextPropertyModel b)
+                else if (input is InputTextPropertyModel textInput)
                 {
                     Types.Add(new TextComponentViewModel
                     {
-                        Wartosc = b.Value,
-                        Nazwa = b.Nazwa,
-                        Opis = b.Description
+                        Wartosc = textInput.Value,
+                        Nazwa = textInput.Nazwa,
+                        Opis = textInput.Description
                     });
                 }
-                else if (input is InputSelectPropertyModel c)
+                else if (input is InputSelectPropertyModel selectInput)
                 {
-                    var li = new ListComponentViewModel
+                    var listComponent = new ListComponentViewModel
                     {
-                        Wartosc = !string.IsNullOrEmpty(c.Value) ? c.Value : c.ValueToAdd,
-                        Nazwa = c.Nazwa,
-                        Opis = c.Description,
-                        Wartosci = new ObservableCollectionExtended<string>(c.SourceOfValues.Select(x => x.ToString()))
+                        Wartosc = !string.IsNullOrEmpty(selectInput.Value) ? selectInput.Value : selectInput.ValueToAdd,
+                        Nazwa = selectInput.Nazwa,
+                        Opis = selectInput.Description,
+                        Wartosci = new ObservableCollectionExtended<string>(selectInput.SourceOfValues.Select(x => x.ToString()))
                     };
 
-                    if (li.Wartosci.Count == 0)
+                    if (listComponent.Wartosci.Count == 0)
                     {
-                        li.Wartosci.Add(c.ValueToAdd);
+                        listComponent.Wartosci.Add(selectInput.ValueToAdd);
                     }
 
-                    if (String.IsNullOrEmpty(li.Wartosc) && li.Wartosci.Count > 0)
+                    if (String.IsNullOrEmpty(listComponent.Wartosc) && listComponent.Wartosci.Count > 0)
                     {
-                        li.Wartosc = li.Wartosci?.FirstOrDefault() ?? string.Empty;
+                        listComponent.Wartosc = listComponent.Wartosci?.FirstOrDefault() ?? string.Empty;
                     }
 
-                    if (!li.Wartosci.Contains(li.Wartosc))
+                    if (!listComponent.Wartosci.Contains(listComponent.Wartosc))
                     {
-                        li.Wartosc = li.Wartosci?.FirstOrDefault() ?? string.Empty;
+                        listComponent.Wartosc = listComponent.Wartosci?.FirstOrDefault() ?? string.Empty;
                     }
 
-                    Types.Add(li);
+                    Types.Add(listComponent);
                 }
-                else if (input is InputRangePropertyModel d)
+                else if (input is InputRangePropertyModel rangeInput)
                 {
-                    List<int> enumerable = Enumerable.Range(d.Start, d.End - d.Start + 1).ToList();
+                    List<int> rangeValues = Enumerable.Range(rangeInput.Start, rangeInput.End - rangeInput.Start + 1).ToList();
 
                     Types.Add(new ListComponentViewModel
                     {
-                        Wartosc = enumerable.Contains(d.Value) ? d.Value.ToString() : enumerable.FirstOrDefault().ToString(),
-                        Nazwa = d.Nazwa,
-                        Opis = d.Description,
-                        Wartosci = new ObservableCollectionExtended<string>(enumerable.Select(x => x.ToString()))
+                        Wartosc = rangeValues.Contains(rangeInput.Value) ? rangeInput.Value.ToString() : rangeValues.FirstOrDefault().ToString(),
+                        Nazwa = rangeInput.Nazwa,
+                        Opis = rangeInput.Description,
+                        Wartosci = new ObservableCollectionExtended<string>(rangeValues.Select(x => x.ToString()))
                     });
                 }
                 else
