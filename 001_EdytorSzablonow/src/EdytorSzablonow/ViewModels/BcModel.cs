@@ -112,13 +112,13 @@ namespace EdytorSzablonow.ViewModels
             this.Languages = model.Languages?.ToList() ?? new List<GrupaJezykowa>();
             // The same list instance is kept, not copied, and it has no DataMember so it is left
             // out of serialization.
-            this.agr = model.agr;
+            this.Agregaty = model.Agregaty;
         }
 
         // ToJson is System.Text.Json, which does not read DataMember, so the view models are
         // left out explicitly.
         [System.Text.Json.Serialization.JsonIgnore]
-        public List<OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties.InputAggregateViewModel>? agr { get; set; }
+        public List<OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomControls.ViewModels.Properties.InputAggregateViewModel>? Agregaty { get; set; }
         /// <summary>
         /// Has no DataMember, so after deserialization it can be null and the language copy-back
         /// then uses an empty list.
@@ -146,7 +146,7 @@ namespace EdytorSzablonow.ViewModels
             barCodeViewModel.SeparatorTag = this.Separator;
             barCodeViewModel.Languages = new DynamicData.Binding.ObservableCollectionExtended<GrupaJezykowa>(this.Languages ?? new List<GrupaJezykowa>());
             // Hands the view the same list reference this record holds.
-            barCodeViewModel.agr = this.agr;
+            barCodeViewModel.Agregaty = this.Agregaty;
 
             return barCodeViewModel;
         }

@@ -106,7 +106,7 @@ public abstract class PrintComponentViewModelBase<TModel> : ActivatableViewModel
     [DataMember]
     public DynamicData.Binding.ObservableCollectionExtended<IComponent> SourceOfTypes { get; set; } = new();
 
-    public List<InputAggregateViewModel> agr { get; set; }
+    public List<InputAggregateViewModel> Agregaty { get; set; }
 
     #endregion
 
@@ -126,11 +126,11 @@ public abstract class PrintComponentViewModelBase<TModel> : ActivatableViewModel
         // Agregaty są przypisane do grup językowych.
         // Należy sprowadzic grupe językową do domenowego modelu agregatu. Tylko wtedy agregat bedzie przygotowany do użycia w kontrolkach. 
 
-        agr ??= Languages.Select(x => mapper.Map<InputAggregateViewModel>(x)).ToList() ?? new List<InputAggregateViewModel>();
-        Agregat ??= agr.FirstOrDefault();
+        Agregaty ??= Languages.Select(x => mapper.Map<InputAggregateViewModel>(x)).ToList() ?? new List<InputAggregateViewModel>();
+        Agregat ??= Agregaty.FirstOrDefault();
 
         // --------------------------------------------------
-        if (agr.Any() && Types.Count == 0)
+        if (Agregaty.Any() && Types.Count == 0)
         {
             // Utworzenie programu komponentów bazujac na właściwościach agregatu.
 
