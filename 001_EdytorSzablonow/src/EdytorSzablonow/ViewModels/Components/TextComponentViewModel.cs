@@ -69,15 +69,13 @@ public class TextComponentViewModel : ReactiveObject, EdytorSzablonow.ViewModels
     public object Clone()
     {
         // Copies the text fields but assigns a new Id, so the clone is a separate field.
-        var vm = new TextComponentViewModel
+        return new TextComponentViewModel
         {
             Id = System.Guid.NewGuid().ToString(),
             Nazwa = this.Nazwa,
             Opis = this.Opis,
             Wartosc = this.Wartosc,
         };
-
-        return vm;
     }
 
     public TextComponentViewModel()
