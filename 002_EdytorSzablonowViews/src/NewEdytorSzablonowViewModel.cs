@@ -83,14 +83,14 @@ namespace EdytorSzablonow.Views
         public NewEdytorSzablonowViewModel()
         {
             Activator = new ViewModelActivator();
-            this.WhenActivated(HandleAcivation);
+            this.WhenActivated(HandleActivation);
         }
 
         /// <summary>
         /// Runs on every activation and creates new editor, preview and tree models each time, so
         /// the state from an earlier activation is discarded.
         /// </summary>
-        private void HandleAcivation(CompositeDisposable obj)
+        private void HandleActivation(CompositeDisposable obj)
         {
             Nazwa = "Edytor szablonów";
             CodePreview = new CodePreviewViewModel();
