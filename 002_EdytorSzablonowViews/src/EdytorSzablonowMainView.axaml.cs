@@ -84,7 +84,7 @@ public partial class EdytorSzablonowMainView : ReactiveRoutableUserControlIMenuB
         
         #endregion
         
-        BinNazwaSzablonuOrazValidation(obj);
+        BindNazwaSzablonuOrazValidation(obj);
 
         BindTypySzablonowOrazValidation(obj);
         
@@ -116,7 +116,7 @@ public partial class EdytorSzablonowMainView : ReactiveRoutableUserControlIMenuB
         this.BindValidation(ViewModel, vm => vm.WybranyTypSzablonu, v => v.TypySzablonuError.ValidationError).DisposeWith(obj);
     }
 
-    void BinNazwaSzablonuOrazValidation(CompositeDisposable obj)
+    void BindNazwaSzablonuOrazValidation(CompositeDisposable obj)
     {
         this.BindValidation(ViewModel, vm => vm.NazwaZaznaczonegoSzablonu, v => v.NazwaSzablonuError.ValidationError).DisposeWith(obj);
     }
