@@ -7,8 +7,8 @@ using Splat;
 
 namespace EdytorSzablonow.Views.PrintComponents.Base;
 
-public abstract class PrintComponentBase<TBase> : ReactiveUserControlBase<TBase>, IPrintComponent
-    where TBase : ReactiveObject, IPrintComponentViewModel, new()
+public abstract class PrintComponentBase<TViewModel> : ReactiveUserControlBase<TViewModel>, IPrintComponent
+    where TViewModel : ReactiveObject, IPrintComponentViewModel, new()
 {
     /// <summary>
     /// Derived blocks must call this, typically from their constructor, or HandleActivation never
@@ -23,11 +23,11 @@ public abstract class PrintComponentBase<TBase> : ReactiveUserControlBase<TBase>
     {
         try
         {
-            Logger.Verbose("HandleActivationStart {FullName} ViewModelIsNull:{ViewModelIsNull}", typeof(TBase).FullName,
+            Logger.Verbose("HandleActivationStart {FullName} ViewModelIsNull:{ViewModelIsNull}", typeof(TViewModel).FullName,
                 ViewModel == null);
             // A view model assigned before activation is kept; the container is asked only when
-            // none is set, so the result may still be null if TBase is not registered.
-            if (ViewModel == null) ViewModel = Locator.Current.GetService<TBase>();
+            // none is set, so the result may still be null if TViewModel is not registered.
+            if (ViewModel == null) ViewModel = Locator.Current.GetService<TViewModel>();
 
             HandleActivation(obj);
         }
