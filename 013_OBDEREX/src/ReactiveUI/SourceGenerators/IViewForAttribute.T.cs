@@ -13,9 +13,15 @@ using System.Diagnostics.CodeAnalysis;
 namespace ReactiveUI.SourceGenerators;
 
 /// <summary>Annotates a class that generates the IViewFor.</summary>
-/// <param name="viewModelType">The view model type.</param>
+/// <typeparam name="T">The view model.</typeparam>
 /// <remarks>A view for a given view model.</remarks>
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
 [GeneratedCode("ReactiveUI.SourceGenerators.IViewForGenerator", "1.1.0.0")]
 [SuppressMessage("System.Diagnostics.CodeAnalysis", "RCS1102:Make class static.", Justification = "Preserve existing behaviour.")]
-internal sealed class IViewForAttribute(string viewModelType) : Attribute;
+internal sealed class IViewForAttribute<T> : Attribute
+{
+    /// <summary>Initializes a new instance of the <see cref="IViewForAttribute{T}"/> class.</summary>
+    public IViewForAttribute()
+    {
+    }
+}
