@@ -72,10 +72,10 @@ public class HttpAsyncClient : IDisposable
         foreach (var item in Directory.GetFiles(dir, "*.ppp"))
         {
             var content = File.ReadAllText(item);
-            var num = 0;
-            if (int.TryParse(content, out num))
+            var storedPort = 0;
+            if (int.TryParse(content, out storedPort))
             {
-                ports.Add(num);
+                ports.Add(storedPort);
             }
         }
 
