@@ -85,17 +85,17 @@ namespace OBDEREX.Desk.Models.Proste.Wiazania.AtrybutyWiazania
 
                 // Each match is one @...@ pair including both @ signs, and the pairs do not
                 // overlap, so "@a@b@" yields only "@a@".
-                foreach (var match in Regex.Matches(Szablon, @"(@[^@]+@)"))
+                foreach (Match match in Regex.Matches(Szablon, @"(@[^@]+@)"))
                 {
                     // Skips names already collected, so a tag repeated in the template is added
                     // once.
-                    if (!((Match)match).Success || znalezioneAtrybuty.Contains(((Match)match).Groups[1].Value)) continue;
+                    if (!match.Success || znalezioneAtrybuty.Contains(match.Groups[1].Value)) continue;
 
                     // Tags configured earlier through DodajMetaTag keep their own default value
                     // and type and are not replaced.
-                    if (MetaTagi.ContainsKey(((Match)match).Groups[1].Value)) continue;
+                    if (MetaTagi.ContainsKey(match.Groups[1].Value)) continue;
 
-                    znalezioneAtrybuty.Add(((Match)match).Groups[1].Value);
+                    znalezioneAtrybuty.Add(match.Groups[1].Value);
                 }
 
                 // The list is already free of duplicates from the checks above, so this step
