@@ -59,11 +59,11 @@ namespace OBDEREX.Desk.Models.Proste.WiazaniaJezykowe
             // list.
             clonedGrupa.Inputs = [];
 
-            foreach (GrupaJezykowaInput clonedInput in Inputs)
+            foreach (GrupaJezykowaInput input in Inputs)
             {
                 // Each input is cloned on its own, so editing an input in the copy does not change
                 // the original.
-                clonedGrupa.Inputs.Add((GrupaJezykowaInput)clonedInput.Clone());
+                clonedGrupa.Inputs.Add((GrupaJezykowaInput)input.Clone());
             }
 
             return clonedGrupa;
