@@ -57,25 +57,25 @@ public class GrupaJezykowaReaktywne : WiazanieJezykoweReaktywneBase
         InputsReaktywne.ToObservableChangeSet()
             .Transform(x =>
             {
-                if (x is InputRangePropertyModelReaktywny IRPM)
+                if (x is InputRangePropertyModelReaktywny rangeInput)
                 {
                     // Range values are numeric, so they are turned into text.
-                    return IRPM.Value.ToString();
+                    return rangeInput.Value.ToString();
                 }
 
-                if (x is InputSelectPropertyModelReaktywny ISPM)
+                if (x is InputSelectPropertyModelReaktywny selectInput)
                 {
-                    return ISPM.Value;
+                    return selectInput.Value;
                 }
 
-                if (x is InputSeparatorPropertyModelReaktywny IspM)
+                if (x is InputSeparatorPropertyModelReaktywny separatorInput)
                 {
-                    return IspM.Value;
+                    return separatorInput.Value;
                 }
 
-                if (x is InputTextPropertyModelReaktywny ITPM)
+                if (x is InputTextPropertyModelReaktywny textInput)
                 {
-                    return ITPM.Value;
+                    return textInput.Value;
                 }
 
                 // Inputs of any other type show as an empty string.
