@@ -48,11 +48,11 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
         private string _podglad;
         private MetaTagAtrybutuSzablonuReaktywny _MetatagWybrany;
         /// <summary>
-        /// Every subscription except the metatag flattening is tied to obj, so disposing obj
-        /// detaches the per-group command handlers; the WhenValueChanged subscription stays alive
-        /// for the object's lifetime.
+        /// Every subscription except the metatag flattening is tied to disposables, so disposing
+        /// disposables detaches the per-group command handlers; the WhenValueChanged subscription
+        /// stays alive for the object's lifetime.
         /// </summary>
-        public ContainerWiazanieJezykoweIWiazanieSzablonu(CompositeDisposable obj)
+        public ContainerWiazanieJezykoweIWiazanieSzablonu(CompositeDisposable disposables)
         {
             
             WybraneGrupyJezykowe = new ObservableCollectionExtended<GrupaJezykowaReaktywne>();
@@ -68,7 +68,7 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
                     if (x != null)
                         x.MetaTag = MetatagWybrany;
                     
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
             
             // Adding a group also subscribes to its clone's commands, because MergeMany tracks
             // every item that enters the collection.
@@ -85,7 +85,7 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
                         var y = ObjectCopier.Clone(x);
                         WybraneGrupyJezykowe.Add(y);
                     }
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
             WybraneGrupyJezykowe
                 .ToObservableChangeSet()
                 .MergeMany(x => x.Up.Select(_ => x))
@@ -104,7 +104,7 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
 
                     }
 
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
             
             
             WybraneGrupyJezykowe
@@ -124,7 +124,7 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
 
                     }
 
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
 
             WybraneGrupyJezykowe
                 .ToObservableChangeSet()
@@ -136,7 +136,7 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
                         WybraneGrupyJezykowe.Remove(x);
                     }
 
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
             
             // Walks the template binding three levels down, sets each child's Parent to its owner,
             // and yields only third-level entries. For 2 children with 2 grandchildren of 3 each,
