@@ -82,8 +82,7 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
                         // A copy is added rather than x itself, so the same instance never appears
                         // twice; IndexOf and Remove in the handlers below would otherwise act on
                         // the first match only.
-                        var y = ObjectCopier.Clone(x);
-                        WybraneGrupyJezykowe.Add(y);
+                        WybraneGrupyJezykowe.Add(ObjectCopier.Clone(x));
                     }
                 }).DisposeWith(disposables);
             WybraneGrupyJezykowe
@@ -162,13 +161,11 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
 
                     // This second pass returns the same third-level entries as lista in the same
                     // order; lista ends up returned only when WiazanieSzablonu is null.
-                    var c = x?
+                    return x?
                         .PodWiazania
                         .SelectMany(a => a.PodWiazania)
                         .SelectMany(b => b.PodWiazania)
                         .ToList() ?? [];
-
-                    return c;
                 }
 
                 return lista;
