@@ -12,7 +12,7 @@ public static class Constants {
     /// 10000 ticks make one millisecond, since one tick is 100 nanoseconds; a whole second takes
     /// 10,000,000 ticks.
     /// </summary>
-    public const Int64 TicksSeconds = 10000L;
+    public const Int64 TicksPerMillisecond = 10000L;
 
     public const string EzdTitle = @"EZD GARVATRA MODULE";
     public const string PodpisTitle = @"EZD GARVATRA MODULE PODPIS";
