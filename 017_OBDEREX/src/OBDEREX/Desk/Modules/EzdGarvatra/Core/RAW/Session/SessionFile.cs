@@ -650,7 +650,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                     // Ticks are 100 ns units, so dividing by 10000 gives milliseconds; a change 3
                     // s ago gives 30000000 ticks / 10000 = 3000 ms. The wait loop compares this
                     // against Config.SaveCheckMaxTime.
-                    var diff = (curTime - LastChangeTime) / 10000;
+                    var diff = (curTime - LastChangeTime) / Constants.TicksPerMillisecond;
 
                     Logger.Debug("upload last change {0} {1} {2}", diff, curTime, LastChangeTime);
 
@@ -664,7 +664,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                         Thread.Sleep(Config.SaveCheckInterval);
                         curTime = DateTime.Now.Ticks;
-                        diff = (curTime - LastChangeTime) / 10000;
+                        diff = (curTime - LastChangeTime) / Constants.TicksPerMillisecond;
                     }
 
                     // The upload reads a duplicate, not the working file, so the editor can keep
