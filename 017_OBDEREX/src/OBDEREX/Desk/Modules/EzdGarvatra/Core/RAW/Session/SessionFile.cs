@@ -296,10 +296,9 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             if (!Dokument1DiskSession.IsZipx())
             {
                 //znajdz czym otworzyc
-                var appPathTmp = FindExecutable(Dokument1DiskSession.FilePath);
 
                 //dokument inny niz zipx
-                string AppPath = appPathTmp;
+                string AppPath = FindExecutable(Dokument1DiskSession.FilePath);
                 string AppPath2 = Dokument1DiskSession.FilePath;
 
                 Logger.Debug("app path isZipx isXml {0} {1} {2} {3}", AppPath, AppPath2, Dokument1DiskSession.IsZipx(), Dokument1DiskSession.IsXml());
@@ -313,8 +312,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             else
             {
                 //znajdz czym otworzyc
-                var appPathTmp = FindExecutable(Dokument1DiskSession.FilePath);
-                string AppPath = appPathTmp;
+                string AppPath = FindExecutable(Dokument1DiskSession.FilePath);
                 string AppPath2 = Dokument1DiskSession.FilePath;
 
                 Logger.Debug("app path isZipx isXml {0} {1} {2} {3}", AppPath, AppPath2, Dokument1DiskSession.IsZipx(), Dokument1DiskSession.IsXml());
