@@ -299,9 +299,9 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                 //dokument inny niz zipx
                 string AppPath = FindExecutable(Dokument1DiskSession.FilePath);
-                string AppPath2 = Dokument1DiskSession.FilePath;
+                string documentPath = Dokument1DiskSession.FilePath;
 
-                Logger.Debug("app path isZipx isXml {0} {1} {2} {3}", AppPath, AppPath2, Dokument1DiskSession.IsZipx(), Dokument1DiskSession.IsXml());
+                Logger.Debug("app path isZipx isXml {0} {1} {2} {3}", AppPath, documentPath, Dokument1DiskSession.IsZipx(), Dokument1DiskSession.IsXml());
                 Logger.Verbose("open file - simple");
                 p = StartProcess(Dokument1DiskSession.FilePath);
 
@@ -313,9 +313,9 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             {
                 //znajdz czym otworzyc
                 string AppPath = FindExecutable(Dokument1DiskSession.FilePath);
-                string AppPath2 = Dokument1DiskSession.FilePath;
+                string documentPath = Dokument1DiskSession.FilePath;
 
-                Logger.Debug("app path isZipx isXml {0} {1} {2} {3}", AppPath, AppPath2, Dokument1DiskSession.IsZipx(), Dokument1DiskSession.IsXml());
+                Logger.Debug("app path isZipx isXml {0} {1} {2} {3}", AppPath, documentPath, Dokument1DiskSession.IsZipx(), Dokument1DiskSession.IsXml());
 
                 if (!string.IsNullOrEmpty(AppPath))
                 {
