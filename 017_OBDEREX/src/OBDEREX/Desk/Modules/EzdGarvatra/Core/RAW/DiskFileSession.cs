@@ -171,7 +171,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
             }
         }
 
-        private string TryCreateDstDir(string dirBasePath, int c)
+        private string TryCreateDstDir(string dirBasePath, int attempt)
         {
             try
             {
@@ -183,7 +183,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
 
                 EnsureDir(dirPath);
 
-                Logger.Debug("try temp dir #{2} {1} {0}", dirPath, Directory.Exists(dirPath), c);
+                Logger.Debug("try temp dir #{2} {1} {0}", dirPath, Directory.Exists(dirPath), attempt);
                 if (Directory.Exists(dirPath))
                 {
                     return dirPath;
@@ -195,19 +195,19 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
             }
             catch (Exception ex)
             {
-                Logger.Error(ex, "try temp dir #{1} {0}", dirBasePath, c);
+                Logger.Error(ex, "try temp dir #{1} {0}", dirBasePath, attempt);
             }
             return string.Empty;
         }
 
-        private string TryCreateDstPath(string fileName, string dirBasePath, int c)
+        private string TryCreateDstPath(string fileName, string dirBasePath, int attempt)
         {
             try
             {
                 string filePath = Path.Combine(dirBasePath, fileName);
                 if (!File.Exists(filePath))
                 {
-                    Logger.Verbose("try temp file #{1} {0}", filePath, c);
+                    Logger.Verbose("try temp file #{1} {0}", filePath, attempt);
                     File.Create(filePath).Dispose();
                     if (File.Exists(filePath))
                     {
@@ -217,7 +217,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
             }
             catch (Exception ex)
             {
-                Logger.Error(ex, "try temp file #{1} {0}", fileName, c);
+                Logger.Error(ex, "try temp file #{1} {0}", fileName, attempt);
             }
             return string.Empty;
         }
