@@ -268,10 +268,10 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
 
             if (fileName.Contains("."))
             {
-                var d = fileName.LastIndexOf('.');
-                if (d >= 0)
+                var dotIndex = fileName.LastIndexOf('.');
+                if (dotIndex >= 0)
                 {
-                    return fileName.Substring(d + 1).ToLower();
+                    return fileName.Substring(dotIndex + 1).ToLower();
                 }
             }
             return string.Empty;
