@@ -350,7 +350,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
         {
             try
             {
-                var test = Config.CreateDuplicateTest;
+                var triesLeft = Config.CreateDuplicateTest;
                 Logger.Verbose($"try duplicate '{FileDuplicatePath}'");
                 if (File.Exists(FileDuplicatePath))
                 {
@@ -366,12 +366,12 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
                 // The copy runs at most CreateDuplicateTest times, for example 3 attempts for a
                 // value of 3, and not at all for zero or less. If the duplicate already exists, no
                 // copy is made and only its length is checked below.
-                while (!(File.Exists(FileDuplicatePath)) && test-- > 0)
+                while (!(File.Exists(FileDuplicatePath)) && triesLeft-- > 0)
                 {
                     File.Copy(FilePath, FileDuplicatePath, true);
                     // The wait is skipped after the last attempt so the method returns without an
                     // extra delay.
-                    if (!File.Exists(FileDuplicatePath) && test > 0)
+                    if (!File.Exists(FileDuplicatePath) && triesLeft > 0)
                     {
                         Logger.Warning("duplicate not exists F:{FilePath} D:{FileDuplicatePath}", FilePath, FileDuplicatePath);
                         await Task.Delay(Config.CreateDuplicateTestInterval);
@@ -429,8 +429,8 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
             try
             {
                 Logger.Verbose("try delete duplicate");
-                var test = Config.CreateDuplicateTest;
-                while (File.Exists(FileDuplicatePath) && test-- > 0)
+                var triesLeft = Config.CreateDuplicateTest;
+                while (File.Exists(FileDuplicatePath) && triesLeft-- > 0)
                 {
                     try
                     {
@@ -440,7 +440,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
                     {
                         Logger.Warning(ex, "delete duplicate");
                     }
-                    if (File.Exists(FileDuplicatePath) && test > 0)
+                    if (File.Exists(FileDuplicatePath) && triesLeft > 0)
                     {
                         Thread.Sleep(Config.CreateDuplicateTestInterval);
                     }
