@@ -27,8 +27,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
                     byte[] bHash = sha.ComputeHash(bArr);
                     // Convert it to a string         
 
-                    string s2 = GetString(bHash);
-                    return s2;
+                    return GetString(bHash);
                 }
                 catch (Exception)
                 {
