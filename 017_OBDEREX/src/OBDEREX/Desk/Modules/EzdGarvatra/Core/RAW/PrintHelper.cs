@@ -61,7 +61,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
         public static Data.PrintData Print(string doc)
         {
             Data.PrintData result = null;
-            List<string> HXs = new List<string>();
+            List<string> hexCodes = new List<string>();
             try
             {
                 if (doc.Contains("[HX:"))
@@ -76,7 +76,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
                             // A part with no ']' gives IndexOf -1, and Substring throws; the outer
                             // catch then returns null.
                             string val = parts[i].Substring(0, parts[i].IndexOf(']'));
-                            if (!HXs.Contains(val)) HXs.Add(val);
+                            if (!hexCodes.Contains(val)) hexCodes.Add(val);
                         }
                     }
                 }
@@ -92,10 +92,10 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW
 
                 if (result != null)
                 {
-                    for (int i = 0; i < HXs.Count; i++)
+                    for (int i = 0; i < hexCodes.Count; i++)
                     {
                         // Each hex code becomes one character: "[HX:1B]" is replaced by char 27.
-                        result.DataEPL = result.DataEPL.Replace("[HX:" + HXs[i] + "]", Convert.ToChar(int.Parse(HXs[i], System.Globalization.NumberStyles.HexNumber)).ToString());
+                        result.DataEPL = result.DataEPL.Replace("[HX:" + hexCodes[i] + "]", Convert.ToChar(int.Parse(hexCodes[i], System.Globalization.NumberStyles.HexNumber)).ToString());
                     }
                 }
                 else
