@@ -85,11 +85,11 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                 Logger.Verbose("pobieranie informacji z EZD");
                 garvatra.proxy.service.AddInPodpisDaneRequest iloscRequest = new garvatra.proxy.service.AddInPodpisDaneRequest();
-                garvatra.proxy.service.AddinIloscDokumentowRes resIlorSc = null;
+                garvatra.proxy.service.AddinIloscDokumentowRes iloscResponse = null;
                 // The count is fetched once; documents are then addressed by index, so the server
                 // must keep the same numbering for the whole batch.
-                resIlorSc = await proxy.AddInIloscPodpisow(iloscRequest);
-                ilosc = resIlorSc.Ilosc;
+                iloscResponse = await proxy.AddInIloscPodpisow(iloscRequest);
+                ilosc = iloscResponse.Ilosc;
 
                 for (int iPodpis = 0; iPodpis < ilosc; iPodpis++)
                 {
