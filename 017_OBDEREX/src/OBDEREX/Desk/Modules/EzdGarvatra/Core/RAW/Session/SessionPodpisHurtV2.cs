@@ -152,11 +152,11 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                         nsmgr.AddNamespace("ds", "http://www.w3.org/2000/09/xmldsig#");
                         nsmgr.AddNamespace("xades", "http://uri.etsi.org/01903/v1.3.2#");
 
-                        XmlNodeList tmpApplicationDescriptionList =
+                        XmlNodeList signatures =
                             doc.DocumentElement.SelectNodes("child::ds:Signature", nsmgr);
-                        if (tmpApplicationDescriptionList != null)
+                        if (signatures != null)
                         {
-                            int backupInputDocumentChildCount = tmpApplicationDescriptionList.Count;
+                            int signaturesCount = signatures.Count;
                         }
 
                         // Mode 1 builds the signature from the XML document carried in the
