@@ -372,16 +372,16 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
         {
             TElXAdESSigner xadesSigner = new TElXAdESSigner();
 
-            xadesSigner.XAdESVersion = (short)3;
+            xadesSigner.XAdESVersion = 3;
             xadesSigner.Included = 2;
-            xadesSigner.ProductionPlace = new TElXMLSignatureProductionPlace((short)3);
+            xadesSigner.ProductionPlace = new TElXMLSignatureProductionPlace(3);
             xadesSigner.ProductionPlace.CountryName = "Polska";
             xadesSigner.IgnoreTimestampFailure = true;
             xadesSigner.SigningTime = DateTime.Now.ToUniversalTime();
 
-            xadesSigner.XAdESForm = (short)2;
+            xadesSigner.XAdESForm = 2;
 
-            TElXMLCommitmentTypeIndication cti = new TElXMLCommitmentTypeIndication((short)3);
+            TElXMLCommitmentTypeIndication cti = new TElXMLCommitmentTypeIndication(3);
             cti.AllSignedDataObjects = true;
             cti.CommitmentTypeId.Identifier = "http://uri.etsi.org/01903/v1.2.2#ProofOfApproval";
 
@@ -403,9 +403,9 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
         public static TElXMLSigner GetSigner(TElXMLDOMDocument doc, TElX509Certificate cert)
         {
             TElXMLSigner xmlSigner = new TElXMLSigner();
-            xmlSigner.SignatureType = (short)4;
-            xmlSigner.CanonicalizationMethod = (short)1;
-            xmlSigner.MACMethod = (short)1;
+            xmlSigner.SignatureType = 4;
+            xmlSigner.CanonicalizationMethod = 1;
+            xmlSigner.MACMethod = 1;
             xmlSigner.KeyName = cert.SubjectName.CommonName;
 
             ((TElXMLSigProcessor)xmlSigner).KeyData = new TElXMLKeyInfoX509Data(false)
@@ -414,15 +414,15 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             };
 
             xmlSigner.IncludeKey = true;
-            xmlSigner.SignatureMethodType = (short)0;
-            xmlSigner.SignatureMethod = (short)2;
+            xmlSigner.SignatureMethodType = 0;
+            xmlSigner.SignatureMethod = 2;
 
             TElXMLReferenceList refList1 = new TElXMLReferenceList();
             TElXMLReference reference1 = new TElXMLReference();
             TElXMLEnvelopedSignatureTransform signatureTransform = new TElXMLEnvelopedSignatureTransform();
             reference1.URI = "";
             reference1.TransformChain.Add(signatureTransform);
-            reference1.DigestMethod = (short)1;
+            reference1.DigestMethod = 1;
             reference1.URINode = doc.DocumentElement;
 
             refList1.Add(reference1);
