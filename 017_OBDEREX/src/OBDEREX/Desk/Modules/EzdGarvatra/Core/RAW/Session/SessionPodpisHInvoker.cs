@@ -45,10 +45,10 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 var pathList = new List<string>();
                 // This is 0 when the proxy is invalid or the count could not be fetched, and then
                 // no document is run.
-                var doc = PobierzIloscDokumentow();
+                var documentCount = PobierzIloscDokumentow();
                 var paramOld = Config.EzdParam;
 
-                for (int i = 0; i < doc; ++i)
+                for (int i = 0; i < documentCount; ++i)
                 {
                     // Every "\a15" is replaced. For example, "x\a15" with two documents gives
                     // "x\a16\autoclose\0" and "x\a16\autoclose\1". A param without "\a15" is
