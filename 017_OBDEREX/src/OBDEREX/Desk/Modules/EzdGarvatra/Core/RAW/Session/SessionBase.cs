@@ -62,9 +62,9 @@ public abstract class SessionBase : IDisposable
     protected void SetSyncState(SyncState state)
     {
         Logger.Verbose("set state {0}", state.ToString());
-        var p = Container.Resolve<IUiMessaging>() ?? throw new ArgumentNullException("Container.Resolve<IMonitor>()");
+        var uiMessaging = Container.Resolve<IUiMessaging>() ?? throw new ArgumentNullException("Container.Resolve<IMonitor>()");
         // Blocks the calling thread until the UI has applied the state.
-        p.SetState(state).GetAwaiter().GetResult();
+        uiMessaging.SetState(state).GetAwaiter().GetResult();
     }
 
     public void OnError(string userMessage, bool closeSession, Exception ex = null)
