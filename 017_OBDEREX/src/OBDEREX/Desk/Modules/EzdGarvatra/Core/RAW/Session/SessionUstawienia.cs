@@ -35,21 +35,21 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 Logger.Verbose("cert count {0}", certColl.Count);
 
                 X509FindType xfindType = X509FindType.FindByTimeValid;
-                X509Certificate2Collection xcoll = null;
+                X509Certificate2Collection validCertificates = null;
 
                 // Only certificates valid now are offered; validity of the chain is not checked
                 // since the last argument is false.
-                xcoll = certColl.Find(xfindType, DateTime.Now, false);
+                validCertificates = certColl.Find(xfindType, DateTime.Now, false);
 
-                Logger.Verbose("cert valid count {0}", xcoll.Count);
+                Logger.Verbose("cert valid count {0}", validCertificates.Count);
 
-                X509Certificate2Collection xcoll2 = X509Certificate2UI.SelectFromCollection(xcoll, "Wybór certyfikatu", "Wybierz domyślny certyfikat EZD", X509SelectionFlag.SingleSelection);
+                X509Certificate2Collection selectedCertificates = X509Certificate2UI.SelectFromCollection(validCertificates, "Wybór certyfikatu", "Wybierz domyślny certyfikat EZD", X509SelectionFlag.SingleSelection);
 
-                if (xcoll2 != null && xcoll2.Count > 0)
+                if (selectedCertificates != null && selectedCertificates.Count > 0)
                 {
                     string serialNo = string.Empty;
                     // Only the first selection is used; SingleSelection allows no more.
-                    foreach (var x509 in xcoll2)
+                    foreach (var x509 in selectedCertificates)
                     {
                         serialNo = x509.SerialNumber;
                         Logger.Information("Friendly Name: {0}", x509.FriendlyName);
