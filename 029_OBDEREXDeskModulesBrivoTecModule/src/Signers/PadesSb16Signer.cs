@@ -65,7 +65,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Signers
             handler.ForceCompleteChainValidation = true;
             handler.IncludeRevocationInfoToAdbeAttribute = true;
             // The same hash algorithm constant is used here as in the timestamp request.
-            handler.HashAlgorithm = 0x7104;
+            handler.HashAlgorithm = SBConstants.Unit.SB_ALGORITHM_DGST_SHA256;
         }
         private static TElPDFSignature WygenerujPodpisZPodstawowymiDanymi(TElPDFDocument pdfDocument, TElX509CertificateEx certificate)
         {
@@ -125,7 +125,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Signers
             handler.IncludeRevocationInfoToAdbeAttribute = true;
             tspClient.HTTPClient = httpClient;
             tspClient.URL = danePodpisu.ZancznikCzasu.UrlSerweraTSA;
-            tspClient.HashAlgorithm = 0x7104;
+            tspClient.HashAlgorithm = SBConstants.Unit.SB_ALGORITHM_DGST_SHA256;
             handler.TSPClient = tspClient;
         }
 

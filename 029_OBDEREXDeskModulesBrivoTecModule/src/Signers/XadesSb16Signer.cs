@@ -70,7 +70,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Signers
 		{
 			tspClient.HTTPClient = httpClient;
 			tspClient.URL = danePodpisu.ZancznikCzasu.UrlSerweraTSA;
-			tspClient.HashAlgorithm = 28932;
+			tspClient.HashAlgorithm = SBConstants.Unit.SB_ALGORITHM_DGST_SHA256;
 			// Socket timeout is in milliseconds, so 20000 gives the TSA twenty seconds.
 			httpClient.SocketTimeout = 20000;
 
