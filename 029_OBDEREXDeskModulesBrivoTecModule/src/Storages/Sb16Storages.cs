@@ -72,7 +72,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Storages
             }
             object fCertificateList = this.FCertificateList;
             SBUtils.__Global.FreeAndNil(ref fCertificateList);
-            this.FCertificateList = (TSBDisposableObjectList)((TSBDisposableObjectList)fCertificateList);
+            this.FCertificateList = (TSBDisposableObjectList)fCertificateList;
             base.Destroy();
         }
 
