@@ -309,9 +309,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Storages
         public Certificate FindCertificate(string serialNumber)
         {
             // Returns the first certificate whose serial matches, or null.
-            var v = _certificateStorage.Certificates.Cast<Certificate>().FirstOrDefault(x => Helpers.CompareCertificateSerial(x, serialNumber));
-
-            return v;
+            return _certificateStorage.Certificates.Cast<Certificate>().FirstOrDefault(x => Helpers.CompareCertificateSerial(x, serialNumber));
         }
 
         public void Open(CspSettings settings)
