@@ -266,9 +266,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Storages
             {
                 this._pkcs11CertStorage?.CloseAllSessions(this._currentSlot);
             }
-            SBCryptoProv.TElCustomCryptoProvider _cryptoProvider = this._pkcs11CertStorage?.CryptoProvider;
+            SBCryptoProv.TElCustomCryptoProvider cryptoProvider = this._pkcs11CertStorage?.CryptoProvider;
             this._pkcs11CertStorage?.Close();
-            _cryptoProvider?.Dispose();
+            cryptoProvider?.Dispose();
             this._pkcs11CertStorage?.Dispose();
             this._pkcsSession?.Dispose();
             this._pkcsSession = null;
