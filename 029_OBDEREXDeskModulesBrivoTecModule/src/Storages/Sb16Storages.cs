@@ -43,7 +43,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Storages
             this.FSharedResource.WaitToRead();
             try
             {
-                return this.ExtractNestedCertificate(Index) ? this.FCertificateList[Index] as TElX509Certificate : null;
+                return this.IsIndexInRange(Index) ? this.FCertificateList[Index] as TElX509Certificate : null;
             }
             finally
             {
@@ -55,7 +55,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Podpis.Storages
         /// Checks only the range of the index; it is true for 0 through Count-1. With an empty list
         /// it is always false.
         /// </summary>
-        private bool ExtractNestedCertificate(int index)
+        private bool IsIndexInRange(int index)
         {
             return index < 0 ? false : index < this.FCertificateList.Count;
         }
