@@ -44,7 +44,7 @@ public partial class EdytorSzablonowMainView : ReactiveRoutableUserControlIMenuB
             await Task.CompletedTask;
         });
     }
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // A new editor and preview model is created on every activation. They must exist before
         // the Code bindings below, which target their properties.
@@ -55,77 +55,77 @@ public partial class EdytorSzablonowMainView : ReactiveRoutableUserControlIMenuB
         
         Preview.ViewModel = new();
 
-        this.OneWayBind(ViewModel, vm => vm.WybraneElemenyKomponentuNazwa, v => v.WybraneElemenyKomponentuNazwa.Text).DisposeWith(obj);
-        this.OneWayBind(ViewModel, vm => vm.WybraneElemenyKomponentu, v => v.WybraneElemenyKomponentu.ItemsSource).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.WybraneElemenyKomponentuNazwa, v => v.WybraneElemenyKomponentuNazwa.Text).DisposeWith(disposables);
+        this.OneWayBind(ViewModel, vm => vm.WybraneElemenyKomponentu, v => v.WybraneElemenyKomponentu.ItemsSource).DisposeWith(disposables);
         
         // Adding elements, naming and choosing a type are only possible once a template is loaded.
-        this.OneWayBind(ViewModel, vm => vm.CzySzablonWczytany, v => v.Dodaj.IsEnabled).DisposeWith(obj);
-        this.OneWayBind(ViewModel, vm => vm.CzySzablonWczytany, v => v.NazwaSzablonu.IsEnabled).DisposeWith(obj);
-        this.OneWayBind(ViewModel, vm => vm.CzySzablonWczytany, v => v.TypySzablonu.IsEnabled).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.CzySzablonWczytany, v => v.Dodaj.IsEnabled).DisposeWith(disposables);
+        this.OneWayBind(ViewModel, vm => vm.CzySzablonWczytany, v => v.NazwaSzablonu.IsEnabled).DisposeWith(disposables);
+        this.OneWayBind(ViewModel, vm => vm.CzySzablonWczytany, v => v.TypySzablonu.IsEnabled).DisposeWith(disposables);
 
-        this.Bind(ViewModel, vm => vm.Code, v => v.Code.ViewModel.Code).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.Code, v => v.Code.ViewModel.Code).DisposeWith(disposables);
         // Editor and preview are both bound two-way to the same Code, so an edit in one reaches
         // the other through the view model.
-        this.Bind(ViewModel, vm => vm.Code, v => v.Preview.ViewModel.ZplCode).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.Code, v => v.Preview.ViewModel.ZplCode).DisposeWith(disposables);
 
         
-        this.OneWayBind(ViewModel, vm => vm.Elementy, v => v.Elementy.ItemsSource).DisposeWith(obj);
-        this.OneWayBind(ViewModel, vm => vm.SzablonyNaDysku, v => v.SzablonyNaDysku.ItemsSource).DisposeWith(obj);
-        this.Bind(ViewModel, vm => vm.SelectedSzablonZDysku, v => v.SzablonyNaDysku.SelectedItem).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.Elementy, v => v.Elementy.ItemsSource).DisposeWith(disposables);
+        this.OneWayBind(ViewModel, vm => vm.SzablonyNaDysku, v => v.SzablonyNaDysku.ItemsSource).DisposeWith(disposables);
+        this.Bind(ViewModel, vm => vm.SelectedSzablonZDysku, v => v.SzablonyNaDysku.SelectedItem).DisposeWith(disposables);
         
-        this.Bind(ViewModel, vm => vm.WybranyKomponent.NameOfOption, v => v.WybranyKomponentNazwa.Text).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.WybranyKomponent.NameOfOption, v => v.WybranyKomponentNazwa.Text).DisposeWith(disposables);
 
-        this.Bind(ViewModel, vm => vm.NazwaZaznaczonegoSzablonu, v => v.NazwaSzablonu.Text).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.NazwaZaznaczonegoSzablonu, v => v.NazwaSzablonu.Text).DisposeWith(disposables);
 
         #region command menu
         
         
-        this.BindCommandMenu(obj);
+        this.BindCommandMenu(disposables);
         
         #endregion
         
-        BindNazwaSzablonuOrazValidation(obj);
+        BindNazwaSzablonuOrazValidation(disposables);
 
-        BindTypySzablonowOrazValidation(obj);
+        BindTypySzablonowOrazValidation(disposables);
         
-        GlobalnaValidacja(obj);
+        GlobalnaValidacja(disposables);
         
-        this.BindCommand(ViewModel, vm => vm.NowySzablon, v => v.NowySzablon).DisposeWith(obj);
-        this.BindCommand(ViewModel, vm => vm.ZapiszSzablon, v => v.ZapiszSzablon).DisposeWith(obj);
-        this.BindCommand(ViewModel, vm => vm.WczytajSzablon, v => v.WczytajSzablon).DisposeWith(obj);
+        this.BindCommand(ViewModel, vm => vm.NowySzablon, v => v.NowySzablon).DisposeWith(disposables);
+        this.BindCommand(ViewModel, vm => vm.ZapiszSzablon, v => v.ZapiszSzablon).DisposeWith(disposables);
+        this.BindCommand(ViewModel, vm => vm.WczytajSzablon, v => v.WczytajSzablon).DisposeWith(disposables);
         
 
 
-        this.OneWayBind(ViewModel, vm => vm.Languages, v => v.TrybWydruku.ItemsSource).DisposeWith(obj);
-        this.Bind(ViewModel, vm => vm.SelectedLanguage, v => v.TrybWydruku.SelectedItem).DisposeWith(obj);
-        this.OneWayBind(ViewModel, vm => vm.WczytanySzablon, v => v.WczytanySzablon.Content).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.Languages, v => v.TrybWydruku.ItemsSource).DisposeWith(disposables);
+        this.Bind(ViewModel, vm => vm.SelectedLanguage, v => v.TrybWydruku.SelectedItem).DisposeWith(disposables);
+        this.OneWayBind(ViewModel, vm => vm.WczytanySzablon, v => v.WczytanySzablon.Content).DisposeWith(disposables);
         
     }
     
-    void BindCommandMenu(CompositeDisposable obj)
+    void BindCommandMenu(CompositeDisposable disposables)
     {
     }
 
-    void BindTypySzablonowOrazValidation(CompositeDisposable obj)
+    void BindTypySzablonowOrazValidation(CompositeDisposable disposables)
     {
-        this.OneWayBind(ViewModel, vm => vm.TypySzablonow, v => v.TypySzablonu.ItemsSource).DisposeWith(obj);
-        this.Bind(ViewModel, vm => vm.WybranyTypSzablonu, v => v.TypySzablonu.SelectedItem).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.TypySzablonow, v => v.TypySzablonu.ItemsSource).DisposeWith(disposables);
+        this.Bind(ViewModel, vm => vm.WybranyTypSzablonu, v => v.TypySzablonu.SelectedItem).DisposeWith(disposables);
         
         // Both rules report into the same error label.
-        this.BindValidation(ViewModel, vm => vm.TypySzablonow, v => v.TypySzablonuError.ValidationError).DisposeWith(obj);
-        this.BindValidation(ViewModel, vm => vm.WybranyTypSzablonu, v => v.TypySzablonuError.ValidationError).DisposeWith(obj);
+        this.BindValidation(ViewModel, vm => vm.TypySzablonow, v => v.TypySzablonuError.ValidationError).DisposeWith(disposables);
+        this.BindValidation(ViewModel, vm => vm.WybranyTypSzablonu, v => v.TypySzablonuError.ValidationError).DisposeWith(disposables);
     }
 
-    void BindNazwaSzablonuOrazValidation(CompositeDisposable obj)
+    void BindNazwaSzablonuOrazValidation(CompositeDisposable disposables)
     {
-        this.BindValidation(ViewModel, vm => vm.NazwaZaznaczonegoSzablonu, v => v.NazwaSzablonuError.ValidationError).DisposeWith(obj);
+        this.BindValidation(ViewModel, vm => vm.NazwaZaznaczonegoSzablonu, v => v.NazwaSzablonuError.ValidationError).DisposeWith(disposables);
     }
 
-    private void GlobalnaValidacja(CompositeDisposable obj)
+    private void GlobalnaValidacja(CompositeDisposable disposables)
     {
         // The whole design area is disabled while the view model is invalid.
-        this.Bind(ViewModel, vm => vm.IsValid, v => v.ProjektowanieSzablonu.IsEnabled).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.IsValid, v => v.ProjektowanieSzablonu.IsEnabled).DisposeWith(disposables);
         // Shows every validation message of the view model in one text.
-        this.BindValidation(ViewModel, view => view.Error.Text).DisposeWith(obj);
+        this.BindValidation(ViewModel, view => view.Error.Text).DisposeWith(disposables);
     }
 }

@@ -24,17 +24,17 @@ namespace EdytorSzablonow.Views
         }
 
         /// <summary>
-        /// Bindings go into obj so deactivation disposes them; the next activation binds again.
+        /// Bindings go into disposables so deactivation disposes them; the next activation binds again.
         /// </summary>
-        private void HandleActivation(CompositeDisposable obj)
+        private void HandleActivation(CompositeDisposable disposables)
         {
-            this.OneWayBind(ViewModel, x => x.CodePreview, x => x.CodePreviewControl.ViewModel).DisposeWith(obj);
-            this.OneWayBind(ViewModel, x => x.CodeEditor, x => x.CodeEditorControl.ViewModel).DisposeWith(obj);
-            this.OneWayBind(ViewModel, x => x.Tree, x => x.TreeControl.ViewModel).DisposeWith(obj);
+            this.OneWayBind(ViewModel, x => x.CodePreview, x => x.CodePreviewControl.ViewModel).DisposeWith(disposables);
+            this.OneWayBind(ViewModel, x => x.CodeEditor, x => x.CodeEditorControl.ViewModel).DisposeWith(disposables);
+            this.OneWayBind(ViewModel, x => x.Tree, x => x.TreeControl.ViewModel).DisposeWith(disposables);
             // Two-way, so TreeIsOpen and the tree's visibility stay in step.
-            this.Bind(ViewModel, x => x.TreeIsOpen, x => x.TreeControl.IsVisible).DisposeWith(obj);
-            this.BindCommand(ViewModel, x => x.TreeOpenCloseButton, x => x.TreeOpenCloseButton).DisposeWith(obj);
-            this.Bind(ViewModel, x => x.TreeOpenCloseButtonContent, x => x.TreeOpenCloseButton.Content).DisposeWith(obj);
+            this.Bind(ViewModel, x => x.TreeIsOpen, x => x.TreeControl.IsVisible).DisposeWith(disposables);
+            this.BindCommand(ViewModel, x => x.TreeOpenCloseButton, x => x.TreeOpenCloseButton).DisposeWith(disposables);
+            this.Bind(ViewModel, x => x.TreeOpenCloseButtonContent, x => x.TreeOpenCloseButton.Content).DisposeWith(disposables);
         }
     }
 }

@@ -90,7 +90,7 @@ namespace EdytorSzablonow.Views
         /// Runs on every activation and creates new editor, preview and tree models each time, so
         /// the state from an earlier activation is discarded.
         /// </summary>
-        private void HandleActivation(CompositeDisposable obj)
+        private void HandleActivation(CompositeDisposable disposables)
         {
             Nazwa = "Edytor szablonów";
             CodePreview = new CodePreviewViewModel();
@@ -109,7 +109,7 @@ namespace EdytorSzablonow.Views
             this.WhenPropertyChanged(x => x.CodeEditor.Code).Subscribe(x =>
             {
                 CodePreview.ZplCode = x.Value;
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
             TreeOpenCloseButton = ReactiveCommand.Create(() =>
             {
@@ -129,7 +129,7 @@ namespace EdytorSzablonow.Views
                 .Select(CreateNodes)
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(x => { Tree.Nodes.AddRange(x); })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
 
             // Only existing files are loaded; group and root nodes carry a language or type key
             // that is not a file path, so the File.Exists check keeps them out. Concat reads one
@@ -141,7 +141,7 @@ namespace EdytorSzablonow.Views
                 .Concat()
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(x => { CodeEditor.Code = x; })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
 
         private List<ReactiveNode> CreateNodes(Dictionary<string, ITemplateTypeObject> templateTypeObjects)

@@ -16,7 +16,7 @@ public partial class EdytorSzablonowMainView : ReactiveRoutableUserControlBase<E
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // Bound on activation. Tabs is the TabControl named in markup, and its templates expect
         // TabContainer items with Header and Content.

@@ -93,7 +93,7 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
         set; }
 
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
         // Clearing first keeps repeated activations from stacking duplicate tabs.
         Tabs?.Clear();
@@ -117,7 +117,7 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
             {
                 MetaTagi = ProjektowanieSzablonu?.MetaTagi;
 
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
 
         // These four subscriptions copy the description tab's fields into this model, which then
@@ -127,25 +127,25 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
             {
                 NazwaSzablonu = x;
 
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
         this.WhenAnyValue(x => x.KreowanieSzablonu.TypSzablonu)
             .Subscribe(x =>
             {
                 TypSzablonu = x;
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
         this.WhenAnyValue(x => x.KreowanieSzablonu.SzerokoscSzablonu)
             .Subscribe(x =>
             {
                 SzerokoscSzablonu = x;
 
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
         this.WhenAnyValue(x => x.KreowanieSzablonu.WysokoscSzablonu)
             .Subscribe(x =>
             {
                 WysokoscSzablonu = x;
 
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
 
         // ProjektowanieSzablonu is checked because WhenAnyValue emits the current value as soon as
@@ -157,7 +157,7 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
                 {
                     ProjektowanieSzablonu.Com.NazwaSzablonu = x;
                 }
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
         this.WhenAnyValue(x => x.SzerokoscSzablonu)
             .Subscribe(x =>
@@ -168,7 +168,7 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
                 {
                     ProjektowanieSzablonu.Com.SzerokoscEtykiety = v;
                 }
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
         this.WhenAnyValue(x => x.WysokoscSzablonu)
            .Subscribe(x =>
@@ -177,7 +177,7 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
                {
                    ProjektowanieSzablonu.Com.WysokoscEtykiety = v;
                }
-           }).DisposeWith(obj);
+           }).DisposeWith(disposables);
 
         this.WhenAnyValue(x => x.TypSzablonu)
            .Subscribe(x =>
@@ -186,7 +186,7 @@ public class EdytorSzablonuMainViewModel : ActivatableAndRoutableViewModelBase<E
                {
                    ProjektowanieSzablonu.Typ = x;
                }
-           }).DisposeWith(obj);
+           }).DisposeWith(disposables);
 
 
 

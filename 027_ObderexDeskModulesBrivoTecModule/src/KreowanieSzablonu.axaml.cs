@@ -13,7 +13,7 @@ public partial class KreowanieSzablonu : ReactiveUserControl<KreowanieSzablonuVi
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // Two-way bind of the nested TworzenieSzablonu view's model. It runs before the Com
         // binding, whose path goes through it.

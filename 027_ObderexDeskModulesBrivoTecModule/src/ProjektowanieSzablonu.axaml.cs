@@ -23,7 +23,7 @@ public partial class ProjektowanieSzablonu : ReactiveUserControl<ProjektowanieSz
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         this.OneWayBind(ViewModel, vm => vm.Elementy, v => v.Elementy.ItemsSource);
         // SelectedItem is typed object, so the two converters cast each way; a selection that is

@@ -29,7 +29,7 @@ public partial class TworzenieSzablonu:ReactiveUserControl<TworzenieSzablonuView
 		this.WhenActivated(HandleActivation);
 	}
 
-	private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+	private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
 	{
 		this.OneWayBind(ViewModel,
 			vm => vm.DostepneTypSzablonow,

@@ -28,83 +28,83 @@ public partial class CodePreview : ReactiveUserControl<CodePreviewViewModel>
         }
         // Bindings are created on each activation and released through the passed
         // CompositeDisposable on deactivation, so every binding added here must call
-        // DisposeWith(obj).
+        // DisposeWith(disposables).
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
-        ImageBinding(obj);
-        DesityBindings(obj);
-        WidthAndHeightBinding(obj);
-        ProvidersBindings(obj);
-        ProgressPanelBindings(obj);
+        ImageBinding(disposables);
+        DesityBindings(disposables);
+        WidthAndHeightBinding(disposables);
+        ProvidersBindings(disposables);
+        ProgressPanelBindings(disposables);
 
         
         // The XAML binds the "ZPL only" notice and ErrorsNotVisible to the negation of
         // ViewPanel.IsVisible, so this one flag switches between the preview and the notice.
         this.Bind(ViewModel, vm => vm.IsVisible, v=> v.ViewPanel.IsVisible) 
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.Bind(ViewModel, vm => vm.ImageSize, v=>v.SizeOfImage.Content) 
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
         // Messages also feeds ErrorsNotVisible; only one of the two lists is shown at a time.
         this.OneWayBind(ViewModel,vm=>vm.Messages, v=>v.Errors.ItemsSource)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
         // Invalid code hides just the image, keeping the size and error rows visible.
         this.OneWayBind(ViewModel,vm=>vm.IsCodeValid, v=>v.ImageBorder.IsVisible)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
         this.OneWayBind(ViewModel,vm=>vm.Messages, v=>v.ErrorsNotVisible.ItemsSource)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
-    private void ProgressPanelBindings(CompositeDisposable obj)
+    private void ProgressPanelBindings(CompositeDisposable disposables)
     {
         this.Bind(ViewModel, vm => vm.Progression, v => v.Progression.Value)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.Bind(ViewModel, vm => vm.IsLoading, v => v.Progression.IsVisible)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.OneWayBind(ViewModel, vm => vm.ProgressionMaximum, v => v.Progression.Maximum)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.OneWayBind(ViewModel, vm => vm.ProgressionMinimum, v => v.Progression.Minimum)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
-    private void ProvidersBindings(CompositeDisposable obj)
+    private void ProvidersBindings(CompositeDisposable disposables)
     {
         this.OneWayBind(ViewModel, vm => vm.ProvidersOptions, v => v.Providers.ItemsSource)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.Bind(ViewModel, vm => vm.SelectedProviderOption, v => v.Providers.SelectedItem)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
-    private void WidthAndHeightBinding(CompositeDisposable obj)
+    private void WidthAndHeightBinding(CompositeDisposable disposables)
     {
         this.OneWayBind(ViewModel, vm => vm.WidthAndHeightOptions, v => v.WidthAndHeight.ItemsSource)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.Bind(ViewModel, vm => vm.WidthAndHeight, v => v.WidthAndHeight.SelectedItem)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
-    private void ImageBinding(CompositeDisposable obj)
+    private void ImageBinding(CompositeDisposable disposables)
     {
         this.OneWayBind(ViewModel, vm => vm.ImageFromBinding, v => v.Image.Source)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.OneWayBind(ViewModel, vm => vm.ImageWidth, v => v.Image.Width)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.OneWayBind(ViewModel, vm => vm.ImageHeight, v => v.Image.Height)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.OneWayBind(ViewModel, vm => vm.Stretch, v => v.Image.Stretch)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
-    private void DesityBindings(CompositeDisposable obj)
+    private void DesityBindings(CompositeDisposable disposables)
     {
         this.OneWayBind(ViewModel, vm => vm.DensityOptions, v => v.Density.ItemsSource)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         this.Bind(ViewModel, vm => vm.Density, v => v.Density.SelectedItem)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 }

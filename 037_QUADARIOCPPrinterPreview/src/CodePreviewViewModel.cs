@@ -185,7 +185,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
         this.WhenActivated(HandleActivation);
     }
 
-	public void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+	public void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         WidthAndHeightOptions = new ObservableCollectionExtended<WidthAndHeightWithMiara>();
         DensityOptions = new ObservableCollectionExtended<DensityToDpi>();
@@ -217,7 +217,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
                 WidthAndHeightOptions.AddRange(x);
                 var w=WidthAndHeightOptions.FirstOrDefault(y=>y.Width.Inches==3 && y.Height.Inches==2);
                 if(w is not null) WidthAndHeight = w;
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
 
 
@@ -228,7 +228,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
             .Subscribe(x =>
             {
 	            IsLoading = x;
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
         this.WhenAnyValue(x => x.SelectedProviderOption)
 	        .Where(x=>x is not null)
@@ -236,7 +236,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 	        .Subscribe(x=>
 	        {
 		        SelectedProvider= Providers.FirstOrDefault(y=>y.Id==x);
-	        }).DisposeWith(obj);
+	        }).DisposeWith(disposables);
         
 
 
@@ -249,7 +249,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 	            ImageHeight = x?.Height.Pixels ?? 0;
                 ImageSize = $"{x?.Width.Milimeters}x{x?.Height.Milimeters} mm or {ImageWidth}x{ImageHeight} pixels or {x} inch";
 
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
         
         // Progress is written from the render pipeline on other threads and copied to Progression
         // on the UI thread.
@@ -258,7 +258,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 	        .Subscribe(x =>
 	        {
 		        Progression = x.Value;
-	        }).DisposeWith(obj);
+	        }).DisposeWith(disposables);
 
               // The ZPL check runs one second after typing stops and only decides visibility; an
               // empty string is filtered out, so clearing the code leaves the last visibility
@@ -272,7 +272,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
             {
                 IsVisible = x;
                 DisplayText = "Podgląd dostępny tylko w języku zpl";
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
             // Each parse is concatenated, so results arrive in edit order and each one replaces
             // the message list; a null result leaves the list empty.
@@ -293,7 +293,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
 		            IsCodeValid = false;
 		            Messages.AddRange(x.Item2.Select(a => $"Error: Line:{a.Key} - {a.Value}"));
 
-	            }).DisposeWith(obj);
+	            }).DisposeWith(disposables);
         
         // Render pipeline: progress is reset to 0 on every change, 10 once the input is complete,
         // 30 after the throttle, 50 when bytes arrive, 90 once decoded and 100 when the bitmap is
@@ -331,7 +331,7 @@ public class CodePreviewViewModel : ReactiveObject, IActivatableViewModel
                 }, () =>
                 {
                     ThreadProgression = 100;
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
     }
 
     

@@ -18,20 +18,20 @@ public partial class ListComponent : ReactiveUserControl<ListComponentViewModel>
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         this.OneWayBind(ViewModel, vm=> vm.Wartosci,v=>v.Value.ItemsSource)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
         this.Bind(ViewModel, vm => vm.Wartosc,v=>v.Value.SelectedItem)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
         this.Bind(ViewModel, vm => vm.Nazwa,v=>v.Nazwa.Text)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
         // Same Wartosc as the combo box selection: typing and picking write one property, so each
         // control reflects the other.
         this.Bind(ViewModel, vm => vm.Wartosc,v=>v.TextValue.Text)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 }

@@ -27,10 +27,10 @@ namespace EdytorSzablonow.Views.EditorComponents
 			this.WhenActivated(this.HandleActivation);
 		}
 
-		private void HandleActivation(CompositeDisposable obj)
+		private void HandleActivation(CompositeDisposable disposables)
 		{
-			this.Bind(this.ViewModel, vm => vm.Nazwa, v => v.Nazwa.Text).DisposeWith(obj);
-			this.Bind(this.ViewModel, vm => vm.Wartosc, v => v.Wartosc.Text).DisposeWith(obj);
+			this.Bind(this.ViewModel, vm => vm.Nazwa, v => v.Nazwa.Text).DisposeWith(disposables);
+			this.Bind(this.ViewModel, vm => vm.Wartosc, v => v.Wartosc.Text).DisposeWith(disposables);
 		}
 	}
 }

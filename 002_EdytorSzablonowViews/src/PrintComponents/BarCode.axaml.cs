@@ -26,17 +26,17 @@ public partial class BarCode : PrintComponentBase<BarCodeViewModel>
         InitializeActivation();
     }
     
-    protected override void HandleActivation(CompositeDisposable obj)
+    protected override void HandleActivation(CompositeDisposable disposables)
     {
         // The binding is disposed with the activation scope, so the settings button is rebound on
         // each activation.
         this.BindCommand(ViewModel, vm => vm.Ustawienia, v => v.Ustawienia)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
-        StandardBindingAndValidation(obj);
+        StandardBindingAndValidation(disposables);
     }
 
-    private void StandardBindingAndValidation(CompositeDisposable obj)
+    private void StandardBindingAndValidation(CompositeDisposable disposables)
     {
     }
 }

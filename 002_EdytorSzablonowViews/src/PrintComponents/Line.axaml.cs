@@ -16,9 +16,9 @@ public partial class Line : PrintComponentBase<LineViewModel>
     }
 
     /// <summary>
-    /// Nothing is added to obj, so deactivating this view releases nothing of its own.
+    /// Nothing is added to disposables, so deactivating this view releases nothing of its own.
     /// </summary>
-    protected override void HandleActivation(CompositeDisposable obj)
+    protected override void HandleActivation(CompositeDisposable disposables)
     {
     }
     

@@ -17,7 +17,7 @@ public partial class QRCode : PrintComponentBase<QrCodeViewModel>
         InitializeActivation();
     }
 
-    protected override void HandleActivation(CompositeDisposable obj)
+    protected override void HandleActivation(CompositeDisposable disposables)
     {
     }
 

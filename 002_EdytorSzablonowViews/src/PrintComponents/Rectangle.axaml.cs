@@ -16,9 +16,9 @@ public partial class Rectangle : PrintComponentBase<RectangleViewModel>
     }
 
     /// <summary>
-    /// No per-view subscriptions: obj stays empty, so deactivation disposes nothing from this view.
+    /// No per-view subscriptions: disposables stays empty, so deactivation disposes nothing from this view.
     /// </summary>
-    protected override void HandleActivation(CompositeDisposable obj)
+    protected override void HandleActivation(CompositeDisposable disposables)
     {
     }
 

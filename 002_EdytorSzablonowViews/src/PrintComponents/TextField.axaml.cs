@@ -17,7 +17,7 @@ public partial class TextField : PrintComponentBase<TextFieldViewModel>
         InitializeActivation();
     }
     
-    protected override void HandleActivation(CompositeDisposable obj)
+    protected override void HandleActivation(CompositeDisposable disposables)
     {
     }
 

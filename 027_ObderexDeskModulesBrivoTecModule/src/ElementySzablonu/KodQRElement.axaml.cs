@@ -35,32 +35,32 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.ElementySzab
             this.WhenActivated(HandleActivation);
         }
 
-        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
         {
-            this.OneWayBind(ViewModel, vm => vm.DostepneModele, v => v.Model.ItemsSource).DisposeWith(obj);
-            this.Bind(ViewModel, vm => vm.WybranyModel, v => v.Model.Wartosc).DisposeWith(obj);
+            this.OneWayBind(ViewModel, vm => vm.DostepneModele, v => v.Model.ItemsSource).DisposeWith(disposables);
+            this.Bind(ViewModel, vm => vm.WybranyModel, v => v.Model.Wartosc).DisposeWith(disposables);
 
-            this.Bind(ViewModel, vm => vm.Content, v => v.Content.Text).DisposeWith(obj);
+            this.Bind(ViewModel, vm => vm.Content, v => v.Content.Text).DisposeWith(disposables);
 
-            this.OneWayBind(ViewModel, vm => vm.FragmentType, v => v.Typ.Content).DisposeWith(obj);
+            this.OneWayBind(ViewModel, vm => vm.FragmentType, v => v.Typ.Content).DisposeWith(disposables);
 
-            this.Bind(ViewModel, vm => vm.FragmentName, v => v.FragmentName.Text).DisposeWith(obj);
+            this.Bind(ViewModel, vm => vm.FragmentName, v => v.FragmentName.Text).DisposeWith(disposables);
             // The same name feeds both the edit box and the header, so the header follows typing;
             // Description and positions do likewise.
-            this.OneWayBind(ViewModel, vm => vm.FragmentName, v => v.Nazwa.Content).DisposeWith(obj);
+            this.OneWayBind(ViewModel, vm => vm.FragmentName, v => v.Nazwa.Content).DisposeWith(disposables);
 
-            this.Bind(ViewModel, vm => vm.Description, v => v.Description.Text).DisposeWith(obj);
-            this.OneWayBind(ViewModel, vm => vm.Description, v => v.Opis.Content).DisposeWith(obj);
+            this.Bind(ViewModel, vm => vm.Description, v => v.Description.Text).DisposeWith(disposables);
+            this.OneWayBind(ViewModel, vm => vm.Description, v => v.Opis.Content).DisposeWith(disposables);
 
             // The numeric field works in decimal while the view model keeps an int, so values
             // convert one way going in and back coming out.
-            this.Bind(ViewModel, vm => vm.StartPositionX, v => v.StartPositionX.Wartosc, NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt).DisposeWith(obj);
-            this.OneWayBind(ViewModel, vm => vm.StartPositionX, v => v.PositionX.Content).DisposeWith(obj);
+            this.Bind(ViewModel, vm => vm.StartPositionX, v => v.StartPositionX.Wartosc, NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt).DisposeWith(disposables);
+            this.OneWayBind(ViewModel, vm => vm.StartPositionX, v => v.PositionX.Content).DisposeWith(disposables);
 
-            this.Bind(ViewModel, vm => vm.StartPositionY, v => v.StartPositionY.Wartosc, NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt).DisposeWith(obj);
-            this.OneWayBind(ViewModel, vm => vm.StartPositionY, v => v.PositionY.Content).DisposeWith(obj);
+            this.Bind(ViewModel, vm => vm.StartPositionY, v => v.StartPositionY.Wartosc, NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt).DisposeWith(disposables);
+            this.OneWayBind(ViewModel, vm => vm.StartPositionY, v => v.PositionY.Content).DisposeWith(disposables);
 
-            this.Bind(ViewModel, vm => vm.Scale, v => v.Scale.Wartosc).DisposeWith(obj);
+            this.Bind(ViewModel, vm => vm.Scale, v => v.Scale.Wartosc).DisposeWith(disposables);
         }
     }
 }

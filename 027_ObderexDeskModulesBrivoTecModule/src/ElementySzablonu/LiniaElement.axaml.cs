@@ -29,7 +29,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Views.ElementySzab
             this.WhenActivated(HandleActivation);
         }
 
-        private void HandleActivation(CompositeDisposable obj)
+        private void HandleActivation(CompositeDisposable disposables)
         {
             this.OneWayBind(ViewModel, vm => vm.FragmentType, v => v.Typ.Content);
 

@@ -36,7 +36,7 @@ public partial class PoleTekstoweElement : ReactiveUserControl<PoleTekstoweEleme
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         this.OneWayBind(ViewModel, 
             vm => vm.DostepneRotacje, 

@@ -34,7 +34,7 @@ public partial class ProstokatElement : ReactiveUserControl<ProstokatElementView
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // Header labels are one-way copies; edits go through the text boxes and numeric editors.
         this.OneWayBind(ViewModel, vm => vm.FragmentType, v => v.Typ.Content);

@@ -33,7 +33,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Templates
             this.WhenActivated(HandleActivation);
         }
 
-        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
         {
             // Command and Ico raise no change events when set, so raising them here lets bindings
             // attached at activation pick up their current values.

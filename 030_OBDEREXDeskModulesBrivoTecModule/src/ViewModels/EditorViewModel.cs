@@ -71,7 +71,7 @@ public class EditorViewModel : ActivatableAndRoutableViewModelBase<EditorViewMod
         LanguagesTab = new ObservableCollectionExtended<TabViewModel>();
     }
 
-    protected override void HandleActivationInDebug(CompositeDisposable obj)
+    protected override void HandleActivationInDebug(CompositeDisposable disposables)
     {
         var toDbg = new TabViewModel() { Header = "Polski" };
         var toDbgInputsInTab = new InputAggregateViewModel()
@@ -85,7 +85,7 @@ public class EditorViewModel : ActivatableAndRoutableViewModelBase<EditorViewMod
         LanguagesTab?.Add(toDbg);
     }
     #endregion
-    protected override void HandleActivation(CompositeDisposable obj)
+    protected override void HandleActivation(CompositeDisposable disposables)
     {
         // A new instance per activation is needed because deactivation cleared the old one and
         // dropped the provider; the property change drives the load pipeline.
@@ -103,13 +103,13 @@ public class EditorViewModel : ActivatableAndRoutableViewModelBase<EditorViewMod
             .Do(x => IsLoadingAsync = true)
             .ObserveOn(RxApp.MainThreadScheduler)
             .Subscribe(OnTabsLoaded)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         // IsLoading is only ever set on the main thread, mirroring IsLoadingAsync, which may
         // change on the provider's continuation thread.
         this.WhenPropertyChanged(x => x.IsLoadingAsync)
             .ObserveOn(RxApp.MainThreadScheduler)
             .Subscribe(x => IsLoading = x.Value)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
     /// <summary>
@@ -135,15 +135,15 @@ public class EditorViewModel : ActivatableAndRoutableViewModelBase<EditorViewMod
             
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
         // A tab name needs at least three characters; with "ab" the command stays disabled, with
         // "abc" it becomes enabled.
         var tabNameIsFilled = this.WhenAnyValue(x => x.TabName, tabName => !string.IsNullOrEmpty(tabName) && tabName.Length > 2);
-        AddTabCommand = ReactiveCommand.Create(AddTab, tabNameIsFilled).DisposeWith(obj);
-        SaveAll = ReactiveCommand.Create(SaveAllTabs).DisposeWith(obj);
+        AddTabCommand = ReactiveCommand.Create(AddTab, tabNameIsFilled).DisposeWith(disposables);
+        SaveAll = ReactiveCommand.Create(SaveAllTabs).DisposeWith(disposables);
         // The close button of a tab header passes its tab.
-        RemoveTabCommand = ReactiveCommand.Create<TabViewModel>(tab => LanguagesTab.Remove(tab)).DisposeWith(obj);
+        RemoveTabCommand = ReactiveCommand.Create<TabViewModel>(tab => LanguagesTab.Remove(tab)).DisposeWith(disposables);
         Logger.Verbose("LanguagesProvider := {Lpg}", LanguagesProvider != null ? "LanguagesProvider != null" : "LanguagesProvider == null");
     }
 

@@ -145,7 +145,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModel
 
         public IPrintTemplateValidator Validator { get; set; }
 
-        protected override void HandleActivationInDebug(CompositeDisposable obj)
+        protected override void HandleActivationInDebug(CompositeDisposable disposables)
         {
             Locator.CurrentMutable.RegisterViewsForViewModels(Assembly.GetExecutingAssembly());
         }
@@ -176,20 +176,20 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModel
             StoreTemplateElement(textBox);
         }
 
-        protected override void HandleActivationCommon(CompositeDisposable obj)
+        protected override void HandleActivationCommon(CompositeDisposable disposables)
         {
             ValidationTitle = "Projekt etykiety zawiera błędy !";
             // These commands must exist before any element is stored, because StoreTemplateElement
             // copies the command references into each element.
-            RemoveTemplateElementCommand = ReactiveCommand.CreateFromTask<string>(x => RemoveTemplateElement(x)).DisposeWith(obj);
-            CopyTemplateElementCommand = ReactiveCommand.CreateFromTask<string>(x => CopyTemplateElement(x)).DisposeWith(obj);
-            AddTemplateElementCommand = ReactiveCommand.CreateFromTask(AddTemplateElement).DisposeWith(obj);
-            SaveTemplateCommand = ReactiveCommand.Create<Task>(SaveTemplate).DisposeWith(obj);
-            ReadTemplateCommand = ReactiveCommand.Create<Task>(ReadTemplate).DisposeWith(obj);
+            RemoveTemplateElementCommand = ReactiveCommand.CreateFromTask<string>(x => RemoveTemplateElement(x)).DisposeWith(disposables);
+            CopyTemplateElementCommand = ReactiveCommand.CreateFromTask<string>(x => CopyTemplateElement(x)).DisposeWith(disposables);
+            AddTemplateElementCommand = ReactiveCommand.CreateFromTask(AddTemplateElement).DisposeWith(disposables);
+            SaveTemplateCommand = ReactiveCommand.Create<Task>(SaveTemplate).DisposeWith(disposables);
+            ReadTemplateCommand = ReactiveCommand.Create<Task>(ReadTemplate).DisposeWith(disposables);
 
-            ReplacementSourceChangeCommand = ReactiveCommand.Create(ReplacementSourceChange).DisposeWith(obj);
+            ReplacementSourceChangeCommand = ReactiveCommand.Create(ReplacementSourceChange).DisposeWith(disposables);
 
-            ActivateVisibilityTabCommand = ReactiveCommand.Create(ActivateVisibilityTab).DisposeWith(obj);
+            ActivateVisibilityTabCommand = ReactiveCommand.Create(ActivateVisibilityTab).DisposeWith(disposables);
 
             // Fires once at subscription and again on each type change, which reloads replacements
             // and revalidates.
@@ -197,14 +197,14 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModel
                 .Subscribe(t =>
                 {
                     ReplacementSourceChange();
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
 
             // Fires when either the type or the name changes.
             this.WhenAnyValue(x => x.TemplateType, x => x.TemplateName)
                 .Subscribe(t =>
                 {
                     ActivateVisibilityTab();
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views
 
         public Type GetViewModelType() => typeof(CombineLanguageWithModelViewModel);
 
-        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
         {
             // Feeds the list, whose first row the markup preselects with SelectedIndex.
             this.OneWayBind(
@@ -34,7 +34,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views
                     vm => vm.Types,
 
                     view => view.Properties.ItemsSource)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
 
             // Two-way, so choosing a row in the list replaces SelectedType.
             this.Bind(
@@ -43,7 +43,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views
                     vm => vm.SelectedType,
 
                     view => view.Properties.SelectedItem)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
 
             // Property chain: Name and Opis are read again whenever SelectedType changes.
             this.Bind(
@@ -52,7 +52,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views
                     vm => vm.SelectedType.Name,
 
                     view => view.NazwaKonfiguracji.Text)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
 
             this.Bind(
                     ViewModel,
@@ -60,7 +60,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views
                     vm => vm.SelectedType.Opis,
 
                     view => view.Opis.Text)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
 
             this.Bind(
                     ViewModel,
@@ -68,7 +68,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.Views
                     vm => vm.EditorConfig.ShowLineNumbers,
 
                     view => view.ShowLineNumbers.IsChecked)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
     }
 }

@@ -18,14 +18,14 @@ public partial class EditorView : ReactiveRoutableUserControlIMenuBase<EditorVie
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // Disposed with the activation scope, so reattaching the view never stacks duplicate
         // bindings.
-        this.OneWayBind(ViewModel, vm => vm.LanguagesTab, v => v.LanguagesTab.ItemsSource).DisposeWith(obj);
-        this.BindCommand(ViewModel, vm => vm.AddTabCommand, v => v.AddTab).DisposeWith(obj);
-        this.BindCommand(ViewModel, vm => vm.SaveAll, v => v.SaveData).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.LanguagesTab, v => v.LanguagesTab.ItemsSource).DisposeWith(disposables);
+        this.BindCommand(ViewModel, vm => vm.AddTabCommand, v => v.AddTab).DisposeWith(disposables);
+        this.BindCommand(ViewModel, vm => vm.SaveAll, v => v.SaveData).DisposeWith(disposables);
         // Two-way: typing in the box updates the view model's template name.
-        this.Bind(ViewModel, vm => vm.TabName, v => v.TabName.Text).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.TabName, v => v.TabName.Text).DisposeWith(disposables);
     }
 }

@@ -27,54 +27,54 @@ public partial class TemplateCreatorView : ReactiveRoutableUserControlBase<Templ
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         this.Bind(ViewModel, vm => vm.ElementType, v => v.TypyKontrolek.SelectedItem)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         this.OneWayBind(ViewModel, vm => vm.ContentReplacements, v => v.ContentReplacements.ItemsSource)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         this.OneWayBind(ViewModel, vm => vm.TemplateElements, v => v.TemplateElements.ItemsSource)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         // The numeric input holds a decimal while the view model holds an int, so the helpers
         // convert in both directions, for example 50 to 50m and back.
         this.Bind(ViewModel, vm => vm.DesignHeight, v => v.DesignHeight.Value,
-            NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt).DisposeWith(obj);
+            NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt).DisposeWith(disposables);
 
-        this.OneWayBind(ViewModel, vm => vm.DesignHeight, v => v.DesignHeightValue.Text).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.DesignHeight, v => v.DesignHeightValue.Text).DisposeWith(disposables);
 
         this.Bind(ViewModel, vm => vm.DesignWidth, v => v.DesignWidth.Value,
-            NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt).DisposeWith(obj);
+            NumericFunctionHelper.IntToDecimal, NumericFunctionHelper.DecimalToInt).DisposeWith(disposables);
 
-        this.OneWayBind(ViewModel, vm => vm.DesignWidth, v => v.DesignWidthValue.Text).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.DesignWidth, v => v.DesignWidthValue.Text).DisposeWith(disposables);
 
-        this.Bind(ViewModel, vm => vm.IsContentTabAvailable, v => v.VisiblitySettings.IsEnabled).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.IsContentTabAvailable, v => v.VisiblitySettings.IsEnabled).DisposeWith(disposables);
 
-        this.Bind(ViewModel, vm => vm.TemplateType, v => v.TemplateType.Wartosc).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.TemplateType, v => v.TemplateType.Wartosc).DisposeWith(disposables);
 
-        this.OneWayBind(ViewModel, vm => vm.TemplateType, v => v.TemplateTypeValue.Text).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.TemplateType, v => v.TemplateTypeValue.Text).DisposeWith(disposables);
 
-        this.Bind(ViewModel, vm => vm.TemplateElements.Count, v => v.Count.Content).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.TemplateElements.Count, v => v.Count.Content).DisposeWith(disposables);
 
-        this.Bind(ViewModel, vm => vm.CanSaveTemplate, v => v.SaveTemplateButton.IsEnabled).DisposeWith(obj);
+        this.Bind(ViewModel, vm => vm.CanSaveTemplate, v => v.SaveTemplateButton.IsEnabled).DisposeWith(disposables);
 
-        this.OneWayBind(ViewModel, vm => vm.ShowWarning, v => v.Warning.IsVisible).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.ShowWarning, v => v.Warning.IsVisible).DisposeWith(disposables);
 
-        this.OneWayBind(ViewModel, vm => vm.TemplateName, v => v.TemplateNameValue.Text).DisposeWith(obj);
-
-
-        this.BindCommand(ViewModel, vm => vm.AddTemplateElementCommand, v => v.AddElementButton).DisposeWith(obj);
-
-        this.BindCommand(ViewModel, vm => vm.SaveTemplateCommand, v => v.SaveTemplateButton).DisposeWith(obj);
-
-        this.BindCommand(ViewModel, vm => vm.ReadTemplateCommand, v => v.ReadTemplateButton).DisposeWith(obj);
+        this.OneWayBind(ViewModel, vm => vm.TemplateName, v => v.TemplateNameValue.Text).DisposeWith(disposables);
 
 
-        this.OneWayBind(ViewModel, vm => vm.ValidationErrors, v => v.ErrorValues.Text).DisposeWith(obj);
+        this.BindCommand(ViewModel, vm => vm.AddTemplateElementCommand, v => v.AddElementButton).DisposeWith(disposables);
 
-        this.OneWayBind(ViewModel, vm => vm.ValidationTitle, v => v.ValidationTitle.Text).DisposeWith(obj);
+        this.BindCommand(ViewModel, vm => vm.SaveTemplateCommand, v => v.SaveTemplateButton).DisposeWith(disposables);
+
+        this.BindCommand(ViewModel, vm => vm.ReadTemplateCommand, v => v.ReadTemplateButton).DisposeWith(disposables);
+
+
+        this.OneWayBind(ViewModel, vm => vm.ValidationErrors, v => v.ErrorValues.Text).DisposeWith(disposables);
+
+        this.OneWayBind(ViewModel, vm => vm.ValidationTitle, v => v.ValidationTitle.Text).DisposeWith(disposables);
 
         TypyKontrolek.ItemsSource = TemplateElementHelper.Elements;
         // Style priority makes index 0 only a fallback, so a selection pushed by the ElementType

@@ -296,7 +296,7 @@ namespace EdytorSzablonow.ViewModels
             SubscribeMessageBus(disposables);
         }
 
-        private void ZaladujDostepneSzablony(CompositeDisposable obj)
+        private void ZaladujDostepneSzablony(CompositeDisposable disposables)
         {
             //bedzie zaladowane 2 razy id przy zmianach w list view i combo box
             this.WhenAnyValue(x => x.Sciezka, y => y.SelectedLanguage)
@@ -362,10 +362,10 @@ namespace EdytorSzablonow.ViewModels
                         SelectedSzablonZDysku = SzablonyNaDysku.FirstOrDefault();
                     }
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
 
-        private void ReagujNaZmianeNazwyITypuSzablonu(CompositeDisposable obj)
+        private void ReagujNaZmianeNazwyITypuSzablonu(CompositeDisposable disposables)
         {
             //po zmianie nazwy szablonu + zwloka aktualizujemy szablon
             //odswiezy sciezke i nazwe pliku
@@ -388,12 +388,12 @@ namespace EdytorSzablonow.ViewModels
                 });
         }
 
-        private void ReagujNaZmianeWyboruJezyka(CompositeDisposable obj)
+        private void ReagujNaZmianeWyboruJezyka(CompositeDisposable disposables)
         {
             // These subscriptions belong to the current language's groups. They are cleared on
             // every language change, so each group's UtworzObiekt only adds elements for the
             // language now selected.
-            var disposables = new List<IDisposable>();
+            var groupSubscriptions = new List<IDisposable>();
             this.WhenAnyValue(x => x.SelectedLanguage)
                 .Where(x => x is not null)
                 .Select(x => x!.GrupyJezykowe.Select(s => new GrupaJezykowaContainer() { GrupaJezykowa = s, Nazwa = s.Nazwa })
@@ -401,7 +401,7 @@ namespace EdytorSzablonow.ViewModels
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(x =>
                 {
-                    SubscriptionHelper.ClearSubscriptions(disposables);
+                    SubscriptionHelper.ClearSubscriptions(groupSubscriptions);
                     Code = string.Empty;
                     // Changing language drops the edited template and the code. The folder rescan
                     // triggered by the same change refills the list.
@@ -416,10 +416,10 @@ namespace EdytorSzablonow.ViewModels
                         {
                             UtworzElement<BarCodeViewModel>(t.Nazwa, t);
                             Logger.Debug("Add obiekt {X}", t);
-                        }).DisposeWith(obj);
-                    SubscriptionHelper.RegisterSubscription(disposables, disposable);
+                        }).DisposeWith(disposables);
+                    SubscriptionHelper.RegisterSubscription(groupSubscriptions, disposable);
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
 
         private void ReagujNaZmianeWKodzieZrodlowym(CompositeDisposable disposables)
@@ -536,8 +536,8 @@ namespace EdytorSzablonow.ViewModels
         /// <summary>
         /// Subskrybuje wiadomości do przesunięcia do góry lub do dołu
         /// </summary>
-        /// <param name="obj"></param>
-        private void SubscribeMessageBus(CompositeDisposable obj)
+        /// <param name="disposables"></param>
+        private void SubscribeMessageBus(CompositeDisposable disposables)
         {
             // Messages are matched by contract name, and all of them carry the element itself.
             // IndexOf uses the collection's equality for BarCodeViewModel.
@@ -552,7 +552,7 @@ namespace EdytorSzablonow.ViewModels
                         $"Przesunięto element {x?.Nazwa ?? string.Empty} {SelectedLanguage?.Nazwa ?? string.Empty} {SelectedSzablonZDysku?.NazwaSzablonu ?? string.Empty}",
                         "Przesunięto element");
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
 
             MessageBus.Current.Listen<BarCodeViewModel>("DeleteBarCodeViewModel")
                 .Subscribe(x =>
@@ -563,7 +563,7 @@ namespace EdytorSzablonow.ViewModels
                         $"Usunięto element {name} {SelectedLanguage!.Nazwa} {SelectedSzablonZDysku?.NazwaSzablonu ?? string.Empty}",
                         "Usunięto element");
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             MessageBus.Current.Listen<BarCodeViewModel>("DownBarCodeViewModel")
                 .Subscribe(x =>
                 {
@@ -574,14 +574,14 @@ namespace EdytorSzablonow.ViewModels
                         $"Przesunięto element {x?.Nazwa ?? string.Empty} {SelectedLanguage?.Nazwa ?? string.Empty} {SelectedSzablonZDysku?.NazwaSzablonu ?? string.Empty}",
                         "Przesunięto element");
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             MessageBus.Current.Listen<BarCodeViewModel>("ClearBarCodeViewModel")
                 .Subscribe(x =>
                 {
                     Elementy.Clear();
                     MessageClient?.SendInformation("Wyczyszczono elementy", "Wyczyszczono elementy");
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             MessageBus.Current.Listen<BarCodeViewModel>("CopyBarCodeViewModel")
                 .Subscribe(x =>
                 {
@@ -591,9 +591,9 @@ namespace EdytorSzablonow.ViewModels
                     MessageClient?.SendInformation(
                         $"Skopiowano element {SelectedElement?.Nazwa ?? string.Empty} {SelectedLanguage?.Nazwa ?? string.Empty} {SelectedSzablonZDysku?.NazwaSzablonu ?? string.Empty}",
                         "Skopiowano element");
-                    ScrollToBottom.Handle(Unit.Default).Subscribe().DisposeWith(obj);
+                    ScrollToBottom.Handle(Unit.Default).Subscribe().DisposeWith(disposables);
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
 
         private void ZapiszSzablonHandler()
@@ -793,7 +793,7 @@ namespace EdytorSzablonow.ViewModels
             WczytanySzablon = "[" + SelectedSzablonZDysku.TypSzablonu + "] " + SelectedSzablonZDysku.NazwaSzablonu;
         }
 
-        private void TworzenieNowegoSzablonu(CompositeDisposable obj)
+        private void TworzenieNowegoSzablonu(CompositeDisposable disposables)
         {
             IObservable<bool>? canNowySzablon =
                 this.WhenAnyValue(
@@ -801,7 +801,7 @@ namespace EdytorSzablonow.ViewModels
                         x => x.SelectedLanguage)
                     .Select(x => x.Item1 is not null && x.Item1.Any() &&
                                  x.Item2 is not null && x.Item2.GrupyJezykowe.Any());
-            NowySzablon = ReactiveCommand.Create(NowySzablonHandler, canNowySzablon).DisposeWith(obj);
+            NowySzablon = ReactiveCommand.Create(NowySzablonHandler, canNowySzablon).DisposeWith(disposables);
         }
 
         private void PodgladSzablonHandler()
@@ -811,14 +811,14 @@ namespace EdytorSzablonow.ViewModels
             view.Show();
         }
 
-        private void PodgladanieSzablonu(CompositeDisposable obj)
+        private void PodgladanieSzablonu(CompositeDisposable disposables)
         {
             // Preview is enabled only for ZPL-shaped code, which starts with "^XA" and ends with
             // "^XZ" once trimmed.
             IObservable<bool>? canPodglad =
                 this.WhenAnyValue(x => x.Code)
                     .Select(x => !string.IsNullOrEmpty(x) && x.Trim().StartsWith("^XA") && x.Trim().EndsWith("^XZ"));
-            Podglad = ReactiveCommand.Create(PodgladSzablonHandler, canPodglad).DisposeWith(obj);
+            Podglad = ReactiveCommand.Create(PodgladSzablonHandler, canPodglad).DisposeWith(disposables);
         }
 
         private void CommandTworzeniaObiektowListyElementow()
@@ -878,17 +878,17 @@ namespace EdytorSzablonow.ViewModels
             return null;
         }
 
-        private void TypSzablonuOrazValidation(CompositeDisposable obj)
+        private void TypSzablonuOrazValidation(CompositeDisposable disposables)
         {
             // Follows the list's Count, so the rule is checked again once the types are loaded.
             this.ValidationRule(viewModel => viewModel.TypySzablonow,
                     this.WhenAnyValue(viewModel => viewModel.TypySzablonow.Count).Select(count => count > 0),
                     "Brak typów szablonów. ")
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             this.ValidationRule(viewModel => viewModel.WybranyTypSzablonu,
                     typ => typ is not null,
                     "Nie wybrano typu szablonu. ")
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             // Template types are fetched from the database only while the list is empty. Empty
             // results are ignored, and the first type whose name contains "rpw", ignoring case,
             // becomes the default selection.
@@ -907,45 +907,45 @@ namespace EdytorSzablonow.ViewModels
                     if (TypySzablonow.Any(a => a.Name.ToLower().Contains("rpw")))
                         WybranyTypSzablonu = TypySzablonow.First(c => c.Name.ToLower().Contains("rpw"));
                 })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
 
-        private void NazwaSzablonuValidation(CompositeDisposable obj)
+        private void NazwaSzablonuValidation(CompositeDisposable disposables)
         {
             this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     szablon => !string.IsNullOrWhiteSpace(szablon),
                     "Szablon musi posiadać nazwę i musi zostać wybrany. ")
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     szablon => string.IsNullOrEmpty(szablon) || szablon.Trim().Split(" ").Length >= 2,
                     "Nazwa musi posiadać minimum dwa słowa")
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     szablon =>
                         string.IsNullOrEmpty(szablon) || szablon!.StartsWith(" ") is false && szablon.EndsWith(" ") is false,
                     "Nazwa szablonu nie może zaczynać się ani kończyć spacją. ")
-                .DisposeWith(obj); //nie moze zaczac sie i nie moze sie konczyc spacja,
+                .DisposeWith(disposables); //nie moze zaczac sie i nie moze sie konczyc spacja,
             this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     TemplateNameValidationHelper.AreAllCharactersValid,
                     TemplateNameValidationHelper.AreAllCharactersValidMessage)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             this.ValidationRule(viewModel => viewModel.NazwaZaznaczonegoSzablonu,
                     szablon =>
                         (string.IsNullOrEmpty(szablon) || szablon.Length <= MaksymalnaLiczbaZnakow),
                     "Nazwa nie może być dłuższa niż 100 znaków. ")
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
 
-        private void ObslugaSciezkiDoSzablonow(CompositeDisposable obj)
+        private void ObslugaSciezkiDoSzablonow(CompositeDisposable disposables)
         {
             this.ValidationRule(viewModel => viewModel.Sciezka,
                     s => !string.IsNullOrEmpty(s),
                     "Ścieżka do lokalnych szablonów powinna zostać ustawiona")
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             this.ValidationRule(viewModel => viewModel.Sciezka,
                     s => !string.IsNullOrEmpty(s) && Directory.Exists(s),
                     "Ścieżka do lokalnych szablonów powinna zostać ustawiona i powinna istnieć.")
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             // If the stored path exists, it is used as is. If it is missing or invalid, the
             // default templates folder is used and written back to the settings file. When the
             // setting cannot be added at all, Sciezka is left empty, and the folder scan and the

@@ -19,7 +19,7 @@ public abstract class PrintComponentBase<TViewModel> : ReactiveUserControlBase<T
         this.WhenActivated(HandleActivationStart);
     }
 
-    private void HandleActivationStart(CompositeDisposable obj)
+    private void HandleActivationStart(CompositeDisposable disposables)
     {
         try
         {
@@ -29,7 +29,7 @@ public abstract class PrintComponentBase<TViewModel> : ReactiveUserControlBase<T
             // none is set, so the result may still be null if TViewModel is not registered.
             if (ViewModel == null) ViewModel = Locator.Current.GetService<TViewModel>();
 
-            HandleActivation(obj);
+            HandleActivation(disposables);
         }
         catch (Exception ex)
         {
@@ -40,5 +40,5 @@ public abstract class PrintComponentBase<TViewModel> : ReactiveUserControlBase<T
         }
     }
 
-    protected abstract void HandleActivation(CompositeDisposable obj);
+    protected abstract void HandleActivation(CompositeDisposable disposables);
 }

@@ -62,14 +62,14 @@ public class KreowanieSzablonuViewModel : ActivatableViewModelBase<KreowanieSzab
         private set => this.RaiseAndSetIfChanged(ref _wysokoscSzablonu, value);
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        base.HandleActivationCommon(obj);
+        base.HandleActivationCommon(disposables);
         Com ??= new ComContainer();
 
-        this.WhenAnyValue(x => x.Com.NazwaSzablonu).Subscribe(x => NazwaSzablonu = x).DisposeWith(obj);
-        this.WhenAnyValue(x => x.Com.WybranyTypSzablonu).Subscribe(x => TypSzablonu = x?.Name).DisposeWith(obj);
-        this.WhenAnyValue(x => x.Com.SzerokoscEtykiety).Subscribe(x => SzerokoscSzablonu = x.ToString(CultureInfo.CurrentCulture)).DisposeWith(obj);
-        this.WhenAnyValue(x => x.Com.WysokoscEtykiety).Subscribe(x => WysokoscSzablonu = x.ToString(CultureInfo.CurrentCulture)).DisposeWith(obj);
+        this.WhenAnyValue(x => x.Com.NazwaSzablonu).Subscribe(x => NazwaSzablonu = x).DisposeWith(disposables);
+        this.WhenAnyValue(x => x.Com.WybranyTypSzablonu).Subscribe(x => TypSzablonu = x?.Name).DisposeWith(disposables);
+        this.WhenAnyValue(x => x.Com.SzerokoscEtykiety).Subscribe(x => SzerokoscSzablonu = x.ToString(CultureInfo.CurrentCulture)).DisposeWith(disposables);
+        this.WhenAnyValue(x => x.Com.WysokoscEtykiety).Subscribe(x => WysokoscSzablonu = x.ToString(CultureInfo.CurrentCulture)).DisposeWith(disposables);
     }
 }

@@ -75,12 +75,12 @@ public class ProjektowanieSzablonuViewModel : ActivatableViewModelBase<Projektow
     public ReactiveCommand<Unit, Unit> Rectangle_AddCommand { get; }
     public ReactiveCommand<Unit, Unit> Line_AddCommand { get; }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        base.HandleActivationCommon(obj);
+        base.HandleActivationCommon(disposables);
         this.WhenAnyValue(x => x.Typ)
             .Subscribe(UstawMetaTagi)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
     private void UstawMetaTagi(string typ)

@@ -69,13 +69,13 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
     /// </summary>
     private IMetaTagDataBase Database => _database ??= Locator.Current.GetService<IMetaTagDataBase>();
     
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        base.HandleActivationCommon(obj);
-        ZaladowanieTypowSzablonowZSerwisu(obj);
-        ObserwacjaDomyslnegoTypuSzablonuPoZaladowaniuSzablonow(obj);
-        ZmainaNazwyWysokosciSzerokowciPodWplywemZmianyTypuSzablonu(obj);
-        WeryfikujeCzySzablonJestPrawidlowyCzyWartosciSpelniajaWarunkiPrzewidziane(obj);
+        base.HandleActivationCommon(disposables);
+        ZaladowanieTypowSzablonowZSerwisu(disposables);
+        ObserwacjaDomyslnegoTypuSzablonuPoZaladowaniuSzablonow(disposables);
+        ZmainaNazwyWysokosciSzerokowciPodWplywemZmianyTypuSzablonu(disposables);
+        WeryfikujeCzySzablonJestPrawidlowyCzyWartosciSpelniajaWarunkiPrzewidziane(disposables);
 
         
         // The name must be 1 to 255 characters long; a null Com or a null name also fails this
@@ -83,7 +83,7 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
         this.ValidationRule<TworzenieSzablonuViewModel, string>(viewModel => viewModel.Com.NazwaSzablonu,
             s => s != null && s.Length > 0 && s.Length < 256,
             "Nazwa Szablonu musi mieć więcej niż 0 znaków i mniej niż 256 znaków")
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
 
     }
@@ -94,19 +94,19 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
     /// IsValid is recomputed whenever width, height, type or name changes. Width may be 0 but
     /// height must be above 0; for example width 0 and height 50 with a type and a name gives true.
     /// </summary>
-    private void WeryfikujeCzySzablonJestPrawidlowyCzyWartosciSpelniajaWarunkiPrzewidziane(CompositeDisposable obj)
+    private void WeryfikujeCzySzablonJestPrawidlowyCzyWartosciSpelniajaWarunkiPrzewidziane(CompositeDisposable disposables)
     {
         this.WhenAnyValue(x => x.Com.SzerokoscEtykiety, x => x.Com.WysokoscEtykiety, x => x.Com.WybranyTypSzablonu,
                 x => x.Com.NazwaSzablonu)
             .Subscribe(x => IsValid = x.Item1 >= 0 && x.Item2 > 0 && x.Item3 != null && !string.IsNullOrEmpty(x.Item4) && x.Item4.Length > 0)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
     /// <summary>
     /// Size is taken from the chosen type only for dimensions still at 0, so a width or height the
     /// user typed survives a type change.
     /// </summary>
-    private void ZmainaNazwyWysokosciSzerokowciPodWplywemZmianyTypuSzablonu(CompositeDisposable obj)
+    private void ZmainaNazwyWysokosciSzerokowciPodWplywemZmianyTypuSzablonu(CompositeDisposable disposables)
     {
         this.WhenAnyValue(x => x.Com.WybranyTypSzablonu)
             .Where(x => x != null)
@@ -115,14 +115,14 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
                 if(Com.SzerokoscEtykiety == 0) {Com.SzerokoscEtykiety = typSzablonu.Szerokosc;}
                 if(Com.WysokoscEtykiety == 0) {Com.WysokoscEtykiety = typSzablonu.Wysokosc;}
 
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
     }
 
     /// <summary>
     /// Fetches the types only while the list is empty; Concat runs the fetches one at a time. An
     /// empty result adds nothing and leaves TypySzablonyObecne false.
     /// </summary>
-    private void ZaladowanieTypowSzablonowZSerwisu(CompositeDisposable obj)
+    private void ZaladowanieTypowSzablonowZSerwisu(CompositeDisposable disposables)
     {
         
         this.WhenAnyValue(x=> x.DostepneTypSzablonow.Count)
@@ -138,14 +138,14 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
             // fetch.
             DostepneTypSzablonow.AddRange(x);
             TypySzablonyObecne = true;
-        },onError: TypySzablonowOnError).DisposeWith(obj);
+        },onError: TypySzablonowOnError).DisposeWith(disposables);
     }
 
     /// <summary>
     /// Picks the first type as the default only while nothing is selected; a type the user chose is
     /// never overwritten.
     /// </summary>
-    private void ObserwacjaDomyslnegoTypuSzablonuPoZaladowaniuSzablonow(CompositeDisposable obj)
+    private void ObserwacjaDomyslnegoTypuSzablonuPoZaladowaniuSzablonow(CompositeDisposable disposables)
     {
         // Watches the collection's Count, so filling the list in place re-runs this check.
         this.WhenAnyValue(x => x.DostepneTypSzablonow.Count, x => x.Com.WybranyTypSzablonu)
@@ -155,7 +155,7 @@ public class TworzenieSzablonuViewModel : ActivatableViewModelBase<TworzenieSzab
             .Subscribe(szablon =>
         {
             Com.WybranyTypSzablonu = szablon;
-        },onError: DomyslnyTypSzablonuOnError).DisposeWith(obj);
+        },onError: DomyslnyTypSzablonuOnError).DisposeWith(disposables);
     }
 
     /// <summary>

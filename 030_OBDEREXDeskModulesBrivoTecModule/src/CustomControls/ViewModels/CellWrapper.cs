@@ -44,7 +44,7 @@ public class CellWrapper : ReactiveObject,
     public ViewModelActivator Activator { get; } = new();
     private bool _isList;
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // Only the first language's controls feed the menu; no languages yields just the trailing
         // entry.

@@ -52,7 +52,7 @@ public class CombineLanguageWithModelViewModel : ActivatableAndRoutableViewModel
     }
 
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
         Types.Add(new TypeToBind
         {

@@ -46,7 +46,7 @@ public class ControlGridViewModel : ActivatableViewModelBase<ControlGridViewMode
     {
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
         var languages = global::Splat.Locator.Current.GetService<ILanguagesProvider>()?.ReturnLanguages();
 
@@ -59,7 +59,7 @@ public class ControlGridViewModel : ActivatableViewModelBase<ControlGridViewMode
 
             // A new row starts empty, so it is padded up to the widest row's column count.
             var stack = this.RowStack?.Select(x => x?.Columns?.Count ?? 0).Max() ?? 0;
-            this.SyncColumns(stack, languages: languages, disposables: obj);
+            this.SyncColumns(stack, languages: languages, disposables: disposables);
         });
 
         this.AddColumn = ReactiveCommand.Create(() =>
@@ -68,7 +68,7 @@ public class ControlGridViewModel : ActivatableViewModelBase<ControlGridViewMode
 
             // With add set, rows already at the widest count still get one extra cell, so every
             // row grows by one.
-            this.SyncColumns(stack, add: true, languages: languages, disposables: obj);
+            this.SyncColumns(stack, add: true, languages: languages, disposables: disposables);
 
             this.ColumnCount = this.RowStack?.Select(x => x?.Columns?.Count ?? 0).Max() ?? 0;
         });
@@ -84,7 +84,7 @@ public class ControlGridViewModel : ActivatableViewModelBase<ControlGridViewMode
 
             var stack = this.RowStack?.Select(x => x?.Columns?.Count ?? 0).Max() ?? 0;
 
-            this.SyncColumns(stack, disposables: obj);
+            this.SyncColumns(stack, disposables: disposables);
         });
 
         this.RemoveColumn = ReactiveCommand.Create(() =>
@@ -99,7 +99,7 @@ public class ControlGridViewModel : ActivatableViewModelBase<ControlGridViewMode
 
             // Pads shorter rows first so every row has the same width before each loses its last
             // cell.
-            this.SyncColumns(stack, disposables: obj);
+            this.SyncColumns(stack, disposables: disposables);
 
             foreach (var item in this.RowStack)
             {

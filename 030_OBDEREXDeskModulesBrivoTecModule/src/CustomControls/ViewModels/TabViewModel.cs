@@ -102,7 +102,7 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
 
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
         // Keeps Count in step with the collection size; the filter avoids re-setting an equal
         // value.
@@ -110,7 +110,7 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
             .Where(x => x.Item2 != null && x.Item1 != x.Item2.Count)
             .SubscribeOn(RxApp.MainThreadScheduler)
             .Subscribe(x => this.Count = x.Item2.Count)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         // Each element's Delete removes that element from this tab; MergeMany follows elements
         // added later too.
@@ -123,7 +123,7 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
                 this.SourceOfControls.Remove(x);
                 this.Logger.Debug("Delete");
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         this.SourceOfControls.ToObservableChangeSet()
             .MergeMany(x => x.Copy.Select(_ => x))
@@ -150,7 +150,7 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
                 this.SourceOfControls.Add(content);
                 this.Logger.Debug("copy");
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
 
     public override string ToString()

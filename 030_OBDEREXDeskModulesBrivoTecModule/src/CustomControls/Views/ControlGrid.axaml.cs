@@ -31,7 +31,7 @@ public partial class ControlGrid : ReactiveUserControl<ControlGridViewModel>
     }
 
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // Each RowStack item is drawn with the RowWrapper template, whose Columns form one
         // horizontal row of cells.

@@ -22,7 +22,7 @@ public partial class InputAggregate : ReactiveUserControl<InputAggregateViewMode
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         // Fills the horizontal SourceOfTypes ItemsControl declared in the XAML.
         this.OneWayBind(ViewModel, vm => vm.SourceOfTypes, v => v.SourceOfTypes.ItemsSource);

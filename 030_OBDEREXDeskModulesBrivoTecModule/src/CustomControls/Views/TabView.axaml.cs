@@ -17,12 +17,12 @@ public partial class TabView : ReactiveUserControl<TabViewModel>
             this.WhenActivated(HandleActivation);
         }
         
-        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
         {
             // Disposing with the activation scope drops this binding on deactivation; it is
             // recreated on the next activation.
             this.OneWayBind(ViewModel, vm => vm.SourceOfControls,
                             v => v.SourceOfControls.ItemsSource)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
         }
     }

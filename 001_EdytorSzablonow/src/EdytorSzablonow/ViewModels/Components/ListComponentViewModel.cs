@@ -120,7 +120,7 @@ public class ListComponentViewModel : ReactiveObject, EdytorSzablonow.ViewModels
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         // Fills a blank value immediately on activation, without waiting for the throttled check
         // below.
@@ -140,7 +140,7 @@ public class ListComponentViewModel : ReactiveObject, EdytorSzablonow.ViewModels
                     Opis = Nazwa;
                 }
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         // Waits one second after the last edit so a field cleared while typing is not refilled
         // mid-edit.
         this.WhenAnyValue(x => x.Wartosc)
@@ -154,7 +154,7 @@ public class ListComponentViewModel : ReactiveObject, EdytorSzablonow.ViewModels
                     Wartosc = Wartosci?.FirstOrDefault() ?? "Brak wartości";
                 }
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         // The 1100 ms throttle runs after the 1000 ms blank check, so a blank value is refilled
         // before being tested against the list.
@@ -173,7 +173,7 @@ public class ListComponentViewModel : ReactiveObject, EdytorSzablonow.ViewModels
                     }
                 }
             )
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
 
         //Bierz pierwszy jako wartość

@@ -84,7 +84,7 @@ public class TextComponentViewModel : ReactiveObject, EdytorSzablonow.ViewModels
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         // Throttled by 500 ms, so Opis may stay empty briefly after clearing before it takes the
         // name.
@@ -98,7 +98,7 @@ public class TextComponentViewModel : ReactiveObject, EdytorSzablonow.ViewModels
                     Opis = Nazwa;
                 }
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         // A value left blank for one second is replaced with a placeholder text, so Wartosc never
         // stays blank while active.
         this.WhenAnyValue(x => x.Wartosc)
@@ -109,7 +109,7 @@ public class TextComponentViewModel : ReactiveObject, EdytorSzablonow.ViewModels
             {
                 Wartosc = "Brak wartości";
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
         
         // Sample text for the designer preview only.

@@ -31,9 +31,9 @@ public class BarCodeViewModel : PrintComponentViewModelBase<BarCodeViewModel>, I
         Ustawienia = ReactiveCommand.Create<BarCodeViewModel>(LogUstawienia);
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        CompositeActivate(obj);
+        CompositeActivate(disposables);
 
         // Each command only posts the view model under a fixed message contract; a listener on
         // that contract does the actual delete, move, clear or copy.

@@ -8,5 +8,5 @@ public class LineViewModel : PrintComponentViewModelBase<LineViewModel>
     /// <summary>
     /// A line has no extra commands; activation runs only the shared base setup.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj) => CompositeActivate(obj);
+    protected override void HandleActivationCommon(CompositeDisposable disposables) => CompositeActivate(disposables);
 }

@@ -8,5 +8,5 @@ public class QrCodeViewModel : PrintComponentViewModelBase<QrCodeViewModel>
     /// <summary>
     /// A QR code has no extra commands; activation runs only the shared base setup.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj) => CompositeActivate(obj);
+    protected override void HandleActivationCommon(CompositeDisposable disposables) => CompositeActivate(disposables);
 }

@@ -8,5 +8,5 @@ public class RectangleViewModel : PrintComponentViewModelBase<RectangleViewModel
     /// <summary>
     /// A rectangle has no extra commands; activation runs only the shared base setup.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj) => CompositeActivate(obj);
+    protected override void HandleActivationCommon(CompositeDisposable disposables) => CompositeActivate(disposables);
 }

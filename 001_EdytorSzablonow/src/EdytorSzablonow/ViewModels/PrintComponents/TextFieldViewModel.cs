@@ -8,5 +8,5 @@ public class TextFieldViewModel : PrintComponentViewModelBase<TextFieldViewModel
     /// <summary>
     /// A text field has no extra commands; activation runs only the shared base setup.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj) => CompositeActivate(obj);
+    protected override void HandleActivationCommon(CompositeDisposable disposables) => CompositeActivate(disposables);
 }

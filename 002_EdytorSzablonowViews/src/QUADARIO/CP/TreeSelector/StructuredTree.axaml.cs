@@ -13,14 +13,14 @@ namespace QUADARIO.CP.TreeSelector
         public StructuredTree()
         {
             InitializeComponent();
-            this.WhenActivated(obj =>
+            this.WhenActivated(disposables =>
             {
-                this.OneWayBind(ViewModel, vm => vm.Nodes, v => v.Nodes.ItemsSource).DisposeWith(obj);
+                this.OneWayBind(ViewModel, vm => vm.Nodes, v => v.Nodes.ItemsSource).DisposeWith(disposables);
                 this.WhenAnyValue(v => v.Nodes.SelectedItem)
                     .OfType<ReactiveNode>()
                     .Where(node => node.IsSelectable)
                     .Subscribe(node => { if (ViewModel != null) ViewModel.SelectedNode = node; })
-                    .DisposeWith(obj);
+                    .DisposeWith(disposables);
             });
         }
     }

@@ -94,9 +94,9 @@ public sealed class KodKreskowyElementViewModel(
         DostepneRotacje = ValueObject.KonwertujKolekcje(Rotations.RotationOptions);
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        base.HandleActivationCommon(obj);
+        base.HandleActivationCommon(disposables);
         this.WhenAnyValue(x=> x.DostepneRotacje)
             .Subscribe(x =>
             {
@@ -116,7 +116,7 @@ public sealed class KodKreskowyElementViewModel(
                     Logger.Debug("Zaznaczone {WybranaRotacja}", WybranaRotacja);
                 }
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         
         // Only a non-null selection writes Rotation; clearing the selection leaves the last value.
         this.WhenAnyValue(x => x.WybranaRotacja)
@@ -131,7 +131,7 @@ public sealed class KodKreskowyElementViewModel(
 
                     Rotation = x.Value;
                 })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
     }
     
     /// <summary>

@@ -90,9 +90,9 @@ public class KodQrElementViewModel
         DostepneModele = ValueObject.KonwertujKolekcje(QRModel.Models);
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        base.HandleActivationCommon(obj);
+        base.HandleActivationCommon(disposables);
 
         // When the list is non-empty and nothing is selected yet, the loaded or else the first model
         // is picked. A selection made earlier is kept, and an empty list leaves WybranyModel null.

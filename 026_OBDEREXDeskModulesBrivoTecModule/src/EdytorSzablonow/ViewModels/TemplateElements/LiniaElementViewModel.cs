@@ -71,9 +71,9 @@ public class LiniaElementViewModel
         IsHorizontal = false;
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        base.HandleActivationCommon(obj);
+        base.HandleActivationCommon(disposables);
         this.WhenAnyValue(x => x.StartPositionX)
             .Subscribe(x =>
             {

@@ -102,11 +102,11 @@ public class PoleTekstoweElementViewModel
     }
 
     /// <summary>
-    /// All subscriptions made here are tied to obj, so they end on deactivation.
+    /// All subscriptions made here are tied to disposables, so they end on deactivation.
     /// </summary>
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        base.HandleActivationCommon(obj);
+        base.HandleActivationCommon(disposables);
 
         // A null list is skipped. An empty list leaves the selection null. A selection that
         // already exists is never replaced; a loaded element's rotation is chosen.
@@ -126,7 +126,7 @@ public class PoleTekstoweElementViewModel
                        Logger.Debug(WybranaRotacja?.Value ?? "Nie ma");
                        Logger.Debug("Zaznaczone {WybranaRotacja}", WybranaRotacja);
                    }
-               }).DisposeWith(obj);
+               }).DisposeWith(disposables);
 
         // A null selection leaves Rotation unchanged, so clearing the choice does not blank the
         // stored value.
@@ -139,7 +139,7 @@ public class PoleTekstoweElementViewModel
                        return;
                    }
                    Rotation = x.Value;
-               }).DisposeWith(obj);
+               }).DisposeWith(disposables);
 
 
         // FontSize options follow the same pattern as rotations: the list is assigned first, then
@@ -160,7 +160,7 @@ public class PoleTekstoweElementViewModel
                        Logger.Debug(WybranaCzcionka?.Value ?? "Nie ma");
                        Logger.Debug("Zaznaczone {WybranaCzcionka}", WybranaCzcionka);
                    }
-               }).DisposeWith(obj);
+               }).DisposeWith(disposables);
 
         // FontSize only follows non-null selections. For example, choosing the entry whose Value
         // is "12" sets FontSize to "12".
@@ -173,7 +173,7 @@ public class PoleTekstoweElementViewModel
                        return;
                    }
                    FontSize = x.Value;
-               }).DisposeWith(obj);
+               }).DisposeWith(disposables);
     }
 
 

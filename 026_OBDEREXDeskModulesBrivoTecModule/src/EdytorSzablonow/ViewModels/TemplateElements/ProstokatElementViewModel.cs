@@ -52,9 +52,9 @@ public class ProstokatElementViewModel
         LineThickness = 1;
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
-        base.HandleActivationCommon(obj);
+        base.HandleActivationCommon(disposables);
         this.WhenAnyValue(x => x.StartPositionX, x => x.StartPositionY, x => x.EndingPositionX, x => x.EndingPositionY)
                .Subscribe(x =>
                {

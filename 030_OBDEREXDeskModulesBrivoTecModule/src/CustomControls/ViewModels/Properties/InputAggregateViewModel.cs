@@ -407,7 +407,7 @@ public void Renderer(string prefixStart, string prefixStop)
     public string BackupOfExampleRawCode { get => _backupOfExampleRawCode; set => this.RaiseAndSetIfChanged(ref _backupOfExampleRawCode, value); }
     private string _backupOfExampleRawCode;
 
-    protected override void HandleActivationCommon(System.Reactive.Disposables.CompositeDisposable obj)
+    protected override void HandleActivationCommon(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         // Only text that looks like tagged code is parsed, and only while LanguageInsert is on.
         // Typing is throttled by 200 ms so a parse runs once the input settles.
@@ -448,7 +448,7 @@ public void Renderer(string prefixStart, string prefixStop)
                     Logger?.Error(ex, "Parse error");
                     MessageClient?.SendError("Parse error", ex.Message, EzdSystemType.Eod);
                 }
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
         this.SelectedFieldType!.WhenAnyValue(x => x.Icon)
             .Where(x => true)
@@ -456,7 +456,7 @@ public void Renderer(string prefixStart, string prefixStop)
             {
                 Icon = x.ToString();
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         // This matches by Icon and Nazwa so that a deserialized SelectedFieldType maps onto the
         // instance held in FiledTypes. If nothing matches, the result is null.
         SelectedFieldType = FiledTypes.FirstOrDefault(x => x.Icon == this.SelectedFieldType?.Icon && x.Nazwa == this.SelectedFieldType?.Nazwa);
@@ -469,7 +469,7 @@ public void Renderer(string prefixStart, string prefixStop)
                 SourceOfTypes!.Remove(x);
                 Logger!.Debug("Delete");
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         SourceOfTypes.ToObservableChangeSet()
             .MergeMany(x => x.Left.Select(_ => x))
@@ -482,7 +482,7 @@ public void Renderer(string prefixStart, string prefixStop)
                     SourceOfTypes.Move(index, index - 1);
                 Logger!.Debug("Left");
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         SourceOfTypes.ToObservableChangeSet()
             .MergeMany(x => x.Right.Select(_ => x))
             .Subscribe(x =>
@@ -492,7 +492,7 @@ public void Renderer(string prefixStart, string prefixStop)
                     SourceOfTypes.Move(index, index + 1);
                 Logger!.Debug("Right");
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         this.WhenAnyValue(x => x.PrefixStart, x => x.PrefixStop, x => x.SeparatorTag)
             .Subscribe(x =>
@@ -514,7 +514,7 @@ public void Renderer(string prefixStart, string prefixStop)
             {
                 Renderer(PrefixStart, PrefixStop);
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         // Language mode decides whether the prefixes are shown, so a change in it also re-renders.
         SourceOfTypes.ToObservableChangeSet()
             .AutoRefresh(x => x.IsInLanguageMode)
@@ -522,7 +522,7 @@ public void Renderer(string prefixStart, string prefixStop)
             {
                 Renderer(PrefixStart, PrefixStop);
             })
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
         ParameterListOfProperties = ReactiveCommand.Create(() =>
         {
            SourceOfTypes.Add(new InputPropertyViewModel()
@@ -565,7 +565,7 @@ public void Renderer(string prefixStart, string prefixStop)
             {
                 Logger!.Error(x, "RangeProperty");
                 MessageClient?.SendError(x.Message, EzdSystemType.Eod);
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
     }
 
     public override string ToString()

@@ -139,13 +139,13 @@ public class InputPropertyViewModel : ActivatableViewModelBase<InputPropertyView
         });
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
         // Adding is enabled only while the new-value text is non-empty; duplicates are not checked
         // and are added again.
         IObservable<bool> canAddObservable = this.WhenAnyValue(x => x.DynamicValuesNewValue, x => !string.IsNullOrEmpty(x));
         this.AddValue = ReactiveCommand.Create(AddValueExecute, canAddObservable)
-            .DisposeWith(obj);
+            .DisposeWith(disposables);
 
         // Activation fills an empty list with the three entries "1", "2" and "3"; existing
         // entries, such as ones the user added, are kept.

@@ -129,7 +129,7 @@ public class InputRangePropertyViewModel: ActivatableViewModelBase<InputRangePro
         this.Value = Start;
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
         this.WhenAnyValue(x => x.Start, x => x.End)
             .Subscribe(x =>
@@ -152,14 +152,14 @@ public class InputRangePropertyViewModel: ActivatableViewModelBase<InputRangePro
                     if (!SourceOfValues.Contains(this.Value))
                         this.Value = SourceOfValues.FirstOrDefault();
                 }
-            }).DisposeWith(obj);
+            }).DisposeWith(disposables);
 
         this.ClearStartAndStop = ReactiveCommand.Create(() =>
         {
             this.Start = 0;
             this.End = 5;
             this.Value = Start;
-        }).DisposeWith(obj);
+        }).DisposeWith(disposables);
     }
     public object Clone()
     {

@@ -114,7 +114,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.CustomCon
         });
     }
 
-    protected override void HandleActivationCommon(CompositeDisposable obj)
+    protected override void HandleActivationCommon(CompositeDisposable disposables)
     {
         // With entries present and nothing chosen, the first entry becomes the selection.
         if(SourceOfValues.Count > 0 && String.IsNullOrEmpty(Value))

@@ -20,7 +20,7 @@ public partial class ContentReplacement : ReactiveUserControl<ContentReplacement
 		this.WhenActivated(HandleActivation);
 	}
 	
-	private void HandleActivation(CompositeDisposable obj)
+	private void HandleActivation(CompositeDisposable disposables)
 	{
 		// The highlight marker is shown only while IsHighlighted is true.
 		this.Bind(ViewModel, vm => vm.IsHighlighted, v => v.IsHighlighted.IsVisible);

@@ -34,7 +34,7 @@ public partial class InputRangeProperty : ReactiveUserControl<InputRangeProperty
     /// <summary>
     /// Bindowanie przy otwarciu okna.
     /// </summary>
-    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         // The view model builds its value list and ClearStartAndStop on its own activation, after
         // the template's bindings read them; announcing them again lets the list show the value

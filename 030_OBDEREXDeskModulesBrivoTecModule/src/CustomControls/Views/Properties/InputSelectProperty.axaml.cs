@@ -19,7 +19,7 @@ public partial class InputSelectProperty : ReactiveUserControl<InputSelectProper
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // The view model creates these commands on its own activation, after the template's
         // bindings read them; announcing them again gives the buttons their commands.

@@ -18,7 +18,7 @@ public partial class InputSeparatorProperty : ReactiveUserControl<InputSeparator
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // This runs on every activation, so the control takes keyboard focus each time it is
         // shown, not only when first created.

@@ -20,7 +20,7 @@ public partial class InputTextProperty : ReactiveUserControl<InputTextPropertyVi
     /// Subscriptions added to this disposable live only while the view is attached and are disposed
     /// on deactivation.
     /// </summary>
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
     }
 }

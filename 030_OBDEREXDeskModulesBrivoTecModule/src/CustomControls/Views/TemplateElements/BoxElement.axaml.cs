@@ -19,7 +19,7 @@ public partial class BoxElement : ReactiveUserControl<BoxElementViewModel>
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         this.OneWayBind(ViewModel, vm => vm.FragmentType, v => v.Type.Content);
         // Start coordinates feed these read-only labels and the two-way editors below, so the

@@ -26,7 +26,7 @@ public partial class Code128Element : ReactiveUserControl<Code128ElementViewMode
 		this.WhenActivated(HandleActivation);
 	}
 
-	private void HandleActivation(CompositeDisposable obj)
+	private void HandleActivation(CompositeDisposable disposables)
 	{
 		// The rotation choices are filled before the SelectedItem binding below, so the bound
 		// rotation has a matching entry to select.

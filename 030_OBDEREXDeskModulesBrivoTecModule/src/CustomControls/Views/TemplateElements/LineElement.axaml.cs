@@ -25,7 +25,7 @@ public partial class LineElement : ReactiveUserControl<LineElementViewModel>
         this.WhenActivated(HandleActivation);
     }
 
-    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+    private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
     {
 		this.OneWayBind(ViewModel, vm => vm.FragmentType, v => v.Type.Content);
         // These labels also show StartPosition, which is edited below, so they follow the edits.

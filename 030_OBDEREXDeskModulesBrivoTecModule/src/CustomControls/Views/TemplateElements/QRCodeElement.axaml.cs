@@ -31,7 +31,7 @@ public partial class QRCodeElement : ReactiveUserControl<QRCodeElementViewModel>
         this.WhenActivated(HandleActivation);
     }
     
-    private void HandleActivation(CompositeDisposable obj)
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // Items must be set before the selection below, and index 1 needs at least two entries in
         // QRModels.

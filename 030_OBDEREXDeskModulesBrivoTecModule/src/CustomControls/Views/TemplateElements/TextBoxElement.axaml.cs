@@ -44,8 +44,8 @@ public partial class TextBoxElement : ReactiveUserControl<TextBoxElementViewMode
     /// <summary>
     /// WhenActivated.
     /// </summary>
-    /// <param name="obj">Dyspozycja.</param>
-    private void HandleActivation(CompositeDisposable obj)
+    /// <param name="disposables">Dyspozycja.</param>
+    private void HandleActivation(CompositeDisposable disposables)
     {
         // Item sources are set before the SelectedItem bindings below, so the bound rotation and
         // font size can match an entry in the lists.

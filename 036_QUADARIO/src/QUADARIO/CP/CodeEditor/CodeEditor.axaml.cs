@@ -77,7 +77,7 @@ namespace QUADARIO.CP.CodeEditor
         }
 
         public GramarRegistryProvider RegistryMainOptions { get; set; }
-        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable obj)
+        private void HandleActivation(System.Reactive.Disposables.CompositeDisposable disposables)
         {
 
             // Packs sender and arguments into one tuple so the command gets both.
@@ -86,13 +86,13 @@ namespace QUADARIO.CP.CodeEditor
                 handler => TextEditor.TextArea.TextEntered += handler, 
                 handler => TextEditor.TextArea.TextEntered -= handler)
                 .InvokeCommand(this, x => x.ViewModel!.TextEntered)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             Observable.FromEvent<EventHandler<TextInputEventArgs>, Tuple<object?, TextInputEventArgs>>(handler => 
                 (sender, e) => handler(Tuple.Create(sender, e)), 
                 handler => TextEditor.TextArea.TextEntering += handler, 
                 handler => TextEditor.TextArea.TextEntering -= handler)
                 .InvokeCommand(this, x => x.ViewModel!.TextEntering)
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             
             this.BindInteraction(ViewModel, x => x.CompletionWindowExists, async (context) =>
             {
@@ -161,11 +161,11 @@ namespace QUADARIO.CP.CodeEditor
                 await Task.CompletedTask;
             });
 
-            this.Bind(ViewModel, x => x.Code, x => x.TextEditor.Text).DisposeWith(obj);
-            this.OneWayBind(ViewModel, x => x.Active, x => x.TextEditor.IsReadOnly, active => !active).DisposeWith(obj);
-            this.OneWayBind(ViewModel, x => x.ListOfThems, x => x.ListOfThemes.ItemsSource).DisposeWith(obj);
-            this.Bind(ViewModel, x => x.SelectedTheme, x => x.ListOfThemes.SelectedItem).DisposeWith(obj);
-            this.Bind(ViewModel, x => x.LanguageType, x => x.LanguageType.Text).DisposeWith(obj);
+            this.Bind(ViewModel, x => x.Code, x => x.TextEditor.Text).DisposeWith(disposables);
+            this.OneWayBind(ViewModel, x => x.Active, x => x.TextEditor.IsReadOnly, active => !active).DisposeWith(disposables);
+            this.OneWayBind(ViewModel, x => x.ListOfThems, x => x.ListOfThemes.ItemsSource).DisposeWith(disposables);
+            this.Bind(ViewModel, x => x.SelectedTheme, x => x.ListOfThemes.SelectedItem).DisposeWith(disposables);
+            this.Bind(ViewModel, x => x.LanguageType, x => x.LanguageType.Text).DisposeWith(disposables);
         }
     }
 }

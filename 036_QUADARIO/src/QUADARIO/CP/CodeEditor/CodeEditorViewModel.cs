@@ -59,7 +59,7 @@ namespace QUADARIO.CP.CodeEditor
             set => this.RaiseAndSetIfChanged(ref _languageType, value);
         }
 
-        private void HandleActivation(CompositeDisposable obj)
+        private void HandleActivation(CompositeDisposable disposables)
         {
             ComplitionData ??= new();
             // Runs after each typed text: re-detects the language, reloads completions when it
@@ -137,7 +137,7 @@ namespace QUADARIO.CP.CodeEditor
             this.WhenAnyValue(x => x.SelectedTheme)
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Subscribe(async x => { await ChangeTheme.Handle(x).ObserveOn(RxApp.MainThreadScheduler); })
-                .DisposeWith(obj);
+                .DisposeWith(disposables);
             this.WhenAnyValue(x => x.ListOfThems).Where(x => x.Any() == false)
                 .SubscribeOn(RxApp.MainThreadScheduler)
                 .Select(x =>
@@ -147,7 +147,7 @@ namespace QUADARIO.CP.CodeEditor
                 .Subscribe(thems =>
                 {
                     ListOfThems.AddRange(thems);
-                }).DisposeWith(obj);
+                }).DisposeWith(disposables);
         }
 
         public IZplEplParser zplEplParser { get; set; }

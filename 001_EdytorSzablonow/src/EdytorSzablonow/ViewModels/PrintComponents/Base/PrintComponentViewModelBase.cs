@@ -118,7 +118,7 @@ public abstract class PrintComponentViewModelBase<TModel> : ActivatableViewModel
 
     }
 
-    protected void CompositeActivate(System.Reactive.Disposables.CompositeDisposable obj)
+    protected void CompositeActivate(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         mapper ??= Locator.Current.GetService<IMapper>();
 
@@ -208,7 +208,7 @@ public abstract class PrintComponentViewModelBase<TModel> : ActivatableViewModel
             SeparatorTag = Agregat.SeparatorTag;
         }
 
-        ObserveComponents().DisposeWith(obj);
+        ObserveComponents().DisposeWith(disposables);
 
         // --------------------------------------------------
 
@@ -216,8 +216,8 @@ public abstract class PrintComponentViewModelBase<TModel> : ActivatableViewModel
         var template = new TemplateBuilder(TemplateBuilderContext.Global);
         template.Build();
 
-        NazwaWalidacja(obj);
-        OpisWalidacja(obj);
+        NazwaWalidacja(disposables);
+        OpisWalidacja(disposables);
     }
 
     #region Obserwatori
@@ -271,35 +271,35 @@ public abstract class PrintComponentViewModelBase<TModel> : ActivatableViewModel
     #endregion
 
     #region Walidacja
-    private void OpisWalidacja(System.Reactive.Disposables.CompositeDisposable obj)
+    private void OpisWalidacja(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         IObservable<bool> whenAnyValue_Opis = this.WhenAnyValue(x => x.Opis, op => !string.IsNullOrEmpty(op));
 
-        this.ValidationRule(viewModel => viewModel.Opis, whenAnyValue_Opis, "Opis nie powinien być pusty. ").DisposeWith(obj);
+        this.ValidationRule(viewModel => viewModel.Opis, whenAnyValue_Opis, "Opis nie powinien być pusty. ").DisposeWith(disposables);
         this.ValidationRule(viewModel => viewModel.Opis, s =>
          {
              int result = string.IsNullOrWhiteSpace(s) ? 0 : s.Length;
              return result > 2 && result < 256;
          },
             "Opis powinien mieć minimum 2 znami i maksymalnie 256"
-        ).DisposeWith(obj);
+        ).DisposeWith(disposables);
     }
 
     /// <summary>
     /// Walidacja nazwy
     /// </summary>
-    /// <param name="obj"></param>
-    protected void NazwaWalidacja(System.Reactive.Disposables.CompositeDisposable obj)
+    /// <param name="disposables"></param>
+    protected void NazwaWalidacja(System.Reactive.Disposables.CompositeDisposable disposables)
     {
         // Walidacja poprawności nazwy
-        this.ValidationRule(viewModel => viewModel.Nazwa, s => !string.IsNullOrWhiteSpace(s), "Nazwa nie powinna być pusta. ").DisposeWith(obj);
+        this.ValidationRule(viewModel => viewModel.Nazwa, s => !string.IsNullOrWhiteSpace(s), "Nazwa nie powinna być pusta. ").DisposeWith(disposables);
         this.ValidationRule(viewModel => viewModel.Nazwa, s =>
         {
             int result = string.IsNullOrWhiteSpace(s) ? 0 : s.Length;
             return result > 2 && result < 256;
         },
             "Nazwa powinna mieć minimum 2 znami i maksymalnie 256. "
-        ).DisposeWith(obj);
+        ).DisposeWith(disposables);
     }
     #endregion
 }

@@ -170,7 +170,7 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModel
         public IMessageGroupClient MessageClient { get; set; }
         public IPrintTemplateValidator Validator { get; set; }
 
-        protected override void HandleActivationInDebug(CompositeDisposable obj)
+        protected override void HandleActivationInDebug(CompositeDisposable disposables)
         {
             Splat.Locator.CurrentMutable.RegisterViewsForViewModels(System.Reflection.Assembly.GetExecutingAssembly());
         }
@@ -194,27 +194,27 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Printing.Template.Editor.ViewModel
             TemplateElements.Clear();
         }
 
-        protected override void HandleActivationCommon(CompositeDisposable obj)
+        protected override void HandleActivationCommon(CompositeDisposable disposables)
         {
             ValidationTitle = "Projekt etykiety zawiera błędy !";
-            RemoveTemplateElementCommand = ReactiveCommand.CreateFromTask<string>(x => RemoveTemplateElement(x)).DisposeWith(obj);
+            RemoveTemplateElementCommand = ReactiveCommand.CreateFromTask<string>(x => RemoveTemplateElement(x)).DisposeWith(disposables);
 
-            CopyTemplateElementCommand = ReactiveCommand.CreateFromTask<string>(x => CopyTemplateElement(x)).DisposeWith(obj);
+            CopyTemplateElementCommand = ReactiveCommand.CreateFromTask<string>(x => CopyTemplateElement(x)).DisposeWith(disposables);
             
-            AddTemplateElementCommand = ReactiveCommand.CreateFromTask(AddTemplateElement).DisposeWith(obj);
+            AddTemplateElementCommand = ReactiveCommand.CreateFromTask(AddTemplateElement).DisposeWith(disposables);
 
-            SaveTemplateCommand = ReactiveCommand.Create(SaveTemplate).DisposeWith(obj);
+            SaveTemplateCommand = ReactiveCommand.Create(SaveTemplate).DisposeWith(disposables);
 
-            ReadTemplateCommand = ReactiveCommand.Create(ReadTemplate).DisposeWith(obj);
+            ReadTemplateCommand = ReactiveCommand.Create(ReadTemplate).DisposeWith(disposables);
 
-            ReplacementSourceChangeCommand = ReactiveCommand.Create(ReplacementSourceChange).DisposeWith(obj);
+            ReplacementSourceChangeCommand = ReactiveCommand.Create(ReplacementSourceChange).DisposeWith(disposables);
 
-            ActivateVisibilityTabCommand = ReactiveCommand.Create(ActivateVisibilityTab).DisposeWith(obj);
+            ActivateVisibilityTabCommand = ReactiveCommand.Create(ActivateVisibilityTab).DisposeWith(disposables);
 
             // Whenever the template type changes, validation is rerun. WhenAnyValue also emits the
             // current value when subscribing, so validation runs once on activation.
-            this.WhenAnyValue(x => x.TemplateType).Subscribe(_ => ReplacementSourceChange()).DisposeWith(obj);
-            this.WhenAnyValue(x => x.TemplateType, x => x.TemplateName).Subscribe(_ => ActivateVisibilityTab()).DisposeWith(obj);
+            this.WhenAnyValue(x => x.TemplateType).Subscribe(_ => ReplacementSourceChange()).DisposeWith(disposables);
+            this.WhenAnyValue(x => x.TemplateType, x => x.TemplateName).Subscribe(_ => ActivateVisibilityTab()).DisposeWith(disposables);
         }
         
         /// <summary>
