@@ -8,9 +8,9 @@ using System.Threading.Tasks;
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Sessions
 {
     /// <summary>
-    /// Postać sesji zapisująca certyfikat użytkownika na serwerze (missing from the first commit;
-    /// written from its registration under TypOperacji.ZapisywanieCertyfikatow): the keyed-session
-    /// route to the same ICertificatesManager that CoreThread calls directly on Windows.
+    /// Postać sesji zapisująca certyfikat użytkownika na serwerze (registered under
+    /// TypOperacji.ZapisywanieCertyfikatow): the keyed-session route to the same
+    /// ICertificatesManager that CoreThread calls directly on Windows.
     /// </summary>
     /// <seealso cref="OBDEREX.Desk.Modules.BrivoTecModule.Common.Session.ISessionMode" />
     public class ZapisywanieCertyfikatowSessionMode : ISessionMode

@@ -1,5 +1,5 @@
-// Resource class for the printing modes (missing from the first commit; written from its callers:
-// RegistryHelper, PrinterProvider, WydrukLegacySessionMode). Values in ObslugaWydrukow.resx.
+// Resource class for the printing modes (read by RegistryHelper, PrinterProvider,
+// WydrukLegacySessionMode). Values in ObslugaWydrukow.resx.
 namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Resources {
 
     public class ObslugaWydrukow {

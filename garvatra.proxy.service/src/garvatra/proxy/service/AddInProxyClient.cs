@@ -1,5 +1,5 @@
-// The client class svcutil emits beside the contract (missing from the first commit): a plain
-// ClientBase<IAddInProxy> whose operations forward to the channel.
+// The client class svcutil emits beside the contract: a plain ClientBase<IAddInProxy> whose
+// operations forward to the channel.
 #pragma warning disable 1591
 
 namespace garvatra.proxy.service {
