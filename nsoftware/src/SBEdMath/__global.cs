@@ -735,6 +735,7 @@ namespace SBEdMath
 				throw new EElBasicCryptoError("Incorrect parameter length");
 			FixedBase.RequireDoubleExtensibleTable();
 			GE448_Extensible_Identity(ref working);
+			TSBGroupElement448_Extensible sum = default(TSBGroupElement448_Extensible);
 			uint b;
 			int j;
 			int head = 0;
@@ -742,12 +743,16 @@ namespace SBEdMath
 				for (int i = 0; i < scalar.Length; i++) {
 					b = scalar[i];
 					for (j = 0; j < 32; j++) {
-						if ((int)(b & 1) > 0)
-						{
-							// head is the bit position, 0..447. Entry head is added when that bit
-							// is set.
-							GE448_AddExtensible(ref working, FixedBase.FDoubleExtensibleTable[head]);
-						}
+						// head is the bit position, 0..447. Entry head is always added into a
+						// copy, which is swapped in only when that bit is set, so the work done
+						// does not depend on the scalar.
+						GE448_Extensible_Copy(ref sum, working);
+						GE448_AddExtensible(ref sum, FixedBase.FDoubleExtensibleTable[head]);
+						FE448_CondSwap(ref working.X, ref sum.X, b & 1);
+						FE448_CondSwap(ref working.Y, ref sum.Y, b & 1);
+						FE448_CondSwap(ref working.Z, ref sum.Z, b & 1);
+						FE448_CondSwap(ref working.T, ref sum.T, b & 1);
+						FE448_CondSwap(ref working.U, ref sum.U, b & 1);
 						b >>= 1;
 						head++;
 					}
