@@ -492,32 +492,42 @@ GE448_CondNegateTwistedNiels(ref n.N, doNegate);
 }
 
 /// <summary>
-/// An index at or past nin yields a zero element instead of reading past the table.
+/// An index at or past nin yields a zero element instead of reading past the table. Every entry is
+/// read and swapped in by mask, so neither the work nor the memory read depends on idx.
 /// </summary>
 internal static void GE448_ConstantTimeLookupTwistedPNiels(ref TSBGroupElement448_TwistedProjectiveNiels OutP, TSBGroupElement448_TwistedProjectiveNiels[] InP, int nin, int idx)
 {
-if (idx<nin)
-{
-GE448_TwistedProjectiveNiels_Copy(ref OutP, InP[idx]);
-}
-else
-{
+TSBGroupElement448_TwistedProjectiveNiels t = default(TSBGroupElement448_TwistedProjectiveNiels);
+uint b;
 GE448_TwistedProjectiveNiels_Zero(ref OutP);
+for (int i=0; i<nin; i++)
+{
+// b is 1 when i equals idx, otherwise 0.
+b=(uint)((i^idx)-1)>>31;
+GE448_TwistedProjectiveNiels_Copy(ref t, InP[i]);
+FE448_CondSwap(ref OutP.N.A, ref t.N.A, b);
+FE448_CondSwap(ref OutP.N.B, ref t.N.B, b);
+FE448_CondSwap(ref OutP.N.C, ref t.N.C, b);
+FE448_CondSwap(ref OutP.Z, ref t.Z, b);
 }
 }
 
 /// <summary>
-/// inidx is the start of the sub-table inside InP.
+/// inidx is the start of the sub-table inside InP. As above, every entry of the sub-table is read
+/// and swapped in by mask, and an index at or past nin yields a zero element.
 /// </summary>
 internal static void GE448_ConstantTimeLookupTwistedNiels(ref TSBGroupElement448_TwistedNiels OutP, TSBGroupElement448_TwistedNiels[] InP, int inidx, int nin, int idx)
 {
-if (idx<nin)
-{
-GE448_TwistedNiels_Copy(ref OutP, InP[inidx + idx]);
-}
-else
-{
+TSBGroupElement448_TwistedNiels t = default(TSBGroupElement448_TwistedNiels);
+uint b;
 GE448_TwistedNiels_Zero(ref OutP);
+for (int i=0; i<nin; i++)
+{
+b=(uint)((i^idx)-1)>>31;
+GE448_TwistedNiels_Copy(ref t, InP[inidx + i]);
+FE448_CondSwap(ref OutP.A, ref t.A, b);
+FE448_CondSwap(ref OutP.B, ref t.B, b);
+FE448_CondSwap(ref OutP.C, ref t.C, b);
 }
 }
 
