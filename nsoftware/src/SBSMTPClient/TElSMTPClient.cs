@@ -998,7 +998,7 @@ public class TElSMTPClient : SBCmdSSLClient.TElCommandSSLClient {
       throw new EElSMTPError(165889, Code, "Unaccepted server reply code %d", Code);
     }
     SendEHLO();
-    if (FUseSSL && (FSSLMode == SBSSLCommon.TSBSSLMode.smExplicit) && (!FExtEHLOSupported || FExtStartTLSSupported)) {
+    if (FUseSSL && (FSSLMode == SBSSLCommon.TSBSSLMode.smExplicit)) {
       EstablishSSLSession();
     }
   }
@@ -1016,7 +1016,6 @@ public class TElSMTPClient : SBCmdSSLClient.TElCommandSSLClient {
         }
         if (E.ErrorCode == 500) {
           FState = TSBSMTPState.ssPlain;
-          return;
         }
         throw;
       }
