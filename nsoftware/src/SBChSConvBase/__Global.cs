@@ -664,8 +664,6 @@ namespace SBChSConvBase
                 {
                     break;
                 }
-                result = result + Eaten;
-                SrcOffset = SrcOffset + Eaten; SrcCount = SrcCount - Eaten;
                 // 65535 marks input that was consumed but produced no character, so nothing is
                 // written for it.
                 if (Char != 65535)
@@ -678,8 +676,8 @@ namespace SBChSConvBase
                     if (Char > 65535)
                     {
                         // A surrogate pair needs two free slots; when only one is left the loop
-                        // stops, but the source bytes of this character are already counted as
-                        // consumed.
+                        // stops, and the source bytes of this character are not counted as
+                        // consumed, so the next call decodes it again.
                         if (DstPos + 2 > DstCount)
                         {
                             break;
@@ -703,6 +701,9 @@ namespace SBChSConvBase
                         DstPos++;
                     }
                 }
+                // The source bytes count as consumed only once their character is written.
+                result = result + Eaten;
+                SrcOffset = SrcOffset + Eaten; SrcCount = SrcCount - Eaten;
             }
 
             DstCount = DstPos;
