@@ -338,7 +338,7 @@ namespace SBConstants
 			else
 			if (SBUtils.__Global.CompareContent(OID, SB_OID_GOST_R3411_1994_WITH_GOST_R3410_1994)) Algorithm = 25;
 			else
-			if (SBUtils.__Global.CompareContent(OID, SB_OID_GOST_R3411_1994_WITH_GOST_R3410_2001)) Algorithm = 24;
+			if (SBUtils.__Global.CompareContent(OID, SB_OID_GOST_R3411_1994_WITH_GOST_R3410_2001)) Algorithm = 26;
 			else
 			if (SBUtils.__Global.CompareContent(OID, SB_OID_WHIRLPOOL)) Algorithm = 28941;
 			else
