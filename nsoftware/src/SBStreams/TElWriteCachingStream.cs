@@ -60,10 +60,13 @@ namespace SBStreams
         protected int FDataInCache;
         protected System.IO.Stream FStream;
         /// <summary>
-        /// Resets the cache count, so bytes still cached are not written to the previous stream.
+        /// Flushes bytes still cached to the previous stream, if one is assigned, then resets the
+        /// cache count.
         /// </summary>
         protected void SetStream(System.IO.Stream Stream)
         {
+            if (FStream != null)
+                Flush();
             FStream = Stream;
             FDataInCache = 0;
         }
