@@ -43,12 +43,12 @@ namespace SBXMLPath
 		public static TElXPathNode CreateNode(string sQuery, TElXPath XPath)
 		{
 			TElXPathNode result = null;
-			// Checked before trimming, so a query made only of spaces gets past this test.
+			sQuery = TElXPathNode.CutSpaceHead(TElXPathNode.CutSpaceTail(sQuery));
+			// Checked after trimming, so a query that is empty or only spaces yields null.
 			if (SBStrUtils.__Global.ElLength(sQuery) == 0)
 			{
 				return result;
 			}
-			sQuery = TElXPathNode.CutSpaceHead(TElXPathNode.CutSpaceTail(sQuery));
 
 			result = TElVariableReferenceNode.CreateNode(sQuery, XPath);
 			if (result == null)
