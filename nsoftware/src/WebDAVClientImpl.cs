@@ -1259,11 +1259,12 @@ public class WebDAVClientImpl : sbx200hz
 			try
 			{
 				a(0, "WebDAVClient.BeforeOpenConnection.WebDAVClient", client);
-				// Setting the base URL opens the connection; connection info is read only after
-				// it.
+				// Certificates of an earlier connection are cleared before the handshake records
+				// the new ones. Setting the base URL opens the connection; connection info is read
+				// only after it.
+				serverCertificates.Clear();
 				client.BaseURL = url;
 				UpdateConnectionInfo();
-				serverCertificates.Clear();
 			}
 			catch (Exception ex)
 			{
