@@ -750,10 +750,9 @@ namespace ZalreNo.NetStd {
                 bool[] flag = sbx200hu.a(cancel);
                 owner.FireDecryptionPasswordNeeded(path, flag);
                 // The password comes from the decryptionPassword field, which the owner is
-                // expected to set while handling the event. The owner's flag is inverted, so a
-                // true flag means go on and cancel is set to false.
+                // expected to set while handling the event. The owner's flag is passed back as is.
                 password = decryptionPassword;
-                cancel = !sbx200hu.a(flag);
+                cancel = sbx200hu.a(flag);
             }
         }
 
