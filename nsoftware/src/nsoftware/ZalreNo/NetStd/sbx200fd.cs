@@ -533,6 +533,10 @@ namespace nsoftware.ZalreNo.NetStd
               return;
             }
 
+            // Fills brq with the handler's references before validation.
+            // a(object,string,TElXMLReference) depends on this list and skips any index beyond its
+            // count.
+            sbx200h6.a(A_0.References, this.brq, true);
             this.a(0, "SOAPVerifier.BeforeValidateSignature.SOAPSignatureHandler", (object) A_0);
             vstatus = A_0.Validate();
             // The first pass uses only key material found in the message. The second pass retries
@@ -553,9 +557,6 @@ namespace nsoftware.ZalreNo.NetStd
               A_0.SignerCertificate.Clone((SBX509.TElX509Certificate) this.brp.bj(),true);
             }
 
-            // Fills brq with the handler's references. a(object,string,TElXMLReference) depends on
-            // this list and skips any index beyond its count.
-            sbx200h6.a(A_0.References, this.brq, true);
             if (vstatus == SBXMLSOAP.TSBXMLSOAPSignatureValidationStatus.sssvValid) {
               this.brr = 0;
             }
