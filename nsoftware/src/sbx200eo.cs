@@ -1045,7 +1045,7 @@ public partial class sbx200eo : sbx200hz
         }
         if (length > 0)
         {
-            authSource.SetIdentifier(A_0, "urn:oasis:names:tc:SAML:2.0:nameid-format:email", A_1);
+            authSource.SetIdentifier(A_0, "urn:oasis:names:tc:SAML:1.1:nameid-format:emailAddress", A_1);
         }
 
     }
