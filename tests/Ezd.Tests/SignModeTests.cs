@@ -52,4 +52,21 @@ public class SignModeTests : IClassFixture<EzdServiceFixture>
             store.Remove(cert);
         }
     }
+
+    [Fact]
+    public void Bulk_mode_3_co_signs_the_enveloping_signature()
+    {
+        File.WriteAllText(Path.Combine(_service.Store, "profile.txt"), "0A1B2C3D");
+        var enveloping = "<ds:Signature xmlns:ds=\"http://www.w3.org/2000/09/xmldsig#\"><ds:SignatureValue Id=\"v\">AA==</ds:SignatureValue></ds:Signature>";
+        var doc = _service.AddDocument("HURT-TRYB3-TOKEN", "a.xml", Encoding.UTF8.GetBytes(Convert.ToBase64String(Encoding.UTF8.GetBytes(enveloping))));
+        File.WriteAllText(Path.Combine(Path.GetDirectoryName(doc), ".podpis"), "3");
+        var messages = new RecordingMessages();
+        using var container = Module.Build(messages);
+
+        container.Resolve<IArgumentConsumer>().Args(new[] { $@"ezd:\\HURT-TRYB3-TOKEN\{_service.Url}\a16\autoclose\0" });
+
+        // the base64 enveloping signature is decoded and read as the signature to co-sign
+        Assert.True(Module.WaitFor(() => messages.Has(m => m.Message != null && m.Message.Contains("ZalreNo license key is not set")), 10),
+            string.Join(" | ", messages.Messages.Select(m => m.Message)));
+    }
 }

@@ -136,7 +136,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                     // Here the Tryb value itself decides, with 3 and 2 taking different classes.
                     if (res.Tryb == 3)
                     {
-                        signature = new SignatureXadesEnvelopedCoSig(podpisDataIn, addTimestamp);
+                        signature = new SignatureXadesEnvelopingCoSig(podpisDataIn, addTimestamp);
                         Logger.Verbose("XAdES enveloping cosig");
                     }
                     else
