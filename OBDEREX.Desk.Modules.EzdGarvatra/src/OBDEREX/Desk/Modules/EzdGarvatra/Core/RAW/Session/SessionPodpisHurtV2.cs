@@ -94,6 +94,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                 for (int iPodpis = 0; iPodpis < ilosc; iPodpis++)
                 {
                     garvatra.proxy.service.AddInPodpisDaneResponse res = null;
+                    signature = null;
 
                     try
                     {
@@ -213,8 +214,8 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                         Logger.Verbose("ZIPX XAdES enveloping");
                     }
 
-                    // Unknown Tryb is caught here only in the first iteration; later, signature
-                    // still holds the previous document's signer.
+                    // An unknown Tryb leaves signature null for this document, which ends the batch
+                    // here.
                     Condition.Ensures(signature).IsNotNull(String.Format("Moduł podpisu nie został utworzony {0}", res.Tryb));
 
                     SetSyncState(SyncState.PODPIS_SKLADANIE);
