@@ -32,4 +32,21 @@ public class PinTests : IClassFixture<EzdServiceFixture>
         Assert.True(Module.WaitFor(() => messages.Has(m => m.Message.StartsWith("Nie znaleziono właściwego sterownika czytnika kart"))));
         Assert.Equal(string.Empty, screen.Pin);
     }
+
+    [Fact]
+    public async Task Bulk_signing_that_fails_at_the_card_is_not_shown_as_done()
+    {
+        var messages = new RecordingMessages();
+        using var container = Module.Build(messages);
+        _service.AddDocument("HURT2-FAIL-TOKEN", "a.xml", Encoding.UTF8.GetBytes("<a/>"));
+        File.WriteAllText(Path.Combine(_service.Store, "profile.txt"), "0A1B2C3D");
+
+        container.Resolve<IArgumentConsumer>().Args(new[] { $@"ezd:\\HURT2-FAIL-TOKEN\{_service.Url}\a17" });
+        Assert.True(Module.WaitFor(() => messages.Has(m => m.Message == "Proszę podać pin")));
+        await new PinViewModel { Pin = "1234" }.Zatwierdz.Execute();
+
+        Assert.True(Module.WaitFor(() => messages.Has(m => m.Message.StartsWith("Nie znaleziono właściwego sterownika czytnika kart"))));
+        Assert.True(Module.WaitFor(() => container.Resolve<OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.SessionManager>().Sessions.Count == 0));
+        Assert.False(messages.Has(m => m.Message == "Zadanie wykonane pomyślnie"));
+    }
 }

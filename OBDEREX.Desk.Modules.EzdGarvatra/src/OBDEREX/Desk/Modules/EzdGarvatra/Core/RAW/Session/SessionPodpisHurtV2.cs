@@ -61,8 +61,8 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
         /// <summary>
         /// Signs every document the server reports, in order 0..ilosc-1; the same PIN unlocks the
-        /// card for each one. The finally block always disposes the provider, closes the session
-        /// and sets SUKCES, even after an error.
+        /// card for each one. SUKCES is set only when the loop runs to its end; the finally block
+        /// always disposes the provider and closes the session.
         /// </summary>
         private async Task Podpis(string pin)
         {
@@ -286,6 +286,8 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
                     res = null;
                     uploadRes = null;
                 }
+
+                SetSyncState(SyncState.SUKCES);
             }
 
 
@@ -317,7 +319,6 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
             {
                 certProvider.Dispose();
                 NotifyOnEndPodpis();
-                SetSyncState(SyncState.SUKCES);
                 CloseSession();
             }
         }
