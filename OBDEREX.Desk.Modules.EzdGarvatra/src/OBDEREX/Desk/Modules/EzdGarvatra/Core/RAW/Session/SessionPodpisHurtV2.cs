@@ -230,6 +230,10 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
 
                     Logger.Verbose("podpisano");
 
+                    // Sign leaves the stream at its end; the upload reads it from the current
+                    // position, so it is rewound first.
+                    signature.SignatureStream?.Seek(0, SeekOrigin.Begin);
+
                     garvatra.proxy.service.AddInUploadFileResponse uploadRes = null;
 
                     try
