@@ -44,6 +44,8 @@ public class MetatagFillingTests
     [InlineData("[@k4[0,1][C-6]@]", "abcdefgh", "[  ab  ]")]   // indexed, centred in 6
     [InlineData("[@k5[0,7][R-3]@]", "abcdefgh", "[fgh]")]      // indexed, right keeps the rightmost
     [InlineData("[@k6[0,2][R]@]", "abcdefgh", "[abc]")]        // indexed, right, no width: the slice's own
+    [InlineData("[@k7[0,5][C-5]@]", "abcdefgh", "[abcde]")]    // indexed, centred, one too long: cut on the right
+    [InlineData("[@k8[0,7][C-4]@]", "abcdefgh", "[cdef]")]     // indexed, centred, even gap: cut alike on both sides
     public void IndexedStrategies(string template, string value, string expected)
     {
         var key = template.Substring(2, 2);

@@ -24,10 +24,9 @@ internal class IndexedCenterAlignMetatagSplitEntry : IndexedMetaTagSplitEntry
 
     private string Trim(string line, int sideChars)
     {
-        var odd = line.Length % 2;
-        // Starts one earlier than the whitespace-split variant: "abcdefg" at width 4 starts at 1
-        // and gives "bcde".
-        return line.Substring(sideChars + odd - 1, MaxLineLength.Value);
+        // Cuts half the gap from the left, so an odd gap loses its extra character on the right:
+        // "abcdefg" at width 4 starts at 1 and gives "bcde".
+        return line.Substring(sideChars, MaxLineLength.Value);
     }
 
     private string Expand(string line, int sideChars)
