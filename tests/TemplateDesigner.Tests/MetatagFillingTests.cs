@@ -68,6 +68,7 @@ public class MetatagFillingTests
     [InlineData("[@w2[E][1][L-6]@]", "ul. Polna\n00-001 Wies", "[00-001]")]         // split on line ends, cut to 6
     [InlineData("[@w3[ES][2][R-8]@]", "Jan Nowak\nul. Polna", "[     ul.]")]       // two dividers, right
     [InlineData("[@w4[D][0][C-7]@]", "ab-cdefg", "[  ab   ]")]                     // dash, centred
+    [InlineData("[@w8[S][0][C-5]@]", "abcdefg hi", "[bcdef]")]                     // centred, even gap: cut alike on both sides
     [InlineData("[@w5[T][1]@]", "a\tb", "[b]")]                                     // tabulator is a real tab
     [InlineData("[@w6[DES][1]@]", "a-b c", "[b]")]                                  // three dividers in pattern order
     public void WhiteSpaceStrategies(string template, string value, string expected)

@@ -29,9 +29,9 @@ internal class CenterAlignWhiteSpaceTagSplitEntry : WhiteSpaceTagSplitEntry
 
     private string Trim(string line, int sideChars)
     {
-        // An odd length moves the start one further right, so the extra character is cut on the
+        // An odd gap moves the start one further right, so the extra character is cut on the
         // left.
-        var odd = line.Length % 2;
+        var odd = (line.Length - LineMaxLength.Value) % 2;
         // Takes exactly LineMaxLength characters; "abcdefg" with width 4 gives sideChars 1, odd 1,
         // start 2, result "cdef".
         return line.Substring(sideChars + odd, LineMaxLength.Value);
