@@ -1,3 +1,4 @@
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Common.Models.XML;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO;
 using Xunit;
 
@@ -35,6 +36,18 @@ public class MetatagFillingTests
         }, path);
         File.Delete(path);
         Assert.Equal(new[] { "A1B", "A2B" }, result);
+    }
+
+    [Fact]
+    public void OneTemplate_FilledWithTwoDataSets_GivesTwoTemplates()
+    {
+        var tool = new TemplateMetaTagReplacementTool(new MetaTagDataBase());
+        var result = tool.ReplaceMetaTags(XmlRoundTripTests.Sample(), new List<Dictionary<string, string>>
+        {
+            new() { ["KodKreskowy"] = "1" },
+            new() { ["KodKreskowy"] = "2" },
+        });
+        Assert.Equal(new[] { "1", "2" }, result.Select(x => ((BarCodeTemplateObject)((PrintTemplate)x).TemplateObjects[1]).Content));
     }
 
     [Theory]

@@ -2,6 +2,7 @@ using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.IO;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateObjects;
 using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.Abstractions.TemplateObjects.Bases;
+using OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO.Serializers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,13 +59,14 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.EdytorSzablonow.IO
         public List<IPrintTemplate> ReplaceMetaTags(IPrintTemplate templateData, List<Dictionary<string, string>> replacements)
         {
             List<IPrintTemplate> ret = new List<IPrintTemplate>();
+            XmlPrintTemplateSerializer serializer = new XmlPrintTemplateSerializer();
 
             foreach (Dictionary<string, string> data in replacements)
             {
-                // Every dictionary is applied to the same template instance, so tags replaced by
-                // the first dictionary are no longer present for later ones, and all list entries
-                // refer to one object.
-                ret.Add(ReplaceMetaTags(templateData, data));
+                // Every dictionary fills its own copy of the template, made by an XML round trip,
+                // so the template keeps its tags for later ones and each list entry is its own
+                // object.
+                ret.Add(ReplaceMetaTags(serializer.Deserialize(serializer.SerializeToText(templateData)), data));
             }
 
             return ret;
