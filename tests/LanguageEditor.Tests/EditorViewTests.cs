@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reactive.Linq;
@@ -124,6 +125,29 @@ public class EditorViewTests : IDisposable
         input.Activator.Activate();
 
         Assert.Contains("A4", input.DynamicValues);
+    }
+
+    [Fact]
+    public void Tab_count_follows_elements_added_copied_and_deleted()
+    {
+        Session.Dispatch(() =>
+        {
+            var tab = new TabViewModel();
+            tab.Activator.Activate();
+            var counts = new List<int>();
+
+            tab.AddPanel.Execute(tab).Subscribe();
+            Pump(() => tab.Count == 1);
+            counts.Add(tab.Count);
+            tab.SourceOfControls[0].Copy.Execute().Subscribe();
+            Pump(() => tab.Count == 2);
+            counts.Add(tab.Count);
+            tab.SourceOfControls[0].Delete.Execute().Subscribe();
+            Pump(() => tab.Count == 1);
+            counts.Add(tab.Count);
+
+            Assert.Equal(new[] { 1, 2, 1 }, counts);
+        }, default).GetAwaiter().GetResult();
     }
 
     [Fact]

@@ -106,7 +106,7 @@ public class TabViewModel : ActivatableViewModelBase<TabViewModel>
     {
         // Keeps Count in step with the collection size; the filter avoids re-setting an equal
         // value.
-        this.WhenAnyValue(x => x.Count, y => y.SourceOfControls)
+        this.WhenAnyValue(x => x.Count, y => y.SourceOfControls, z => z.SourceOfControls.Count)
             .Where(x => x.Item2 != null && x.Item1 != x.Item2.Count)
             .SubscribeOn(RxApp.MainThreadScheduler)
             .Subscribe(x => this.Count = x.Item2.Count)
