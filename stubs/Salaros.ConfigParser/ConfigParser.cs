@@ -56,4 +56,14 @@ public class ConfigParser
 
     public string GetValue(string sectionName, string keyName, string defaultValue = null)
         => _sections.TryGetValue(sectionName, out var section) && section.TryGetValue(keyName, out var value) ? value : defaultValue;
+
+    public bool SetValue(string sectionName, string keyName, string value)
+    {
+        if (!_sections.TryGetValue(sectionName, out var section)) section = _sections[sectionName] = new(StringComparer.OrdinalIgnoreCase);
+        section[keyName] = value;
+        return true;
+    }
+
+    public override string ToString() => string.Join(Environment.NewLine, _sections.SelectMany(s =>
+        (s.Key.Length == 0 ? [] : new[] { $"[{s.Key}]" }).Concat(s.Value.Select(x => $"{x.Key}={x.Value}"))));
 }

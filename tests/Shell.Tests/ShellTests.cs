@@ -289,6 +289,30 @@ public class ShellTests
         settings.SaveSettingsToJsonFile(path);
     }
 
+    [Fact]
+    public void A_saved_main_path_comes_back_from_the_global_file_and_its_other_keys_stay()
+    {
+        var global = Path.Combine(Directory.CreateTempSubdirectory("global").FullName, "global.ini");
+        File.WriteAllText(global, "[Path]\nInstallPath=AppDataFolder\n[Inne]\nKlucz=Wartosc\n");
+        var root = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+        var (settings, path, _) = SaveOpisPin();
+        try
+        {
+            SettingsContainer.LoadGlobalSettings(global, () => { });
+            settings.AddOrUpdateSetting(SettingsKeys.GlownaSciezkaAplikacji, root);
+            settings.SaveSettingsToJsonFile(path);
+
+            SettingsContainer.LoadGlobalSettings(global, () => { });
+            Assert.Equal(root, SettingsContainer.GlobalSettings!.RootPath);
+            Assert.Equal("Wartosc", new Salaros.Configuration.ConfigParser(File.ReadAllText(global)).GetValue("Inne", "Klucz"));
+        }
+        finally
+        {
+            settings.AddOrUpdateSetting(SettingsKeys.GlownaSciezkaAplikacji, string.Empty);
+            SettingsContainer.GlobalPath = string.Empty;
+        }
+    }
+
     private sealed class RecordingClient : MessageClientBase
     {
         public List<ClientMessage> Received { get; } = new();

@@ -602,7 +602,10 @@ namespace OBDEREX.Desk.Common.Settings
                 return;
             }
             // The global file is rewritten only when the main application path setting is
-            // non-empty; the file is marked hidden after every write.
+            // non-empty; the file is marked hidden after every write. It is written back as the INI
+            // that LoadGlobalSettings reads: [Path] InstallPath names the root folder; any other
+            // path is written as it is, which the loader reads as CommonApplicationData; every
+            // other key of the file stays.
             if (Instance.GetSetting(SettingsKeys.GlownaSciezkaAplikacji, out string? setting) && !string.IsNullOrEmpty(setting))
             {
                 if (GlobalSettings != null)
@@ -613,7 +616,9 @@ namespace OBDEREX.Desk.Common.Settings
                 {
                     GlobalSettings = new GlobalSettings { RootPath = Path.Combine(setting) };
                 }
-                File.WriteAllText(path, Newtonsoft.Json.JsonConvert.SerializeObject(GlobalSettings));
+                var parser = new ConfigParser(File.Exists(path) ? File.ReadAllText(path) : string.Empty, new ConfigParserSettings() { Culture = new CultureInfo("pl-PL"), MultiLineValues = MultiLineValues.QuoteDelimitedValues | MultiLineValues.AllowValuelessKeys });
+                parser.SetValue("Path", "InstallPath", new[] { ("ProgramData", Environment.SpecialFolder.CommonApplicationData), ("AppDataFolder", Environment.SpecialFolder.LocalApplicationData), ("AppDataFolderRoaming", Environment.SpecialFolder.ApplicationData) }.FirstOrDefault(x => Environment.GetFolderPath(x.Item2) == setting).Item1 ?? setting);
+                File.WriteAllText(path, parser.ToString());
                 //lets hide the global configuration file, which contains root path for settings
                 File.SetAttributes(path, File.GetAttributes(path) | FileAttributes.Hidden);
             }
