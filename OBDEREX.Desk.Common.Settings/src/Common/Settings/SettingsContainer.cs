@@ -618,6 +618,12 @@ namespace OBDEREX.Desk.Common.Settings
                 }
                 var parser = new ConfigParser(File.Exists(path) ? File.ReadAllText(path) : string.Empty, new ConfigParserSettings() { Culture = new CultureInfo("pl-PL"), MultiLineValues = MultiLineValues.QuoteDelimitedValues | MultiLineValues.AllowValuelessKeys });
                 parser.SetValue("Path", "InstallPath", new[] { ("ProgramData", Environment.SpecialFolder.CommonApplicationData), ("AppDataFolder", Environment.SpecialFolder.LocalApplicationData), ("AppDataFolderRoaming", Environment.SpecialFolder.ApplicationData) }.FirstOrDefault(x => Environment.GetFolderPath(x.Item2) == setting).Item1 ?? setting);
+                // A hidden file cannot be overwritten on Windows, so the mark from the last save is
+                // taken off before writing.
+                if (File.Exists(path))
+                {
+                    File.SetAttributes(path, File.GetAttributes(path) & ~FileAttributes.Hidden);
+                }
                 File.WriteAllText(path, parser.ToString());
                 //lets hide the global configuration file, which contains root path for settings
                 File.SetAttributes(path, File.GetAttributes(path) | FileAttributes.Hidden);
