@@ -171,15 +171,12 @@ namespace OBDEREX.Desk.Models.Reactive.Laczenie
                 return lista;
             }).Subscribe(x =>
             {
-                // An empty result leaves the previous MetatagiDoPowiazania in place, so switching
-                // to a binding with no metatags, or to null, still shows the old list.
-                if (x.Any())
+                // The list is cleared on every change, so switching to a binding with no metatags,
+                // or to null, leaves it empty rather than holding the old binding's metatags.
+                MetatagiDoPowiazania.Clear();
+                foreach (var y in x)
                 {
-                    MetatagiDoPowiazania.Clear();
-                    foreach (var y in x)
-                    {
-                        MetatagiDoPowiazania.Add(y);
-                    }
+                    MetatagiDoPowiazania.Add(y);
                 }
 
             });
