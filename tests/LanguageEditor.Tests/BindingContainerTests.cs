@@ -1,6 +1,7 @@
 using System.Reactive.Disposables;
 using OBDEREX.Desk.Models.Reactive;
 using OBDEREX.Desk.Models.Reactive.Laczenie;
+using OBDEREX.Desk.Models.Reactive.WiazaniaJezykowe;
 
 namespace LanguageEditor.Tests;
 
@@ -23,5 +24,19 @@ public class BindingContainerTests
         container.WiazanieSzablonu = wiazanie;
         container.WiazanieSzablonu = null;
         Assert.Empty(container.MetatagiDoPowiazania);
+    }
+
+    [Fact]
+    public void Adding_a_chosen_group_again_adds_a_copy_that_keeps_its_inputs()
+    {
+        var container = new ContainerWiazanieJezykoweIWiazanieSzablonu(new CompositeDisposable());
+        var grupa = new GrupaJezykowaReaktywne { Nazwa = "Tekst", InputsReaktywne = { new InputTextPropertyModelReaktywny { Value = "^FDA^FS" } } };
+        container.WybraneGrupyJezykowe.Add(grupa);
+
+        grupa.Dodaj.Execute(grupa).Subscribe();
+
+        var kopia = container.WybraneGrupyJezykowe[1];
+        Assert.NotSame(grupa, kopia);
+        Assert.Equal("^FDA^FS", Assert.IsType<InputTextPropertyModelReaktywny>(Assert.Single(kopia.InputsReaktywne)).Value);
     }
 }
