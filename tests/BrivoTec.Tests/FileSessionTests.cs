@@ -1,5 +1,9 @@
+using System.Net;
+using System.Net.Sockets;
 using Autofac;
 using OBDEREX.Desk.Abstraction.Interfaces;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers;
+using Serilog;
 
 namespace BrivoTec.Tests;
 
@@ -86,5 +90,32 @@ public class FileSessionTests : IClassFixture<IceApiServer>
         _consumer.Args([_server.Link(_server.Token("docs/x.txt"), "Drukowanie")]);
 
         Assert.True(_messages.Has("error", "Drukowanie"));
+    }
+
+    [Fact]
+    public async Task Request_goes_to_its_own_api_location_when_another_is_built_before_it_is_sent()
+    {
+        var first = new TcpListener(IPAddress.Loopback, 0);
+        var second = new TcpListener(IPAddress.Loopback, 0);
+        first.Start();
+        second.Start();
+        try
+        {
+            var request = RestSharpHelper.CreateRequest($"localhost:{((IPEndPoint)first.LocalEndpoint).Port}", "api/plik/kopia");
+            RestSharpHelper.CreateRequest($"localhost:{((IPEndPoint)second.LocalEndpoint).Port}", "api/plik/kopia");
+            var atFirst = first.AcceptTcpClientAsync();
+            var atSecond = second.AcceptTcpClientAsync();
+
+            var sent = request.GetResponse(new LoggerConfiguration().CreateLogger());
+
+            Assert.Same(atFirst, await Task.WhenAny(atFirst, atSecond, Task.Delay(TimeSpan.FromSeconds(15))));
+            (await atFirst).Dispose();
+            await sent;
+        }
+        finally
+        {
+            first.Stop();
+            second.Stop();
+        }
     }
 }

@@ -14,8 +14,8 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
     public static class RestSharpHelper
     {
         /// <summary>
-        /// One client is shared by every call. A base URL, proxy or serializer set by one request
-        /// stays in place for all later requests.
+        /// One client is shared by every call. A proxy or serializer set by one request stays in
+        /// place for all later requests.
         /// </summary>
         private static readonly RestClient client = new RestClient();
         private static readonly int _maxRetryAttempts = 5;
@@ -83,17 +83,17 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
         }
 
         /// <summary>
-        /// Sets the base URL on the shared client as a side effect. The request itself does not
-        /// carry the API location. A resource with a port placeholder (the Endpointy values,
-        /// "http://localhost:{0}/...") gets the port of the API location.
+        /// The request carries its own absolute URL, the resource merged with the API location,
+        /// so the shared client's base URL is not used. A resource with a port placeholder (the
+        /// Endpointy values, "http://localhost:{0}/...") gets the port of the API location.
         /// </summary>
         public static IRestRequest CreateRequest(string apiLocation, string resource, Method method = Method.GET, int timeout = 12000, params Parameter[] parameters)
         {
-            client
-                .CreateClient(apiLocation);
+            var request = new RestRequest()
+                .SetResource(string.Format(resource, new Uri(apiLocation).Port));
 
-            return new RestRequest()
-                .SetResource(string.Format(resource, new Uri(apiLocation).Port))
+            return request
+                .SetResource(new RestClient().CreateClient(apiLocation).BuildUri(request).AbsoluteUri)
                 .SetMethod(method)
                 .SetTimeout(timeout)
                 .AddParameters(parameters);
