@@ -5,9 +5,12 @@ using Avalonia.Media.Imaging;
 using Avalonia.Platform;
 using OBDEREX.Desk.Abstraction.Interfaces;
 using OBDEREX.Desk.Assets;
+using SkiaSharp;
+using Svg.Skia;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 
 namespace QUADARIO.Module.Common;
 
@@ -98,7 +101,17 @@ public class BitmapAssetValueConverter : IBitmapAssetValueConverter
 
     private static object OpenAsset(Uri uri)
     {
-        // The .svg candidate is also decoded as a Bitmap here.
+        // Bitmap decodes raster images only, so an .svg asset is drawn to PNG first.
+        if (uri.AbsolutePath.EndsWith(".svg"))
+        {
+            using var svg = new SKSvg();
+            svg.Load(AssetLoader.Open(uri));
+            var png = new MemoryStream();
+            svg.Save(png, SKColors.Transparent);
+            png.Position = 0;
+            return new Bitmap(png);
+        }
+
         return new Bitmap(AssetLoader.Open(uri));
     }
 }

@@ -142,4 +142,15 @@ public class EditorViewTests
             window.Close();
         }, default).GetAwaiter().GetResult();
     }
+
+    [Fact]
+    public void Asset_found_only_as_svg_is_drawn_as_a_bitmap()
+    {
+        Session.Dispatch(() =>
+        {
+            var image = new QUADARIO.Module.Common.BitmapAssetValueConverter().Convert("012-Wyszukiwanie", typeof(Avalonia.Media.IImage), null, System.Globalization.CultureInfo.InvariantCulture);
+
+            Assert.Equal(new PixelSize(24, 24), Assert.IsType<Avalonia.Media.Imaging.Bitmap>(image).PixelSize);
+        }, default).GetAwaiter().GetResult();
+    }
 }
