@@ -153,4 +153,12 @@ public class EditorViewTests
             Assert.Equal(new PixelSize(24, 24), Assert.IsType<Avalonia.Media.Imaging.Bitmap>(image).PixelSize);
         }, default).GetAwaiter().GetResult();
     }
+
+    [Fact]
+    public void Save_dialog_options_take_the_suggested_file_name()
+    {
+        var options = Assert.IsType<Avalonia.Platform.Storage.FilePickerSaveOptions>(QUADARIO.Module.Common.Helpers.FileDialogHelper.CreateSaveFileDialog());
+
+        Assert.Equal("szablon.xml", QUADARIO.Module.Common.Helpers.FileDialogHelper.SetInitialFileName(options, "szablon.xml").SuggestedFileName);
+    }
 }

@@ -17,10 +17,7 @@ namespace QUADARIO.Module.Common.Helpers
     {
         private static string Desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
-        /// <summary>
-        /// Returns open-picker options, so the save extensions below do not apply to its result.
-        /// </summary>
-        public static FilePickerOpenOptions CreateSaveFileDialog() => new();
+        public static FilePickerSaveOptions CreateSaveFileDialog() => new();
 
         public static FilePickerOpenOptions CreateOpenFileDialog() => new();
 
