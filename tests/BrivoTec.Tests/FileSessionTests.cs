@@ -118,4 +118,34 @@ public class FileSessionTests : IClassFixture<IceApiServer>
             second.Stop();
         }
     }
+
+    [Fact]
+    public async Task Request_without_a_proxy_goes_direct_after_one_sent_through_a_proxy()
+    {
+        var proxy = new TcpListener(IPAddress.Loopback, 0);
+        var api = new TcpListener(IPAddress.Loopback, 0);
+        proxy.Start();
+        api.Start();
+        try
+        {
+            var location = $"localhost:{((IPEndPoint)api.LocalEndpoint).Port}";
+            var logger = new LoggerConfiguration().CreateLogger();
+            var throughProxy = RestSharpHelper.CreateRequest(location, "api/plik/kopia").GetResponse(logger, $"http://127.0.0.1:{((IPEndPoint)proxy.LocalEndpoint).Port}");
+            (await proxy.AcceptTcpClientAsync().WaitAsync(TimeSpan.FromSeconds(15))).Dispose();
+            proxy.Stop();
+            await throughProxy;
+            var atApi = api.AcceptTcpClientAsync();
+
+            var direct = RestSharpHelper.CreateRequest(location, "api/plik/kopia").GetResponse(logger);
+
+            Assert.Same(atApi, await Task.WhenAny(atApi, Task.Delay(TimeSpan.FromSeconds(15))));
+            (await atApi).Dispose();
+            await direct;
+        }
+        finally
+        {
+            proxy.Stop();
+            api.Stop();
+        }
+    }
 }

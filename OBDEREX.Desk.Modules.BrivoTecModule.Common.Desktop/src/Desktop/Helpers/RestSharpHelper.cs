@@ -14,8 +14,8 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
     public static class RestSharpHelper
     {
         /// <summary>
-        /// One client is shared by every call. A proxy or serializer set by one request stays in
-        /// place for all later requests.
+        /// One client is shared by every call without a proxy. A serializer set by one request
+        /// stays in place for all later requests.
         /// </summary>
         private static readonly RestClient client = new RestClient();
         private static readonly int _maxRetryAttempts = 5;
@@ -113,14 +113,14 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers
         }
 
         /// <summary>
-        /// A non-empty proxyUrl replaces the shared client's proxy for this call and every later
-        /// call. An empty one leaves any earlier proxy in place.
+        /// A non-empty proxyUrl sends this call through a client of its own with that proxy, so
+        /// later calls without one go direct.
         /// </summary>
         public static async Task<IRestResponse> GetResponse(this IRestRequest request, ILogger logger, string proxyUrl = "", bool useNewtonsoftSerialization = false)
         {
             if (!string.IsNullOrEmpty(proxyUrl))
             {
-                client.UseProxy(proxyUrl);
+                return await new RestClient().UseProxy(proxyUrl).GetResponseForRequest(request, logger, useNewtonsoftSerialization);
             }
 
             return await client?.GetResponseForRequest(request, logger, useNewtonsoftSerialization);
