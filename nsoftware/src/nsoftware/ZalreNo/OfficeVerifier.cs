@@ -1482,9 +1482,9 @@ namespace nsoftware.ZalreNo
         public void AddTimestamp(int TimestampType, string ServerURL)
         {
             bool saveDoc = false;
-            Do_BeginSignature();
             try
             {
+                Do_BeginSignature();
                 FOfficeVerifier.Do_AddTimestamp(TimestampType, ServerURL);
                 Do_UpdateSignature();
                 saveDoc = true;
@@ -1509,9 +1509,9 @@ namespace nsoftware.ZalreNo
         public void AddValidationDataRefs()
         {
             bool saveDoc = false;
-            Do_BeginSignature();
             try
             {
+                Do_BeginSignature();
                 FOfficeVerifier.CreateVerifier();
                 FOfficeVerifier.Do_AddValidationDataRefs();
                 Do_UpdateSignature();
@@ -1535,9 +1535,9 @@ namespace nsoftware.ZalreNo
         public void AddValidationDataValues()
         {
             bool saveDoc = false;
-            Do_BeginSignature();
             try
             {
+                Do_BeginSignature();
                 FOfficeVerifier.CreateVerifier();
                 FOfficeVerifier.Do_AddValidationDataValues();
                 Do_UpdateSignature();
@@ -1561,9 +1561,9 @@ namespace nsoftware.ZalreNo
         public void AddTimestampValidationData()
         {
             bool saveDoc = false;
-            Do_BeginSignature();
             try
             {
+                Do_BeginSignature();
                 FOfficeVerifier.CreateVerifier();
                 FOfficeVerifier.Do_AddTimestampValidationData();
                 Do_UpdateSignature();
