@@ -161,6 +161,20 @@ namespace SBArcZip
 			set { FCompressionLevel = value; }
 		}
 		
+		protected void ComprProgress(ulong Processed, ulong Total, ref bool Cancel)
+		{
+			if (DoProgressFunc != null)
+				DoProgressFunc(Processed, Total, ref Cancel);
+		}
+		
+		public override void InitializeProcessing()
+		{
+			base.InitializeProcessing();
+			// The encoder is set up with the level and the input, output and progress callbacks
+			// before ProcessBlock compresses.
+			SBLzma.__Global.InitializeCompression(ref FLzmaCtx, (int)FCompressionLevel, ProcessingEntry.GetFileSize(), DoOutputFunc, DoInputFunc, ComprProgress);
+		}
+		
 		/// <summary>
 		/// Buffer is not used: any non-empty call compresses the whole InputStream from position 0.
 		/// Size is then reset to the entry's file size.
