@@ -173,7 +173,7 @@ namespace SBDumper
                         {
                             // Removes the entry at index 0 to make room. RemoveAt sits in finally
                             // so the slot is released even if Dispose throws.
-                            if (FRotationMode == TSBDumperRotationMode.drmRotateDropNew) 
+                            if (FRotationMode == TSBDumperRotationMode.drmRotateDropOld) 
                             {
                                 try
                                 {
@@ -184,7 +184,7 @@ namespace SBDumper
                                     FEvents.RemoveAt(0);
                                 }
                             }
-                            else if (FRotationMode == TSBDumperRotationMode.drmRotateDropOld) 
+                            else if (FRotationMode == TSBDumperRotationMode.drmRotateDropNew) 
                             {
                                 // Removes the last entry to make room. The new event is then
                                 // appended in its place.
