@@ -314,6 +314,7 @@ public class TElSimpleSSHClient : TElSSHBaseClient
             Tunnel = PrepareTunnel(Cmd);
         else
         {
+            FCommands.Clear();
             Command = Cmd;
             Open();
             if (KeepConnectionOpen)
