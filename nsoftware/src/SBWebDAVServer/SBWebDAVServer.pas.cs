@@ -91,21 +91,24 @@ namespace SBWebDAVServer
 					try
 					{
 						SBXMLCore.TElXMLDOMNode node = SBXMLUtils.__Global.FindChildElement(Base, "principal-property", "DAV:", "");
-						if (node == null)
+						// With self instead of principal-property, a URL matches when it is the
+						// authenticated principal's own URL.
+						bool matchSelf = (node == null) && (SBXMLUtils.__Global.FindChildElement(Base, "self", "DAV:", "") != null);
+						if ((node == null) && !matchSelf)
 						{
 							DoStatusCode(400);
 							return;
 						}
-						SBXMLCore.TElXMLDOMNode propNode = SBWebDAVCommon.__Global.SingleChildElement(node);
-						if (propNode == null)
+						SBXMLCore.TElXMLDOMNode propNode = matchSelf ? null : SBWebDAVCommon.__Global.SingleChildElement(node);
+						if (!matchSelf && (propNode == null))
 						{
 							DoStatusCode(400);
 							return;
 						}
 						// Only properties flagged PrincipalMatch may be used to compare against
 						// the current principal.
-						TElWebDAVProperty matchProp = GetProperty(propNode.NamespaceURI, propNode.LocalName);
-						if ((matchProp == null) || !matchProp.PrincipalMatch)
+						TElWebDAVProperty matchProp = matchSelf ? null : GetProperty(propNode.NamespaceURI, propNode.LocalName);
+						if (!matchSelf && ((matchProp == null) || !matchProp.PrincipalMatch))
 						{
 							DoStatusCode(400);
 							return;
@@ -138,9 +141,9 @@ namespace SBWebDAVServer
 						for (int index = 0; index < urls.Count; index++)
 						{
 							principalURL = null;
-							// A URL is reported only when the property value equals the
-							// authenticated principal's URL exactly.
-							if (matchProp.Read(urls[index], ref principalURL) && SBStrUtils.__Global.StringEquals(principalURL, FPrincipal.URL))
+							// A URL is reported only when the property value (or, with self, the URL
+							// itself) equals the authenticated principal's URL exactly.
+							if (matchSelf ? SBStrUtils.__Global.StringEquals(urls[index], FPrincipal.URL) : (matchProp.Read(urls[index], ref principalURL) && SBStrUtils.__Global.StringEquals(principalURL, FPrincipal.URL)))
 							{
 								SBXMLCore.TElXMLDOMNode response = CreatePrincipalMatchResponse(doc, urls[index], Privileges, props, unknownProps);
 								multistatus.AppendChild(response);
