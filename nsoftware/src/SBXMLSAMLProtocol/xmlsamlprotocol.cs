@@ -739,7 +739,7 @@ public class TElSAMLAttributeQueryElement : TElSAMLSubjectQueryAbstractType {
 } 
 
 /// <summary>
-/// Resource and Evidence are required when loading. Actions may number zero or more.
+/// Resource is required when loading. Evidence is optional, and Actions may number zero or more.
 /// </summary>
 public class TElSAMLAuthzDecisionQueryElement : TElSAMLSubjectQueryAbstractType {
     protected string FResource;
@@ -823,14 +823,11 @@ public class TElSAMLAuthzDecisionQueryElement : TElSAMLSubjectQueryAbstractType 
                 SBUtils.__Global.FreeAndNil(ref tmp);
                 NSMap = (SBXMLCore.TElXMLNamespaceMap)tmp;
             }
-            // Evidence is searched for after the actions. A missing Evidence throws, but the
-            // actions already read stay in the list.
+            // Evidence is optional and is searched for after the actions.
             SBXMLCore.TElXMLDOMElement EvidenceElement = SBXMLSAMLCore.__Global.SamlFindChildElement(Element, "Evidence", "urn:oasis:names:tc:SAML:2.0:assertion");
             if (EvidenceElement != null) {
                 FEvidence = new SBXMLSAMLCore.TElSAMLEvidenceElement();
                 FEvidence.LoadFromXML(EvidenceElement);
-            } else {
-                throw new SBXMLSAMLCore.EElSAMLError("Missing required element");
             }
         }
     }
@@ -846,8 +843,7 @@ public class TElSAMLAuthzDecisionQueryElement : TElSAMLSubjectQueryAbstractType 
                 Child = ((SBXMLSAMLCore.TElSAMLActionElement)(FActions[i])).SaveToXML(Document, Formatter);
                 Result.AppendChild(Child);
             }
-            // Evidence is checked for null before writing. An object built in code without a load
-            // can lack it, even though loading demands it.
+            // Evidence is optional, so it is written only when present.
             if (FEvidence != null) {
                 Child = FEvidence.SaveToXML(Document, Formatter);
                 Result.AppendChild(Child);
