@@ -1,7 +1,7 @@
 namespace SBArcZip
 {
     /// <summary>
-    /// Host attaches the private key for Certificate.
+    /// Handler sets Certificate to the certificate, with its private key, that decrypts the entry.
     /// </summary>
-    public delegate void TSBZipPrivateKeyNeededEvent(object Sender, object Param, SBX509.TElX509Certificate Certificate);
+    public delegate void TSBZipPrivateKeyNeededEvent(object Sender, object Param, ref SBX509.TElX509Certificate Certificate);
 }

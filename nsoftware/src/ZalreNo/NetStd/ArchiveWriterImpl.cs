@@ -758,11 +758,10 @@ namespace ZalreNo.NetStd {
 
         /// <summary>
         /// For each recipient of a strong-encrypted entry, the owner is told whether a matching
-        /// certificate is in the decryption storage. The first match is assigned to the parameter
-        /// and the method returns. Because the parameter is passed by value, that assignment does
-        /// not reach the caller.
+        /// certificate is in the decryption storage. The first match is passed back through the
+        /// parameter and the method returns.
         /// </summary>
-        protected void ZipPrivateKeyNeeded(object sender, object entry, SBX509.TElX509Certificate certificate) {
+        protected void ZipPrivateKeyNeeded(object sender, object entry, ref SBX509.TElX509Certificate certificate) {
             if (owner != null && sender is SBArcZip.TElZipStrongEncryptionDecryptingUnit) {
                 bool found;
                 SBArcZip.TElZipStrongEncryptionDecryptingUnit unit = sender as SBArcZip.TElZipStrongEncryptionDecryptingUnit;

@@ -463,10 +463,9 @@ public class sbx200p : sbx200hz {
    }
    
    /// <summary>
-   /// Assigning to the certificate parameter only changes the local reference, because it is not
-   /// passed by ref.
+   /// The matching certificate is passed back to the reader through the certificate parameter.
    /// </summary>
-   protected void OnZipPrivateKeyNeeded(object sender, object entry, SBX509.TElX509Certificate certificate) {
+   protected void OnZipPrivateKeyNeeded(object sender, object entry, ref SBX509.TElX509Certificate certificate) {
     if (owner != null && sender is SBArcZip.TElZipStrongEncryptionDecryptingUnit) {
      SBArcZip.TElZipStrongEncryptionDecryptingUnit unit = ((SBArcZip.TElZipStrongEncryptionDecryptingUnit) (sender));
      int lastRecipient = unit.RecipientCount - 1;
