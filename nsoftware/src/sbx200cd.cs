@@ -51,9 +51,8 @@ public class sbx200cd : sbx200hz /* (MailReader) */ {
         object obj = signingCertificate;
         sbx200hu.a(ref obj);
         signingCertificate = (sbx200v) obj;
-        // The validation moment is reset as well, so a moment set before one parse does not carry
-        // over to the next parse or message assignment.
-        validationMoment = sbx200hu.f();
+        // The validation moment is a caller's setting, not a parse result, so it is kept for the
+        // chain validation of this and later parses.
     }
 
     /// <summary>
