@@ -151,6 +151,27 @@ public class EditorViewTests : IDisposable
     }
 
     [Fact]
+    public void Prefix_read_from_typed_language_code_is_set_on_the_UI_thread()
+    {
+        Session.Dispatch(() =>
+        {
+            Register();
+            var element = new InputAggregateViewModel();
+            element.Activator.Activate();
+            bool? setOnUiThread = null;
+            element.WhenAnyValue(x => x.PrefixStart).Where(x => x == "^XA")
+                .Subscribe(_ => setOnUiThread = Dispatcher.UIThread.CheckAccess());
+
+            element.LanguageInsert = true;
+            element.Example = "${PR=^XA}${String=abc}${PF=^XZ}";
+            Pump(() => element.SourceOfTypes.Count == 1);
+
+            Assert.Equal("^XA", element.PrefixStart);
+            Assert.True(setOnUiThread);
+        }, default).GetAwaiter().GetResult();
+    }
+
+    [Fact]
     public void Opening_a_QR_code_element_keeps_its_model()
     {
         Session.Dispatch(() =>

@@ -420,8 +420,8 @@ public void Renderer(string prefixStart, string prefixStop)
             .Select(x => x.Item1)
             .Where(x => x.Length > 0)
             .Throttle(TimeSpan.FromMilliseconds(200)) // Opóźnienie 200ms
-            .Select(Parse) // Użyj Select, aby uzyskać wynik Parse
             .ObserveOn(RxApp.MainThreadScheduler)
+            .Select(Parse) // Użyj Select, aby uzyskać wynik Parse
             .Subscribe(t =>
             {
                 try
