@@ -114,6 +114,7 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Signature
             DateTime podpisTime = DateTime.Parse(InputData.DataPodpisu).ToUniversalTime();
             XmlComponent.XadesSigner.SigningTime = podpisTime;
             XmlComponent.XadesSigner.SigningCertificatesDigestMethod = 3;
+            XmlComponent.XadesSigner.SignedPropertiesReferenceDigestMethod = 3;
 
             // The commitment type is added after Generate, which would otherwise rebuild the
             // qualifying properties and drop it.
@@ -168,10 +169,6 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Signature
                 XmlComponent.Signer.UpdateReferencesDigest();
             }
             XmlComponent.Signer.GenerateSignature();
-
-            // Set after GenerateSignature, so it changes only the stored descriptor of the signed
-            // properties reference, not the digest already computed.
-            XmlComponent.Signer.Signature.SignedInfo.SigPropRef.DigestMethod = 3;
         }
 
         public override void Dispose()
