@@ -34,6 +34,28 @@ public class PinTests : IClassFixture<EzdServiceFixture>
     }
 
     [Fact]
+    public async Task Message_naming_a_file_with_pin_dot_does_not_start_bulk_signing()
+    {
+        var messages = new RecordingMessages();
+        using var container = Module.Build(messages);
+        _service.AddDocument("HURT2-SPIN-TOKEN", "a.xml", Encoding.UTF8.GetBytes("<a/>"));
+        File.WriteAllText(Path.Combine(_service.Store, "profile.txt"), "0A1B2C3D");
+
+        container.Resolve<IArgumentConsumer>().Args(new[] { $@"ezd:\\HURT2-SPIN-TOKEN\{_service.Url}\a17" });
+        Assert.True(Module.WaitFor(() => messages.Has(m => m.Message == "Proszę podać pin")));
+
+        // the status line the session shows while signing a document named spin.xml
+        container.Resolve<OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.SessionManager>()
+            .SendMessage($"Trwa podpisywanie dokumentu {Environment.NewLine}spin.xml");
+        var startedBeforePin = messages.Has(m => m.Message == "Pobieranie danych do podpisu");
+
+        await new PinViewModel { Pin = "1234" }.Zatwierdz.Execute();
+        Assert.False(startedBeforePin);
+        Assert.True(Module.WaitFor(() => messages.Has(m => m.Message == "Pobieranie danych do podpisu")));
+        Assert.True(Module.WaitFor(() => messages.Has(m => m.Message.StartsWith("Nie znaleziono właściwego sterownika czytnika kart"))));
+    }
+
+    [Fact]
     public async Task Bulk_signing_that_fails_at_the_card_is_not_shown_as_done()
     {
         var messages = new RecordingMessages();

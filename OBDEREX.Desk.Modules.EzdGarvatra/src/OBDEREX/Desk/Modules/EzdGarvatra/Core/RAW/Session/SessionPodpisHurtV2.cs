@@ -482,9 +482,8 @@ namespace OBDEREX.Desk.Modules.EzdGarvatra.Core.RAW.Session
         public override void OnMessage(string msg)
         {
             // A message such as "pin.1234" starts signing with everything after the first four
-            // characters as the PIN; the match ignores case but the cut assumes the prefix is at
-            // the start.
-            if (msg.ToLower().Contains("pin."))
+            // characters as the PIN; the match ignores case and needs the prefix at the start.
+            if (msg.ToLower().StartsWith("pin."))
             {
                 string pin = msg.Substring(4);
 
