@@ -103,9 +103,8 @@ public abstract class SessionBase : IDisposable
 
     public virtual void OnMessage(string msg)
     {
-        // The check ignores case and matches "pin." anywhere, but Substring(4) assumes it sits at
-        // the start; "PIN.1234" yields "1234".
-        if (msg.ToLower().Contains("pin."))
+        // The check ignores case and needs "pin." at the start; "PIN.1234" yields "1234".
+        if (msg.ToLower().StartsWith("pin."))
         {
             _currentPin = msg.Substring(4);
         }
