@@ -79,7 +79,7 @@ public class LiniaElementViewModel
             {
                 if(x > EndingPositionX)
                 {
-                    x = EndingPositionX - 1;
+                    StartPositionX = EndingPositionX - 1;
                 }
             });
 
