@@ -11,10 +11,10 @@ internal class IndexedCenterAlignMetatagSplitEntry : IndexedMetaTagSplitEntry
     public override string ObtainReplacement(string data)
     {
         var result = base.ObtainReplacement(data);
-        // Without a width the raw data comes back, not the extracted slice.
+        // Without a width the extracted slice comes back as it is.
         if (MaxLineLength is null)
         {
-            return data;
+            return result;
         }
 
         // Half the width gap, rounded down; used as the trim offset or the left padding.
