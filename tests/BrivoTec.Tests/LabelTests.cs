@@ -83,6 +83,16 @@ public class LabelTests : IClassFixture<IceApiServer>
     }
 
     [Fact]
+    public void Epl_qr_code_keeps_its_default_scale_through_xml()
+    {
+        var spec = new EPLLabelSpecification(Darkness.Darkness7, 400, 240) { LabelSections = [new EPLQRCodeFragment(20, 60, "RPW/1/2026")] };
+
+        var read = XMLSerializerHelper<EPLLabelSpecification>.DeserializeModelFromText(XMLSerializerHelper<EPLLabelSpecification>.SerializeModelToText(spec));
+
+        Assert.Equal(1, ((EPLQRCodeFragment)read.LabelSections[0]).ScaleFactor);
+    }
+
+    [Fact]
     public void Zpl_data_of_a_label_is_read_value_by_value()
     {
         Assert.Equal(["RPW/1/2026", "00590001"], TemplateXMLDataRegexHelper.FindZplTagsFromText("<Data>RPW/1/2026</Data><Data>00590001</Data>"));
