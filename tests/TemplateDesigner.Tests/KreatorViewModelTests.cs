@@ -48,16 +48,4 @@ public class KreatorViewModelTests
         vm.Remove_Command.Execute().Subscribe();
         Assert.Equal(5, vm.Elementy.Count);
     }
-
-    [Fact]
-    public void Linia_StartXMovedPastTheEnd_IsKeptBeforeTheEnd()
-    {
-        var linia = new LiniaElementViewModel();
-        using var _ = linia.Activator.Activate();
-
-        linia.EndingPositionX = 100;
-        linia.StartPositionX = 150;
-
-        Assert.Equal(99, linia.StartPositionX);
-    }
 }

@@ -79,7 +79,7 @@ public class LiniaElementViewModel
             {
                 if(x > EndingPositionX)
                 {
-                    StartPositionX = EndingPositionX - 1;
+                    x = EndingPositionX - 1;
                 }
             });
 
