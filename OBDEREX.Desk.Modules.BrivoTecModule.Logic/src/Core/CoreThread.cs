@@ -123,9 +123,11 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                         break;
                     case TypOperacji.EdytowanieMetaDanych:
                         // Each session is resolved from its own child lifetime scope, so its
-                        // dependencies are separate from other sessions.
-                        await LifetimeScope.BeginLifetimeScope()?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji)
-                            ?.Run(startArgs, cancellationTokenSource.Token);
+                        // dependencies are separate from other sessions. The scope is disposed
+                        // once the session has run to its end.
+                        using (var sessionScope = LifetimeScope.BeginLifetimeScope())
+                            await sessionScope?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji)
+                                ?.Run(startArgs, cancellationTokenSource.Token);
                         break;
                     case TypOperacji.Porownywanie:
                         await PorownajPliki(startArgs);
