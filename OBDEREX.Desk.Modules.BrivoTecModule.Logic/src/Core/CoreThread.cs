@@ -162,8 +162,10 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                     case TypOperacji.WydrukR:
                     case TypOperacji.WydrukRKWZwrotkaBlank:
                     case TypOperacji.WydrukWEW:
-                        await LifetimeScope.BeginLifetimeScope()?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji)
-                            ?.Run(startArgs, CancellationToken.None);
+                        // The session's own scope is disposed once the session has run to its end.
+                        using (var sessionScope = LifetimeScope.BeginLifetimeScope())
+                            await sessionScope?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji)
+                                ?.Run(startArgs, CancellationToken.None);
                         break;
                     default:
                         _logger.Error(OpisyLogow.CORE_THREAD_OPERACJA_BLAD, startArgs.FileMonitorIdInstancji,
