@@ -1,8 +1,12 @@
 using System.Net;
 using System.Net.Sockets;
 using Autofac;
+using BRIVOTEC.Desktop.Common;
 using OBDEREX.Desk.Abstraction.Interfaces;
 using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Helpers;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Interfaces;
+using OBDEREX.Desk.Modules.BrivoTecModule.Common.Desktop.Models;
+using OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core;
 using Serilog;
 
 namespace BrivoTec.Tests;
@@ -56,6 +60,29 @@ public class FileSessionTests : IClassFixture<IceApiServer>
         Assert.True(await TestEnvironment.WaitFor(() => (local = Opened().LastOrDefault(x => x.EndsWith("pismo.txt"))) != null));
         Assert.Equal("treść pisma", File.ReadAllText(local));
         Assert.True(await TestEnvironment.WaitFor(() => _messages.Has("info", "Plik został pobrany i otwarty")));
+    }
+
+    [Fact]
+    public async Task Session_scope_is_disposed_when_the_session_has_run()
+    {
+        _server.Put("docs/zakres.txt", "treść");
+        var container = TestEnvironment.BuildContainer(_messages);
+        int begun = 0, ended = 0;
+        container.ChildLifetimeScopeBeginning += (_, e) =>
+        {
+            Interlocked.Increment(ref begun);
+            e.LifetimeScope.CurrentScopeEnding += (_, _) => Interlocked.Increment(ref ended);
+        };
+        var core = (CoreThread)container.Resolve<ICoreThread>();
+
+        await core.GlownyWatekOperacjiWSesji(new ArgumentyStartuResponse
+        {
+            Token = _server.Token("docs/zakres.txt"), Url = _server.Url, RodzajOperacji = TypOperacji.Pobieranie, FileMonitorIdInstancji = "i"
+        });
+
+        Assert.True(_messages.Has("info", "Plik został pobrany i otwarty"));
+        Assert.True(begun > 0);
+        Assert.Equal(begun, ended);
     }
 
     [Fact]

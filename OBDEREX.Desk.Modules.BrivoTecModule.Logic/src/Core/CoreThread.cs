@@ -204,13 +204,16 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
                     case TypOperacji.WydrukR:
                     case TypOperacji.WydrukRKWZwrotkaBlank:
                     case TypOperacji.WydrukWEW:
-                        var sessionScope = LifetimeScope.BeginLifetimeScope();
-                        _logger?.Information(OpisyLogow.CORE_THREAD_URUCHAMIANIE_WATKU_INFO_T,
-                                       startArgs.FileMonitorIdInstancji,
-                                       MaskedToken, startArgs.Url, startArgs.RodzajOperacji);
-                        var sessionMode = sessionScope?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji) ??
-                                              throw new InvalidOperationException();
-                        await sessionMode.Run(startArgs, cancellationTokenSource.Token); // Run the service
+                        // The session's own scope is disposed once the session has run to its end.
+                        using (var sessionScope = LifetimeScope.BeginLifetimeScope())
+                        {
+                            _logger?.Information(OpisyLogow.CORE_THREAD_URUCHAMIANIE_WATKU_INFO_T,
+                                           startArgs.FileMonitorIdInstancji,
+                                           MaskedToken, startArgs.Url, startArgs.RodzajOperacji);
+                            var sessionMode = sessionScope?.ResolveKeyed<ISessionMode>(startArgs.RodzajOperacji) ??
+                                                  throw new InvalidOperationException();
+                            await sessionMode.Run(startArgs, cancellationTokenSource.Token); // Run the service
+                        }
                         break;
                     default:
                         _logger.Error(OpisyLogow.CORE_THREAD_OPERACJA_BLAD, startArgs.FileMonitorIdInstancji,
