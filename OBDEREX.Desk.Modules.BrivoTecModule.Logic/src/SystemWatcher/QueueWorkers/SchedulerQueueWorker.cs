@@ -93,10 +93,10 @@ public sealed class SchedulerQueueWorker :
                 }
                 else
                 {
-                    // The key is queued before the job is stored, so the listener may try to
-                    // trigger it before AddJob completes.
-                    this._chaining.AddNewJob(element.Item1.Key);
+                    // The job is stored before its key is queued, so the listener never triggers
+                    // a key that is not stored yet, and a job that fails to store is not queued.
                     await this.Scheduler.AddJob(element.Item1, true);
+                    this._chaining.AddNewJob(element.Item1.Key);
                 }
 
                 this.lastAddedJob = element.Item1.Key;
