@@ -57,6 +57,30 @@ public class WatcherConfigTests
     }
 
     [Fact]
+    public void Changes_of_two_watched_files_in_one_window_are_both_reported()
+    {
+        using var db = new TempDatabase();
+        Locator.CurrentMutable.Register<IInternalConfigRepository>(() => new InternalConfigRepository(db.Bootstrap));
+        SettingsContainer.Instance.AddOrUpdateSettingBool(SettingsKeys.IgnorujPierwszaZmiane, false);
+        File.WriteAllText(Path.Combine(db.Directory, "a.txt"), "1");
+        File.WriteAllText(Path.Combine(db.Directory, "b.txt"), "1");
+        var reported = new System.Collections.Concurrent.ConcurrentQueue<string>();
+        using var debounce = new SystemWatcherDebounce(new LoggerConfiguration().CreateLogger(), new Office(null, null));
+        using var first = new FileSystemWatcher(db.Directory, "a.txt");
+        using var second = new FileSystemWatcher(db.Directory, "b.txt");
+        foreach (var watcher in new[] { first, second })
+        {
+            debounce.Debounce<FileSystemWatcher, FileSystemEventArgs>(watcher, TimeSpan.FromSeconds(30), x => reported.Enqueue(x.EventArgs.Name), nameof(FileSystemWatcher.Changed));
+            watcher.EnableRaisingEvents = true;
+        }
+
+        File.WriteAllText(Path.Combine(db.Directory, "a.txt"), "2");
+        File.WriteAllText(Path.Combine(db.Directory, "b.txt"), "2");
+
+        Assert.True(SpinWait.SpinUntil(() => reported.Contains("a.txt") && reported.Contains("b.txt"), TimeSpan.FromSeconds(10)));
+    }
+
+    [Fact]
     public async Task Watch_gives_the_id_while_the_file_is_watched()
     {
         using var db = new TempDatabase();

@@ -30,8 +30,8 @@ namespace OBDEREX.Desk.Watcher
 		private IList<IDisposable> Observables { get; set; } = new List<IDisposable>();
 
 		/// <summary>
-		/// This guards the check and restart of TimerElapsed and Timer in the event handlers, which
-		/// run on thread-pool threads.
+		/// This guards the check and restart of each call's flag and timer in the event handlers,
+		/// which run on thread-pool threads.
 		/// </summary>
 		private object Locker { get; set; } = new object();
 
@@ -45,13 +45,6 @@ namespace OBDEREX.Desk.Watcher
 			_officeVersion = officeVersion ?? throw new ArgumentNullException(nameof(officeVersion));
 		}
 
-		/// <summary>
-		/// Gets or sets the timer.
-		/// </summary>
-		/// <value>
-		/// The timer.
-		/// </value>
-		private Timer? Timer { get; set; }
 		/// <summary>
 		/// Debounces the specified object to observe events.
 		/// </summary>
@@ -71,12 +64,6 @@ namespace OBDEREX.Desk.Watcher
 		}
 
 		/// <summary>
-		/// One timer and one flag are shared by every Debounce call and every event name on this
-		/// instance, so all subscribed events are debounced together.
-		/// </summary>
-		private bool TimerElapsed { get; set; }
-		
-		/// <summary>
 		/// Debounces the specified object to observe events.
 		/// </summary>
 		/// <typeparam name="TType">The type of the type.</typeparam>
@@ -95,26 +82,24 @@ namespace OBDEREX.Desk.Watcher
 			using (LogContext.PushProperty("libreOffice", libreVersion))
 			using (LogContext.PushProperty("microsoftOffice", msOfficeVersion))
 			{
-				if (Timer == null)
+				// Each call (one watched file) gets its own timer and flag, shared by its event
+				// names only, so one file's events neither use up nor hold back another file's
+				// window. AutoReset false makes it fire once per start, after which Enabled is false.
+				var timer = new Timer(throttle.TotalMilliseconds);
+				timer.AutoReset = false;
+				var timerElapsed = false;
+				timer.Elapsed += delegate(object? sender, ElapsedEventArgs args)
 				{
-					// The interval comes from the first call only, and later throttle values are
-					// ignored while the timer exists. AutoReset false makes it fire once per
-					// start, after which Enabled is false.
-					Timer = new Timer(throttle.TotalMilliseconds);
-					Timer.AutoReset = false;
-					Timer.Elapsed += delegate(object? sender, ElapsedEventArgs args)
-					{
-						_logger.Verbose("Timer Elapsed");
-						TimerElapsed = true;
-					};
-				}
+					_logger.Verbose("Timer Elapsed");
+					timerElapsed = true;
+				};
 
 				// The setting is read before the defaults below are written, so a default chosen
-				// on this call only affects TimerElapsed on later calls. With the setting on,
-				// TimerElapsed starts false and the first burst is swallowed.
+				// on this call only affects the flag on later calls. With the setting on, the flag
+				// starts false and the first burst is swallowed.
 				if (SettingsContainer.Instance.GetSettingBool(SettingsKeys.IgnorujPierwszaZmiane, out bool isEnabled))
 				{
-					TimerElapsed = !isEnabled;
+					timerElapsed = !isEnabled;
 				}
 				using(var repository = Locator.Current.GetService<IInternalConfigRepository>())
 				{
@@ -161,27 +146,27 @@ namespace OBDEREX.Desk.Watcher
 						{
 							lock (Locker)
 							{
-								_logger.Verbose("Lunch Event EventArgs:{EventArgs} TimerElapsed:{TimerElapsed} Timer.Enabled:{TimerEnabled}", x.EventArgs, TimerElapsed, Timer.Enabled);
+								_logger.Verbose("Lunch Event EventArgs:{EventArgs} TimerElapsed:{TimerElapsed} Timer.Enabled:{TimerEnabled}", x.EventArgs, timerElapsed, timer.Enabled);
 								// The action runs when an event arrives while the elapsed flag
 								// is set. Example with a 500 ms window and the flag set: the
 								// event runs the action and restarts the window, and further
 								// events in that window are dropped.
-								if (TimerElapsed)
+								if (timerElapsed)
 								{
-									_logger.Verbose("Invoke Event EventArgs:{EventArgs} TimerElapsed:{TimerElapsed} Timer.Enabled:{TimerEnabled}", x.EventArgs, TimerElapsed, Timer.Enabled);
-									TimerElapsed = false;
+									_logger.Verbose("Invoke Event EventArgs:{EventArgs} TimerElapsed:{TimerElapsed} Timer.Enabled:{TimerEnabled}", x.EventArgs, timerElapsed, timer.Enabled);
+									timerElapsed = false;
 									// Stop followed by Start restarts the interval from now, which
 									// Start alone on a running timer would not do.
-									Timer.Stop();
-									Timer.Start();
+									timer.Stop();
+									timer.Start();
 									executeAction?.Invoke(x);
 									return;
 								}
 
-								if (!Timer.Enabled)
+								if (!timer.Enabled)
 								{
-									_logger.Verbose("Debounce Event EventArgs:{EventArgs} TimerElapsed:{TimerElapsed} Timer.Enabled:{TimerEnabled}", x.EventArgs, TimerElapsed, Timer.Enabled);
-									Timer.Start(); // starts for first time
+									_logger.Verbose("Debounce Event EventArgs:{EventArgs} TimerElapsed:{TimerElapsed} Timer.Enabled:{TimerEnabled}", x.EventArgs, timerElapsed, timer.Enabled);
+									timer.Start(); // starts for first time
 								}
 							}
 						});
@@ -189,7 +174,7 @@ namespace OBDEREX.Desk.Watcher
 					}
 					// The timer is added once per call, so disposing the subscriptions also
 					// disposes it.
-					Observables.Add(Timer);
+					Observables.Add(timer);
 					return objectToObserveEvents;
 				}
 			}
@@ -208,8 +193,6 @@ namespace OBDEREX.Desk.Watcher
 				{
 					observable.Dispose();
 				}
-				// A later Debounce call creates a fresh timer.
-				Timer = null;
 			}
 		}
 
