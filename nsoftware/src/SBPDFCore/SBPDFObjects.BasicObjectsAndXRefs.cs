@@ -139,7 +139,7 @@ namespace SBPDFCore
         {
             System.Globalization.NumberFormatInfo numberFormat = new System.Globalization.NumberFormatInfo();
             numberFormat.NumberDecimalSeparator = ".";
-            FData = SBUtils.__Global.BytesOfString(v.ToString(numberFormat));
+            FData = SBUtils.__Global.BytesOfString(v.ToString("0.###############", numberFormat));
             // Tells the parent container that this value changed so it can refresh its own state.
             if (FParent != null)
                 FParent.Refresh();
