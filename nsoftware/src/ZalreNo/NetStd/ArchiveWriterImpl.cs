@@ -1551,9 +1551,9 @@ namespace ZalreNo.NetStd {
                 for (int i = 0; i < entries.Count; i++) {
                     if ((int)entries[i].FileType == 1 || (int)entries[i].FileType == 2) {
                         if (!(recursive == false && (int)entries[i].FileType == 2)) {
-                            // Unlike AddFiles, the path is built with PathConcatenate rather than
-                            // ZipPathConcatenate, and FindFile matches exactly.
-                            entry = FindFile(SBStrUtils.__Global.PathConcatenate(archiveFolder, entries[i].FullName));
+                            // As in AddFiles, the path is built with ZipPathConcatenate, since
+                            // FindFile matches exactly.
+                            entry = FindFile(SBStrUtils.__Global.ZipPathConcatenate(archiveFolder, entries[i].FullName));
                             if (entry != null) {
                                 if (entry.ccq) {
                                     entry.d(SBStrUtils.__Global.PathConcatenate(baseDir, entries[i].FullName));
