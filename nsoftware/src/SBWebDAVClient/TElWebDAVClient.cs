@@ -830,12 +830,11 @@ namespace SBWebDAVClient
 				{
 					_this.MoveObject(URL, SBWebDAVCommon.__Global.URLExtractParent(URL) + NewName, false, Locks, null);
 				}
-				catch (SBWebDAVCommon.EElWebDAVClientError E)
+				catch (SBWebDAVCommon.EElWebDAVClientError)
 				{
-					// A 403 from the move is swallowed, so a refused rename returns silently.
-					// Other client errors propagate.
-					if (E.ErrorCode != 403)
-						throw;
+					// Every client error from the move propagates, a 403 included, so a refused
+					// rename is not reported as done.
+					throw;
 				}
 			}
 			else
