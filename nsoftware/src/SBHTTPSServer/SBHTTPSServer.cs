@@ -99,6 +99,7 @@ namespace SBHTTPSServer
         protected String FCurrentCookie;
         protected TSBHTTPSessionCreateEvent FOnSessionCreate;
         protected TSBHTTPSessionEvent FOnSessionDestroy;
+        protected TSBHTTPSessionEvent FOnSessionUpdate;
         protected TSBHTTPSessionEvent FOnAuthorizationDenied;
         protected TSBHTTPSessionEvent FOnAuthenticationSucceed;
         protected TSBOAuth2GrantTypeRequestedEvent FOnOAuth2PasswordGrantTypeRequested;
@@ -560,9 +561,9 @@ namespace SBHTTPSServer
             {
                 SBDumper.__Global.Dumper.WriteString(SBDumper.TSBDumperDetailLevel.ddlDebug, "HTTPServer", "SBHTTPSServer", "TElHTTPSServer", "DoSessionUpdate", "RequestInfo URL: " + RequestInfo.URL);
             }
-            if (FOnSessionDestroy != null)
+            if (FOnSessionUpdate != null)
             {
-                FOnSessionDestroy(this, RequestInfo, Session);
+                FOnSessionUpdate(this, RequestInfo, Session);
             }
         }
 
