@@ -29,7 +29,7 @@ namespace SBHTTPSCommon
 			rl = 0;
 			do
 			{
-				if (FGZHeaderSkipped == TGZHeaderSkipped.gzTimeStamp)
+				if (FGZHeaderSkipped == TGZHeaderSkipped.gzAll)
 					break;
 
 				if (FGZSkipBytes > 0)
@@ -74,7 +74,7 @@ namespace SBHTTPSCommon
 							sz = 0;
 					}
 					
-					if ((sz == 0) && (FGZHeaderSkipped != TGZHeaderSkipped.gzTimeStamp))
+					if ((sz == 0) && (FGZHeaderSkipped != TGZHeaderSkipped.gzAll))
 					{
 						rl = 0;
 						l = 0;
@@ -107,7 +107,7 @@ namespace SBHTTPSCommon
 				}
 			}
 			while (sz != 0);
-			bool ret = FGZHeaderSkipped == TGZHeaderSkipped.gzTimeStamp;
+			bool ret = FGZHeaderSkipped == TGZHeaderSkipped.gzAll;
 			if (Buffer != null)
 				sp = Buffer.Length;
 			else
