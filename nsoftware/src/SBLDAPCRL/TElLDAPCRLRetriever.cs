@@ -35,7 +35,7 @@ namespace SBLDAPCRL
 			int j;
 
 			// Logging runs only when a dumper is set and its level is above errors only.
-			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlErrors)
+			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlError)
 			{
 				SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "LDAP", "SBLDAPCRL",
 					"TElLDAPCRLRetriever", "SearchURL", "URL: " + URL);
@@ -75,7 +75,7 @@ namespace SBLDAPCRL
 				SBUtils.__Global.ReleaseArray(ref Attributes);
 			}
 
-			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlErrors && Result != null)
+			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlError && Result != null)
 			{
 				SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "LDAP", "SBLDAPCRL",
 					"TElLDAPCRLRetriever", "SearchURL", "Result Count: " + SBStrUtils.__Global.IntToStr(Result.Count));
@@ -109,7 +109,7 @@ namespace SBLDAPCRL
 		public override bool Supports(TSBGeneralName NameType, string Location)
 		{
 			bool Result;
-			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlErrors)
+			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlError)
 			{
 				SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "LDAP", "SBLDAPCRL",
 					"TElLDAPCRLRetriever", "Supports", "NameType: " + SBStrUtils.__Global.IntToStr((int)NameType));
@@ -119,7 +119,7 @@ namespace SBLDAPCRL
 			Result = ((NameType == TSBGeneralName.gnUniformResourceIdentifier) && (Location != null) 
 				&& (Location.ToUpper().IndexOf("LDAP") == 0)) 
 				|| (NameType == TSBGeneralName.gnDirectoryName);
-			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlErrors)
+			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlError)
 			{
 				SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "LDAP", "SBLDAPCRL",
 					"TElLDAPCRLRetriever", "Supports", "Result: " + SBUtils.__Global.SBBoolToStr(Result));
@@ -139,7 +139,7 @@ namespace SBLDAPCRL
 			TElStringList URLs;
 			object Obj;
 
-			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlErrors)
+			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlError)
 			{
 				SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "LDAP", "SBLDAPCRL",
 					"TElLDAPCRLRetriever", "GetCRL", "NameType: " + SBStrUtils.__Global.IntToStr((int)NameType));
@@ -205,7 +205,7 @@ namespace SBLDAPCRL
 									if ((A == null) || (A.Count == 0)) 
 										continue;
                                     Value = A[0].Value;
-                                if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlErrors)
+                                if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlError)
                                 {
                                     SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlTrace, "LDAP", "SBLDAPCRL",
                                         "TElLDAPCRLRetriever", "GetCRL", "Value:");

@@ -52,7 +52,7 @@ namespace SBLDAPCRL
 		public override bool Supports(TSBGeneralName NameType, string Location)
 		{
 			bool Result;
-			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlErrors)
+			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlError)
 			{
 				SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "LDAP", "SBLDAPCRL",
 					"TElLDAPCRLRetrieverFactory", "Supports", "NameType: " + SBStrUtils.__Global.IntToStr((int)NameType));
@@ -62,7 +62,7 @@ namespace SBLDAPCRL
 			Result = ((NameType == TSBGeneralName.gnUniformResourceIdentifier) && (Location != null) && 
 				(Location.ToUpper().IndexOf("LDAP") == 0)) || 
 				(NameType == TSBGeneralName.gnDirectoryName);
-			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlErrors)
+			if (SBDumper.__Global.Dumper != null && SBDumper.__Global.Dumper.Level != TSBDumperDetailLevel.ddlError)
 			{
 				SBDumper.__Global.Dumper.WriteString(TSBDumperDetailLevel.ddlDebug, "LDAP", "SBLDAPCRL",
 					"TElLDAPCRLRetrieverFactory", "Supports", "Result: " + SBUtils.__Global.SBBoolToStr(Result));
