@@ -4,17 +4,14 @@ using SBChSConvBase;
 namespace csMacCyrillic
 {
 	/// <summary>
-	/// Converter for Mac Cyrillic, on TPlASCII. This namespace defines no __Global class of its
-	/// own.
+	/// Converter for Mac Cyrillic, on TPlASCII.
 	/// </summary>
 	public class TPlMacCyrillic : TPlASCII
 	{
 		static TPlMacCyrillic()
 		{
-			// Unqualified __Global resolves to SBChSConvBase.__Global through the using directive,
-			// because this namespace declares none. Adding a local __Global would change what this
-			// call binds to.
-			__Global.RegisterCharset(MetaClass.Instance);
+			// Qualified, because an unqualified __Global binds to this namespace's own class.
+			SBChSConvBase.__Global.RegisterCharset(MetaClass.Instance);
 		}
 	
 		protected internal override String GetAliases() {
