@@ -52,7 +52,7 @@ namespace SBXMLSAMLBind
 			// parts is handled within one call.
 			do
 			{
-				if (FGZHeaderSkipped == TSAMLGZHeaderSkipped.gzFinished)
+				if (FGZHeaderSkipped == TSAMLGZHeaderSkipped.gzAll)
 					break;
 
 				if (FGZSkipBytes > 0)
@@ -91,7 +91,7 @@ namespace SBXMLSAMLBind
 
 					// No progress and the header is not finished, so every byte is held in
 					// FGZBuffer and nothing is passed on.
-					if (i == 0 && FGZHeaderSkipped != TSAMLGZHeaderSkipped.gzFinished)
+					if (i == 0 && FGZHeaderSkipped != TSAMLGZHeaderSkipped.gzAll)
 					{
 						SrcIndex = 0;
 						Len = 0;
@@ -114,7 +114,7 @@ namespace SBXMLSAMLBind
 			}
 			while (i != 0);
 
-			bool Result = FGZHeaderSkipped == TSAMLGZHeaderSkipped.gzFinished; 
+			bool Result = FGZHeaderSkipped == TSAMLGZHeaderSkipped.gzAll; 
 			
 			// Keeps the last Len bytes, which are the payload after the header.
 			SBUtils.__Global.SBMove(Buffer, (Buffer != null ? Buffer.Length : 0) - Len, Buffer, 0, Len);
