@@ -114,6 +114,31 @@ public class SignatureXadesEnvelopedCoSig : SignatureXadesEnveloped
         _xadesVerifier.AddCounterSignature(XmlComponent.Signer);
     }
 
+    protected override void MakeSignature(TElX509Certificate certificate)
+    {
+        LoadXmlDocument();
+        CreateCoXades();
+        CreateSigner(certificate, 4);
+        CreateXadesSigner();
+        AddSignatureRole();
+        UpdateGenerateSignature(true);
+        XmlComponent.Signer.References.Clear();
+
+        var id = Guid.NewGuid().ToString();
+        var ref1 = new TElXMLReference
+        {
+            ID = $"ID-{id}",
+            RefType = "http://uri.etsi.org/01903#CountersignedSignature",
+            URI = $"#{_xmlVerifier.Signature.SignatureValue.ID}",
+            DigestMethod = 3
+        };
+        XmlComponent.Signer.References.Add(ref1);
+        XmlComponent.Signer.Signature.SignatureValue.ID = $"value_{id}";
+        SetUpIds();
+
+        _xadesVerifier.AddCounterSignature(XmlComponent.Signer);
+    }
+
     protected override Stream GetSignatureStream(bool saveDocument)
     {
         // Passes false so the signer is not saved at the root again. AddCounterSignature has
