@@ -441,9 +441,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
         }
 
         /// <summary>
-        /// The copy carries only Token, Url and RodzajOperacji. Proxy and FileMonitorIdInstancji
-        /// keep their defaults in the copy, so PobierzPlik builds its folder name and request
-        /// without them.
+        /// The copy carries the given token in place of the session's; Url, Proxy, RodzajOperacji
+        /// and FileMonitorIdInstancji are kept, so PobierzPlik downloads through the session's
+        /// proxy into the instance's folder.
         /// </summary>
         private ArgumentyStartuResponse UtworzObiektDoPobrania(ArgumentyStartuResponse startArgs, string token)
         {
@@ -451,7 +451,9 @@ namespace OBDEREX.Desk.Modules.BrivoTecModule.Logic.Core
             {
                 Token = token,
                 Url = startArgs.Url,
-                RodzajOperacji = startArgs.RodzajOperacji
+                Proxy = startArgs.Proxy,
+                RodzajOperacji = startArgs.RodzajOperacji,
+                FileMonitorIdInstancji = startArgs.FileMonitorIdInstancji
             };
         }
     }
